@@ -1,0 +1,17 @@
+using UnityEngine;
+using Saga.MapScreen;
+using Saga.Battle;
+
+public class PanelDefeat : PanelDialog
+{
+	public void OnOk()
+	{
+		SceneManager.sharedManager.changeSceneAsync("Map", null);
+	}
+
+	public override void OnClosed()
+	{
+		SceneManager.sharedManager.changeSceneAsync("Map", null);
+		base.OnClosed();
+	}
+}

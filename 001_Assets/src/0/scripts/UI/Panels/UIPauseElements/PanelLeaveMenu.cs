@@ -1,0 +1,7 @@
+using UnityEngine;
+using Saga.MapScreen;
+using Saga.Battle;
+
+public class PanelLeaveMenu : PanelDialog
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+[ExecuteInEditMode]
+public class DrawCallsOptimizer : MonoBehaviour {
+
+    int count;
+
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+using ALTEVEL;
+
+public class LiquidDisappearTest : MonoBehaviour {
+
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Saga.Database.Entities;
+using Saga.Battle;
+
+public class BattleResult 
+{
+    public BattleInfo battleInfo;
+	public BattleCompletionState battleCompletionState;
+
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using Saga.Databse.Flowgraph;
+using Saga.Scenery;
+using Saga.Database.Flowgraph;
+using flowgraph;
+
+namespace flowgraph.nodes.saga.battle.charge
+{
+	[System.Serializable]
+	[FlowgraphInput("Sync", AnchorType.Default)]
+	[FlowgraphOutput("OnSkill", AnchorType.Event)]
+	[FlowgraphOutput("OnItem", AnchorType.Event)]
+	public class CheckIsItem : Node
+	{
+		public CheckIsItem() : base() { }
+		
+		public void Sync()
+		{
+			if (BattleController.Instance.SelectedItem is InventoryItemInfo){
+				SyncVia("OnItem");
+			}else {
+				SyncVia("OnSkill");
+			}
+		}
+	}
+}

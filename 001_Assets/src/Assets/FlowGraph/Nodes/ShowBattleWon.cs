@@ -1,0 +1,12 @@
+using System;
+using UnityEngine;
+
+namespace flowgraph.nodes.saga.battle.ui
+{
+    [FlowgraphInput("Sync", AnchorType.Default)]
+    [FlowgraphOutput("OnClose", AnchorType.Event)]
+    [Serializable]
+    public class ShowBattleWon : Node
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using TMPro;
+
+public partial class AuctionButton : ALTEVEL.Button
+{
+    public Action action;
+
+    protected override void OnClick()
+    {
+        base.OnClick();
+    }
+}

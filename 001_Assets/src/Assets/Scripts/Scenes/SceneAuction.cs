@@ -1,0 +1,15 @@
+using UnityEngine;
+
+
+
+
+public class SceneAuction : IScene {
+	
+	void Start () {
+		
+	}
+
+
+	public void ButtonClick(AuctionButton.Action action){
+	}
+}

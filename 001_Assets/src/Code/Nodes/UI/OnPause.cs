@@ -1,0 +1,17 @@
+using Saga;
+using UnityEngine;
+using FlowCanvas;
+using ParadoxNotion.Design;
+
+namespace flowgraph.nodes.saga.ui
+{
+	[FlowgraphInput("Sync", AnchorType.Default), FlowgraphOutput("Sync", AnchorType.Default)]
+	[System.Serializable]
+	public class OnPause : Node
+	{
+    	public void Sync()
+    	{
+			SyncVia("Sync");
+    	}
+	}
+}

@@ -1,0 +1,23 @@
+using Saga;
+using Saga.Common;
+using ELTETOREngine.Debugging;
+using FlowCanvas;
+using ParadoxNotion.Design;
+
+namespace flowgraph.nodes.saga.battle
+{
+	[FlowgraphInput("Sync", AnchorType.Default), FlowgraphOutput("Sync", AnchorType.Default), FlowgraphOutput("OnFriendly", AnchorType.Event), FlowgraphOutput("OnHostile", AnchorType.Event)]
+	public class ChangeTurn : Node
+	{
+		public Relation relation;
+    	public void Sync()
+    	{
+			BattleController.Instance.Turn = relation;
+			SyncVia("Sync");
+			if(BattleController.Instance.Turn == Relation.FRIENDLY)
+				SyncVia("OnFriendly");
+			else
+				SyncVia("OnHostile");
+    	}
+	}
+}

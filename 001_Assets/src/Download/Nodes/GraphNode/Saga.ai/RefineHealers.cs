@@ -1,0 +1,17 @@
+using Saga;
+using ELTETOREngine.Debugging;
+using FlowCanvas;
+using ParadoxNotion.Design;
+
+namespace flowgraph.nodes.saga.ai
+{
+	[FlowgraphInput("Sync", AnchorType.Default), FlowgraphInput("characters", AnchorType.Array), FlowgraphOutput("OnFound", AnchorType.Event), FlowgraphOutput("OnNotFound", AnchorType.Event), FlowgraphOutput("characters", AnchorType.Array)]
+	[System.Serializable]
+	public class RefineHealers : Node
+	{
+    	public void Sync()
+    	{
+			SyncVia("Sync");
+		}
+	}
+}

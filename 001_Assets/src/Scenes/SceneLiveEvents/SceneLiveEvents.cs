@@ -1,0 +1,10 @@
+public class SceneLiveEvents : IScene
+{
+    void Start()
+    {
+    }
+
+    public void ButtonClick(AuctionButton.Action action)
+    {
+    }
+}

@@ -1,0 +1,10 @@
+public class SceneLore : IScene
+{
+    void Start()
+    {
+    }
+
+    public void ButtonClick(AuctionButton.Action action)
+    {
+    }
+}

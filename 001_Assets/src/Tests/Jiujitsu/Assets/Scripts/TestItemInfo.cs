@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class TestItemInfo : MonoBehaviour 
+{
+
+	public bool showItemInfo;
+
+	void Update()
+	{
+		if(showItemInfo)
+		{
+			showItemInfo = false;
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class TestObjectCloner : MonoBehaviour 
+{
+
+	void Start()
+	{
+		string str = "Some String";
+		
+
+	}
+}

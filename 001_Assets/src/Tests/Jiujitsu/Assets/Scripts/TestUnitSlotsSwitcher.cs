@@ -1,0 +1,14 @@
+using UnityEngine;
+using ALTEVEL;
+
+public class TestUnitSlotsSwitcher : MonoBehaviour {
+
+	void Start()
+	{
+	}
+	
+	void Update () 
+	{
+		
+	}
+}

@@ -1,0 +1,330 @@
+using System;
+
+namespace Saga.Common
+{
+	public enum Tier
+	{
+		None = 0,
+		One = 1,
+		Two = 2,
+		Three = 3,
+		Four = 4,
+		Five = 5,
+		Six = 6,
+		Seven = 7,
+		Eight = 8,
+		Nine = 9,
+		Ten = 10,
+		Random = 11
+	}
+
+	public enum Rarity
+	{
+		Common = 0,
+		Magic = 1,
+		Rare = 2,
+		Epic = 3,
+		Legendary = 4,
+		Random = 5,
+	}
+
+	public enum Rates
+	{
+		Unused = 0,
+		One = 1,
+		Two = 2,
+		Tree = 3,
+		Four = 4,
+		Five = 5,
+		Six = 6,
+		Seven = 7,
+		Eight = 8
+	}
+
+	public enum Races
+	{
+		None = 0,
+		Human = 1,
+		Elf = 2,
+		Dwarf = 4,
+		Orc = 8,
+		Undead = 16,
+		Beast = 32,
+		Dragon = 64,
+		DarkElf = 65,
+		Demon = 66,
+		Goblin = 67,
+		Golem = 68,
+		Monster = 69,
+		Shade = 70,
+		Spirit = 71,
+		Troll = 72,
+	}
+
+	public enum SkillTypes
+	{
+		None = 0,
+		Skill = 1,
+		Perk = 2,
+		Potion = 3,
+		Trap = 4,
+		Player = 5,
+		Equippment = 6,
+		Environment = 7,
+	}
+
+	[Serializable]
+	public enum SkillSubTypes
+	{
+		None = 0,
+		Strike = 1,
+		Spell = 2,
+		Technique = 3,
+		Curse = 4,
+		Blessing = 5,
+	}
+
+	[Serializable]
+	public enum SkillEffects
+	{
+		None = 0,
+		Restore = 1,
+		Damage = 2,
+		Increase = 3,
+		Decrease = 4,
+		FreezeAbilityType = 5,
+		ImmunityToAbilityType = 6,
+		Resurrect = 7,
+		MoveToFront = 8,
+		MoveToBack = 9,
+		MoveToSide = 10,
+		MoveToTargetsSide = 11,
+		Summon = 12,
+		Root = 13,
+		Remove = 14,
+		Reflect = 15,
+		Transform = 16
+	}
+
+	[Serializable]
+	public enum SkillStats
+	{
+		None = 0,
+		STR = 1,
+		INT = 2,
+		DEX = 3,
+		VIT = 4,
+		Cooldown = 5,
+		HP = 6,
+		DamageReduction = 7,
+		CritChance = 8,
+		CritChanceMultiplier = 9,
+		MissChance = 10,
+		EffectBlessing = 11,
+		EffectCurse = 12,
+		EffectTechnique = 13,
+		AllAbilities = 14,
+		AbilityStrike = 15,
+		AbilitySpell = 16,
+		AbilityTechnique = 17,
+		AbilityCurse = 18,
+		AbilityBlessing = 19,
+		StrikeResistance = 20,
+		SpellResistance = 21,
+		TechniqueResistance = 22,
+		CurseResistance = 23,
+		Gold = 24,
+		Experience = 25,
+		Items = 26,
+		EvadeChance = 27,
+		BlockChance = 28,
+		StatsExceptVIT = 29,
+		AllResistances = 30,
+		EffectTrap = 31,
+	}
+
+	[Serializable]
+	public enum SkillVisualEffect
+	{
+		None = 0,
+
+		Melee_damage_single_bladed = 1,
+		Melee_damage_single_blunt = 2,
+
+		Melee_damage_multiple_bladed = 3,
+		Melee_damage_multiple_blunt = 4,
+
+		Melee_damage_claws = 5,
+
+		Ranged_damage_single_arrow = 6,
+		Ranged_damage_single_bolt = 7,
+		Ranged_damage_single_bullet = 8,
+
+		Ranged_damage_multiple_arrow = 9, 
+		Ranged_damage_multiple_bolt = 10,
+		Ranged_damage_multiple_bullet = 11,
+
+		Magic_damage_single_ice = 12,
+		Magic_damage_single_fire = 13,
+		Magic_damage_single_electricity = 14,
+		Magic_damage_single_light = 15,
+		Magic_damage_single_dark = 16,
+		Magic_damage_single_arcane = 17,
+		Magic_damage_single_poison_acid = 18,
+
+		Magic_damage_multiple = 19,
+
+		Magic_damage_over_time_fire = 20,
+		Magic_damage_over_time_poison_acid = 21,
+
+		Heal_single = 22,
+		Heal_multiple = 23,
+
+		Debuff_armor_single = 24,
+		Debuff_skill_single = 25,
+		Debuff_attack_rate_single_root = 26,
+		Debuff_attack_rate_single_blind_light = 27,
+		Debuff_attack_rate_single_blind_dark = 28,
+		Debuff_attack_rate_single_frozen = 29,
+		Debuff_attack_rate_single_convulsions_from_electricity = 30,
+
+		Debuff_any_multiple = 31,
+
+		Buff_armor_single = 32,
+		Buff_skill_single = 33,
+
+		Buff_any_multiple = 34
+	}
+
+	[Serializable]
+	public enum SkillSpecial
+	{
+		None = 0,
+		Aimed = 1,
+		Piercing = 2,
+		TrueStrike = 3,
+		Traumatizing = 4,
+		Foccused = 5,
+		Eldritch = 6
+	}
+
+	[Flags]
+	public enum Targets
+	{
+		None = 0,
+		Front = 1,
+		Back = 2,
+		Selected = 4,
+		Random = 8,
+		Self = 16,
+		Weak = 32,
+		Free = 64,
+		Previous = 128,
+		NotPrevious = 256,
+		Player = 512,
+		Dead = 1024,
+		Tank = 2048,
+
+		// Compund:
+		AnySelected = Selected | Front | Back | Self, // 23
+
+		All = Front | Back | Self, // 19
+
+		AllFront = Front | Self, // 17
+		AnySelectedFront = Selected | Front, // 5
+
+		AllBack = Back | Self, // 18
+		AnyBack = Random | Back | Self, // 26
+		AnySelectedBack = Selected | Back | Self, // 22
+
+		RandomBack = Random | Back | Self, // 26
+		RandomFront = Random | Front | Self, // 25
+		RandomBackExceptSelf = RandomBack & ~Self, // 10
+		RandomFrontExceptSelf = RandomFront & ~Self, // 9
+
+		RandomAll = Random | All, // 27
+		RandomExceptSelf = RandomAll & ~Self, // 11
+
+		RandomExceptPrevious = (Random | All | NotPrevious), // 283
+
+		AllExceptSelf = All & ~Self, // 3
+
+		SameAsPrevious = All | Previous, // 147
+
+		AllWeak = All | Weak, // 51
+		AllFrontWeak = AllFront | Weak, // 49
+		AnySelectedWeak = AnySelected | Weak, // 55
+		AnySelectedFrontWeak = AnySelectedFront | Self | Weak, // 53
+
+		RandomFree = RandomExceptSelf | Free, // 75
+
+		FreeSlotInFront = Free | Front,
+		FreeSlotInBack = Free | Back,
+
+		RandomFreeOrDead = RandomExceptSelf | Free | NotPrevious | Dead, // 1355
+		FreeOrDeadInFront = Free | Front | Dead, // 1089
+		FreeOrDeadInBack = Free | Back | Dead, // 1090
+
+		RandomFrontWeak = RandomFront | Weak, // 57
+		RandomWeak = Random | All | Weak, // 59
+
+		RandomDead = RandomExceptSelf | Dead, // 1035
+		AllDead = AllExceptSelf | Dead, // 1027
+		AnySelectedDead = Selected | Front | Back | Dead // 1031
+	}
+
+	[Flags]
+	public enum RewardItemType
+	{
+		None = 0,
+		Currency = 1,
+		Token = 2,
+		Consumable = 4,
+		Region = 8,
+		Experience = 16,
+		Equipment = 32,
+		Recipe = 64,
+		Material = 128,
+		QuestItem = 256,
+		Collection = 512,
+		CollectionItem = 1024,
+		Misc = 2048,
+		All = 2047,
+	}
+
+	public enum TokenType
+	{
+		Random = 0,
+		Custom = 1
+	}
+	public enum TokenItemType
+	{
+		Unit = 0,
+		Item = 1
+	}
+
+	[Flags]
+	public enum Relation
+	{
+		None = 0,
+		Friendly = 1,
+		Hostile = 2,
+		Global = 4,
+		Any = (Friendly | Hostile)
+	}
+
+	// This is the relative positioning in 5-unit teams
+	[Serializable]
+	[Flags()]
+	public enum Slots
+	{
+		None = 0,
+		Front = 1 << 0,
+		FrontLeft = 1 << 1,
+		FrontRight = 1 << 2,
+		BackLeft = 1 << 3,
+		BackRight = 1 << 4,
+		Player = 1 << 5,
+		All = Front | BackLeft | BackRight | FrontLeft | FrontRight
+	}
+}

@@ -1,0 +1,8 @@
+using System.IO.Compression;
+
+namespace Saga.Utils
+{
+    public sealed class Compression
+    {
+    }
+}
