@@ -1,0 +1,12 @@
+public enum AnchorType
+{
+    Default,
+    Event,
+    Function,
+    String,
+    Integer,
+    Float,
+    Bool,
+    Array,
+    Other
+}
