@@ -183,12 +183,13 @@ namespace UnityEngine
 			Call(b, "OnDisable");
 		}
 
+		/// <summary>The object and its descendants (with activeOnly, only those whose own active flag is set).</summary>
 		static IEnumerable<GameObject> Tree(GameObject g, bool activeOnly)
 		{
-			if (activeOnly && !g.activeSelf) yield break;
 			yield return g;
 			foreach (Transform t in g.transform.children.ToArray())
-				foreach (GameObject c in Tree(t.gameObject, activeOnly)) yield return c;
+				if (!activeOnly || t.gameObject.activeSelf)
+					foreach (GameObject c in Tree(t.gameObject, activeOnly)) yield return c;
 		}
 
 		/// <summary>The object's hierarchy became active (Awake, OnEnable) or inactive (OnDisable, coroutines stop).</summary>
