@@ -134,6 +134,10 @@ namespace Saga.Security
         {
             return !string.IsNullOrEmpty(_value);
         }
+
+        public override bool Equals(object obj) { return obj != null && Value == obj.ToString(); }
+
+        public override int GetHashCode() { return Value.GetHashCode(); }
     }
 
     /// <summary>

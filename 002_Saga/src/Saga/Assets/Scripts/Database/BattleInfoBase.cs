@@ -3,7 +3,6 @@ using System.ComponentModel;
 using Saga.Database;
 using Saga.Database.Entities;
 using Saga.Security;
-using Saga.Serializer;
 using Saga.Common;
 
 [TypeConverter(typeof(JSONClassConverter<BattleInfoBase>))]

@@ -5,7 +5,7 @@ using Saga.Database;
 using Saga.Database.Entities;
 using Saga.Security;
 
-[TypeConverter(typeof(JSONClassConverter<ServerInfo>))]
+[TypeConverter(typeof(JSONClassConverter<ClientInfo>))]
 public class ClientInfo : DbBase {
     protected ServerInfo ServerInfo;
 

@@ -10,7 +10,7 @@ public class ServerTableInfoList : DbTable<ServerTableInfo>
 
 }
 
-[TypeConverter(typeof(JSONClassConverter<ServerInfo>))]
+[TypeConverter(typeof(JSONClassConverter<ServerTableInfo>))]
 public class ServerTableInfo : DbEntity
 {
     public ServerTableInfo() { }
