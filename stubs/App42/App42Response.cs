@@ -1,0 +1,12 @@
+// Stand-in for the App42 PaaS SDK: the base of every service answer.
+namespace com.shephertz.app42.paas.sdk.csharp
+{
+	public class App42Response
+	{
+		public bool isResponseSuccess = true;
+		public int totalRecords;
+
+		public bool IsResponseSuccess() { return isResponseSuccess; }
+		public int GetTotalRecords() { return totalRecords; }
+	}
+}
