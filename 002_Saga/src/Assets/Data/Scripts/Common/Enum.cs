@@ -327,4 +327,157 @@ namespace Saga.Common
 		Player = 1 << 5,
 		All = Front | BackLeft | BackRight | FrontLeft | FrontRight
 	}
+
+	[Flags]
+	public enum Fractions
+	{
+		None = 0,
+		Player = 1,
+		Monster = 2,
+		ALL = Player | Monster,
+		// names used by the battle effects and the flowgraph nodes
+		Protagonists = Player,
+		Hero = Player,
+		Enemies = Monster,
+		Hostile = Monster,
+		MONSTER = Monster
+	}
+
+	public enum EquippmentSlot
+	{
+		First = 1,
+		Second = 2,
+		Third = 3,
+		Fourth = 4,
+		Fifth = 5,
+		Sixth = 6,
+		// names used by the unit info panel (by its slot index)
+		Head = First,
+		Armor = Third,
+		Gloves = Fifth,
+		Belt = Second,
+		Boots = Fourth,
+		Weapon = Sixth,
+		// names used by the unit list (by its slot index)
+		LeftTopWeapon = First,
+		RightTopWeapon = Third,
+		LeftMidTopWeapon = Fifth,
+		LeftBotWeapon = Second,
+		RightMidTopWeapon = Fourth,
+		RightBotWeapon = Sixth
+	}
+
+	public enum EquippmentType
+	{
+		None = 0
+	}
+
+	public enum BattleMode
+	{
+		Combat = 0,
+		PVE = 1,
+		PVP = 2,
+		PvA = 3,
+		// names used by the battle nodes and panels
+		PvE = PVE,
+		PvP = PVP
+	}
+
+	public enum QuestType
+	{
+		Random = 0,
+		Campaign = 1,
+		Adventures = 2,
+		Escort = 3,
+		Elite = 4,
+		Arena = 5
+	}
+
+	public enum QuestDifficulty
+	{
+		Easy = 0,
+		Normal = 1,
+		Hard = 2,
+		Expert = 3,
+		// name used by the map scene
+		Medium = Normal
+	}
+
+	public enum QuestTopology
+	{
+		World = 0,
+		Personal = 1,
+		// names used by the map scene
+		Quest = World,
+		Dungeon = Personal
+	}
+
+	public enum Duration
+	{
+		Instant = 0,
+		WhileActive = 1,
+		Permanent = 2,
+		Infinite = 3,
+		Next = 4
+	}
+
+	public enum CurrencyType
+	{
+		Gold = 0,
+		Gem = 1,
+		// names used by the battle, lottery and loot code
+		Gems = Gem,
+		Premium = Gem,
+		Diammonds = Gem,
+		Coins = Gold
+	}
+
+	public enum MiscItemKeyType
+	{
+		Bronze = 0,
+		Silver = 1,
+		Gold = 2,
+		Diamond = 3
+	}
+
+	public enum ActionType
+	{
+		Persistent = 0,
+		Perk = 1,
+		UpdateProperty = 2,
+		AlwaysShow = 3
+	}
+
+	public enum ActionConditionTrigger
+	{
+		SLOT_HEALTH = 0,
+		FRIENDLY = 1,
+		HOSTILE = 2
+	}
+
+	public enum Elemental
+	{
+		Neutral = 0,
+		Death = 1
+	}
+
+	public enum SlotStates
+	{
+	}
+
+	public enum Transformation
+	{
+	}
+
+	public enum TimingType
+	{
+	}
+
+	public enum Classes
+	{
+	}
+
+	public enum Quality
+	{
+	}
 }
