@@ -15,7 +15,26 @@ namespace Saga.Common
 		Eight = 8,
 		Nine = 9,
 		Ten = 10,
-		Random = 11
+		Random = 11,
+		// names used by the mercenaries scene
+		null_tier = None,
+		tier_1 = One,
+		tier_2 = Two,
+		tier_3 = Three,
+		tier_4 = Four,
+		tier_5 = Five,
+		tier_6 = Six,
+		tier_7 = Seven,
+		tier_8 = Eight,
+		// names used by the training scene
+		I = One,
+		II = Two,
+		III = Three,
+		IV = Four,
+		V = Five,
+		VI = Six,
+		VII = Seven,
+		VIII = Eight
 	}
 
 	public enum Rarity
@@ -26,6 +45,13 @@ namespace Saga.Common
 		Epic = 3,
 		Legendary = 4,
 		Random = 5,
+		// names used by the blacksmith, inventory, shop and sprite helpers for the lowest (unbadged) rarity
+		Rarity1 = Common,
+		R0 = Common,
+		Normal = Common,
+		None = Common,
+		UNKNOWN = Common,
+		undefined = Common,
 	}
 
 	public enum Rates
@@ -38,7 +64,11 @@ namespace Saga.Common
 		Five = 5,
 		Six = 6,
 		Seven = 7,
-		Eight = 8
+		Eight = 8,
+		Immediate = 9,
+		// names used by the effect code
+		None = Unused,
+		Normal = Unused
 	}
 
 	public enum Races
@@ -71,6 +101,23 @@ namespace Saga.Common
 		Player = 5,
 		Equippment = 6,
 		Environment = 7,
+		Persistent = 8,
+		PERSISTENT_POSITIVE = 9,
+		PERSISTENT_NEGATIVE = 10,
+		Aura = 11,
+		Damage = 12,
+		Destroy = 13,
+		Base = 14,
+		BaseBuff = 15,
+		BattleCommand = 16,
+		ACTIVE_SPECIAL_SKILL = 17,
+		PASSIVE_SPECIAL_SKILL = 18,
+		// names used by the battle requests and effect panels
+		Equip = Equippment,
+		Consumable = Potion,
+		BuffDebuff = Persistent,
+		Buff = PERSISTENT_POSITIVE,
+		Debuff = PERSISTENT_NEGATIVE,
 	}
 
 	[Serializable]
@@ -82,6 +129,10 @@ namespace Saga.Common
 		Technique = 3,
 		Curse = 4,
 		Blessing = 5,
+		Power = 6,
+		ReactiveSkill = 7,
+		// name used by the battle action helper
+		Physical = Strike,
 	}
 
 	[Serializable]
@@ -103,7 +154,27 @@ namespace Saga.Common
 		Root = 13,
 		Remove = 14,
 		Reflect = 15,
-		Transform = 16
+		Transform = 16,
+		ShieldBuff = 17,
+		HealOverTimeBuff = 18,
+		UnSelectable = 19,
+		UnTargetable = 20,
+		HealthPointsResistance = 21,
+		HpPercentage = 22,
+		PER_TURN = 23,
+		INSTANTLY = 24,
+		TEMPORARY = 25,
+		Stun = 26,
+		Move = 27,
+		RangedMove = 28,
+		Teleport1 = 29,
+		Teleport2 = 30,
+		// names used by the battle and effect code
+		Heal = Restore,
+		Reduce = Decrease,
+		StatBuff = Increase,
+		StatDecrease = Decrease,
+		Direct = Damage
 	}
 
 	[Serializable]
@@ -141,6 +212,54 @@ namespace Saga.Common
 		StatsExceptVIT = 29,
 		AllResistances = 30,
 		EffectTrap = 31,
+		Power = 32,
+		SID = 33,
+		CriticalResistance = 34,
+		AllStats = 35,
+		ATTACK = 36,
+		ATTACK_RATE = 37,
+		ATTACK_BLADE = 38,
+		ATTACK_PIERCE = 39,
+		ATTACK_SPELL = 40,
+		ATTACK_HOLY = 41,
+		ATTACK_UNHOLY = 42,
+		// names used by the battle, temple and request code
+		NONE = None,
+		Str = STR,
+		Strength = STR,
+		Dex = DEX,
+		Dexterity = DEX,
+		Int = INT,
+		Intelligence = INT,
+		Vit = VIT,
+		Vitality = VIT,
+		HitPoints = HP,
+		Hp = HP,
+		HEALTH = HP,
+		CurrentHP = HP,
+		DamageMitigation = DamageReduction,
+		Defence = DamageReduction,
+		CriticalChance = CritChance,
+		MissedChanceMore = CritChanceMultiplier,
+		MissedChance = MissChance,
+		Strike = AbilityStrike,
+		Spell = AbilitySpell,
+		Technique = AbilityTechnique,
+		Curse = AbilityCurse,
+		Blessing = AbilityBlessing,
+		BlessingCount = EffectBlessing,
+		CurseCount = EffectCurse,
+		TechniqueCount = EffectTechnique,
+		Resistances = AllResistances,
+		ResistanceStrike = StrikeResistance,
+		ResistancePower = SpellResistance,
+		ResistanceTechnique = TechniqueResistance,
+		ResistanceCurse = CurseResistance,
+		Item = Items,
+		CoinDrop = Gold,
+		XpGain = Experience,
+		Atk = ATTACK,
+		Matk = ATTACK_SPELL,
 	}
 
 	[Serializable]
@@ -270,7 +389,10 @@ namespace Saga.Common
 
 		RandomDead = RandomExceptSelf | Dead, // 1035
 		AllDead = AllExceptSelf | Dead, // 1027
-		AnySelectedDead = Selected | Front | Back | Dead // 1031
+		AnySelectedDead = Selected | Front | Back | Dead, // 1031
+		// names used by the reflect and location code
+		Single = Selected,
+		RandomSlot = RandomAll
 	}
 
 	[Flags]
@@ -290,6 +412,31 @@ namespace Saga.Common
 		CollectionItem = 1024,
 		Misc = 2048,
 		All = 2047,
+		Essence = 4096,
+		Chest = 8192,
+		Gem = 16384,
+		Key = 32768,
+		GroupDropMultiplier = 65536,
+		SpecialDropMultiplier = 131072,
+		ItemStack = 262144,
+		UNIT = 524288,
+		// names used by the inventory, shop, vault and loot code
+		GAME_CURRENCY = Currency,
+		Gold = Currency,
+		EXP = Experience,
+		EQUIPMENT = Equipment,
+		Equippment = Equipment,
+		AVATARGEAR = Equipment,
+		CONSUMABLE = Consumable,
+		BOOSTERCONSUMABLE = Consumable,
+		Item = Consumable,
+		Blueprint = Recipe,
+		SkillMaterial = Material,
+		Resource = Material,
+		CollectItem = CollectionItem,
+		SET = Collection,
+		ESSENCE = Essence,
+		Items = Misc,
 	}
 
 	public enum TokenType
@@ -310,7 +457,28 @@ namespace Saga.Common
 		Friendly = 1,
 		Hostile = 2,
 		Global = 4,
-		Any = (Friendly | Hostile)
+		Any = (Friendly | Hostile),
+		// names used by the battle code, nodes, tutorials and requests
+		FRIENDLY = Friendly,
+		ALLY = Friendly,
+		Ally = Friendly,
+		Allies = Friendly,
+		Human = Friendly,
+		Hero = Friendly,
+		Player = Friendly,
+		Own = Friendly,
+		Self = Friendly,
+		CASTER = Friendly,
+		HOSTILE = Hostile,
+		ENEMY = Hostile,
+		Enemy = Hostile,
+		Foes = Hostile,
+		Bot = Hostile,
+		Opponent = Hostile,
+		OPONENT = Hostile,
+		All = Any,
+		ALL = Any,
+		NONE = None
 	}
 
 	// This is the relative positioning in 5-unit teams
@@ -325,7 +493,35 @@ namespace Saga.Common
 		BackLeft = 1 << 3,
 		BackRight = 1 << 4,
 		Player = 1 << 5,
-		All = Front | BackLeft | BackRight | FrontLeft | FrontRight
+		All = Front | BackLeft | BackRight | FrontLeft | FrontRight,
+		// names used by the tutorials and the audio collection
+		Center = Front,
+		TopLeft = FrontLeft,
+		TopRight = FrontRight,
+		BottomLeft = BackLeft,
+		BottomRight = BackRight,
+		Left = FrontLeft,
+		Right = FrontRight,
+		LeftEnd = BackLeft,
+		RightEnd = BackRight,
+		// names used by the battle controller (by its slot index) and the battle scene
+		F0 = Front,
+		F1 = FrontLeft,
+		F2 = FrontRight,
+		F3 = BackLeft,
+		Hero = BackRight,
+		FIRST = Front,
+		// names used by the monster slots and the monster placing node
+		MidLeft = FrontLeft,
+		MidRight = FrontRight,
+		HostileCenter = Front,
+		HostileLeft = FrontLeft,
+		HostileRight = FrontRight,
+		HostileFarLeft = BackLeft,
+		HostileFarRight = BackRight,
+		// names used by the tavern and the stats calculator
+		EMPTY = None,
+		NONE = None
 	}
 
 	[Flags]
