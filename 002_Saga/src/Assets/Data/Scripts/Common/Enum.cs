@@ -541,6 +541,7 @@ namespace Saga.Common
 
 	public enum EquippmentSlot
 	{
+		None = 0,
 		First = 1,
 		Second = 2,
 		Third = 3,
@@ -659,21 +660,26 @@ namespace Saga.Common
 
 	public enum SlotStates
 	{
+		None = 0
 	}
 
 	public enum Transformation
 	{
+		None = 0
 	}
 
 	public enum TimingType
 	{
+		None = 0
 	}
 
 	public enum Classes
 	{
+		None = 0
 	}
 
 	public enum Quality
 	{
+		None = 0
 	}
 }
