@@ -115,13 +115,16 @@ public class FlowgraphTests
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-tests-" + System.Guid.NewGuid());
         Graph g = ScriptableObject.CreateInstance<Graph>();
         Start start = Add<Start>(g);
+        SaveFile save = Add<SaveFile>(g);
+        save.fileName = "note.txt";
         ReadFile read = Add<ReadFile>(g);
         read.fileName = "note.txt";
         ProbeNode got = Probe(g, "read:");
-        Link(start, "Sync", read, "Sync");
+        Link(start, "Sync", save, "Sync");
+        Link(save, "OnSuccess", read, "Sync");
         Link(read, "OnSuccess", got, "Sync");
         Link(read, "Text", got, "Value");
-        UnityFile.SaveFile("note.txt", "hello", false);
+        g.setDataValue("Text", "hello");
 
         g.startGraph("Sync");
 
