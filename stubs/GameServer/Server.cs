@@ -1,18 +1,46 @@
-// Stand-in for the game's server code behind App42 custom code (requestUnityV1 and the
-// requestXxx functions). It answers from its data set (GameServer/data) and the App42
-// document store, in the shape the client reads.
+// Stand-in for the game's server code behind App42 custom code (requestUnityV1/requestUnityDev
+// with its RequestModes, and the older requestXxx functions). It answers from its data set
+// (GameServer/data) and from the App42 document store (players, pitems, items, lang, server),
+// in the shape the client reads; what the client sends as new state is kept in memory.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using com.shephertz.app42.paas.sdk.csharp;
+using App42;
 
 namespace GameServer
 {
 	public static partial class Server
 	{
+		const string Db = "game_db";
+		static Dictionary<string, JObject> data;
+
+		/// <summary>Names of the functions called so far, in order.</summary>
+		public static readonly List<string> Calls = new List<string>();
+
+		static JObject Data(string name)
+		{
+			if (data == null) Reset();
+			return data[name];
+		}
+
+		/// <summary>Loads the data set again (the App42 store is reset on its own).</summary>
+		public static void Reset()
+		{
+			data = new Dictionary<string, JObject>();
+			Calls.Clear();
+			var asm = typeof(Server).Assembly;
+			foreach (string res in asm.GetManifestResourceNames().Where(n => n.StartsWith("GameServer/data/")))
+				using (var reader = new StreamReader(asm.GetManifestResourceStream(res)))
+					data[Path.GetFileNameWithoutExtension(res)] = JObject.Parse(reader.ReadToEnd());
+		}
+
 		/// <summary>Runs the named function on the JSON body and gives back the JSON reply.</summary>
 		public static string Run(string name, string body)
 		{
+			Calls.Add(name);
 			Func<JObject, JToken> function;
 			if (!Functions.TryGetValue(name, out function))
 				throw new App42Exception("Custom code '" + name + "' not found", 404, 1401);
@@ -20,6 +48,93 @@ namespace GameServer
 			return function(input).ToString(Newtonsoft.Json.Formatting.None);
 		}
 
-		static readonly Dictionary<string, Func<JObject, JToken>> Functions = new Dictionary<string, Func<JObject, JToken>>();
+		// ---- player state: the storage documents and the server's own tables ----
+
+		static string S(JToken t) { return t == null || t.Type == JTokenType.Null ? null : t.ToString(); }
+		static int I(JToken t) { int v; return t != null && int.TryParse(t.ToString(), out v) ? v : 0; }
+
+		static JObject Player(string pid)
+		{
+			var p = pid == null ? null : DocumentStore.Get(Db, "players", pid);
+			if (p == null) throw new App42Exception("Player '" + pid + "' not found", 400, 4001);
+			return p;
+		}
+
+		static void SavePlayer(string pid, JObject p) { DocumentStore.Put(Db, "players", pid, p); }
+
+		static JObject Bag(JObject player) { return DocumentStore.Get(Db, "pitems", S(player["invId"])) ?? new JObject { { "size", 30 }, { "items", new JArray() } }; }
+
+		static void SaveBag(JObject player, JObject bag) { DocumentStore.Put(Db, "pitems", S(player["invId"]), bag); }
+
+		static void AddItems(JObject player, IEnumerable<JToken> items, int sign)
+		{
+			var bag = Bag(player);
+			var list = (JArray)bag["items"];
+			foreach (var it in items)
+			{
+				string id = S(it["id"]) ?? S(it["iid"]) ?? S(it["itemID"]);
+				int cnt = it["cnt"] != null ? I(it["cnt"]) : it["count"] != null ? I(it["count"]) : 1;
+				var have = list.FirstOrDefault(x => S(x["id"]) == id);
+				if (have == null) list.Add(have = new JObject { { "id", id }, { "cnt", 0 } });
+				have["cnt"] = Math.Max(0, I(have["cnt"]) + sign * cnt);
+				if (I(have["cnt"]) == 0) have.Remove();
+			}
+			SaveBag(player, bag);
+		}
+
+		/// <summary>The item's definition from the storage collection "items", with a count.</summary>
+		static JObject ItemInfo(string id, int count)
+		{
+			var doc = DocumentStore.ByKeyValue(Db, "items", "id", id).FirstOrDefault();
+			var info = doc == null ? new JObject { { "id", id } } : JObject.Parse(doc.GetJsonDoc());
+			info["ccount"] = count;
+			return info;
+		}
+
+		static JArray ItemInfos(IEnumerable<JToken> idCounts)
+		{
+			return new JArray(idCounts.Select(it => ItemInfo(S(it["id"]) ?? S(it["iid"]), it["cnt"] != null ? I(it["cnt"]) : 1)));
+		}
+
+		static JObject Units(string pid)
+		{
+			var all = (JObject)Data("units")["players"];
+			if (all[pid] == null) all[pid] = new JObject { { "actions", new JArray() }, { "units", new JArray() } };
+			return (JObject)all[pid];
+		}
+
+		static JArray UnitList(string pid) { return (JArray)Units(pid)["units"]; }
+
+		static JObject Unit(string pid, string uid) { return UnitList(pid).FirstOrDefault(u => S(u["uid"]) == uid) as JObject; }
+
+		static JObject Quest(string qid)
+		{
+			var q = Data("quests")["quests"].FirstOrDefault(x => S(x["qid"]) == qid) as JObject;
+			if (q == null) throw new App42Exception("Quest '" + qid + "' not found", 400, 4002);
+			return q;
+		}
+
+		static JObject Progress(string pid)
+		{
+			var all = (JObject)Data("quests")["progress"];
+			if (all[pid] == null) all[pid] = new JObject { { "lqid", "" }, { "kc", 0 }, { "quests", new JObject() } };
+			return (JObject)all[pid];
+		}
+
+		static JObject QuestProgress(string pid, string qid)
+		{
+			var qs = (JObject)Progress(pid)["quests"];
+			if (qs[qid] == null) qs[qid] = new JObject { { "status", Quest(qid)["status"] }, { "floor", 0 }, { "reached", 0 }, { "encounters", new JObject() } };
+			return (JObject)qs[qid];
+		}
+
+		static JObject Smith(string pid)
+		{
+			var all = (JObject)Data("schematics")["players"];
+			if (all[pid] == null) all[pid] = new JObject { { "bLvl", 1 }, { "ssc", 2 }, { "learned", new JArray() } };
+			return (JObject)all[pid];
+		}
+
+		static JArray Array(JToken t) { return t as JArray ?? new JArray(); }
 	}
 }

@@ -1,0 +1,484 @@
+// Stand-in for the game server: requestUnityV1 / requestUnityDev, one answer per RequestMode,
+// each under its mode number (the client's UnifiedRequest.Output keys).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using com.shephertz.app42.paas.sdk.csharp;
+using App42;
+
+namespace GameServer
+{
+	public static partial class Server
+	{
+		static Server()
+		{
+			Functions["requestUnityV1"] = Unified;
+			Functions["requestUnityDev"] = Unified;
+			AddFunctions();
+		}
+
+		/// <summary>The modes by number, as the client's RequestMode enum numbers them.</summary>
+		static readonly Dictionary<int, Func<JObject, JToken>> Modes = new Dictionary<int, Func<JObject, JToken>>
+		{
+			{ 1, StatusBarInfo }, { 2, MapInfo }, { 3, Inventory }, { 4, Party }, { 5, UpdateQuest }, { 6, LeaveQuest },
+			{ 7, EnterQuest }, { 8, Explore }, { 9, Pva }, { 10, NotifyBattle }, { 11, ClaimRewards }, { 12, CompleteQuest },
+			{ 13, NextFloor }, { 14, Teleport }, { 15, SmithSchemas }, { 16, SmithAddSlots }, { 17, SmithCraft },
+			{ 18, i => SmithLearn(i, true) }, { 19, i => SmithLearn(i, false) }, { 20, PlayerUnits }, { 21, TavernParty },
+			{ 22, i => Data("balance")["temple"] }, { 23, TempleUpdate }, { 24, VaultItems }, { 25, VaultAddSlots },
+			{ 26, i => { AddItems(Player(S(i["pid"])), Array(i["sitems"]), -1); return new JObject(); } },
+			{ 27, ToggleEquip },
+			{ 28, i => { AddItems(Player(S(i["pid"])), Array(i["breakItems"]), -1); return new JObject(); } },
+			{ 29, i => new JObject { { "items", new JArray(Data("shop")["items"].Select(id => ItemInfo(S(id), 1))) } } },
+			{ 30, ShopSave }, { 31, i => Data("balance")["training"] }, { 32, TrainingSave }, { 33, Mercenaries },
+			{ 34, MercenariesSave }, { 35, i => new JObject() }, { 36, RefillStamina }, { 37, UpdateProfile }, { 38, UseItems },
+			{ 39, i => new JObject { { "packs", Data("shop")["gemPacks"] } } },
+			{ 40, i => new JObject { { "valid", false } } },
+			{ 41, i => new JObject() }, { 42, Language }, { 43, Register }, { 44, ServerInfo },
+			{ 45, i => Data("balance")["stats"] }, { 46, Revive }, { 47, BattleRevive }, { 48, ClaimKeys },
+			{ 49, i => new JObject { { "items", new JArray(Data("shop")["lottery"].Select(id => ItemInfo(S(id), 1))) } } },
+			{ 50, LotteryOpen },
+		};
+
+		static JToken Unified(JObject body)
+		{
+			var input = (JObject)body["input"] ?? new JObject();
+			var reply = new JObject();
+			foreach (var m in Array(input["mode"]))
+			{
+				int mode = I(m["val"]);
+				Func<JObject, JToken> answer;
+				if (!Modes.TryGetValue(mode, out answer))
+					throw new App42Exception("Unknown request mode " + mode, 400, 4000);
+				reply[mode.ToString()] = answer(input);
+			}
+			return reply;
+		}
+
+		static JToken StatusBarInfo(JObject i)
+		{
+			var p = Player(S(i["pid"]));
+			var bal = Data("balance");
+			return new JObject
+			{
+				{ "name", System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(S(p["name"]))) },
+				{ "gems", p["gems"] }, { "coins", p["coins"] }, { "exp", p["exp"] }, { "level", p["level"] },
+				{ "level_max", bal["level_max"] }, { "ref1STm", p["stamina"] }, { "sqal", p["sqal"] },
+				{ "hul", Progress(S(i["pid"]))["kc"] }, { "trap_immune", p["trap_immune"] ?? false },
+				{ "mercs_count", Data("units")["mercenaries"].Count() }, { "mercs_time_left", bal["mercs_time"] },
+			};
+		}
+
+		static JToken MapInfo(JObject i)
+		{
+			string pid = S(i["pid"]);
+			var quests = new JArray();
+			foreach (JObject q in Data("quests")["quests"])
+			{
+				var copy = new JObject(q.Properties().Where(pr => pr.Name != "waves" && pr.Name != "rewards"));
+				copy["status"] = QuestProgress(pid, S(q["qid"]))["status"];
+				quests.Add(copy);
+			}
+			var pr0 = Progress(pid);
+			return new JObject { { "quests", quests }, { "regions", Data("quests")["regions"] }, { "lqid", pr0["lqid"] }, { "kc", pr0["kc"] } };
+		}
+
+		static JToken Inventory(JObject i)
+		{
+			var bag = Bag(Player(S(i["pid"])));
+			return new JObject { { "items", ItemInfos(Array(bag["items"])) }, { "size", bag["size"] } };
+		}
+
+		static JToken Party(JObject i)
+		{
+			var u = Units(S(i["pid"]));
+			return new JObject { { "units", new JArray(u["units"].Where(x => S(x["slot"]) != "None")) }, { "actions", u["actions"] } };
+		}
+
+		static JToken PlayerUnits(JObject i) { return new JObject { { "units", UnitList(S(i["pid"])) } }; }
+
+		static JToken UpdateQuest(JObject i)
+		{
+			string pid = S(i["pid"]), qid = S(i["qid"]);
+			var enc = (JObject)QuestProgress(pid, qid)["encounters"];
+			foreach (var e in Array(i["qInfo"])) enc[S(e["id"])] = I(e["s"]);
+			AddItems(Player(pid), Array(i["lootItems"]).Select(it => new JObject { { "id", S(it["id"]) ?? S(it["itemID"]) }, { "cnt", it["ccount"] ?? 1 } }), 1);
+			return new JObject();
+		}
+
+		static JToken LeaveQuest(JObject i)
+		{
+			Quest(S(i["qid"]));
+			var p = Progress(S(i["pid"]));
+			p["lqid"] = S(i["qid"]);
+			QuestProgress(S(i["pid"]), S(i["qid"]))["floor"] = 0;
+			return new JObject();
+		}
+
+		static JToken CompleteQuest(JObject i)
+		{
+			QuestProgress(S(i["pid"]), S(i["qid"]))["status"] = "Completed";
+			return new JObject();
+		}
+
+		static JToken NextFloor(JObject i)
+		{
+			var qp = QuestProgress(S(i["pid"]), S(i["qid"]));
+			qp["floor"] = Math.Min(I(qp["floor"]) + 1, I(Quest(S(i["qid"]))["floors"]) - 1);
+			qp["reached"] = Math.Max(I(qp["reached"]), I(qp["floor"]));
+			return new JObject();
+		}
+
+		static JToken Teleport(JObject i)
+		{
+			QuestProgress(S(i["pid"]), S(i["qid"]))["floor"] = I(i["floorIndex"]);
+			return new JObject();
+		}
+
+		static JObject Floor(JObject q, JObject qp)
+		{
+			return new JObject { { "index", qp["floor"] }, { "waves", new JArray(q["waves"]) } };
+		}
+
+		static JToken EnterQuest(JObject i)
+		{
+			var q = Quest(S(i["qid"]));
+			var qp = QuestProgress(S(i["pid"]), S(i["qid"]));
+			var rewards = ItemInfos(Array(q["rewards"]));
+			if (S(q["type"]) == "Dungeon")
+				return new JObject { { "dng", new JObject {
+					{ "name", q["title"] }, { "desc", q["desc"] }, { "topo", q["topo"] }, { "dif", q["dif"] }, { "floor", Floor(q, qp) },
+					{ "floorCount", q["floors"] }, { "current", qp["floor"] }, { "reached", qp["reached"] }, { "teleportPrice", q["teleportPrice"] },
+					{ "floorExp", q["earned_exp"] }, { "status", qp["status"] }, { "stamina_cost", q["stamina_cost"] }, { "mlvl", q["mlvl"] }, { "explores", new JArray() } } } };
+			return new JObject { { "adv", new JObject {
+				{ "questId", q["qid"] }, { "name", q["title"] }, { "desc", q["desc"] }, { "image", q["skin"] }, { "topo", q["topo"] },
+				{ "type", q["type"] }, { "dif", q["dif"] }, { "rewards", rewards }, { "status", qp["status"] },
+				{ "stamina_cost", q["stamina_cost"] }, { "explores", new JArray() }, { "mlvl", q["mlvl"] } } } };
+		}
+
+		static JObject Battle(string pid, JObject q, string enemyPid)
+		{
+			var p = Player(pid);
+			var b = new JObject
+			{
+				{ "playerId", pid }, { "playerLevel", p["level"] }, { "playerUnits", new JArray(Units(pid)["units"].Where(x => S(x["slot"]) != "None")) },
+				{ "playerItems", ItemInfos(Array(Bag(p)["items"])) }, { "playerEffects", Units(pid)["actions"] }, { "mode", enemyPid == null ? "PvE" : "PvA" },
+			};
+			if (q != null)
+			{
+				b["mainQuestId"] = q["qid"]; b["questName"] = q["title"]; b["questDescription"] = q["desc"]; b["locationSkin"] = q["skin"];
+				b["firstWave"] = Data("waves")[S(q["waves"][0])]; b["totalWaves"] = q["waves"].Count(); b["exp"] = q["earned_exp"];
+			}
+			else
+			{
+				var e = Player(enemyPid);
+				b["enemyId"] = enemyPid; b["enemyLevel"] = e["level"];
+				b["enemyName"] = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(S(e["name"])));
+				b["enemyUnits"] = new JArray(Units(enemyPid)["units"].Where(x => S(x["slot"]) != "None"));
+			}
+			return b;
+		}
+
+		static JToken Explore(JObject i)
+		{
+			var q = Quest(S(i["qid"]));
+			var p = Player(S(i["pid"]));
+			p["stamina"] = Math.Max(0, I(p["stamina"]) - I(q["stamina_cost"]));
+			SavePlayer(S(i["pid"]), p);
+			return new JObject { { "questId", q["qid"] }, { "stamina", p["stamina"] }, { "encounterType", "Battle" }, { "battleInfo", Battle(S(i["pid"]), q, null) }, { "loot", new JArray() } };
+		}
+
+		static JToken Pva(JObject i)
+		{
+			return new JObject { { "encounterType", "Battle" }, { "battleInfo", Battle(S(i["pid"]), null, S(i["tpid"])) }, { "loot", new JArray() } };
+		}
+
+		static JToken NotifyBattle(JObject i)
+		{
+			var nb = (JObject)i["notifyBattle"] ?? new JObject();
+			string pid = S(nb["pid"]) ?? S(i["pid"]);
+			var leveling = new JArray();
+			foreach (var u in Array(nb["units"]))
+			{
+				var unit = Unit(pid, S(u["uid"]));
+				if (unit == null) continue;
+				unit["exp"] = I(unit["exp"]) + I(u["exp"]);
+				if (u["alive"] != null) unit["alive"] = S(u["alive"]).ToLower() == "true";
+				leveling.Add(new JObject { { "uid", unit["uid"] }, { "lvl", unit["lvl"] }, { "exp", unit["exp"] }, { "expmin", unit["exp0"] }, { "expmax", unit["exp1"] } });
+			}
+			var p = Player(pid);
+			p["exp"] = I(p["exp"]) + I(nb["experience"]);
+			p["gems"] = I(p["gems"]) + I(nb["gems"]);
+			SavePlayer(pid, p);
+			AddItems(p, Array(nb["itemsGained"]).Select(it => new JObject { { "id", S(it["id"]) ?? S(it["itemID"]) }, { "cnt", it["ccount"] ?? 1 } }), 1);
+			if (S(nb["res"]) == "Won" && S(nb["qid"]) != null) Progress(pid)["kc"] = I(Progress(pid)["kc"]) + 1;
+			return new JObject { { "leveling", leveling } };
+		}
+
+		static JToken ClaimRewards(JObject i)
+		{
+			var q = Quest(S(i["qid"]));
+			var p = Player(S(i["pid"]));
+			AddItems(p, Array(q["rewards"]), 1);
+			p = Player(S(i["pid"]));
+			p["exp"] = I(p["exp"]) + I(q["earned_exp"]);
+			SavePlayer(S(i["pid"]), p);
+			var reply = new JObject { { "rewards", ItemInfos(Array(q["rewards"])) }, { "unit", new JArray() }, { "earned_exp", q["earned_exp"] } };
+			if (S(i["giveUnit"]) != null && S(i["giveUnit"]).ToLower() == "true" && Data("units")["mercenaries"].Any())
+			{
+				var unit = (JObject)Data("units")["mercenaries"][0].DeepClone();
+				unit["uid"] = "un" + Guid.NewGuid().ToString("N").Substring(0, 8);
+				UnitList(S(i["pid"])).Add(unit);
+				((JArray)reply["unit"]).Add(unit);
+			}
+			return reply;
+		}
+
+		static JToken SmithSchemas(JObject i)
+		{
+			var sm = Smith(S(i["pid"]));
+			var sc = Data("schematics");
+			var learned = new HashSet<string>(sm["learned"].Select(S));
+			var schemas = new JArray(sc["schemas"].Select(s => { var info = ItemInfo(S(s["iid"]), 1); info["learned"] = learned.Contains(S(s["id"])); info["gems"] = s["gems"]; info["coins"] = s["coins"]; return info; }));
+			var reply = new JObject { { "bLvl", sm["bLvl"] }, { "ssc", sm["ssc"] }, { "schemas", schemas }, { "bscost", sc["levels"] }, { "cmats", new JArray(sc["schemas"].SelectMany(s => s["mats"])) } };
+			foreach (var c in (JObject)sc["costs"]) reply[c.Key] = c.Value;
+			return reply;
+		}
+
+		static JToken SmithAddSlots(JObject i)
+		{
+			var sm = Smith(S(i["pid"]));
+			sm["ssc"] = I(sm["ssc"]) + 1;
+			return new JObject { { "sc", sm["ssc"] } };
+		}
+
+		static JObject Schema(string ciid)
+		{
+			var s = Data("schematics")["schemas"].FirstOrDefault(x => S(x["id"]) == ciid || S(x["iid"]) == ciid) as JObject;
+			if (s == null) throw new App42Exception("Schematic '" + ciid + "' not found", 400, 4003);
+			return s;
+		}
+
+		static JToken SmithCraft(JObject i)
+		{
+			var s = Schema(S(i["ciid"]));
+			var p = Player(S(i["pid"]));
+			AddItems(p, Array(s["mats"]), -1);
+			AddItems(p, new[] { new JObject { { "id", s["iid"] }, { "cnt", 1 } } }, 1);
+			return new JObject { { "citems", new JArray(ItemInfo(S(s["iid"]), 1)) } };
+		}
+
+		static JToken SmithLearn(JObject i, bool learn)
+		{
+			string id = S(Schema(S(i["ciid"]))["id"]);
+			var learned = (JArray)Smith(S(i["pid"]))["learned"];
+			var have = learned.FirstOrDefault(x => S(x) == id);
+			if (learn && have == null) learned.Add(id);
+			if (!learn && have != null) have.Remove();
+			return new JObject();
+		}
+
+		static JToken TavernParty(JObject i)
+		{
+			string pid = S(i["pid"]);
+			var slots = Array(i["uslots"]);
+			foreach (JObject u in UnitList(pid)) u["slot"] = "None";
+			foreach (var r in slots)
+			{
+				var u = Unit(pid, S(r["uid"]) ?? S(r["unitId"]) ?? S(r["id"]));
+				if (u != null) u["slot"] = r["slot"] ?? r["s"];
+			}
+			return new JObject();
+		}
+
+		static void Spend(JObject i)
+		{
+			var p = Player(S(i["pid"]));
+			p["gems"] = I(p["gems"]) - I(i["spentGems"]);
+			p["coins"] = I(p["coins"]) - I(i["spentCoins"]);
+			SavePlayer(S(i["pid"]), p);
+		}
+
+		static JToken TempleUpdate(JObject i)
+		{
+			string pid = S(i["pid"]);
+			foreach (var t in Array(i["tunits"]))
+			{
+				var u = Unit(pid, S(t["uid"]));
+				if (u == null) continue;
+				if (t["stats"] != null) u["stats"] = t["stats"];
+				if (t["actions"] != null) u["actions"] = t["actions"];
+			}
+			if (i["plpal"] != null) Units(pid)["actions"] = i["plpal"];
+			Spend(i);
+			return new JObject();
+		}
+
+		static JObject Vault(string pid)
+		{
+			var u = Units(pid);
+			if (u["vault"] == null) u["vault"] = new JObject { { "vsize", Data("balance")["vault"]["vsize"] }, { "items", new JArray() } };
+			return (JObject)u["vault"];
+		}
+
+		static JToken VaultItems(JObject i)
+		{
+			var v = Vault(S(i["pid"]));
+			return new JObject { { "vcost", Data("balance")["vault"]["vcost"] }, { "vsize", v["vsize"] }, { "items", ItemInfos(v["items"]) } };
+		}
+
+		static JToken VaultAddSlots(JObject i)
+		{
+			var v = Vault(S(i["pid"]));
+			v["vsize"] = I(v["vsize"]) + I(Data("balance")["vault"]["sc"]);
+			return new JObject { { "sc", v["vsize"] } };
+		}
+
+		static JToken ToggleEquip(JObject i)
+		{
+			string pid = S(i["pid"]);
+			foreach (var e in Array(i["unequipedItems"]))
+				foreach (JObject u in UnitList(pid))
+					if (u["eq_items"] is JArray eq) eq.Where(x => S(x["eslot"]) == S(e["eslot"]) && S(u["slot"]) == S(e["uslot"])).ToList().ForEach(x => x.Remove());
+			foreach (var e in Array(i["equipedItems"]))
+			{
+				var u = UnitList(pid).FirstOrDefault(x => S(x["slot"]) == S(e["uslot"])) as JObject;
+				if (u == null) continue;
+				if (!(u["eq_items"] is JArray)) u["eq_items"] = new JArray();
+				((JArray)u["eq_items"]).Add(new JObject { { "eslot", e["eslot"] }, { "itemID", e["itemID"] } });
+			}
+			return new JObject();
+		}
+
+		static JToken ShopSave(JObject i)
+		{
+			var p = Player(S(i["pid"]));
+			AddItems(p, Array(i["bitems"]).Concat(Array(i["bpitems"])), 1);
+			return new JObject();
+		}
+
+		static JToken TrainingSave(JObject i)
+		{
+			string pid = S(i["pid"]);
+			foreach (var t in Array(i["tdata"]))
+			{
+				var u = Unit(pid, S(t["uid"]));
+				if (u == null) continue;
+				foreach (var pr in ((JObject)t).Properties().Where(pr => pr.Name != "uid")) u[pr.Name] = pr.Value;
+			}
+			Spend(i);
+			return new JObject();
+		}
+
+		static JToken Mercenaries(JObject i) { return new JObject { { "units", Data("units")["mercenaries"] }, { "tl", Data("balance")["mercs_time"] } }; }
+
+		static JToken MercenariesSave(JObject i)
+		{
+			string pid = S(i["pid"]);
+			foreach (var b in Array(i["bunits"]))
+			{
+				var m = Data("units")["mercenaries"].FirstOrDefault(x => S(x["uid"]) == S(b["id"]) || S(x["cid"]) == S(b["id"]));
+				if (m == null) continue;
+				var unit = (JObject)m.DeepClone();
+				unit["uid"] = "un" + Guid.NewGuid().ToString("N").Substring(0, 8);
+				UnitList(pid).Add(unit);
+			}
+			return new JObject();
+		}
+
+		static JToken RefillStamina(JObject i)
+		{
+			var p = Player(S(i["pid"]));
+			p["stamina"] = Data("balance")["stamina_max"];
+			SavePlayer(S(i["pid"]), p);
+			return new JObject();
+		}
+
+		static JToken UpdateProfile(JObject i)
+		{
+			Spend(i);
+			var p = Player(S(i["pid"]));
+			var keys = Array(p["keys"]);
+			string[] names = { "keyb", "keys", "keyg", "keyc" };
+			p["keys"] = new JArray(names.Select((k, n) => I(keys.ElementAtOrDefault(n)) + I(i[k])));
+			SavePlayer(S(i["pid"]), p);
+			return new JObject();
+		}
+
+		static JToken UseItems(JObject i)
+		{
+			var nb = (JObject)i["notifyBattle"] ?? new JObject();
+			AddItems(Player(S(nb["pid"]) ?? S(i["pid"])), Array(nb["itemsUsed"]), -1);
+			return new JObject();
+		}
+
+		static JToken Language(JObject i)
+		{
+			var llu = (JObject)i["llu"] ?? new JObject();
+			var pages = new HashSet<int>(Array(llu["pages"]).Select(p => I(p["val"] ?? p)));
+			var server = JObject.Parse(DocumentStore.All(Db, "server", 1, 0)[0].GetJsonDoc());
+			var list = DocumentStore.All(Db, "lang", 0, 0).Select(d => JObject.Parse(d.GetJsonDoc())).Where(d => pages.Count == 0 || pages.Contains(I(d["page"])));
+			return new JObject { { "lang_en", new JArray(list) }, { "lastDateUpdated", server["dateTime"] }, { "repeatRequest", false } };
+		}
+
+		static JToken Register(JObject i)
+		{
+			string name = S(i["pname"]), pass = S(i["ppass"]);
+			string b64 = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(name ?? ""));
+			var found = DocumentStore.ByKeyValue(Db, "players", "name", b64).FirstOrDefault();
+			if (found != null)
+			{
+				var have = JObject.Parse(found.GetJsonDoc());
+				bool reset = S(i["preset"]) != null && S(i["preset"]).ToLower() == "true";
+				if (S(have["pass"]) != pass && !reset)
+					return new JObject { { "userName", name }, { "err", "txt_register_error_name_taken" } };
+				return new JObject { { "userName", name }, { "uid", have["uid"] }, { "pid", found.GetDocId() }, { "err", "" } };
+			}
+			if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(pass))
+				return new JObject { { "userName", name }, { "err", "txt_register_error_empty" } };
+			string uid = Guid.NewGuid().ToString("N"), bagId = DocumentStore.Insert(Db, "pitems", "{\"size\":30,\"items\":[]}")[0].GetDocId();
+			var doc = DocumentStore.Insert(Db, "players", new JObject { { "id", uid }, { "uid", uid }, { "name", b64 }, { "pass", pass }, { "mail", S(i["pmail"]) },
+				{ "gems", 0 }, { "coins", 0 }, { "exp", 0 }, { "level", 1 }, { "stamina", Data("balance")["stamina_max"] }, { "invId", bagId }, { "sqal", 4 }, { "keys", new JArray(0, 0, 0, 0) } }.ToString())[0];
+			return new JObject { { "userName", name }, { "uid", uid }, { "pid", doc.GetDocId() }, { "err", "" } };
+		}
+
+		static JToken ServerInfo(JObject i)
+		{
+			return JObject.Parse(DocumentStore.ByKeyValue(Db, "server", "id", "serverInfoId")[0].GetJsonDoc());
+		}
+
+		static JToken Revive(JObject i)
+		{
+			bool damaged = false;
+			foreach (JObject u in Units(S(i["pid"]))["units"])
+			{
+				damaged |= I(u["cAHp"]) < I(u["hp"]) || (u["alive"] != null && !(bool)u["alive"]);
+				u["cAHp"] = u["hp"]; u["alive"] = true;
+			}
+			return new JObject { { "SquadUnitsWereDamaged", damaged } };
+		}
+
+		static JToken BattleRevive(JObject i)
+		{
+			var p = Player(S(i["pid"]));
+			p["gems"] = I(p["gems"]) - I(Data("balance")["revive_gems"]);
+			SavePlayer(S(i["pid"]), p);
+			return new JObject { { "gems", p["gems"] } };
+		}
+
+		static JToken ClaimKeys(JObject i)
+		{
+			var q = Quest(S(i["qid"]));
+			AddItems(Player(S(i["pid"])), Array(q["rewards"]), 1);
+			return new JObject { { "keys", ItemInfos(Array(q["rewards"])) } };
+		}
+
+		static JToken LotteryOpen(JObject i)
+		{
+			var pool = Data("shop")["lottery"].Select(S).ToList();
+			string id = pool[Math.Abs(I(i["ckt"])) % pool.Count];
+			AddItems(Player(S(i["pid"])), new[] { new JObject { { "id", id }, { "cnt", 1 } } }, 1);
+			return new JObject { { "items", new JArray(ItemInfo(id, 1)) } };
+		}
+	}
+}
