@@ -145,7 +145,7 @@ namespace GameServer
 			var q = Quest(S(i["qid"]));
 			var qp = QuestProgress(S(i["pid"]), S(i["qid"]));
 			var rewards = ItemInfos(Array(q["rewards"]));
-			if (S(q["type"]) == "Dungeon")
+			if (S(q["topo"]) == "Dungeon")
 				return new JObject { { "dng", new JObject {
 					{ "name", q["title"] }, { "desc", q["desc"] }, { "topo", q["topo"] }, { "dif", q["dif"] }, { "floor", Floor(q, qp) },
 					{ "floorCount", q["floors"] }, { "current", qp["floor"] }, { "reached", qp["reached"] }, { "teleportPrice", q["teleportPrice"] },
@@ -185,12 +185,12 @@ namespace GameServer
 			var p = Player(S(i["pid"]));
 			p["stamina"] = Math.Max(0, I(p["stamina"]) - I(q["stamina_cost"]));
 			SavePlayer(S(i["pid"]), p);
-			return new JObject { { "questId", q["qid"] }, { "stamina", p["stamina"] }, { "encounterType", "Battle" }, { "battleInfo", Battle(S(i["pid"]), q, null) }, { "loot", new JArray() } };
+			return new JObject { { "questId", q["qid"] }, { "stamina", p["stamina"] }, { "encounterType", "Special" }, { "battleInfo", Battle(S(i["pid"]), q, null) }, { "loot", new JArray() } };
 		}
 
 		static JToken Pva(JObject i)
 		{
-			return new JObject { { "encounterType", "Battle" }, { "battleInfo", Battle(S(i["pid"]), null, S(i["tpid"])) }, { "loot", new JArray() } };
+			return new JObject { { "encounterType", "Special" }, { "battleInfo", Battle(S(i["pid"]), null, S(i["tpid"])) }, { "loot", new JArray() } };
 		}
 
 		static JToken NotifyBattle(JObject i)
