@@ -177,7 +177,7 @@ namespace GameServer
 			{
 				string b64 = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(S(i["userName"]) ?? ""));
 				var found = DocumentStore.ByKeyValue(Db, "players", "name", b64).FirstOrDefault();
-				if (found == null || S(JObject.Parse(found.GetJsonDoc())["pass"]) != S(i["userPassword"]))
+				if (found == null || S(Player(found.GetDocId())["pass"]) != S(i["userPassword"]))
 					return new JObject { { "err", "txt_login_error_wrong" } };
 				return new JObject { { "uid", JObject.Parse(found.GetJsonDoc())["uid"] }, { "pid", found.GetDocId() }, { "err", "" } };
 			};

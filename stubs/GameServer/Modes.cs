@@ -102,7 +102,7 @@ namespace GameServer
 			string pid = S(i["pid"]), qid = S(i["qid"]);
 			var enc = (JObject)QuestProgress(pid, qid)["encounters"];
 			foreach (var e in Array(i["qInfo"])) enc[S(e["id"])] = I(e["s"]);
-			AddItems(Player(pid), Array(i["lootItems"]).Select(it => new JObject { { "id", S(it["id"]) ?? S(it["itemID"]) }, { "cnt", it["ccount"] ?? 1 } }), 1);
+			AddItems(Player(pid), Array(i["lootItems"]).Select(it => new JObject { { "iid", S(it["iid"]) ?? S(it["id"]) }, { "cnt", it["cnt"] ?? it["ccount"] ?? 1 } }), 1);
 			return new JObject();
 		}
 
@@ -210,7 +210,7 @@ namespace GameServer
 			p["exp"] = I(p["exp"]) + I(nb["experience"]);
 			p["gems"] = I(p["gems"]) + I(nb["gems"]);
 			SavePlayer(pid, p);
-			AddItems(p, Array(nb["itemsGained"]).Select(it => new JObject { { "id", S(it["id"]) ?? S(it["itemID"]) }, { "cnt", it["ccount"] ?? 1 } }), 1);
+			AddItems(p, Array(nb["itemsGained"]).Select(it => new JObject { { "iid", S(it["iid"]) ?? S(it["id"]) }, { "cnt", it["cnt"] ?? it["ccount"] ?? 1 } }), 1);
 			if (S(nb["res"]) == "Won" && S(nb["qid"]) != null) Progress(pid)["kc"] = I(Progress(pid)["kc"]) + 1;
 			return new JObject { { "leveling", leveling } };
 		}
@@ -428,7 +428,7 @@ namespace GameServer
 			var found = DocumentStore.ByKeyValue(Db, "players", "name", b64).FirstOrDefault();
 			if (found != null)
 			{
-				var have = JObject.Parse(found.GetJsonDoc());
+				var have = Player(found.GetDocId());
 				bool reset = S(i["preset"]) != null && S(i["preset"]).ToLower() == "true";
 				if (S(have["pass"]) != pass && !reset)
 					return new JObject { { "userName", name }, { "err", "txt_register_error_name_taken" } };
@@ -437,8 +437,10 @@ namespace GameServer
 			if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(pass))
 				return new JObject { { "userName", name }, { "err", "txt_register_error_empty" } };
 			string uid = Guid.NewGuid().ToString("N"), bagId = DocumentStore.Insert(Db, "pitems", "{\"size\":30,\"items\":[]}")[0].GetDocId();
-			var doc = DocumentStore.Insert(Db, "players", new JObject { { "id", uid }, { "uid", uid }, { "name", b64 }, { "pass", pass }, { "mail", S(i["pmail"]) },
-				{ "gems", 0 }, { "coins", 0 }, { "exp", 0 }, { "level", 1 }, { "stamina", Data("balance")["stamina_max"] }, { "invId", bagId }, { "sqal", 4 }, { "keys", new JArray(0, 0, 0, 0) } }.ToString())[0];
+			var doc = DocumentStore.Insert(Db, "players", new JObject { { "id", uid }, { "uid", uid }, { "name", b64 }, { "gems", 0 }, { "invId", bagId } }.ToString())[0];
+			var p = Player(doc.GetDocId());
+			p["pass"] = pass; p["mail"] = S(i["pmail"]);
+			SavePlayer(doc.GetDocId(), p);
 			return new JObject { { "userName", name }, { "uid", uid }, { "pid", doc.GetDocId() }, { "err", "" } };
 		}
 

@@ -53,14 +53,23 @@ namespace GameServer
 		static string S(JToken t) { return t == null || t.Type == JTokenType.Null ? null : t.ToString(); }
 		static int I(JToken t) { int v; return t != null && int.TryParse(t.ToString(), out v) ? v : 0; }
 
+		static readonly string[] StoredKeys = { "id", "uid", "name", "gems", "invId" };
+
+		/// <summary>The player: its storage document (players) joined with the server's own account row.</summary>
 		static JObject Player(string pid)
 		{
 			var p = pid == null ? null : DocumentStore.Get(Db, "players", pid);
 			if (p == null) throw new App42Exception("Player '" + pid + "' not found", 400, 4001);
+			var acc = (JObject)Data("accounts")[pid] ?? new JObject { { "coins", 0 }, { "exp", 0 }, { "level", 1 }, { "stamina", Data("balance")["stamina_max"] }, { "sqal", 4 }, { "keys", new JArray(0, 0, 0, 0) } };
+			foreach (var pr in acc.Properties()) p[pr.Name] = pr.Value.DeepClone();
 			return p;
 		}
 
-		static void SavePlayer(string pid, JObject p) { DocumentStore.Put(Db, "players", pid, p); }
+		static void SavePlayer(string pid, JObject p)
+		{
+			DocumentStore.Put(Db, "players", pid, new JObject(p.Properties().Where(pr => StoredKeys.Contains(pr.Name)).Select(pr => new JProperty(pr.Name, pr.Value))));
+			Data("accounts")[pid] = new JObject(p.Properties().Where(pr => !StoredKeys.Contains(pr.Name)).Select(pr => new JProperty(pr.Name, pr.Value)));
+		}
 
 		static JObject Bag(JObject player) { return DocumentStore.Get(Db, "pitems", S(player["invId"])) ?? new JObject { { "size", 30 }, { "items", new JArray() } }; }
 
@@ -72,10 +81,10 @@ namespace GameServer
 			var list = (JArray)bag["items"];
 			foreach (var it in items)
 			{
-				string id = S(it["id"]) ?? S(it["iid"]) ?? S(it["itemID"]);
+				string id = S(it["iid"]) ?? S(it["id"]) ?? S(it["itemID"]);
 				int cnt = it["cnt"] != null ? I(it["cnt"]) : it["count"] != null ? I(it["count"]) : 1;
-				var have = list.FirstOrDefault(x => S(x["id"]) == id);
-				if (have == null) list.Add(have = new JObject { { "id", id }, { "cnt", 0 } });
+				var have = list.FirstOrDefault(x => S(x["iid"]) == id);
+				if (have == null) list.Add(have = new JObject { { "iid", id }, { "cnt", 0 } });
 				have["cnt"] = Math.Max(0, I(have["cnt"]) + sign * cnt);
 				if (I(have["cnt"]) == 0) have.Remove();
 			}
@@ -87,13 +96,15 @@ namespace GameServer
 		{
 			var doc = DocumentStore.ByKeyValue(Db, "items", "id", id).FirstOrDefault();
 			var info = doc == null ? new JObject { { "id", id } } : JObject.Parse(doc.GetJsonDoc());
+			info["iid"] = id;
+			info["cnt"] = count;
 			info["ccount"] = count;
 			return info;
 		}
 
 		static JArray ItemInfos(IEnumerable<JToken> idCounts)
 		{
-			return new JArray(idCounts.Select(it => ItemInfo(S(it["id"]) ?? S(it["iid"]), it["cnt"] != null ? I(it["cnt"]) : 1)));
+			return new JArray(idCounts.Select(it => ItemInfo(S(it["iid"]) ?? S(it["id"]), it["cnt"] != null ? I(it["cnt"]) : 1)));
 		}
 
 		static JObject Units(string pid)
