@@ -17,7 +17,7 @@ public class RequestCollections : SagaRequest
 
     public override void send()
     {
-        RunJavaCode("requestCollections", null, this);
+        RunJavaCode("requestCollections", new SimpleJSON.JSONClass(), this);
     }
 
     public override void receive()

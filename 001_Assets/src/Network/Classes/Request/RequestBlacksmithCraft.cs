@@ -23,6 +23,7 @@ public class RequestBlacksmithCraft : SagaRequest {
 		if (finished != null)
 			request.OnRequestFinished += finished;
 		
+		request.start();
 		return request;
 	}
 	

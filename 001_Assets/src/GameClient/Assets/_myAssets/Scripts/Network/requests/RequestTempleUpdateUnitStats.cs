@@ -62,6 +62,8 @@ public class RequestTempleUpdateUnitStats : SagaRequest
         result.playerId = pid;
         result.spentCoins = spentCoins;
         result.spentGems = spentGems;
+        result.unitsDataList = new NotifyBattleUnitDataList();
+        foreach (UnitInfo u in units) result.unitsDataList.Add(new NotifyBattleUnitData(u.UnitID, u.Slot, u.Stats, u.Actions, new KillDataList(), 0, u.IsAlive));
         if (started != null)
             result.OnRequestStarted += started;
         if (finished != null)
