@@ -1,0 +1,57 @@
+// Stand-in for UnityEngine audio and animation components: they keep the clip, the state and
+// the parameters the code sets; a clip "plays" for its length. Nothing is heard or moved.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class AudioClip : Object
+	{
+		public float length;
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1, pitch = 1;
+		public bool loop, playOnAwake = true;
+		bool playing;
+		float started;
+		public bool isPlaying { get { return playing && clip != null && (loop || Time.time - started < clip.length / Mathf.Max(pitch, 0.01f)); } }
+		public void Play() { playing = true; started = Time.time; }
+		public void Stop() { playing = false; }
+	}
+
+	public class Animation : Behaviour
+	{
+		public bool isPlaying { get; private set; }
+		public bool Play() { isPlaying = true; return true; }
+	}
+
+	public class Animator : Behaviour
+	{
+		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+		public readonly HashSet<string> triggers = new HashSet<string>();
+		public void SetBool(string name, bool v) { parameters[name] = v; }
+		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
+		public void SetInteger(string name, int v) { parameters[name] = v; }
+		public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) ? (int)v : 0; }
+		public void SetTrigger(string name) { triggers.Add(name); }
+	}
+}
+
+namespace UnityEngine.Audio
+{
+	public class AudioMixer : Object
+	{
+		readonly Dictionary<string, float> values = new Dictionary<string, float>();
+		public AudioMixerSnapshot current;
+		public bool SetFloat(string name, float value) { values[name] = value; return true; }
+		public bool GetFloat(string name, out float value) { return values.TryGetValue(name, out value); }
+	}
+
+	public class AudioMixerSnapshot : Object
+	{
+		public AudioMixer audioMixer;
+		public void TransitionTo(float timeToReach) { if (audioMixer != null) audioMixer.current = this; }
+	}
+}
