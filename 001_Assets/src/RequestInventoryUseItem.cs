@@ -3,7 +3,6 @@ using ALTEVEL;
 using SimpleJSON;
 using Saga.Database.Entities;
 using Saga.Common;
-using Saga.Network;
 using Saga.Security;
 
 

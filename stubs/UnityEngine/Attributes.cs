@@ -4,7 +4,7 @@ using System;
 namespace UnityEngine
 {
 	[AttributeUsage(AttributeTargets.Field)] public partial class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public partial class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public partial class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public partial class ExecuteInEditMode : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Field)]

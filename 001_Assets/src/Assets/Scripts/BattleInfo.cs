@@ -1,4 +1,3 @@
-using Saga.Battle;
 using Saga.Common;
 using Saga.Database;
 using Saga.Database.Entities;

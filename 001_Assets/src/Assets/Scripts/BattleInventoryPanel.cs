@@ -1,5 +1,4 @@
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using Saga.Database.Entities;
 
 public class BattleInventoryPanel : MonoBehaviour {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using TMPro;
 using Saga.Common;
-using AE.DB;
 using ALTEVEL;
 
 public class LotteryChestAnimHandler : ALTEVEL.Button {

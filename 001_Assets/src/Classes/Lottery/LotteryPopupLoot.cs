@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 using ALTEVEL;
-using AE.DB;
 using Saga.Common;
 
 public class LotteryPopupLoot : MonoBehaviour {

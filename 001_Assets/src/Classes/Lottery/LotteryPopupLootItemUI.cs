@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AE.DB;
 using TMPro;
 using Saga.Common;
 

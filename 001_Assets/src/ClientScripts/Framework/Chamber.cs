@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using ALTEVEL;
 using UnityEngine;
-using com.pos.gps;
-using ClientModels;
 
 public class Chamber : MonoBehaviour
 {

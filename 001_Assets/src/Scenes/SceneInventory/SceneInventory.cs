@@ -1,7 +1,5 @@
 using Saga.Database;
 using Saga.Database.Entities;
-using Saga.Request;
-using Saga.Response;
 using Saga.Security;
 using TMPro;
 using UnityEngine;

@@ -7,11 +7,7 @@ using UnityEngine.UI;
 using Saga;
 using Saga.Common;
 using Saga.Utils;
-using Saga.Database.Queries;
-using Saga.Requests;
 using Saga.Database.Entities;
-using Saga.Database.Json;
-using AL;
 using ALTEVEL;
 
 

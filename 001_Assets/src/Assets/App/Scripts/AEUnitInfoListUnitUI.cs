@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Saga.Common;
 
 using UnityEngine;
-using UnityCommon;
 
 public class AEUnitInfoListUnitUI : MonoBehaviour
 {

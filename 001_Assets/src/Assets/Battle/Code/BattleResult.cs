@@ -1,5 +1,4 @@
 using Saga.Database.Entities;
-using Saga.Battle;
 
 public class BattleResult 
 {

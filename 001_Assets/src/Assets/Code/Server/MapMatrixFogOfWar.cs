@@ -1,6 +1,5 @@
 using UnityEngine;
 using Saga.Common;
-using Saga.Common.Data.CurrentUser;
 
 public class MapMatrixFogOfWar : MonoBehaviour {
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Saga.Security;
-using Saga.Cloud;
+using static Saga.Cloud;
 using Saga.Database.Entities;
 using Saga.Utils;
 using com.shephertz.app42.paas.sdk.csharp;

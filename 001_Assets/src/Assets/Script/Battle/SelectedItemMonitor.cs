@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Saga.SagaWS;
 
 public class SelectedItemMonitor : MonoBehaviour
 {

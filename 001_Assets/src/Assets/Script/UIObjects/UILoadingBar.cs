@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using AE.Popup;
 
 public class UILoadingBar : PanelPopUpHelper {
 	public Image slider;

@@ -5,7 +5,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using ALTEVEL;
-using AE.Popup;
 
 public class UIPanelReviveParty : PanelDialog 
 {

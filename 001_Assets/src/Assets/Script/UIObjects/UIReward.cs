@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Saga.Database.Data;
 using Saga.Database.Entities;
 
 public class UIReward : MonoBehaviour {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Saga.SagaWS;
 using Saga.Database.Entities;
-using Saga.Database.Data;
 
 public class UIRewardList : UISpawner {
 	public void init(InventoryItemInfoList list)

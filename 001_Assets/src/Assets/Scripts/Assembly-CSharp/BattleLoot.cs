@@ -1,5 +1,4 @@
 using UnityEngine;
-using Saga.Game;
 using Saga.Common;
 using Saga.Database.Entities;
 

@@ -1,4 +1,3 @@
-using Saga.Battle;
 using Saga.Common;
 using Saga.Database.Entities;
 using SimpleJSON;

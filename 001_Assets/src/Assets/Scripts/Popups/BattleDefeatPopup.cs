@@ -1,7 +1,5 @@
 using UnityEngine;
 using AOT;
-using SagaScene;
-using Saga.Purchase;
 
 public class BattleDefeatPopup : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using AOT;
-using Saga.Purchase;
 
 public class BattleVictoryPopup : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using Saga.Common;
-using SagaSQLite;
 
 public class UIPanelMatchmakingPlayers : PanelDialog
 {

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using Saga.Utils;
 using Saga.Database.Entities;
-using DarkTonic.MasterAudio;
 
 #if UNITY_EDITOR
 using UnityEditor;

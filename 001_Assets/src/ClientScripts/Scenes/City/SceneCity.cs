@@ -1,7 +1,5 @@
 using System;
 using ALTEVEL;
-using ClientModels;
-using GameDataEditor;
 using UnityEngine;
 
  

@@ -1,6 +1,3 @@
-using ELTETOREngine.Debugging;
-using FlowCanvas;
-using ParadoxNotion.Design;
 using Saga.Common;
 
 namespace flowgraph.nodes.saga.ae

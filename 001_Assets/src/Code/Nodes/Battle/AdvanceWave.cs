@@ -1,6 +1,3 @@
-using ELTETOREngine.Debugging;
-using FlowCanvas;
-using ParadoxNotion.Design;
 
 namespace flowgraph.nodes.saga.battle
 {

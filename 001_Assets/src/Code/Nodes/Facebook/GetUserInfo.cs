@@ -1,11 +1,8 @@
-using FlowCanvas;
-using ParadoxNotion.Design;
 using Facebook.MiniJSON;
 using Saga;
 using Saga.Database;
 using System.ComponentModel;
 using System;
-using ELTETOREngine.Debugging;
 
 namespace flowgraph.nodes.facebook
 {

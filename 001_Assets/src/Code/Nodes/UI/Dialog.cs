@@ -1,7 +1,5 @@
 using Saga;
 using UnityEngine;
-using FlowCanvas;
-using ParadoxNotion.Design;
 
 namespace flowgraph.nodes.saga.ui
 {    

@@ -1,8 +1,6 @@
 using Saga;
 using Saga.Common;
 using UnityEngine;
-using FlowCanvas;
-using ParadoxNotion.Design;
 
 namespace flowgraph.nodes.saga.battle
 {

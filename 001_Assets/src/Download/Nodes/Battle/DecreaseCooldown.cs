@@ -1,8 +1,5 @@
 using Saga;
 using Saga.Common;
-using ELTETOREngine.Debugging;
-using FlowCanvas;
-using ParadoxNotion.Design;
 
 namespace flowgraph.nodes.saga.battle
 {

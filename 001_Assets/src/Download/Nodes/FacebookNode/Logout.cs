@@ -1,5 +1,3 @@
-using FlowCanvas;
-using ParadoxNotion.Design;
 using Facebook.MiniJSON;
 
 namespace flowgraph.nodes.facebook

@@ -1,8 +1,5 @@
 using Saga;
 using UnityEngine;
-using FlowCanvas;
-using ParadoxNotion.Design;
-using ELTETOREngine.Debugging;
 
 namespace flowgraph.nodes.saga.ui
 {

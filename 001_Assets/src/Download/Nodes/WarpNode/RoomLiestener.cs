@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using com.shephertz.app42.gaming.multiplayer.client;
-using FlowCanvas;
-using ParadoxNotion.Design;
 using com.shephertz.app42.gaming.multiplayer.client.events;
 using System.Collections.Generic;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using com.shephertz.app42.gaming.multiplayer.client;
-using FlowCanvas;
-using ParadoxNotion.Design;
 using System;
 using com.shephertz.app42.gaming.multiplayer.client.events;
 

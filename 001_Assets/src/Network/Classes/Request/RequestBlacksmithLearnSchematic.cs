@@ -2,7 +2,6 @@ using UnityEngine;
 
 
 using Saga.Database;
-using Saga.Network;
 
 public class RequestBlacksmithLearnSchematic : SagaRequest {
 	protected Saga.Security.SafeString playerId = (Saga.Security.SafeString)string.Empty;

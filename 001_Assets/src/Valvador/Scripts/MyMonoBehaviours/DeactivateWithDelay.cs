@@ -1,5 +1,4 @@
 using UnityEngine;
-using AL;
 
 public class DeactivateWithDelay : MonoBehaviour
 {

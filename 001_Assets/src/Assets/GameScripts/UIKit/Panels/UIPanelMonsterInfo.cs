@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using LocalLanguage;
 using Saga.Database.Entities;
 
 public class UIPanelMonsterInfo : PanelDialog

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using LocalLanguage;
 using Saga.Common;
 
 public class UIPanelUnitInfo : UIPanelMonsterInfo

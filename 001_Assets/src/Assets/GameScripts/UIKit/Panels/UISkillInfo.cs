@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using UnityEngine.UI;
-using LocalLanguage;
 using Saga.Common;
 
 public class UISkillInfo : MonoBehaviour

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ALTEVEL;
-using AE.Popup;
 
 public class ParticlesContinuousEffect : BattleContinuousEffect
 {

@@ -2,9 +2,6 @@ using UnityEngine;
 using SimpleJSON;
 using com.shephertz.app42.paas.sdk.csharp;
 using com.shephertz.app42.paas.sdk.csharp.storage;
-using Saga.UI;
-using Saga.UI.ToolTips;
-using Saga.Configuration;
 using Saga.Database.Entities;
 
 public class RequestServerInfo : SagaRequest {

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using SimpleJSON;
 using com.shephertz.app42.paas.sdk.csharp;
 using com.shephertz.app42.paas.sdk.csharp.storage;
-using Saga.Configuration;
 using Saga.Database.Entities;
 using UnityEngine;
 using Saga.Database;

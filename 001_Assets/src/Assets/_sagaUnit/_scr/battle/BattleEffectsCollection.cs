@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Saga.Common;
-using SagaUnity.Classes;
 
 public class BattleEffectsCollection : MonoBehaviour {
 

@@ -1,9 +1,6 @@
 using Saga;
 using Saga.Common;
 using UnityEngine;
-using FlowCanvas;
-using ParadoxNotion.Design;
-using ELTETOREngine.Debugging;
 
 namespace flowgraph.nodes.saga.ai
 {    

@@ -1,7 +1,4 @@
 using Saga;
-using ELTETOREngine.Debugging;
-using FlowCanvas;
-using ParadoxNotion.Design;
 
 namespace flowgraph.nodes.saga.ai
 {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Saga.MapScreen;
-using Saga.Battle;
 
 public class PanelLeaveMenu : PanelDialog
 {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Saga.MapScreen;
-using Saga.Battle;
 using Saga.Database.Entities;
 
 public class PanelVictory : PanelDialog

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using com.shephertz.app42.paas.sdk.csharp;
-using UI;
 
 public class SagaRequestComponent : MonoBehaviour
 {

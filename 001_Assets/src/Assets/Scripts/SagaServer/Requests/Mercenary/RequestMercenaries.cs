@@ -3,7 +3,6 @@ using System.ComponentModel;
 using SimpleJSON;
 using com.shephertz.app42.paas.sdk.csharp;
 using com.shephertz.app42.paas.sdk.csharp.storage;
-using Saga.Configuration;
 using Saga.Database;
 using Saga.Database.Entities;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Saga.Database;
-using Saga.DatabaseController;
 using SimpleJSON;
 using Saga.Security;
 using Saga;

@@ -2,12 +2,7 @@ using Saga.Database.Entities;
 using Saga.Database;
 using System.ComponentModel;
 
-using Saga.Database.Converters;
-using Saga.Database.EntityTable;
-using Saga.Database.Tutorial;
-using Saga.Enums;
 using Saga.Security;
-using Saga.Security.Anticheat;
 using SimpleJSON;
 
 public class RequestTempleItems : SagaRequest

@@ -1,8 +1,6 @@
 using System;
 using Saga.Database;
-using Saga.Database.Converters;
 using Saga.Database.Entities;
-using Saga.Enums;
 using Saga.Security;
 using SimpleJSON;
 using Saga.Common;

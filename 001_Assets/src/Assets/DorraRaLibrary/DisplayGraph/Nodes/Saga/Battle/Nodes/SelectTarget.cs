@@ -1,11 +1,7 @@
 using Saga;
 using UnityEngine;
-using Saga.Database.Flowgraph;
-using Saga.Scenery;
 using Saga.Database;
-using Saga.Client.Unity;
 using Saga.Common;
-using Saga.Databse.Flowgraph;
 using SimpleJSON;
 
 namespace flowgraph.nodes.saga.battle

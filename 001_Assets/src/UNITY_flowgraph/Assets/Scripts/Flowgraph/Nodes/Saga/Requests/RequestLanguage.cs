@@ -1,5 +1,5 @@
 using UnityEngine;
-using Saga.Cloud;
+using static Saga.Cloud;
 using Saga.Database;
 using Saga.Database.Entities;
 

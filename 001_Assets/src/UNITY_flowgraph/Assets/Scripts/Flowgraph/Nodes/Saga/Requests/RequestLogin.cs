@@ -1,4 +1,4 @@
-using Saga.Cloud;
+using static Saga.Cloud;
 using Saga;
 using Saga.Database;
 using Saga.Database.Entities;

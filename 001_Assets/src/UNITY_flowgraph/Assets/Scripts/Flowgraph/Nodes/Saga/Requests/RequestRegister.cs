@@ -1,5 +1,5 @@
 using UnityEngine;
-using Saga.Cloud;
+using static Saga.Cloud;
 
 namespace flowgraph.nodes.saga.cloud
 {

@@ -1,5 +1,4 @@
 using System;
-using App42Wrapper;
 using com.shephertz.app42.paas.sdk.csharp;
 using com.shephertz.app42.paas.sdk.csharp.storage;
 

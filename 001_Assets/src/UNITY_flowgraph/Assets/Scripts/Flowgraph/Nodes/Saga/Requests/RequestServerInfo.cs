@@ -1,6 +1,5 @@
-using App42Wrapper;
 using UnityEngine;
-using Saga.Cloud;
+using static Saga.Cloud;
 using System;
 
 namespace flowgraph.nodes.saga.requests

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Saga.Cloud;
+using static Saga.Cloud;
 using com.shephertz.app42.paas.sdk.csharp;
 using com.shephertz.app42.paas.sdk.csharp.timer;
 

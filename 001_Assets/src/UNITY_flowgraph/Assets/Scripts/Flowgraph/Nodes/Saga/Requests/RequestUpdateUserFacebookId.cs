@@ -2,7 +2,7 @@ using UnityEngine;
 using com.shephertz.app42.paas.sdk.csharp.storage;
 using com.shephertz.app42.paas.sdk.csharp;
 using System;
-using Saga.Cloud;
+using static Saga.Cloud;
 
 namespace flowgraph.nodes.saga.cloud
 {

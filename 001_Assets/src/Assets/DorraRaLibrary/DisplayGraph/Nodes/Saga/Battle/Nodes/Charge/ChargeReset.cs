@@ -1,7 +1,4 @@
 using UnityEngine;
-using Saga.Databse.Flowgraph;
-using Saga.Scenery;
-using Saga.Database.Flowgraph;
 using flowgraph;
 
 namespace flowgraph.nodes.saga.battle.charge

@@ -1,9 +1,5 @@
 using UnityEngine;
-using Saga.Databse.Flowgraph;
-using Saga.Scenery;
-using Saga.Database.Flowgraph;
 using flowgraph;
-using Saga.Client.Unity;
 
 namespace flowgraph.nodes.saga.battle.charge{
 	[System.Serializable]

@@ -1,13 +1,9 @@
 using System;
 using Saga;
 using UnityEngine;
-using Saga.Database.Flowgraph;
-using Saga.Scenery;
 using Saga.Database;
 using Saga.Database.Entities;
-using Saga.Client.Unity;
 using Saga.Common;
-using Saga.Databse.Flowgraph;
 
 namespace flowgraph.nodes.saga.battle.effects
 {

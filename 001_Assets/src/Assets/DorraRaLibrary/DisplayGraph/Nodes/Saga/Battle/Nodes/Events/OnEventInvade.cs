@@ -1,14 +1,10 @@
 using System;
 using Saga;
 using UnityEngine;
-using Saga.Database.Flowgraph;
-using Saga.Scenery;
 using Saga.Database;
 using Saga.Database.Entities;
 using Saga.Common;
-using Saga.Client.Unity;
 using SimpleJSON;
-using Saga.Databse.Flowgraph;
 
 namespace flowgraph.nodes.saga.battle.events {
 	[System.Serializable]
