@@ -10,18 +10,11 @@ namespace UnityEngine.EventSystems
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 
-	public class BaseEventData
-	{
-		public GameObject selectedObject;
-	}
+	public class BaseEventData { }
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left, Right, Middle }
-		public int pointerId, clickCount;
-		public Vector2 position, pressPosition, delta;
-		public InputButton button;
-		public GameObject pointerPress, pointerDrag;
+		public Vector2 position, delta;
 		public PointerEventData(EventSystem eventSystem) { }
 	}
 
@@ -34,17 +27,11 @@ namespace UnityEngine.EventSystems
 		public GameObject pointerOver;
 		public void SetSelectedGameObject(GameObject go) { currentSelectedGameObject = go; }
 		public bool IsPointerOverGameObject() { return pointerOver != null && pointerOver.activeInHierarchy; }
-		public bool IsPointerOverGameObject(int pointerId) { return IsPointerOverGameObject(); }
 	}
 
 	public static class ExecuteEvents
 	{
 		public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
-
-		public static readonly EventFunction<IPointerDownHandler> pointerDownHandler = (h, e) => h.OnPointerDown((PointerEventData)e);
-		public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = (h, e) => h.OnPointerUp((PointerEventData)e);
-		public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = (h, e) => h.OnPointerClick((PointerEventData)e);
-		public static readonly EventFunction<IDragHandler> dragHandler = (h, e) => h.OnDrag((PointerEventData)e);
 
 		/// <summary>Calls the function on each active component of the target that implements T; true if one did.</summary>
 		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor)

@@ -61,13 +61,12 @@ namespace UnityEngine
 				{
 					var rt = new RectTransform();
 					rt.go = this;
-					components_Replace(transform, rt);
+					this.components[this.components.IndexOf(transform)] = rt;
 					transform = rt;
 				}
 				else if (t != typeof(Transform)) AddComponent(t);
 			}
 		}
-		void components_Replace(Component old, Component now) { this.components[this.components.IndexOf(old)] = now; }
 	}
 
 	public class Canvas : Behaviour
