@@ -60,7 +60,7 @@ public class MapQuestInfoPopUp : MonoBehaviour {
 		obj.GetComponent<MapQuestInfoPopUpRewardButton>().SetItem(index, result.rewards[index] );
 	}
 
-	public void ShowQuestDesc (EncounterInfo quest, Saga.Database.Entities.RequestDungeonPopupInfo.RequestDungeonPopupInfoResult result) {
+	public void ShowQuestDesc (EncounterInfo quest, RequestDungeonPopupInfo.RequestDungeonPopupInfoResult result) {
 		this.quest = quest;
 		this.result = result;
 		if(TutorialManager.Instance.CurrentStep == TutorialStep.State_03_007) {

@@ -6,11 +6,9 @@ using TTT = Tooltip.TooltipTargetText;
 using Transformation = Saga.Common.Transformation;
 using TimingType = Saga.Common.TimingType;
 using System.Text;
-using Saga.EntityDataTypes;
 using Saga.Database;
 using Saga.Common;
 using Action = Saga.Database.Entities.Action;
-using EntityDataTypes = Saga.EntityDataTypes;
 
 namespace ALTEVEL
 {

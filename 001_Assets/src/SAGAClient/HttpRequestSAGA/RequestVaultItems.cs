@@ -1,7 +1,6 @@
 using UnityEngine;
 using SimpleJSON;
 using System.ComponentModel;
-using ExitGames.Client.Photon;
 using Saga;
 using Saga.Database;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using SimpleJSON;
 using System.Collections.Generic;
-using ExitGames.Client.Photon;
 using Saga;
 
 public class RequestVaultUpdate : SagaRequest {

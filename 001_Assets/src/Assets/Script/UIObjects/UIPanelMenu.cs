@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ALTEVEL;
+using Button = UnityEngine.UI.Button;
 
 public class UIPanelMenu : PanelDialog {
     public Button buttonFacebookLogin;

@@ -5,6 +5,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using ALTEVEL;
+using Button = UnityEngine.UI.Button;
 
 public class UIPanelReviveParty : PanelDialog 
 {

@@ -5,6 +5,8 @@ using System.ComponentModel;
 using UnityEngine;
 
 
+namespace Saga.Database.Entities
+{
 [TypeConverter(typeof(JSONClassConverter<NotifyBattleData>))]
 public class NotifyBattleData : DbBase
 {
@@ -118,6 +120,8 @@ public class NotifyBattleUnitData : DbBase
 [TypeConverter(typeof(JSONTableConverter<NotifyBattleUnitDataList, NotifyBattleUnitData>))]
 public class NotifyBattleUnitDataList : DbTable<NotifyBattleUnitData>
 {
+}
+
 }
 
 [TypeConverter(typeof(JSONClassConverter<KillData>))]

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Delaunay;
-using Delaunay.Geo;
 
 public class ShoreWave : MonoBehaviour {
 

@@ -5,7 +5,6 @@ using Saga.Utils;
 using Saga.Database.Entities;
 
 #if UNITY_EDITOR
-using UnityEditor;
 #endif
 
 public class CachingLoadExample : MonoBehaviour

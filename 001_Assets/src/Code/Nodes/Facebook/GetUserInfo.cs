@@ -1,4 +1,3 @@
-using Facebook.MiniJSON;
 using Saga;
 using Saga.Database;
 using System.ComponentModel;

@@ -1,4 +1,3 @@
-using Facebook.MiniJSON;
 
 namespace flowgraph.nodes.facebook
 {

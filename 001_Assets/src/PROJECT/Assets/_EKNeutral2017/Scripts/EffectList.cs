@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Saga.Common;
 using Saga.Database.Entities;
-using RSG;
-using BitStrings;
 using Action = Saga.Database.Entities.Action;
 
 public class EffectList : List<Effect>

@@ -11,14 +11,14 @@ public class MercenariesUIItem : MonoBehaviour {
 	public TMPro.TextMeshPro bt_hire1;
 	public TMPro.TextMeshPro bt_hire2;
 	
-	private Saga.Database.MercenaryInfo unit;
+	private MercenaryInfo unit;
 	
 	void Awake () {
 		
 		icon.sprite = null;
 	}
 	
-	public void SetUnit(Saga.Database.MercenaryInfo unit) {
+	public void SetUnit(MercenaryInfo unit) {
 		
 		this.unit = unit;
 		
