@@ -1,0 +1,7 @@
+using System.ComponentModel;
+using Saga.Database;
+
+[TypeConverter(typeof(JSONTableConverter<UnitRefList, UnitRef>))]
+public class UnitRefList : DbTable<UnitRef>
+{
+}

@@ -1,0 +1,4 @@
+namespace ALTEVEL
+{
+	public delegate void voidOutput(UnifiedRequest.Output output);
+}

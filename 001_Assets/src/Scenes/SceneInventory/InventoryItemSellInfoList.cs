@@ -1,0 +1,3 @@
+public class InventoryItemSellInfoList : System.Collections.Generic.List<InventoryItemSellInfo>
+{
+}
