@@ -27,6 +27,7 @@ public class SagaRequest : App42CallBack
         Timeout = 2,
         Repeat = 4,
         GiveUp = 8,
+        OverlayMask = Show,
     }
     
     public const int HTTP_STATUS_REPEAT = 913;

@@ -509,22 +509,24 @@ namespace ALTEVEL
 		long time;
 		Input input;
 
-		public void AppendRequest (params RequestMode[] requestIDs)
+		public UnifiedRequest AppendRequest (params RequestMode[] requestIDs)
 		{
 			foreach (var requestID in requestIDs) {
 				if (!this.requestIDs.Contains (requestID)) {
 					this.requestIDs.Add (requestID);
 				}
 			}
+			return this;
 		}
 
-		public void AppendInputField (InputParam key, object value)
+		public UnifiedRequest AppendInputField (InputParam key, object value)
 		{
 			if (inputFields.FindIndex ((KeyValuePair<InputParam, object> obj) => {
 				return obj.Key == key;
 			}) < 0) {
 				inputFields.Add (new KeyValuePair<InputParam, object> (key, value));
 			}
+			return this;
 		}
 
 		public void OnComplete (voidOutput callback)

@@ -34,6 +34,7 @@ namespace flowgraph.nodes.cloud
             }
             storageService = api.BuildStorageService();
             codeService = api.BuildCustomCodeService();
+            Saga.Cloud.initialize("game_db", getInputString("apiKey", string.Empty), getInputString("secretKey", string.Empty));
             SyncVia("OnSuccess");
         }
 
