@@ -7,6 +7,7 @@ public class MusicSoundLayer : DbContainer<AudioClip>
 {
 	public SoundLayers LayerId;
 	public int maxCount = 1;
+	public float volume = 1;
 
 	protected MusicSourceCache pool = new MusicSourceCache();
 

@@ -1,0 +1,5 @@
+public enum SoundLayers
+{
+	Effects,
+	UserInterface
+}

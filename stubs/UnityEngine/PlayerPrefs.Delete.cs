@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.PlayerPrefs.DeleteKey (used by the project's UserPrefs).
+namespace UnityEngine
+{
+	public static partial class PlayerPrefs
+	{
+		public static void DeleteKey(string key) { prefs.Remove(key); }
+	}
+}
