@@ -331,7 +331,7 @@ namespace ALTEVEL
 			}
 		}
 
-		public static void SetSplitSprite(SpriteRenderer sr, SpriteSplit ss)
+		public static void SetSplitSprite(this SpriteRenderer sr, SpriteSplit ss)
 		{
 			if (sr != null)
 			{
@@ -506,7 +506,7 @@ namespace ALTEVEL
 		/// <param name="extend">Extend vector</param>
 		/// <param name="time">Duration of whole shake</param>
 		/// <param name="rounds">Required repeating rounds</param>
-		public static void ShakeTransform(Transform t, Vector3 extend, float time, int rounds)
+		public static void ShakeTransform(this Transform t, Vector3 extend, float time, int rounds)
 		{
 			var center = t.localPosition;
 
@@ -991,7 +991,7 @@ namespace ALTEVEL
 			}
 		}
 
-		public static Color GetUIElementColor(Transform t)
+		public static Color GetUIElementColor(this Transform t)
 		{
 			tk2dTextMesh tk_tm = t.GetComponent<tk2dTextMesh>();
 			TextMesh tm = t.GetComponent<TextMesh>();
@@ -1021,7 +1021,7 @@ namespace ALTEVEL
 			return Color.white;
 		}
 
-		public static void SetUIElementColor(Transform t, Color c)
+		public static void SetUIElementColor(this Transform t, Color c)
 		{
 			tk2dTextMesh tk_tm = t.GetComponent<tk2dTextMesh>();
 			TextMesh tm = t.GetComponent<TextMesh>();

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class InputLayers {
     protected static bool[] layerStates = new bool[] { true, true, true, true };
+    public const int layerGameController = (int)TouchableLayers.GameController;
 
     public static bool getLayerActivity(int layer) {
         if (Input2D.Instance == null) {

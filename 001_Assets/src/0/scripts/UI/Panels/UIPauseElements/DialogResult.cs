@@ -1,0 +1,6 @@
+public enum DialogResult
+{
+	None,
+	Ok,
+	Cancel
+}

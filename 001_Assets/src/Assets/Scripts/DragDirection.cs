@@ -1,0 +1,12 @@
+public enum DragDirection
+{
+	None,
+	Top,
+	Bottom,
+	Left,
+	Right,
+	TopLeft,
+	TopRight,
+	BottomLeft,
+	BottomRight
+}

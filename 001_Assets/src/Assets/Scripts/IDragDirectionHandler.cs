@@ -1,0 +1,6 @@
+using UnityEngine.EventSystems;
+
+public interface IDragDirectionHandler : IEventSystemHandler
+{
+	void OnDraggedInDirection(DragDirection direction);
+}

@@ -1,0 +1,7 @@
+public enum TouchableLayers
+{
+	Battle,
+	GameController,
+	UserInterface,
+	Overlay
+}
