@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using Saga.Common;
+
 public static class R
 {
 	static bool inputEnabled = true;
@@ -7,5 +11,24 @@ public static class R
 	{
 		get { return inputEnabled; }
 		set { inputEnabled = value; }
+	}
+
+	// tk2d sprites are 100 pixels to a world unit.
+	public static float pixelToUnitCoef = 0.01f, unitToPixelCoef = 100f;
+
+	// The badge sprite of each rarity.
+	public static readonly Dictionary<Rarity, string> RarityString = Names<Rarity>(r => "rarity_" + r.ToString().ToLower());
+
+	// The shown name of each unit class.
+	public static readonly Dictionary<Classes, string> UnitClassLocString = Names<Classes>(c => LocalLang.findTextWithStringId("class_" + c.ToString().ToLower()));
+
+	// The training label of each unit state ({0}: the missing gold).
+	public static readonly Dictionary<UnitLevelUpState, string> unitLevelUpStateString = Names<UnitLevelUpState>(s => LocalLang.findTextWithStringId("training_state_" + s.ToString().ToLower()));
+
+	static Dictionary<T, string> Names<T>(Func<T, string> name)
+	{
+		var d = new Dictionary<T, string>();
+		foreach (T v in Enum.GetValues(typeof(T))) if (!d.ContainsKey(v)) d[v] = name(v);
+		return d;
 	}
 }

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 
 public class UIPanelMatchMaking : PanelDialog {
     public UISpawner spawnerPlayers;
+    public UIPanelMatchmakingPlayers panelPlayers;
 
     Dictionary<string, UIPvPPlayerItem> playerItems = new Dictionary<string, UIPvPPlayerItem>();
     public delegate void OnPushedInvadeDelegate(string invaderUserName, string targetUserName);
@@ -40,6 +41,14 @@ public class UIPanelMatchMaking : PanelDialog {
         if(OnPushedInvadeEvent != null) {
             OnPushedInvadeEvent(PlayerInfo.sharedInstance.playerId.ToString(), pid);
         }
+    }
+
+    public void OnRoomSelected(UIPanelMatchmakingPlayerItem item) {
+        PlayerData host = new PlayerData(), me = new PlayerData();
+        host.getProperties(item.properties, true);
+        me.playerId = PlayerInfo.sharedInstance.playerId.ToString();
+        me.playerName = PlayerInfo.sharedInstance.userName;
+        panelPlayers.initWithRoomIdAndCurrentPlayer(item.RoomId, me, host);
     }
 
 

@@ -77,7 +77,7 @@ public class UIPanelMatchmakingPlayerItem : MonoBehaviour
     public Image     imageRoomAvatar;
     public Button    buttonChallenge;
 
-    public UIPanelMatchmaking panel;
+    public UIPanelMatchMaking panel;
     public Dictionary<string, object> properties;
 
     public string  RoomId = System.String.Empty;

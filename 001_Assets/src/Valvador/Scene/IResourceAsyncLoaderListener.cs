@@ -1,0 +1,6 @@
+public interface IResourceAsyncLoaderListener
+{
+	void OnStarted();
+	void OnProgressChanged(float ratio);
+	void OnFinished();
+}
