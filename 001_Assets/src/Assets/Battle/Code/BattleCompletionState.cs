@@ -1,0 +1,6 @@
+public enum BattleCompletionState
+{
+	Won,
+	Lost,
+	Left,
+}

@@ -1,0 +1,5 @@
+// MonsterInfo.bossType values
+public enum EnemyBossType {
+    None = 0,
+    ALMIGHTY = 2,
+}

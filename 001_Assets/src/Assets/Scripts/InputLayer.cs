@@ -1,0 +1,4 @@
+// Named layers of InputLayers
+public static class InputLayer {
+    public const int Battle = 0;
+}

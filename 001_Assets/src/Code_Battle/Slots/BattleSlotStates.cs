@@ -1,0 +1,9 @@
+public enum BattleSlotStates
+{
+    Default,
+    Selected,
+    SelectedWithAction,
+    Dead,
+    DeadWithAction,
+    Inactive,
+}

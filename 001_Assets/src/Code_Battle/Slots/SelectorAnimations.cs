@@ -1,0 +1,6 @@
+public enum SelectorAnimations
+{
+    None,
+    FadeOut,
+    FadeInOut,
+}

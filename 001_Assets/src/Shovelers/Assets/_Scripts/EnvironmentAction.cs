@@ -1,0 +1,6 @@
+// What a fired environment effect does
+public enum EnvironmentAction {
+	Attribute,
+	Activate,
+	PerformSkill,
+}

@@ -1,0 +1,7 @@
+public enum UnitLevelUpState
+{
+	Upgradeable,
+	NoMoney,
+	UnitEqualPlayerLevel,
+	LevelMaxed,
+}
