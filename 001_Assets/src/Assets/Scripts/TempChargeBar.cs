@@ -101,7 +101,7 @@ public class TempChargeBar : MonoBehaviour {
 
     public int getTotalChargeCountForMonstersCount(BattleSlots monsters) {
         foreach (BattleSlotMonster monster in monsters) {
-            if (monster.Unit.bossType == EnemyBossType.ALMIGHTY) {
+            if ((EnemyBossType)monster.Unit.bossType == EnemyBossType.ALMIGHTY) {
                 return 5;
             }
         }
@@ -125,7 +125,7 @@ public class TempChargeBar : MonoBehaviour {
             OnSkillCharged();
             return true;
         } else {
-            BattleHandler.Instance.callSkillChargeDecreased();
+            BattleHandler.Instance.callSkillChargeDecreased(null);
             return false;
         }
 

@@ -53,6 +53,7 @@ public abstract class BattleSlotBase : MonoBehaviour
     UnitInfo _entity;
     bool _alive;
     bool _moved;
+    bool _inputActive = true;
     bool _isRooted;
     bool _isImmune;
     float _totalHealth;
@@ -704,7 +705,14 @@ public abstract class BattleSlotBase : MonoBehaviour
     public virtual void setSkill(int skillIndex, SkillInfo value) { }
     public virtual void addEffect(Effect effect) { }
     public virtual void updateSkill() { }
-    public virtual void setInput(bool inputActive) { }
+    public virtual void setInput(bool inputActive) { _inputActive = inputActive; }
+
+    // whether the slot takes touches: its skin's touch receiver if it has one
+    public bool getInput()
+    {
+        ITouchable2D touch = GetComponentInChildren<ITouchable2D>();
+        return touch ? touch.enabled : _inputActive;
+    }
     public virtual void setActualCooldown(int value) { }
     public virtual void setActualLife(float value) { _activeHealth = value; }
     public void setTotalLife(float value) { _totalHealth = value; }

@@ -87,6 +87,7 @@ public class BattleSlotUnit : BattleSlotBase
 
     public override void setInput(bool inputActive)
     {
+        base.setInput(inputActive);
         if (!helper) return;
         if (inputActive) helper.setInteractable();
         else helper.setNotInteractable();

@@ -9,6 +9,7 @@ public class MonsterSlotHelper : MonoBehaviour
     public Image imageHealth;
     public Text textCooldown;
     public GameObject groupIsCharged;
+    public GameObject groupIconIsCharged;
     public GameObject[] bossMarks;
     public GameObject selectedArrow;
     public Animator imageBarOverlayAnim;

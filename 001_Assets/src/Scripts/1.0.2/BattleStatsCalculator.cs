@@ -154,7 +154,7 @@ public class BattleStatsCalculator : MonoBehaviour {
         }
         foreach (var unit in units) {
             if (unit.Initialized) {
-            unit.effects.updateEffect(unit, characters);
+            unit.effects.updateEffect(unit, characters, false, true, false);
             }
         }
     }
@@ -259,7 +259,7 @@ public class BattleStatsCalculator : MonoBehaviour {
 
             BattleSlots targets = BattleSlotBase.refineSlotsByAction(all, action.Effect, action.Stats);
 
-            targets = targets.WithTarget(action.Target, Relation.ENEMY, action.Relation, Fractions.ALL, Slots.NONE, null, null);
+            targets = targets.WithTarget(action.Target, Relation.ENEMY, action.Relation, Fractions.ALL, Saga.Common.Slots.NONE, null, null);
 
             if ((int)(action.Target & Target.RANDOM) == (int)Target.RANDOM) {
                 targets = targets.Random();

@@ -251,7 +251,7 @@ public class BattleScene : FlowgraphScene, IResourceAsyncLoaderListener
 
             PersistentActionList playerActions = new PersistentActionList();
 
-            HashSet<Effect> effects = player_slot.effects;
+            EffectList effects = player_slot.effects;
             foreach (Effect effect in effects)
             {
                 if (effect.action.Type == SkillTypes.ACTIVE_SPECIAL_SKILL || effect.action.Type == SkillTypes.PASSIVE_SPECIAL_SKILL)

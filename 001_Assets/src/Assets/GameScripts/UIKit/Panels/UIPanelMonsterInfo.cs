@@ -297,13 +297,13 @@ public class UIPanelMonsterInfo : PanelDialog
         }
 
         
-        UISkillInfo skillInfo = spawnerSkills.spawn<UISkillInfo>();
+        UISkillInfo skillInfo = spawnerSkills.spawn<UISkillInfo>(true);
         skillInfo.init(LocalLang.findTextWithStringId(selectedUnit.Skills[i].Name), LocalLang.findTextWithStringId(selectedUnit.Skills[i].Description), icon, player ? (i == 2 ? 4 : (i == 0) ? 1 : (3)) : (i == 2 ? 4 : 0) );
       }
     } else if (tabIndex == 1) {
 
       for (int i = 0; i < selectedUnit.Entity.Perks.Count; i++) {
-        UISkillInfo skillInfo = spawnerSkills.spawn<UISkillInfo>();
+        UISkillInfo skillInfo = spawnerSkills.spawn<UISkillInfo>(true);
         skillInfo.init(LocalLang.findTextWithStringId(selectedUnit.Entity.Perks[i].Name), LocalLang.findTextWithStringId(selectedUnit.Entity.Perks[i].Description), SpriteManager.findManagerByNameOrAdd("skills").findSpriteByName(selectedUnit.Entity.Perks[i].Icon), 0);
       }
 
@@ -319,7 +319,7 @@ public class UIPanelMonsterInfo : PanelDialog
 
         if (willShowEffect(selectedUnit, selectedUnit.effects[i], ref addedSkillNames))
         {
-          UISkillInfo skillInfo = spawnerSkills.spawn<UISkillInfo>();
+          UISkillInfo skillInfo = spawnerSkills.spawn<UISkillInfo>(true);
 
           Debug.LogErrorFormat("Effect type: {0} name: {1}\n{2}", selectedUnit.effects[i].effectType, LocalLang.findTextWithStringId(selectedUnit.effects[i].action.getTitleId()), selectedUnit.effects[i].action.ToString());
 
@@ -389,7 +389,7 @@ public class UIPanelMonsterInfo : PanelDialog
       return false;
     }
 
-    return (effect.effectType == ActionType.AlwaysShow || effect.effectType == ActionType.Perk &&  effect.caster != unit);
+    return (effect.effectType == Saga.Common.ActionType.AlwaysShow || effect.effectType == Saga.Common.ActionType.Perk &&  effect.caster != unit);
   }
 
   public void OnPointerClick(UnityEngine.EventSystems.PointerEventData eventData)

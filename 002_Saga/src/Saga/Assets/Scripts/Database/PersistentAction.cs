@@ -21,6 +21,11 @@ namespace Saga.Database.Entities
         [Db("applied")]
         public DateTime AppliedOn { get; set; }
 
+        public TimeSpan getTimePassed(DateTime now)
+        {
+            return now - AppliedOn;
+        }
+
         public bool isFinished(DateTime now)
         {
             return now >= AppliedOn + RealDuration;
