@@ -113,7 +113,7 @@ public class BattleSlots : List<BattleSlotBase>
         return new BattleSlots().Append(weakest);
     }
 
-    // the first slot of the relation whose unit can act; any alive one if none can and anyIfNone
+    // the first slot of the relation whose unit can act
     public BattleSlotBase FindCaster(Relation relation, bool anyIfNone)
     {
         BattleSlots own = WithRelation(relation).Alive();
