@@ -36,6 +36,8 @@ public abstract class BattleSlotBase : MonoBehaviour
     public BattleStats statsRel;
     public BattleStats statsEffectsRel;
     public KillDataList kills = new KillDataList();
+    // experience of the units this one killed in the battle
+    public float expCollected;
 
     public ActionDescriptor Action { get; set; }
     public BattleSlotStates State { get; protected set; }
@@ -104,6 +106,7 @@ public abstract class BattleSlotBase : MonoBehaviour
         effects = new EffectList();
         _effectStats.Clear();
         kills = new KillDataList();
+        expCollected = 0;
         _activeTargets = new BattleSlots();
         _previousTargets = new BattleSlots();
         _moved = false;
@@ -472,6 +475,7 @@ public abstract class BattleSlotBase : MonoBehaviour
                 float death = target.startDeath();
                 dt = Mathf.Max(dt, death);
                 target.Invoke("OnDeathEnded", death);
+                if (info.caster != null) info.caster.expCollected += target.exp;
                 if (info.caster != null && BattleHandler.Instance != null) BattleHandler.Instance.callUnitKilled(info.caster, target);
             }
             else if (target.Alive && action.Effect == SkillEffects.Damage && (flag & SkillPerformFlag.Evaded) == 0)
