@@ -1,0 +1,5 @@
+public interface IUnitUsePotion
+{
+	void UsePotion(string trail);
+	void RefreshUI();
+}

@@ -1,0 +1,7 @@
+public enum UnitLevelUpState
+{
+	LevelMaxed,
+	UnitEqualPlayerLevel,
+	Upgradeable,
+	NoMoney
+}
