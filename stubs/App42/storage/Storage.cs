@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace com.shephertz.app42.paas.sdk.csharp.storage
 {
-	public class Storage : App42Response
+	public partial class Storage : App42Response
 	{
 		public string dbName;
 		public string collectionName;

@@ -55,7 +55,7 @@ namespace flowgraph.nodes.saga.cloud
                 foreach (Effect eff in slot.effects)
                 {
                     Saga.Database.Entities.PersistentAction persistent;
-                    if (eff.effectType == ActionType.Persistent)
+                    if (eff.effectType == Saga.Common.ActionType.Persistent)
                     {
                         persistent = eff.action as Saga.Database.Entities.PersistentAction;
                         if (persistent != null)

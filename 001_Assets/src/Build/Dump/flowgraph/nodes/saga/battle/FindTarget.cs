@@ -32,11 +32,11 @@ namespace flowgraph.nodes.saga.battle
 			{
 				end ();
 
-				var caster = getInputValue("Unit", null) as Saga.BattleSlotBase;
+				var caster = getInputValue("Unit", null) as BattleSlotBase;
 
 				if (  caster != null)
 				{
-					var skill = getInputValue("skill", null) as Saga.SkillInfo;
+					var skill = getInputValue("skill", null) as SkillInfo;
 
 					GameConsole.Log ("FIND TARGET:");
 

@@ -196,7 +196,7 @@ namespace flowgraph.nodes.saga.battle
 						}
 					}
 					
-					if ((caster.ActiveSkill.mainAction.Target & Target.All) == 0) {
+					if ((caster.ActiveSkill.mainAction.Target & Targets.All) == 0) {
 						BattleSlots withActon = slots.WithTarget (caster, caster.ActiveSkill.mainAction,
 						                                          caster.ActiveSkill.mainAction.Target, null);
 						

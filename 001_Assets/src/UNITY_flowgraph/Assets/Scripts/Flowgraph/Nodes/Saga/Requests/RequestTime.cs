@@ -27,7 +27,7 @@ namespace flowgraph.nodes.saga.cloud {
             }
 
             public override void send() {
-                Cloud.timerService.GetCurrentTime(this);
+                timerService.GetCurrentTime(this);
             }
 
             public override void receive() {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Saga.Common;
 using flowgraph;
 
 namespace flowgraph.nodes.saga.battle.charge{

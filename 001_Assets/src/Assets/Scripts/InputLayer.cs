@@ -1,0 +1,3 @@
+public static class InputLayer {
+    public const int Battle = 0;
+}

@@ -1,0 +1,6 @@
+public enum ESceneIDs
+{
+    Login,
+    Map,
+    PVE
+}
