@@ -47,6 +47,7 @@ namespace flowgraph.nodes.saga.cloud
                         end();
 
                         string response = data.Balance;
+                        SyncVia("OnSuccess");
                     }
                 });
         }

@@ -23,6 +23,7 @@ namespace flowgraph.nodes.saga.cloud
             if (lastdate == Saga.Utils.Convert.toString( System.DateTime.MinValue))
                 Debug.LogErrorFormat("Last LocalLang ClientInfo Date WAS MIN");
             GoogleAnaliticsComponent.Instance.LogEvent("debug_stats", "strings_update_date", lastdate, 0);
+            start();
         }
 
         public override void start()
