@@ -1,7 +1,7 @@
 public enum UnitLevelUpState
 {
-	LevelMaxed,
-	UnitEqualPlayerLevel,
 	Upgradeable,
-	NoMoney
+	NoMoney,
+	UnitEqualPlayerLevel,
+	LevelMaxed,
 }
