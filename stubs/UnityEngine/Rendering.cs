@@ -23,7 +23,7 @@ namespace UnityEngine
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
 		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 		public void SetPixels(Color[] c) { pixels = (Color[])c.Clone(); }
-		public void Apply() { }
+		public void Apply(bool updateMipmaps = true) { }
 	}
 
 	public class Material : Object
@@ -100,7 +100,8 @@ namespace UnityEngine
 		public static Camera main { get { foreach (var c in allCameras) if (c.tag == "MainCamera") return c; return null; } }
 		public static Camera[] allCameras { get { all.RemoveAll(c => !c); return all.FindAll(c => c.isActiveAndEnabled).ToArray(); } }
 		public float orthographicSize = 5;
-		public float aspect { get { return (float)Screen.width / Screen.height; } }
+		float _aspect;
+		public float aspect { get { return _aspect > 0 ? _aspect : (float)Screen.width / Screen.height; } set { _aspect = value; } }
 		public Camera() { all.Add(this); }
 
 		/// <summary>Orthographic: the screen spans 2 * orthographicSize world units high around the camera.</summary>

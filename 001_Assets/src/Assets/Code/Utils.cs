@@ -506,7 +506,7 @@ namespace ALTEVEL
 		/// <param name="extend">Extend vector</param>
 		/// <param name="time">Duration of whole shake</param>
 		/// <param name="rounds">Required repeating rounds</param>
-		public static void ShakeTransform(this Transform t, Vector3 extend, float time, int rounds)
+		public static void ShakeTransform(this Transform t, Vector3 extend, float time, int rounds = 1)
 		{
 			var center = t.localPosition;
 

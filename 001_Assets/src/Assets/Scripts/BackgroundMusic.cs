@@ -20,6 +20,13 @@ public class BackgroundMusic : MonoBehaviour {
 
     public static BackgroundMusic Current;
 
+    // the game states of setGameState that other panels ask for
+    public enum STATE
+    {
+        OTHERS_UNPAUSE = 0,
+        OTHERS_PAUSE = 1
+    }
+
 
     private int oldState = 0;
     private int oldIndex = -100;
@@ -106,6 +113,11 @@ public class BackgroundMusic : MonoBehaviour {
     {
         CheckLoaded();
         Current.mainMixer.SetFloat("sfxVol", value ? 0 : -80);
+    }
+
+    public static void SetState(STATE state)
+    {
+        SetState((int)state);
     }
 
     public static void SetState(int index)

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using TMPro;
 using Saga.Common;
+using ALTEVEL;
 
 public class LotteryPopupLootItemUI : MonoBehaviour {
 

@@ -67,7 +67,7 @@ public abstract class BattleSlotBase : MonoBehaviour
     public BattleSlotUnit AsUnit { get { return this as BattleSlotUnit; } }
     public bool Initialized { get; private set; }
     public bool IsEmpty { get { return _entity == null || !Initialized; } }
-    public bool Alive { get { return _alive && !IsEmpty; } }
+    public bool Alive { get { return _alive && !IsEmpty; } set { _alive = value; } }
     public bool Moved { get { return _moved; } }
     public bool IsRooted { get { return _isRooted; } }
     public bool IsImmune { get { return _isImmune; } }

@@ -192,10 +192,8 @@ public class BattleSlots : List<BattleSlotBase>
         return result;
     }
 
-    public string DebugTargets()
-    {
-        return ToString();
-    }
+    // the debug console's switch: log the targets each action finds
+    public static bool DebugTargets;
 
     public override string ToString()
     {

@@ -24,7 +24,7 @@ public class GoogleAnaliticsComponent : MonoBehaviour {
 
 	//google analytics
 
-	public void LogEvent(string category, string action, string label, long value) {
+	public void LogEvent(string category, string action, string label, long value = 0) {
 		if (GoogleAnalyticsV3.getInstance()) {
 			GoogleAnalyticsV3.getInstance().LogEvent(category, action, label, value);
 			GameConsole.LogFormat("GoogleAnalyticsV3.LogEvent({0}, {1}, {2}, {3})", category, action, label, value);

@@ -132,7 +132,7 @@ namespace ALTEVEL
 		#endregion
 
 		#region static methods
-		public static void ToogleEnabledAllBut(bool _enabled, params Button[][] exclude)
+		public static void ToogleEnabledAllBut(bool _enabled, Button[][] exclude)
 		{
 			List<Button> except = new List<Button>();
 			foreach (Button[] item in exclude)

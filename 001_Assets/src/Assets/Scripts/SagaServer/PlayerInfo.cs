@@ -31,6 +31,15 @@ public class PlayerInfo
 	public SafeString userPass;
 	public SafeString deviceName;
 	public Settings settings = new Settings();
+	public SafeString facebookId;
+
+	// battle speeds: slow, normal, fast (settings.speed -1, 0, 1)
+	public float[] battleTimeScales = new float[] { 0.5f, 1f, 2f };
+
+	public float getTimeScale()
+	{
+		return battleTimeScales[Mathf.Clamp(settings.speed + 1, 0, battleTimeScales.Length - 1)];
+	}
 	public ClientInfo clientInfo = new ClientInfo();
 
 	PlayerInfo()

@@ -1,4 +1,5 @@
 using UnityEngine;
+using ALTEVEL;
 
 public class PlayerProfilePopup : MonoBehaviour
 {

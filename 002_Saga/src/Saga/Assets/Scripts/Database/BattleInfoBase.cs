@@ -97,7 +97,12 @@ public class BattleInfoBase : DbBase
         Victory,
         Defeat,
         EnemyLeft,
-        CurrentPlayerLeft
+        CurrentPlayerLeft,
+        // names used by the PvP nodes
+        PlayerWon = Victory,
+        PlayerLost = Defeat,
+        EnemyLeftTheMatch = EnemyLeft,
+        PlayerLeftTheMatch = CurrentPlayerLeft
     }
     public PvPResult pvpResult;
 

@@ -11,6 +11,9 @@ namespace Saga.Database.Entities
         [Db("name")]
         public string Name { get; set; }
 
+        [Db("lvl")]
+        public int Level { get; set; }
+
         [Db("gems")]
         public int Gems { get; set; }
 

@@ -156,11 +156,6 @@ namespace ALTEVEL
             return __CheckLinesIntersection(l11, l12, l21, l22, out tempIntersectionPoint);
         }
 
-        public static bool CheckLinesIntersection(Vector3 l11, Vector3 l12, Vector3 l21, Vector3 l22, out Vector2 tempIntersectionPoint)
-        {
-            return __CheckLinesIntersection(l11, l12, l21, l22, out tempIntersectionPoint);
-        }
-
         private static bool __CheckLinesIntersection(Vector2 l11, Vector2 l12, Vector2 l21, Vector2 l22, out Vector2 tempIntersectionPoint)
         {
             float X11 = l11.x;
