@@ -78,6 +78,7 @@ public class RequestUpdates : SagaRequest
 			{
 				Debug.LogWarning("Resource info downloaded!");
 				status = SagaRequest.Status.Received;
+				ResourceManager.Instance.assets = assetBundleList;
 				SagaRequestHandler.Instance.pop(this);
 				callFinished();
 			}

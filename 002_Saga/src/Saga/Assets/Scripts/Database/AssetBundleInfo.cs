@@ -8,6 +8,14 @@ namespace Saga.Database.Entities
     [TypeConverter(typeof(JSONClassConverter<AssetBundleInfo>))]
     public class AssetBundleInfo : DbEntity
     {
+        [Db("name")]
+        public string name { get; set; }
+
+        [Db("url")]
+        public string assetBundleURL { get; set; }
+
+        [Db("ver")]
+        public int assetBundleVersion { get; set; }
     }
 
     [TypeConverter(typeof(JSONTableConverter<AssetBundleInfoList, AssetBundleInfo>))]

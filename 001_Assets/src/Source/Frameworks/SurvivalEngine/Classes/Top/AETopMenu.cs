@@ -99,7 +99,7 @@ public class AETopMenu : MonoBehaviour
         if (Info == null) return;
 
         AETopMenuLevel.self.UpdateData ();
-        AETopMenuGems.self.UpdateGems (TutorialManager.Instance.CurrentStep <= TutorialDataStep.Battle_01_3 ? 0 : Info.gems.Value );
+        AETopMenuGems.self.UpdateGems (TutorialManager.Instance.CurrentStep <= TutorialStep.State_01_003 ? 0 : Info.gems.Value );
 
         PlayerLevel currentLevel = Info.GetCurrentLevelData ();
 
