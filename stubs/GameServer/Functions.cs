@@ -172,6 +172,7 @@ namespace GameServer
 				SavePlayer(S(i["pid"]), p);
 				return new JObject();
 			};
+			f["requestInventoryForUnit"] = Inventory;
 			f["requestCollections"] = i => new JObject { { "collections", new JArray(DocumentStore.Collections(Db)) } };
 			f["requestLogin"] = i =>
 			{

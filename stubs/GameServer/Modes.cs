@@ -36,7 +36,7 @@ namespace GameServer
 			{ 40, i => new JObject { { "valid", false } } },
 			{ 41, i => new JObject() }, { 42, Language }, { 43, Register }, { 44, ServerInfo },
 			{ 45, i => Data("balance")["stats"] }, { 46, Revive }, { 47, BattleRevive }, { 48, ClaimKeys },
-			{ 49, i => new JObject { { "items", new JArray(Data("shop")["lottery"].Select(id => ItemInfo(S(id), 1))) } } },
+			{ 49, i => new JObject { { "items", new JArray(Data("shop")["lottery"].Select(id => ItemInfo(S(id), 1))) }, { "userKeys", UserKeys(S(i["pid"])) } } },
 			{ 50, LotteryOpen },
 		};
 
@@ -473,6 +473,13 @@ namespace GameServer
 			var q = Quest(S(i["qid"]));
 			AddItems(Player(S(i["pid"])), Array(q["rewards"]), 1);
 			return new JObject { { "keys", ItemInfos(Array(q["rewards"])) } };
+		}
+
+		/// <summary>The player's chest keys (account "keys": bronze, silver, gold, diamond) as key items.</summary>
+		static JArray UserKeys(string pid)
+		{
+			var keys = Array(Player(pid)["keys"]);
+			return new JArray(Enumerable.Range(0, 4).Select(n => new JObject { { "iid", "key_" + n }, { "cnt", I(keys.ElementAtOrDefault(n)) }, { "misc", new JObject { { "attr", n } } } }));
 		}
 
 		static JToken LotteryOpen(JObject i)

@@ -4,4 +4,6 @@ using Saga.Database;
 [TypeConverter(typeof(JSONClassConverter<LotteryItemsResponse>))]
 public class LotteryItemsResponse : DbBase
 {
+	[Db("userKeys")]
+	public InventoryItemInfoList userKeys { get; set; }
 }

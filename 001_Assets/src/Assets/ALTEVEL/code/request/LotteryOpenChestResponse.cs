@@ -4,4 +4,6 @@ using Saga.Database;
 [TypeConverter(typeof(JSONClassConverter<LotteryOpenChestResponse>))]
 public class LotteryOpenChestResponse : DbBase
 {
+	[Db("items")]
+	public InventoryItemInfoList items { get; set; }
 }
