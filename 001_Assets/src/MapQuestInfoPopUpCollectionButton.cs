@@ -39,7 +39,7 @@ public class MapQuestInfoPopUpCollectionButton : ALTEVEL.Button {
 	public void SetItem (int index, RewardInfo ri) {
 		this.index = index;
 		this.ri = ri;
-		SpriteSplit sp = Utils.GetSpriteIconByItemType(ri.icon);
+		SpriteSplit sp = Utils.GetSpriteIconByItemType(ri.icon, ri.type);
 		if(sp.rgb == null) {
 			icon.SetSprite("a107");
 		}else

@@ -25,6 +25,7 @@ public class MapButton : ALTEVEL.Button
 	}
 
 	public MapButton.Action action;
+	public tk2dBaseSprite glow;
 
 	protected override void Awake()
 	{

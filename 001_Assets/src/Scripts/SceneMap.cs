@@ -125,7 +125,7 @@ public class SceneMap  : Chamber {
 			AEPopup.GetPopUpByID("teleport_break").Hide();
 			RequestLeaveQuest.New(PlayerInfo.sharedInstance.playerId, UserPrefs.GetStringByKey(UserPrefsKey.key_dungeon_teleported_id),
 				delegate(SagaRequest request){
-					if (request.status == ALTEVEL.SagaRequest.Status.Received) {
+					if (request.status == SagaRequest.Status.Received) {
 						UserPrefs.RemoveKey(UserPrefsKey.key_dungeon_teleported_id);
 						UserPrefs.SetBoolWithKey(UserPrefsKey.key_dungeon_timer_ended, false);
 						OnButtonClick(MapButton.Action.DungeonGo);	

@@ -35,7 +35,7 @@ public class LotteryPopupLootItemUI : MonoBehaviour {
 	public void SetItem (InventoryItemInfo item, int index) {
 		if(this.item == null) {
 			ALTEVEL.Utils.FadeRecursive(transform, false, 0);
-			TweenEngine.Instance.InvokeDelayed(()=> {
+			ALTEVEL.TweenEngine.Instance.InvokeDelayed(()=> {
 				ALTEVEL.Utils.FadeRecursive(transform, true, 0.4f);
 				return false;
 			}, index * 0.3f);

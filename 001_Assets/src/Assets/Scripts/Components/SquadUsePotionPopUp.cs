@@ -20,12 +20,14 @@ public class SquadUsePotionPopUp : MonoBehaviour
 	BattleSlotBase unit;
 	IUnitUsePotion target;
 
+	public InventoryItemInfo Selected { get; private set; }
+
 	void Awake ()
 	{
 		self = this;
 		pop = GetComponent<AEPopup>();
 		scrollView.del_ItemsCount = () => potions.Count;
-		scrollView.del_SetItemAtRow = (GameObject obj, int row) => obj.GetComponent<SquadUsePotionItemUI>().SetItem(potions[row]);
+		scrollView.del_SetItemAtRow = (GameObject obj, int row) => obj.GetComponent<SquadUsePotionPopupItemUI>().SetItem(potions[row]);
 	}
 
 	void OnDestroy ()
@@ -43,13 +45,25 @@ public class SquadUsePotionPopUp : MonoBehaviour
 		{
 			if (item.itemType == RewardItemType.Consumable && item.itemCount > 0 && item.skillInfo != null) potions.Add(item);
 		}
+		Selected = potions.Count != 0 ? potions[0] : null;
 		scrollView.ReloadData();
 		pop.Show();
 	}
 
-	public void UseItem (InventoryItemInfo item)
+	public void Select (InventoryItemInfo item)
+	{
+		Selected = item;
+		foreach (SquadUsePotionPopupItemUI ui in SquadUsePotionPopupItemUI.items) ui.Refresh();
+	}
+
+	public void ButtonClick (SquadUsePotionPopupButton.Action action)
 	{
 		pop.Hide();
+		if (action == SquadUsePotionPopupButton.Action.Drink && Selected != null) UseItem(Selected);
+	}
+
+	void UseItem (InventoryItemInfo item)
+	{
 		bsc.consumeItem(unit.Entity.Slot, item);
 		item.itemCount--;
 		string id = item.Id;

@@ -21,7 +21,8 @@ public class FastMenuButton : ALTEVEL.Button
         Leave,
         Map,
         ShowCityCategoryButtons,
-        LeaveQuestComplete
+        LeaveQuestComplete,
+        QuestComplete = LeaveQuestComplete
     }
 
     static List<FastMenuButton> bts = new List<FastMenuButton>();

@@ -15,7 +15,9 @@ public class AETopMenu : MonoBehaviour
 
     public enum Mode {
         BackMode,
-        StaminaMode
+        StaminaMode,
+        Map = StaminaMode,
+        Normal = BackMode
     }
 
     public Mode mode;
