@@ -1,7 +1,7 @@
-// When a scene shows the load panel: never, or when it is left (and also when it starts).
+// Whether a scene shows the load panel when it is left (SceneManager.changeSceneAsync).
 public enum SceneLoadType
 {
-	None,
-	ShowOnExit,
-	ShowOnInitAndExit
+	None = 0,
+	ShowOnExit = 1,
+	ShowOnInitAndExit = 2
 }
