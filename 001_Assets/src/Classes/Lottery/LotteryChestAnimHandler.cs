@@ -194,7 +194,7 @@ public class LotteryChestAnimHandler : ALTEVEL.Button {
 		Tween.Create(anim_root, TweenParam.Scale, 1).RangeEnd(Vector3.one*scale2).LerpMode(ALTEVEL.TweenMode.SlowEnd).Start();
 
 		while(doShake) {
-			Utils.ShakeTransform(anim_root, (Vector3)Random.insideUnitCircle*amp1, 0.1f, 1);
+			Utils.ShakeTransform(anim_root, (Vector3)Random.insideUnitCircle*amp1, 0.1f);
 			amp1 = Mathf.Clamp(amp1+0.025f, 0, amp2);
 			yield return new WaitForSeconds(0.1f);
 		}

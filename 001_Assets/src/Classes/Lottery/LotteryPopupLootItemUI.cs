@@ -36,7 +36,7 @@ public class LotteryPopupLootItemUI : MonoBehaviour {
 	public void SetItem (InventoryItemInfo item, int index) {
 		if(this.item == null) {
 			ALTEVEL.Utils.FadeRecursive(transform, false, 0);
-			ALTEVEL.TweenEngine.Instance.InvokeDelayed(()=> {
+			TweenEngine.Instance.InvokeDelayed(()=> {
 				ALTEVEL.Utils.FadeRecursive(transform, true, 0.4f);
 				return false;
 			}, index * 0.3f);

@@ -373,7 +373,7 @@ public class SceneInventory : Chamber
                 unitSlot.EquipItem(itemUI.Item);
                 InventoryItemAssambler.self.EquipItem(itemUI.Item.Id);
 
-                GoogleAnaliticsComponent.Instance.LogEvent("equipment_dress", itemUI.Item.itemID, unitSlot.UnitItem.UnitInfo.CharacterID, 0);
+                GoogleAnaliticsComponent.Instance.LogEvent("equipment_dress", itemUI.Item.itemID, unitSlot.UnitItem.UnitInfo.CharacterID);
 
                 InventoryUnitSlot.SelectedIndex = -1;
                 InventoryItemAssambler.self.Refresh();
@@ -382,7 +382,7 @@ public class SceneInventory : Chamber
             }
             else
             {
-                GoogleAnaliticsComponent.Instance.LogEvent("equipment_dress", itemUI.Item.itemID, unitSlot.UnitItem.UnitInfo.CharacterID, 0);
+                GoogleAnaliticsComponent.Instance.LogEvent("equipment_dress", itemUI.Item.itemID, unitSlot.UnitItem.UnitInfo.CharacterID);
                 unitSlot.EquipItem(itemUI.Item);
                 TutorialBehaviour.self.OnEquipItem(unitSlot.transform);
 

@@ -212,10 +212,10 @@ public class MapQuestButton : ALTEVEL.Button
 
 				Spot tempSpot = null;
 
-				if ( ALTEVEL.Mathg.CheckLinesIntersection((Vector2)trans.position, (Vector2)cam.transform.position, camMinCut, node_right_top, out intersection) || 
-                     ALTEVEL.Mathg.CheckLinesIntersection((Vector2)trans.position, (Vector2)cam.transform.position, camMinCut, node_left_bottom, out intersection) ||
-                     ALTEVEL.Mathg.CheckLinesIntersection((Vector2)trans.position, (Vector2)cam.transform.position, camMaxCut, node_right_top, out intersection) ||
-                     ALTEVEL.Mathg.CheckLinesIntersection((Vector2)trans.position, (Vector2)cam.transform.position, camMaxCut, node_left_bottom, out intersection)) {
+				if ( ALTEVEL.Mathg.CheckLinesIntersection(trans.position, cam.transform.position, camMinCut, node_right_top, out intersection) || 
+                     ALTEVEL.Mathg.CheckLinesIntersection(trans.position, cam.transform.position, camMinCut, node_left_bottom, out intersection) ||
+                     ALTEVEL.Mathg.CheckLinesIntersection(trans.position, cam.transform.position, camMaxCut, node_right_top, out intersection) ||
+                     ALTEVEL.Mathg.CheckLinesIntersection(trans.position, cam.transform.position, camMaxCut, node_left_bottom, out intersection)) {
                             
                     tempSpot = GetClosestPosition(intersection);
                     Vector3 arrowPos = arrow.position;

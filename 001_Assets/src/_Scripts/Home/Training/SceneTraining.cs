@@ -84,7 +84,7 @@ public class SceneTraining : Chamber
 					{
 						output.Add(new TrainingOutData(unit.UnitID, unit.Level, unit.Experience));
 
-						GoogleAnaliticsComponent.Instance.LogEvent("training", unit.CharacterID, "level_" + unit.Level, 0);
+						GoogleAnaliticsComponent.Instance.LogEvent("training", unit.CharacterID, "level_" + unit.Level);
 					}
 
 					GA.FirstPurchaseForGemsAndAfterGemsPurchase("service_training", gemsSpent);
@@ -193,7 +193,7 @@ public class SceneTraining : Chamber
 		var unit = currentSelectedSlot.unit;
 
 		unit.Level++;
-		GoogleAnaliticsComponent.Instance.LogEvent("levelup", unit.CharacterID, "level_" + unit.Level, 0);
+		GoogleAnaliticsComponent.Instance.LogEvent("levelup", unit.CharacterID, "level_" + unit.Level);
 
 		unit.Experience = unit.Level == data.listExp[data.listExp.Count - 1].level ?
 			(int)getCostByTier(data.listExp.Find(obj => obj.level == unit.Level), unit.Tier) : 0;

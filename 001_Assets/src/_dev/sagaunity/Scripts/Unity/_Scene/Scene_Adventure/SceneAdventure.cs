@@ -486,7 +486,7 @@ public class SceneAdventures : Chamber
                 ? AETopMenu.self.Info.highestUnitLevel
                 : 0;
 
-            GoogleAnaliticsComponent.Instance.LogEvent( gaQuestEventCategory, "enter", !isDungeon && infoAdventure.Type == QuestType.Random ? AETopMenu.self.Info.highestUnitLevel.ToString() : QuestID, 0 );
+            GoogleAnaliticsComponent.Instance.LogEvent( gaQuestEventCategory, "enter", !isDungeon && infoAdventure.Type == QuestType.Random ? AETopMenu.self.Info.highestUnitLevel.ToString() : QuestID );
             StringBuilder sb = new StringBuilder();
             for( int i = 0; i < data.Squad.units.Count; i++ )
             {
@@ -496,7 +496,7 @@ public class SceneAdventures : Chamber
                     sb.Append( '_' );
                 }
             }
-            GoogleAnaliticsComponent.Instance.LogEvent( "squad", sb.ToString(), string.Empty, 0 );
+            GoogleAnaliticsComponent.Instance.LogEvent( "squad", sb.ToString(), string.Empty );
 
 
             if( DungeonStairsJustOpened )
@@ -526,7 +526,7 @@ public class SceneAdventures : Chamber
                     print( " UnifiedRequest.Instance.OnComplete : RemoveKey!" );
                     if( leaveQuest )
                     {
-                        GoogleAnaliticsComponent.Instance.LogEvent( gaQuestEventCategory, "quit", !isDungeon && infoAdventure.Type == QuestType.Random ? AETopMenu.self.Info.highestUnitLevel.ToString() : QuestID, 0 );
+                        GoogleAnaliticsComponent.Instance.LogEvent( gaQuestEventCategory, "quit", !isDungeon && infoAdventure.Type == QuestType.Random ? AETopMenu.self.Info.highestUnitLevel.ToString() : QuestID );
                     }
                     UserPrefs.RemoveKey( UserPrefsKey.key_started_quest_id );
                 }
@@ -1002,7 +1002,7 @@ public class SceneAdventures : Chamber
                     lb_quest_floor.gameObject.SetActive( true );
                     print( "Show alarm_end from ini_encounters! timer ended : " + UserPrefs.GetBoolWithKey( UserPrefsKey.key_dungeon_timer_ended ) );
                     AEPopup.GetPopUpByID( "alarm_end" ).Show();
-                    GoogleAnaliticsComponent.Instance.LogEvent( "dungeon_timer", "elapsed", QuestID, 0 );
+                    GoogleAnaliticsComponent.Instance.LogEvent( "dungeon_timer", "elapsed", QuestID );
                 }
             }
         }
@@ -1019,7 +1019,7 @@ public class SceneAdventures : Chamber
 
                 AESoundManager.Instance.PlaySFX( "dungeon_alarm" );
                 AEPopup.GetPopUpByID( "alarm_start" ).Show();
-                GoogleAnaliticsComponent.Instance.LogEvent( "dungeon_timer", "start", QuestID, 0 );
+                GoogleAnaliticsComponent.Instance.LogEvent( "dungeon_timer", "start", QuestID );
             }
             else
             {
@@ -1046,10 +1046,10 @@ public class SceneAdventures : Chamber
                 {
                     dataRewards = data.ClaimedRewards;
 
-                    GoogleAnaliticsComponent.Instance.LogEvent( gaQuestEventCategory, "win", !isDungeon && infoAdventure.Type == QuestType.Random ? infoAdventure.monsterLevel.ToString() : QuestID, 0 );
+                    GoogleAnaliticsComponent.Instance.LogEvent( gaQuestEventCategory, "win", !isDungeon && infoAdventure.Type == QuestType.Random ? infoAdventure.monsterLevel.ToString() : QuestID );
                     if( sendUnit )
                     {
-                         GoogleAnaliticsComponent.Instance.LogEvent( "reward", gaQuestEventCategory, dataRewards.unitInfo[0].UnitID, 0 );
+                         GoogleAnaliticsComponent.Instance.LogEvent( "reward", gaQuestEventCategory, dataRewards.unitInfo[0].UnitID );
                     }
                     for( int i = 0; i < dataRewards.rewards.Count; i++ )
                     {
@@ -1386,12 +1386,12 @@ public class SceneAdventures : Chamber
                 AEPopup.GetPopUpByID( "floor_cleared" ).Hide();
                 break;
             case AdventuresButton.Action.QuestCompleteNotClear_Leave:
-                GoogleAnaliticsComponent.Instance.LogEvent( "continue_explore", gaQuestEventCategory, "no", 0 );
+                GoogleAnaliticsComponent.Instance.LogEvent( "continue_explore", gaQuestEventCategory, "no" );
                 AEPopup.GetPopUpByID( "quest_complete_not_clear" ).Hide();
                 FastMenuButton.GetByAction( FastMenuButton.Action.LeaveQuestComplete ).PerformClick();
                 break;
             case AdventuresButton.Action.QuestCompleteNotClear_Stay:
-                GoogleAnaliticsComponent.Instance.LogEvent( "continue_explore", gaQuestEventCategory, "yes", 0 );
+                GoogleAnaliticsComponent.Instance.LogEvent( "continue_explore", gaQuestEventCategory, "yes" );
                 AEPopup.GetPopUpByID( "quest_complete_not_clear" ).Hide();
                 break;
             case AdventuresButton.Action.TrapImmuneDismiss:
@@ -1412,7 +1412,7 @@ public class SceneAdventures : Chamber
                 timerStarted = -1;
                 UserPrefs.SetBoolWithKey( UserPrefsKey.key_dungeon_timer_ended, true );
                 AEPopup.GetPopUpByID( "alarm_end" ).Show();
-                GoogleAnaliticsComponent.Instance.LogEvent( "dungeon_timer", "elapsed", QuestID, 0 );
+                GoogleAnaliticsComponent.Instance.LogEvent( "dungeon_timer", "elapsed", QuestID );
             }
             else
             {
@@ -1449,14 +1449,14 @@ public class SceneAdventures : Chamber
 
             AETopMenu.self.Info.experienceCurrent = leftover;
 
-            GoogleAnaliticsComponent.Instance.LogEvent( "levelup", "player", "level_" + (AETopMenu.self.Info.level + 1), 0 );
+            GoogleAnaliticsComponent.Instance.LogEvent( "levelup", "player", "level_" + (AETopMenu.self.Info.level + 1) );
 
             if( UserPrefs.GetIntByKey( UserPrefsKey.key_gems_purchase_count ) == 0 )
             {
 
                 GoogleAnaliticsComponent.Instance.LogEvent( "stats_gems_owned",
                     "level_" + (AETopMenu.self.Info.level + 1),
-                    Utils.GemsBucket( AETopMenuGems.self.Gems ), 0 );
+                    Utils.GemsBucket( AETopMenuGems.self.Gems ) );
             }
 
             UserPrefs.SetBoolWithKey( UserPrefsKey.key_did_purchase_gems_this_level, false );
