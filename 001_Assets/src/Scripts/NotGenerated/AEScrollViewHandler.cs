@@ -12,7 +12,8 @@ public class AEScrollViewHandler : MonoBehaviour
 
 	public tk2dUIScrollableArea ScrollView;
 	public GameObject rowSample;
-	public float rowSize = 1;
+	public float itemExtend = 1, rowSpacing = 0;
+	float rowSize { get { return itemExtend + rowSpacing; } }
 	public bool horizontal;
 	public float animTime = 0.25f;
 

@@ -20,10 +20,14 @@ public static class R
 	public static readonly Dictionary<Rarity, string> RarityString = Names<Rarity>(r => "rarity_" + r.ToString().ToLower());
 
 	// The shown name of each unit class.
-	public static readonly Dictionary<Classes, string> UnitClassLocString = Names<Classes>(c => LocalLang.findTextWithStringId("class_" + c.ToString().ToLower()));
+	public static Dictionary<Classes, string> UnitClassLocString { get { return Names<Classes>(c => LocalLang.findTextWithStringId("class_" + c.ToString().ToLower())); } }
 
 	// The training label of each unit state ({0}: the missing gold).
-	public static readonly Dictionary<UnitLevelUpState, string> unitLevelUpStateString = Names<UnitLevelUpState>(s => LocalLang.findTextWithStringId("training_state_" + s.ToString().ToLower()));
+	public static Dictionary<UnitLevelUpState, string> unitLevelUpStateString { get { return Names<UnitLevelUpState>(s => LocalLang.findTextWithStringId("training_state_" + s.ToString().ToLower())); } }
+
+	// The adventure map's encounter icons (the encounter_icons asset).
+	static EncounterIcon _encIcons;
+	public static EncounterIcon encIcons { get { return _encIcons ?? (_encIcons = UnityEngine.Resources.Load<EncounterIcon>("encounter_icons")); } }
 
 	static Dictionary<T, string> Names<T>(Func<T, string> name)
 	{

@@ -11,7 +11,8 @@ public class AEDragnDropItem : MonoBehaviour
         None,
         Send,
         Receive,
-        Bidirectional
+        Bidirectional,
+        Both = Bidirectional
     }
 
     public DragDir dragDir = DragDir.Bidirectional;
