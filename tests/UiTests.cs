@@ -125,7 +125,7 @@ public class UiTests
 		Assert.Equal(Vector3.one, go.transform.localScale);
 	}
 
-	[Fact(Skip = "ALTEVEL.Button is not in main's build yet (it needs the client's Utils and AECameraScroll); the lead enables it at integration")]
+	[Fact]
 	public void AButtonClickThroughItsUIItemReachesItsHandlerOnlyWhileInputIsEnabled()
 	{
 		var go = new GameObject("bt_ok");
