@@ -111,6 +111,13 @@ namespace UnityEngine
 			Vector3 c = transform.position;
 			return new Vector3(c.x + (p.x / Screen.width * 2 - 1) * w, c.y + (p.y / Screen.height * 2 - 1) * h, c.z + p.z);
 		}
+
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			float h = orthographicSize, w = h * aspect;
+			Vector3 c = transform.position;
+			return new Vector3(((p.x - c.x) / w + 1) / 2 * Screen.width, ((p.y - c.y) / h + 1) / 2 * Screen.height, p.z - c.z);
+		}
 	}
 
 	public class ParticleSystem : Component

@@ -1,0 +1,4 @@
+namespace ALTEVEL
+{
+	public enum TweenMode { Linear, Smooth, SlowStart, SlowEnd, SlowStartEnd, Bounce }
+}

@@ -1,0 +1,4 @@
+namespace ALTEVEL
+{
+	public enum TweenWrapMode { Once, Loop, PingPong, PingPongOnce }
+}

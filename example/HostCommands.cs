@@ -1,0 +1,114 @@
+// The host's typed commands: a person plays the program through them (and the tests do the same).
+//   wait [N]         run N frames (1)            sec S        run S seconds of frames
+//   tap NAME         tap the active object of that name (its tk2dUIItem click, or its uGUI button/toggle)
+//   drag A B         press on A, move onto B, lift         type NAME TEXT   type into an input field
+//   screen           print the active objects' texts       scene            print the loaded scene
+//   quit
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public static class HostCommands
+{
+	/// <summary>Starts the program at the given scene (scene 0 when null) and runs one frame.</summary>
+	public static void Start(string scene = null)
+	{
+		SceneBuilder.Install();
+		if (scene == null) Application.LoadLevel(0); else Application.LoadLevel(scene);
+		Host.Frame();
+	}
+
+	/// <summary>Runs every command of the input; what it prints goes to the output.</summary>
+	public static void Run(TextReader input, TextWriter output)
+	{
+		string line;
+		while ((line = input.ReadLine()) != null)
+			if (!Execute(line, output))
+				break;
+	}
+
+	/// <summary>Runs one command; false on quit.</summary>
+	public static bool Execute(string line, TextWriter output)
+	{
+		string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0) return true;
+		string arg = words.Length > 1 ? words[1] : null;
+		switch (words[0])
+		{
+			case "quit": return false;
+			case "wait": Host.Run(arg == null ? 1 : int.Parse(arg)); break;
+			case "sec": Host.Run(Mathf.CeilToInt(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture) / Host.FrameTime)); break;
+			case "tap": Tap(Find(arg, output)); Host.Frame(); break;
+			case "drag": Drag(Find(arg, output), Find(words.Length > 2 ? words[2] : null, output)); break;
+			case "type": Type(Find(arg, output), words.Length > 2 ? words[2] : ""); Host.Frame(); break;
+			case "screen": foreach (string t in Texts()) output.WriteLine(t); break;
+			case "scene": output.WriteLine(Application.loadedLevelName); break;
+			default: output.WriteLine("unknown command: " + words[0]); break;
+		}
+		return true;
+	}
+
+	static IEnumerable<GameObject> Active()
+	{
+		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.activeInHierarchy);
+	}
+
+	static GameObject Find(string name, TextWriter output)
+	{
+		GameObject go = Active().FirstOrDefault(g => g.name == name);
+		if (go == null && name != null) output.WriteLine("no active object named " + name);
+		return go;
+	}
+
+	static Vector2 ScreenPoint(GameObject go)
+	{
+		Camera cam = Camera.main;
+		return cam != null ? (Vector2)cam.WorldToScreenPoint(go.transform.position) : (Vector2)go.transform.position;
+	}
+
+	static void Tap(GameObject go)
+	{
+		if (go == null) return;
+		var item = go.GetComponent<tk2dUIItem>();
+		if (item != null) { item.Press(ScreenPoint(go)); item.Lift(); return; }
+		var button = go.GetComponent<UnityEngine.UI.Button>();
+		if (button != null) { button.Press(); return; }
+		var toggle = go.GetComponent<UnityEngine.UI.Toggle>();
+		if (toggle != null) toggle.Press();
+	}
+
+	static void Drag(GameObject from, GameObject to)
+	{
+		if (from == null || to == null) return;
+		var item = from.GetComponent<tk2dUIItem>();
+		if (item == null) return;
+		item.Press(ScreenPoint(from));
+		Host.Frame();
+		item.Move(ScreenPoint(to));
+		Host.Frame();
+		item.Lift();
+		Host.Frame();
+	}
+
+	static void Type(GameObject go, string text)
+	{
+		var field = go == null ? null : go.GetComponent<UnityEngine.UI.InputField>();
+		if (field != null) field.Type(text);
+	}
+
+	/// <summary>The texts the active objects show.</summary>
+	public static List<string> Texts()
+	{
+		var texts = new List<string>();
+		foreach (GameObject g in Active())
+		{
+			foreach (var t in g.GetComponents<TMPro.TextMeshPro>()) texts.Add(t.text);
+			foreach (var t in g.GetComponents<UnityEngine.UI.Text>()) texts.Add(t.text);
+			foreach (var t in g.GetComponents<tk2dTextMesh>()) texts.Add(t.text);
+			foreach (var t in g.GetComponents<TextMesh>()) texts.Add(t.text);
+		}
+		return texts.Where(t => !string.IsNullOrEmpty(t)).ToList();
+	}
+}
