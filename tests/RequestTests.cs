@@ -1,47 +1,131 @@
-using System;
+using System.Linq;
+using ALTEVEL;
 using com.shephertz.app42.paas.sdk.csharp;
-using SimpleJSON;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
-// Through Saga.Cloud (CloudObject.cs) as the request classes call it; the SagaRequest
-// pipeline itself is not in the build yet (it waits for the UI classes, issue 5).
+// The request jobs (issue 4) through SagaRequest and UnifiedRequest as the program calls them:
+// answers come from the server stand-in on a later frame and reach the callers through the
+// current IScene, which runs the queued callbacks once a frame.
+[Collection("Host")]
 public class RequestTests
 {
-	class Callback : App42CallBack
-	{
-		public object Response;
-		public Exception Error;
-		public void OnSuccess(object response) { Response = response; }
-		public void OnException(Exception ex) { Error = ex; }
-	}
+	static bool registered;
 
-	static Callback Run(string function, JSONClass body)
+	public RequestTests()
 	{
+		Host.Reset();
+		App42.DocumentStore.Reset();
+		GameServer.Server.Reset();
+		R.InputEnabled = true;
 		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");
-		var cb = new Callback();
-		Saga.Cloud.RunJavaCode(function, body, cb);
-		Assert.Null(cb.Response ?? (object)cb.Error);
-		UnityEngine.Host.Frame();
-		return cb;
+		RegisterPrefabs();
+		new GameObject("_load-panel").AddComponent<UILoadPanel>();
+		new GameObject("scene").AddComponent<IScene>();
+		SagaRequestHandler.Instance.reset();
+	}
+
+	// What the start code makes for Resources.Load: the request overlay/error panel and analytics.
+	static void RegisterPrefabs()
+	{
+		if (registered) return;
+		registered = true;
+		var ga = new GameObject("_google-analitics");
+		ga.AddComponent<GoogleAnaliticsComponent>();
+		Resources.Register("_google-analitics", ga);
+		var root = new GameObject("_SagaRequestComponent");
+		root.AddComponent<SagaRequestComponent>();
+		var panel = root.AddComponent<UIErrorPanel>();
+		panel.canvasGroup = Child<CanvasGroup>(root, "canvas");
+		panel.overlay = Child<Image>(root, "overlay");
+		panel.textTooltip = Child<Text>(root, "tooltip");
+		panel.panelConnecting = Child<CanvasGroup>(root, "connecting");
+		panel.panelNetworkError = Child<UIPanelRequestError>(root, "error");
+		panel.panelNetworkError.textDescription = Child<Text>(panel.panelNetworkError.gameObject, "description");
+		panel.panelNetworkError.buttonRetry = Child<Button>(panel.panelNetworkError.gameObject, "retry");
+		panel.panelNetworkError.buttonRestart = Child<Button>(panel.panelNetworkError.gameObject, "restart");
+		panel.panelNetworkUpdate = Child<UIPanelRequestUpdate>(root, "update");
+		panel.panelNetworkUpdate.textDescription = Child<Text>(panel.panelNetworkUpdate.gameObject, "description");
+		Resources.Register("_SagaRequestComponent", root);
+	}
+
+	static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go.AddComponent<T>();
+	}
+
+	static GameObject ErrorPanel { get { return UIErrorPanel.Current.panelNetworkError.gameObject; } }
+
+	[Fact]
+	public void BatchedModesGoInOneCallAndComeBackSplitPerMode()
+	{
+		UnifiedRequest.Output output = null;
+		UnifiedRequest.Instance.AppendRequest(RequestMode.StatusBarInfo, RequestMode.PlayerInventory)
+			.AppendInputField(InputParam.PlayerID, "p1")
+			.Send(data => output = data);
+		Assert.False(R.InputEnabled);
+
+		Host.Run(3);
+		Assert.Equal(new[] { "requestUnityV1" }, GameServer.Server.Calls);
+		Assert.Equal("hero", output.StatusBarInfo.name.ToString());
+		Assert.True(output.Inventory.items.Count > 0);
+		Assert.Null(output.MapInfo);
+		Assert.True(R.InputEnabled);
 	}
 
 	[Fact]
-	public void BatchedModesComeBackOnALaterFrameSplitPerMode()
+	public void SingleRequestsRoundTrip()
 	{
-		var modes = new JArray();
-		foreach (var m in new[] { ALTEVEL.RequestMode.StatusBarInfo, ALTEVEL.RequestMode.PlayerInventory })
-			modes.Add(new JSONClass { { "val", ((int)m).ToString() } });
-		var input = new JSONClass { { "mode", modes }, { "pid", "p1" } };
-		var reply = Run("requestUnityV1", new JSONClass { { "input", input } }).Response as JSONClass;
-		Assert.Equal("hero", reply["1"]["name"].Value);
-		Assert.True(reply["3"]["items"].Count > 0);
+		SagaRequest left = null;
+		RequestLeaveQuest.New("p1", "q1", r => left = r);
+		var smith = RequestBlacksmithLevelUp.New("p1", null);
+		var wave = RequestWaveInfo.New("p1", "q1", "", 0, 0, null);
+		Host.Run(3);
+
+		Assert.Equal(SagaRequest.Status.Received, left.status);
+		Assert.Equal(2, smith.data.BlacksmithLevel);
+		Assert.Equal(2, wave.Result.Monsters.Count);
+		Assert.Empty(SagaRequestHandler.Instance.requests);
 	}
 
 	[Fact]
-	public void UnknownPlayerFailsWithAnApp42Exception()
+	public void AFailedCallShowsTheErrorPanelWhoseRetrySendsAgainButNotAfterARepeatOrMaintenanceCode()
 	{
-		var cb = Run("requestBlacksmithLevelUp", new JSONClass { { "pid", "nobody" } });
-		var ex = Assert.IsType<App42Exception>(cb.Error);
-		Assert.NotEqual(913, ex.GetHttpErrorCode());
+		var failing = RequestBlacksmithLevelUp.New("nobody", null);
+		Host.Run(8);
+		Assert.Equal(SagaRequest.Status.Failed, failing.status);
+		Assert.Equal(3, GameServer.Server.Calls.Count);
+		Assert.True(ErrorPanel.activeSelf);
+		Assert.True(UIErrorPanel.Current.panelNetworkError.buttonRetry.gameObject.activeSelf);
+
+		UIErrorPanel.Current.OnErrorPanelRetry();
+		Assert.False(ErrorPanel.activeSelf);
+		Assert.Equal(4, GameServer.Server.Calls.Count);
+
+		Host.Run(8);
+		var repeat = RequestBlacksmithLevelUp.New("p1", null);
+		repeat.options &= ~SagaRequest.Options.Repeat;
+		repeat.OnException(new App42Exception("repeat", SagaRequest.HTTP_STATUS_REPEAT, 0));
+		Host.Run(2);
+		Assert.True(ErrorPanel.activeSelf);
+		Assert.False(UIErrorPanel.Current.panelNetworkError.buttonRetry.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void DeveloperToolsGiveGemsAndItemsAndChangePlayerInTheStore()
+	{
+		DbUtils.giveGemsTo("p1", 5);
+		DbUtils.ItemGiver.GiveByItemId("p1", "it_ore", 3);
+		DbUtils.ChangePlayer.ChangeWithName("rival");
+		Host.Run(6);
+
+		Assert.Equal(55, (int)App42.DocumentStore.Get("game_db", "players", "p1")["gems"]);
+		var bag = (JArray)App42.DocumentStore.Get("game_db", "pitems", "b1")["items"];
+		Assert.Contains(bag, it => (string)it["iid"] == "it_ore" && (int)it["cnt"] >= 3);
+		Assert.Equal("p2", PlayerInfo.sharedInstance.playerId.ToString());
 	}
 }
