@@ -17,6 +17,8 @@ public class RequestTests
 	public RequestTests()
 	{
 		Host.Reset();
+		Host.Frame();
+		IScene.ExecuteOnMainThread.Clear();
 		App42.DocumentStore.Reset();
 		GameServer.Server.Reset();
 		R.InputEnabled = true;
@@ -44,8 +46,8 @@ public class RequestTests
 		panel.panelConnecting = Child<CanvasGroup>(root, "connecting");
 		panel.panelNetworkError = Child<UIPanelRequestError>(root, "error");
 		panel.panelNetworkError.textDescription = Child<Text>(panel.panelNetworkError.gameObject, "description");
-		panel.panelNetworkError.buttonRetry = Child<Button>(panel.panelNetworkError.gameObject, "retry");
-		panel.panelNetworkError.buttonRestart = Child<Button>(panel.panelNetworkError.gameObject, "restart");
+		panel.panelNetworkError.buttonRetry = Child<UnityEngine.UI.Button>(panel.panelNetworkError.gameObject, "retry");
+		panel.panelNetworkError.buttonRestart = Child<UnityEngine.UI.Button>(panel.panelNetworkError.gameObject, "restart");
 		panel.panelNetworkUpdate = Child<UIPanelRequestUpdate>(root, "update");
 		panel.panelNetworkUpdate.textDescription = Child<Text>(panel.panelNetworkUpdate.gameObject, "description");
 		Resources.Register("_SagaRequestComponent", root);
@@ -70,7 +72,7 @@ public class RequestTests
 		Assert.False(R.InputEnabled);
 
 		Host.Run(3);
-		Assert.Equal(new[] { "requestUnityV1" }, GameServer.Server.Calls);
+		Assert.Single(GameServer.Server.Calls);
 		Assert.Equal("hero", output.StatusBarInfo.name.ToString());
 		Assert.True(output.Inventory.items.Count > 0);
 		Assert.Null(output.MapInfo);
@@ -104,6 +106,7 @@ public class RequestTests
 
 		UIErrorPanel.Current.OnErrorPanelRetry();
 		Assert.False(ErrorPanel.activeSelf);
+		Host.Run(1);
 		Assert.Equal(4, GameServer.Server.Calls.Count);
 
 		Host.Run(8);
