@@ -1,5 +1,4 @@
 using Saga.Database;
-using Saga.Database.Entities;
 
 public class RequestGemPacks : SagaRequest
 {
