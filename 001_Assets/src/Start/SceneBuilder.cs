@@ -17,11 +17,17 @@ public static partial class SceneBuilder
 
 	static readonly List<GameObject> roots = new List<GameObject>();
 
-	/// <summary>Hands the loading of scenes to the Unity stand-in (called once by the host).</summary>
+	/// <summary>
+	/// Hands the loading of scenes to the Unity stand-in and makes the prefabs and assets that the code
+	/// loads with Resources.Load (called once by the host): every Register_&lt;part&gt; method runs.
+	/// </summary>
 	public static void Install()
 	{
 		Host.Scenes = Scenes;
 		Host.SceneLoader = Load;
+		foreach (MethodInfo register in typeof(SceneBuilder).GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+			if (register.Name.StartsWith("Register_"))
+				register.Invoke(null, null);
 	}
 
 	/// <summary>Builds the scene of the given name.</summary>

@@ -1,0 +1,23 @@
+using System.IO;
+using UnityEngine;
+
+// Starts the program the way the example does, on a fresh world, and plays typed commands.
+public static class HostPlay
+{
+	public static void Start(string scene = null)
+	{
+		Host.Reset();
+		PlayerPrefs.Clear();
+		App42.DocumentStore.Reset();
+		GameServer.Server.Reset();
+		HostCommands.Start(scene);
+	}
+
+	public static string Do(params string[] commands)
+	{
+		var output = new StringWriter();
+		foreach (string c in commands)
+			HostCommands.Execute(c, output);
+		return output.ToString();
+	}
+}
