@@ -26,7 +26,7 @@ namespace GameServer
 			{ 13, NextFloor }, { 14, Teleport }, { 15, SmithSchemas }, { 16, SmithAddSlots }, { 17, SmithCraft },
 			{ 18, i => SmithLearn(i, true) }, { 19, i => SmithLearn(i, false) }, { 20, PlayerUnits }, { 21, TavernParty },
 			{ 22, i => Data("balance")["temple"] }, { 23, TempleUpdate }, { 24, VaultItems }, { 25, VaultAddSlots },
-			{ 26, i => { AddItems(Player(S(i["pid"])), Array(i["sitems"]), -1); return new JObject(); } },
+			{ 26, SellItems },
 			{ 27, ToggleEquip },
 			{ 28, i => { AddItems(Player(S(i["pid"])), Array(i["breakItems"]), -1); return new JObject(); } },
 			{ 29, i => new JObject { { "items", new JArray(Data("shop")["items"].Select(id => ItemInfo(S(id), 1))) } } },
@@ -334,19 +334,31 @@ namespace GameServer
 			return new JObject { { "sc", v["vsize"] } };
 		}
 
+		// a unit's equipment slot (eq_items: slot, etype, iid) gets the item sent for it, or none
 		static JToken ToggleEquip(JObject i)
 		{
 			string pid = S(i["pid"]);
-			foreach (var e in Array(i["unequipedItems"]))
-				foreach (JObject u in UnitList(pid))
-					if (u["eq_items"] is JArray eq) eq.Where(x => S(x["eslot"]) == S(e["eslot"]) && S(u["slot"]) == S(e["uslot"])).ToList().ForEach(x => x.Remove());
-			foreach (var e in Array(i["equipedItems"]))
+			foreach (var e in Array(i["unequipedItems"]).Concat(Array(i["equipedItems"])))
 			{
-				var u = UnitList(pid).FirstOrDefault(x => S(x["slot"]) == S(e["uslot"])) as JObject;
-				if (u == null) continue;
-				if (!(u["eq_items"] is JArray)) u["eq_items"] = new JArray();
-				((JArray)u["eq_items"]).Add(new JObject { { "eslot", e["eslot"] }, { "itemID", e["itemID"] } });
+				var u = UnitList(pid).FirstOrDefault(x => S(x["slot"]) == S(e["uslot"]));
+				var eq = u == null ? null : Array(u["eq_items"]).FirstOrDefault(x => S(x["slot"]) == S(e["eslot"]));
+				if (eq != null) eq["iid"] = S(e["itemID"]) ?? "";
 			}
+			return new JObject();
+		}
+
+		// sold items leave the bag; the player gets their coins (or gems when they cost no coins)
+		static JToken SellItems(JObject i)
+		{
+			var p = Player(S(i["pid"]));
+			foreach (var it in Array(i["sitems"]))
+			{
+				var info = ItemInfo(S(it["id"]), 1);
+				int n = it["count"] != null ? I(it["count"]) : 1;
+				if (I(info["coins"]) != 0) p["coins"] = I(p["coins"]) + n * I(info["coins"]); else p["gems"] = I(p["gems"]) + n * I(info["gems"]);
+			}
+			SavePlayer(S(i["pid"]), p);
+			AddItems(p, Array(i["sitems"]), -1);
 			return new JObject();
 		}
 

@@ -204,10 +204,12 @@ public class SceneInventory : Chamber
     {
         NewEquipmentManager.Instance.Clear();
 
+        OnUsedItem(() => {
         SellItems();
         BreakItems();
 
         ToogleEquiped();
+        });
     }
 
     #endregion

@@ -419,13 +419,13 @@ namespace Saga.Common
 		GroupDropMultiplier = 65536,
 		SpecialDropMultiplier = 131072,
 		ItemStack = 262144,
-		UNIT = 524288,
 		// names used by the inventory, shop, vault and loot code
 		GAME_CURRENCY = Currency,
 		Gold = Currency,
 		EXP = Experience,
 		EQUIPMENT = Equipment,
 		Equippment = Equipment,
+		UNIT = Equipment,
 		AVATARGEAR = Equipment,
 		CONSUMABLE = Consumable,
 		BOOSTERCONSUMABLE = Consumable,
@@ -566,7 +566,14 @@ namespace Saga.Common
 
 	public enum EquippmentType
 	{
-		None = 0
+		None = 0,
+		// the kinds the server's items and unit slots carry (a slot takes items of its kind)
+		Head = 1,
+		Armor = 2,
+		Gloves = 3,
+		Belt = 4,
+		Boots = 5,
+		Weapon = 6
 	}
 
 	public enum BattleMode

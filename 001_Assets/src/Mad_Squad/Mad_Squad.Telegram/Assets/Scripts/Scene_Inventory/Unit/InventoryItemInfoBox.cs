@@ -88,6 +88,12 @@ public class InventoryItemInfoBox : MonoBehaviour {
         } else if (item.itemType == Saga.Common.RewardItemType.Item) {
             lb_desc[0].gameObject.SetActive(true);
             lb_desc[0].text = LocalLang.findTextWithStringId(item.description);
+            InventoryButton useBt = InventoryButton.GetButtonByAction(InventoryButton.Action.BreakItem) ?? InventoryButton.GetButtonByAction(InventoryButton.Action.UseItem);
+            if (useBt != null && bt_break != null && Chamber.CurrentChamberID.Equals("Inventory")) {
+                bt_break.SetActive(true);
+                useBt.action = InventoryButton.Action.UseItem;
+                useBt.transform.GetChild(0).GetComponent<AELocalizedTextView>().Text = LocalLang.findTextWithStringId("inv_bt_use");
+            }
         } else if (item.itemType == Saga.Common.RewardItemType.Gold || item.itemType == Saga.Common.RewardItemType.EXP || !IsInventoryScene) {
             if (bt_break != null && Chamber.CurrentChamberID.Equals("Inventory")) {
                 bt_break.SetActive(false);
