@@ -1,7 +1,8 @@
 // The host's typed commands: a person plays the program through them (and the tests do the same).
 //   wait [N]         run N frames (1)            sec S        run S seconds of frames
 //   tap NAME         tap the active object of that name (its tk2dUIItem click, or its uGUI button/toggle)
-//   drag A B         press on A, move onto B, lift         type NAME TEXT   type into an input field
+//   drag A B         press on A, hold, move onto B, lift   type NAME TEXT   type into an input field
+//   hold NAME S      press on NAME, hold S seconds, lift
 //   screen           print the active objects' texts       scene            print the loaded scene
 //   quit
 using System;
@@ -42,6 +43,7 @@ public static class HostCommands
 			case "sec": Host.Run(Mathf.CeilToInt(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture) / Host.FrameTime)); break;
 			case "tap": Tap(Find(arg, output)); Host.Frame(); break;
 			case "drag": Drag(Find(arg, output), Find(words.Length > 2 ? words[2] : null, output)); break;
+			case "hold": Hold(Find(arg, output), float.Parse(words.Length > 2 ? words[2] : "1", System.Globalization.CultureInfo.InvariantCulture)); break;
 			case "type": Type(Find(arg, output), words.Length > 2 ? words[2] : ""); Host.Frame(); break;
 			case "screen": foreach (string t in Texts()) output.WriteLine(t); break;
 			case "scene": output.WriteLine(Application.loadedLevelName); break;
@@ -79,16 +81,30 @@ public static class HostCommands
 		if (toggle != null) toggle.Press();
 	}
 
+	static int Frames(float seconds) { return Mathf.CeilToInt(seconds / Host.FrameTime); }
+
+	static void Hold(GameObject go, float seconds)
+	{
+		var item = go == null ? null : go.GetComponent<tk2dUIItem>();
+		if (item == null) return;
+		item.Press(ScreenPoint(go));
+		Host.Run(Frames(seconds));
+		item.Lift();
+		Host.Frame();
+	}
+
+	// A finger rests on A a moment, slides onto B (leaving A: OnUp) and lifts there (OnRelease, no click on A).
 	static void Drag(GameObject from, GameObject to)
 	{
 		if (from == null || to == null) return;
 		var item = from.GetComponent<tk2dUIItem>();
 		if (item == null) return;
 		item.Press(ScreenPoint(from));
-		Host.Frame();
+		Host.Run(Frames(0.2f));
 		item.Move(ScreenPoint(to));
 		Host.Frame();
-		item.Lift();
+		item.Exit();
+		item.Release();
 		Host.Frame();
 	}
 

@@ -147,6 +147,81 @@ public class UiTests
 	}
 
 	[Fact]
+	public void ATappedButtonGivesDoubleAndLongClicksAsItsFlagsSayAndNoneWhileInputIsOff()
+	{
+		var go = new GameObject("bt_unit");
+		go.SetActive(false);
+		go.AddComponent<BoxCollider2D>();
+		ALTEVEL.Button bt = go.AddComponent<ALTEVEL.Button>();
+		bt.fadeChildren = new GameObject[0];
+		bt.allowDoubleClick = bt.allowLongClick = true;
+		go.SetActive(true);
+		var log = new List<string>();
+		bt.del_OnClick += () => log.Add("click");
+		bt.del_OnDoubleClick += () => log.Add("double");
+		bt.del_OnLongClick += () => log.Add("long");
+
+		HostPlay.Do("tap bt_unit", "tap bt_unit", "sec 0.5");
+		Assert.Equal(new[] { "double" }, log);
+		HostPlay.Do("tap bt_unit");
+		Assert.Single(log);
+		HostPlay.Do("sec 0.3");
+		HostPlay.Do("hold bt_unit 0.4", "sec 0.5");
+		Assert.Equal(new[] { "double", "click", "long" }, log);
+
+		bt.allowDoubleClick = bt.allowLongClick = false;
+		bt.clickOnDown = true;
+		go.GetComponent<tk2dUIItem>().Press(Vector2.zero);
+		Assert.Equal("click", log[3]);
+		go.GetComponent<tk2dUIItem>().Lift();
+		Assert.Equal(4, log.Count);
+
+		R.InputEnabled = false;
+		bt.allowDoubleClick = bt.allowLongClick = true;
+		HostPlay.Do("tap bt_unit", "tap bt_unit", "hold bt_unit 0.4", "sec 0.5");
+		Assert.Equal(4, log.Count);
+	}
+
+	[Fact]
+	public void AnItemDraggedOntoAnotherByTheHostHandsItsItemOver()
+	{
+		var cam = new GameObject("camera").AddComponent<Camera>();
+		cam.tag = "MainCamera";
+		cam.transform.position = new Vector3(0, 0, -10);
+		Sprite sword = new Sprite(), shield = new Sprite();
+		AnDragnDropItem a = Slot("slot_a", -2, sword), b = Slot("slot_b", 2, shield);
+		a.targets = b.targets = new List<AEDragnDropItem> { a, b };
+		a.gameObject.SetActive(true);
+		b.gameObject.SetActive(true);
+		int clicks = 0;
+		a.GetComponent<tk2dUIItem>().OnClick += () => clicks++;
+
+		Assert.Equal("", HostPlay.Do("drag slot_a slot_b"));
+		Assert.Same(shield, a.item);
+		Assert.Same(sword, b.item);
+		Assert.Same(sword, b.icon.sprite);
+		Assert.False(a.dragItem.gameObject.activeSelf || a.glow.activeSelf || b.glow.activeSelf);
+		Assert.Equal(0, clicks);
+
+		HostPlay.Do("tap slot_a");
+		Assert.Same(shield, a.item);
+	}
+
+	static AnDragnDropItem Slot(string name, float x, Sprite item)
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		go.transform.position = new Vector3(x, 0, 0);
+		go.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
+		AnDragnDropItem dnd = go.AddComponent<AnDragnDropItem>();
+		dnd.item = item;
+		dnd.glow = new GameObject("glow");
+		dnd.icon = new GameObject("icon").AddComponent<SpriteRenderer>();
+		dnd.dragItem = new GameObject("drag").AddComponent<SpriteRenderer>().transform;
+		return dnd;
+	}
+
+	[Fact]
 	public void AScrollViewFillsOnlyTheVisibleRowsAndRefillsThemWhenScrolled()
 	{
 		var go = new GameObject("scroll");
