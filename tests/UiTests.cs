@@ -222,7 +222,7 @@ public class UiTests
 	}
 
 	[Fact]
-	public void AScrollViewFillsOnlyTheVisibleRowsAndRefillsThemWhenScrolled()
+	public void AScrollViewFillsOnlyTheVisibleRowsAndRecyclesThemAsItScrolls()
 	{
 		var go = new GameObject("scroll");
 		go.SetActive(false);
@@ -241,6 +241,14 @@ public class UiTests
 		scroll.ReloadData();
 		Assert.Equal(new[] { 0, 1, 2, 3 }, set);
 		Assert.Equal(10f, area.ContentLength);
+		Transform[] clones = go.GetComponentsInChildren<Transform>();
+
+		set.Clear();
+		area.Value = 2f / 7;
+		Host.Frame();
+		Assert.Equal(new[] { 2, 3, 4, 5 }, set);
+		Assert.Equal(clones, go.GetComponentsInChildren<Transform>());
+		Assert.Equal("row2", clones[1].name);
 
 		set.Clear();
 		scroll.SetScrollToItem(7);
