@@ -1,6 +1,6 @@
 // The host's typed commands: a person plays the program through them (and the tests do the same).
 //   wait [N]         run N frames (1)            sec S        run S seconds of frames
-//   tap NAME         tap the active object of that name (its tk2dUIItem click, or its uGUI button/toggle)
+//   tap NAME         tap the active object of that name (its tk2dUIItem click, its uGUI button/toggle, or a touch on its 2D collider)
 //   drag A B         press on A, hold, move onto B, lift   type NAME TEXT   type into an input field
 //   hold NAME S      press on NAME, hold S seconds, lift
 //   screen           print the active objects' texts       scene            print the loaded scene
@@ -78,7 +78,11 @@ public static class HostCommands
 		var button = go.GetComponent<UnityEngine.UI.Button>();
 		if (button != null) { button.Press(); return; }
 		var toggle = go.GetComponent<UnityEngine.UI.Toggle>();
-		if (toggle != null) toggle.Press();
+		if (toggle != null) { toggle.Press(); return; }
+		if (go.GetComponent<Collider2D>() == null) return;
+		Input.SetTouch(new Touch { position = ScreenPoint(go), phase = TouchPhase.Began });
+		Host.Frame();
+		Input.SetTouch(new Touch { position = ScreenPoint(go), phase = TouchPhase.Ended });
 	}
 
 	static int Frames(float seconds) { return Mathf.CeilToInt(seconds / Host.FrameTime); }

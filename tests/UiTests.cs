@@ -221,6 +221,40 @@ public class UiTests
 		return dnd;
 	}
 
+	class Touchable : ITouchable2D
+	{
+		public string log = "";
+		public override void onTouchPhaseBegan(Vector2 p) { log += "b"; }
+		public override void onTouchPhaseEnded(Vector2 p) { log += "e"; }
+	}
+
+	[Fact]
+	public void ATappedTouchableGetsTheTouchThroughInput2DFirstByPriorityAndNotWhileItsLayerIsOff()
+	{
+		var cam = new GameObject("camera").AddComponent<Camera>();
+		cam.tag = "MainCamera";
+		cam.transform.position = new Vector3(0, 0, -10);
+		new GameObject("input").AddComponent<Input2D>();
+		var skin = new GameObject("monster");
+		skin.AddComponent<BoxCollider2D>();
+		Touchable top = skin.AddComponent<Touchable>(), under = new GameObject("ground").AddComponent<Touchable>();
+		under.gameObject.AddComponent<BoxCollider2D>();
+		Host.Frame();
+		Input2D.Instance.setPriority(top, 2);
+
+		HostPlay.Do("tap monster", "wait");
+		Assert.Equal("be", top.log);
+		Assert.Equal("", under.log);
+
+		InputLayers.Push("popup");
+		InputLayers.setLayerActivity((int)TouchableLayers.Battle, false);
+		HostPlay.Do("tap monster", "wait");
+		Assert.Equal("be", top.log);
+		InputLayers.Pop();
+		HostPlay.Do("tap monster", "wait");
+		Assert.Equal("bebe", top.log);
+	}
+
 	[Fact]
 	public void AScrollViewFillsOnlyTheVisibleRowsAndRecyclesThemAsItScrolls()
 	{

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine input and screen: Input keeps the mouse, touches and keys that the
-// host sets (edges last one frame); Screen keeps a fixed size; TouchScreenKeyboard holds typed text.
+// host sets (edges last the next frame); Screen keeps a fixed size; TouchScreenKeyboard holds typed text.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -21,6 +21,7 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		static readonly List<Touch> touchList = new List<Touch>();
 		static bool hooked;
+		static bool fresh;
 		public static Vector3 mousePosition;
 		public static string inputString = "";
 		public static bool anyKeyDown;
@@ -32,10 +33,15 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int b) { return up[b]; }
 		public static bool GetKey(KeyCode k) { return keys.Contains(k); }
 
-		static void Hook() { if (!hooked) { hooked = true; Host.BeforeFrame += EndFrame; } }
+		static void Hook() { fresh = true; if (!hooked) { hooked = true; Host.BeforeFrame += EndFrame; } }
 
+		// What the host set between two frames is seen by the whole next frame; a touch that began or moved then rests.
 		static void EndFrame()
 		{
+			if (fresh) { fresh = false; return; }
+			for (int i = 0; i < touchList.Count; i++)
+				if (touchList[i].phase == TouchPhase.Began || touchList[i].phase == TouchPhase.Moved)
+					touchList[i] = new Touch { fingerId = touchList[i].fingerId, position = touchList[i].position, phase = TouchPhase.Stationary };
 			for (int i = 0; i < 3; i++) down[i] = up[i] = false;
 			anyKeyDown = false;
 			inputString = "";
