@@ -354,7 +354,7 @@ namespace GameServer
 			foreach (var it in Array(i["sitems"]))
 			{
 				var info = ItemInfo(S(it["id"]), 1);
-				int n = it["count"] != null ? I(it["count"]) : 1;
+				int n = it["cnt"] != null ? I(it["cnt"]) : 1;
 				if (I(info["coins"]) != 0) p["coins"] = I(p["coins"]) + n * I(info["coins"]); else p["gems"] = I(p["gems"]) + n * I(info["gems"]);
 			}
 			SavePlayer(S(i["pid"]), p);
