@@ -234,20 +234,32 @@ namespace GameServer
 			return reply;
 		}
 
+		// the schematics (their essences under items, the gems a craft costs), the player's essences (cmats), and the
+		// player's level under the key "" that the client reads it from
 		static JToken SmithSchemas(JObject i)
 		{
 			var sm = Smith(S(i["pid"]));
 			var sc = Data("schematics");
 			var learned = new HashSet<string>(sm["learned"].Select(S));
-			var schemas = new JArray(sc["schemas"].Select(s => { var info = ItemInfo(S(s["iid"]), 1); info["learned"] = learned.Contains(S(s["id"])); info["gems"] = s["gems"]; info["coins"] = s["coins"]; return info; }));
-			var reply = new JObject { { "bLvl", sm["bLvl"] }, { "ssc", sm["ssc"] }, { "schemas", schemas }, { "bscost", sc["levels"] }, { "cmats", new JArray(sc["schemas"].SelectMany(s => s["mats"])) } };
+			var schemas = new JArray(sc["schemas"].Select(s => { var info = ItemInfo(S(s["iid"]), 1); info["learned"] = learned.Contains(S(s["id"])); info["cost"] = s["gems"]; info["items"] = new JArray(s["mats"].Select(m => ItemInfo(S(m["iid"]), I(m["count"])))); return info; }));
+			var p = Player(S(i["pid"]));
+			var mats = new JArray(Array(Bag(p)["items"]).Select(it => new JObject { { "iid", it["iid"] }, { "count", it["cnt"] } }));
+			var reply = new JObject { { "bLvl", sm["bLvl"] }, { "ssc", sm["ssc"] }, { "schemas", schemas }, { "bscost", sc["levels"] }, { "cmats", mats }, { "", p["level"] } };
 			foreach (var c in (JObject)sc["costs"]) reply[c.Key] = c.Value;
 			return reply;
+		}
+
+		static void SpendGems(string pid, int gems)
+		{
+			var p = Player(pid);
+			p["gems"] = I(p["gems"]) - gems;
+			SavePlayer(pid, p);
 		}
 
 		static JToken SmithAddSlots(JObject i)
 		{
 			var sm = Smith(S(i["pid"]));
+			SpendGems(S(i["pid"]), I(Data("schematics")["costs"]["casg"]));
 			sm["ssc"] = I(sm["ssc"]) + 1;
 			return new JObject { { "sc", sm["ssc"] } };
 		}
@@ -262,6 +274,7 @@ namespace GameServer
 		static JToken SmithCraft(JObject i)
 		{
 			var s = Schema(S(i["ciid"]));
+			SpendGems(S(i["pid"]), I(s["gems"]));
 			var p = Player(S(i["pid"]));
 			AddItems(p, Array(s["mats"]), -1);
 			AddItems(p, new[] { new JObject { { "id", s["iid"] }, { "cnt", 1 } } }, 1);
@@ -273,7 +286,7 @@ namespace GameServer
 			string id = S(Schema(S(i["ciid"]))["id"]);
 			var learned = (JArray)Smith(S(i["pid"]))["learned"];
 			var have = learned.FirstOrDefault(x => S(x) == id);
-			if (learn && have == null) learned.Add(id);
+			if (learn && have == null) { learned.Add(id); SpendGems(S(i["pid"]), I(Data("schematics")["costs"]["clsg"])); }
 			if (!learn && have != null) have.Remove();
 			return new JObject();
 		}

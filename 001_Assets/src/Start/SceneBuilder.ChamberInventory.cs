@@ -178,9 +178,14 @@ public static partial class SceneBuilder
 	/// <summary>A popup of the given id whose controller T sits on the same object.</summary>
 	static T Popup<T>(GameObject parent, string id) where T : Component
 	{
+		return PopupObject(parent, id).AddComponent<T>();
+	}
+
+	static GameObject PopupObject(GameObject parent, string id)
+	{
 		GameObject go = Child(parent, id, typeof(AEPopup));
 		go.GetComponent<AEPopup>().id = id;
-		return go.AddComponent<T>();
+		return go;
 	}
 
 	static InventoryButton InvButton(GameObject parent, string name, InventoryButton.Action action)
