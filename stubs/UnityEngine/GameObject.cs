@@ -45,6 +45,7 @@ namespace UnityEngine
 				foreach (Type t in new[] { r.m_Type0, r.m_Type1 })
 					if (t != null && GetComponent(t) == null) AddComponent(t);
 			var c = (Component)Activator.CreateInstance(type, true);
+			if (c is MonoBehaviour) Serialized.FillDefaults(c);
 			c.go = this;
 			components.Add(c);
 			var mb = c as MonoBehaviour;

@@ -1,4 +1,0 @@
-namespace ALTEVEL
-{
-	public enum TweenMode { Linear, Smooth, SlowStart, SlowEnd, SlowStartEnd, Bounce }
-}

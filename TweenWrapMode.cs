@@ -1,4 +1,0 @@
-namespace ALTEVEL
-{
-	public enum TweenWrapMode { Once, Loop, PingPong, PingPongOnce }
-}
