@@ -66,6 +66,7 @@ namespace GameServer
 				{ "level_max", bal["level_max"] }, { "ref1STm", p["stamina"] }, { "sqal", p["sqal"] },
 				{ "hul", Progress(S(i["pid"]))["kc"] }, { "trap_immune", p["trap_immune"] ?? false },
 				{ "mercs_count", Data("units")["mercenaries"].Count() }, { "mercs_time_left", bal["mercs_time"] },
+				{ "levels", bal["levels"] }, { "refill_cost", bal["refill_stamina_gems"] },
 			};
 		}
 
@@ -80,7 +81,8 @@ namespace GameServer
 				quests.Add(copy);
 			}
 			var pr0 = Progress(pid);
-			return new JObject { { "quests", quests }, { "regions", Data("quests")["regions"] }, { "lqid", pr0["lqid"] }, { "kc", pr0["kc"] } };
+			var open = new JArray(Data("quests")["regions"].Where(r => !(bool)r["locked"]));
+			return new JObject { { "quests", quests }, { "regions", open }, { "lqid", pr0["lqid"] }, { "kc", pr0["kc"] } };
 		}
 
 		static JToken Inventory(JObject i)
@@ -389,6 +391,9 @@ namespace GameServer
 		static JToken RefillStamina(JObject i)
 		{
 			var p = Player(S(i["pid"]));
+			int cost = I(Data("balance")["refill_stamina_gems"]);
+			if (I(p["gems"]) < cost) throw new App42Exception("Not enough gems", 400, 4001);
+			p["gems"] = I(p["gems"]) - cost;
 			p["stamina"] = Data("balance")["stamina_max"];
 			SavePlayer(S(i["pid"]), p);
 			return new JObject();
@@ -399,6 +404,7 @@ namespace GameServer
 			Spend(i);
 			var p = Player(S(i["pid"]));
 			var keys = Array(p["keys"]);
+			if (!string.IsNullOrEmpty(S(i["pname"]))) p["name"] = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(S(i["pname"])));
 			string[] names = { "keyb", "keys", "keyg", "keyc" };
 			p["keys"] = new JArray(names.Select((k, n) => I(keys.ElementAtOrDefault(n)) + I(i[k])));
 			SavePlayer(S(i["pid"]), p);

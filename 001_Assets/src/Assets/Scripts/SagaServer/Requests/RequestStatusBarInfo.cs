@@ -36,13 +36,13 @@ public class RequestStatusBarInfo : SagaRequest {
 		[Db("level_max")]
 		public SafeInt		level_max { get; set; }
 		
-		[Db("")]
+		[Db("levels")]
 		public PlayerLevelData	playerLvlData { get; set; }
 
 		[Db("ref1STm")]
 		public int 				refill1StaminaInSeconds { get; set; }
 		
-		[Db("")]
+		[Db("refill_cost")]
 		public int				refillStaminaCost { get; set; }
 
 		[Db("sqal")]
