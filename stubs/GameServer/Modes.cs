@@ -78,6 +78,7 @@ namespace GameServer
 			{
 				var copy = new JObject(q.Properties().Where(pr => pr.Name != "waves" && pr.Name != "rewards"));
 				copy["status"] = QuestProgress(pid, S(q["qid"]))["status"];
+				copy["info"] = Functions["requestDungeonPopupInfo"](new JObject { { "pid", pid }, { "qid", q["qid"] } });
 				quests.Add(copy);
 			}
 			var pr0 = Progress(pid);

@@ -42,9 +42,11 @@ public static partial class SceneBuilder
 		return tex;
 	}
 
+	static SceneMap mapChamber;
+
 	static partial void BuildChamber_Map(GameObject chamber)
 	{
-		var map = chamber.GetComponent<SceneMap>();
+		var map = mapChamber = chamber.GetComponent<SceneMap>();
 		GameObject world = Child(chamber, "world");
 		GameObject camGo = Child(world, "map_camera", typeof(Camera));
 		camGo.GetComponent<Camera>().orthographicSize = 12;

@@ -19,6 +19,15 @@ public static partial class SceneBuilder
 		GameObject red = Prefab("red_notifier");
 		red.AddComponent<RedNotifier>().lb_count = Child<TextMeshPro>(red, "lb_count");
 
+		// The sprite sheets the code looks up by name (blank: no sprites yet), when no other part made them.
+		foreach (string sheet in new[] { "blueprints", "characters", "consumables", "effects", "eq_slots", "equippment", "essences", "inventory",
+			"monsters-thumbnails", "npcs", "persistent_actions_icons", "skills", "thumbnails", "tiers" })
+			if (Resources.Load<GameObject>(sheet) == null)
+			{
+				var sm = Prefab(sheet).AddComponent<SpriteManager>();
+				sm.keys = new System.Collections.Generic.List<string>();
+			}
+
 		// Analytics and the request overlay/error panel (UIErrorPanel.CheckSelf), when no other part made them.
 		if (Resources.Load<GameObject>("_google-analitics") == null) Prefab("_google-analitics").AddComponent<GoogleAnaliticsComponent>();
 		if (Resources.Load<GameObject>("_SagaRequestComponent") != null) return;
@@ -144,7 +153,7 @@ public static partial class SceneBuilder
 		var row = Btn<FastMenuButton>(fast.gameObject, "fm_button", b => b.glow = Spr(b.gameObject, "glow"));
 		Spr(row.gameObject, "icon");
 		Lb(row.gameObject, "txt");
-		row.gameObject.AddComponent<FastMenuRowName>();
+		row.gameObject.AddComponent<TapName>();
 		fast.scrollView = Scroll(fast.gameObject, "buttons", row.gameObject, 30, 6);
 		fast.scrollView.horizontal = true;
 		fast.healTrail = Child(fast.gameObject, "healTrail");
@@ -152,15 +161,202 @@ public static partial class SceneBuilder
 
 	static void BuildCityPopup(GameObject scene)
 	{
+		GameObject pop = Popup(scene, "city_popup");
+		var city = pop.AddComponent<MapCityPopup>();
+		city.chamber_icon = Spr(pop, "chamber_icon");
+		city.lb_title = Lb(pop, "lb_title");
+		city.lb_desc = Lb(pop, "lb_desc");
+		GameObject rooms = Child(pop, "rooms");
+		city.firstItemSample = Btn<MapCityItemUI>(rooms, "room", b =>
+		{
+			b.bg = Child(b.gameObject, "bg").transform;
+			b.icon = Spr(b.gameObject, "icon");
+			b.glow = Spr(b.gameObject, "glow");
+			b.glow_selected = Spr(b.gameObject, "glow_selected");
+			b.lb_name = Lb(b.gameObject, "lb_name");
+			b.locker = Child(b.gameObject, "locker").transform;
+		});
+		Btn<MapCityPopupButton>(pop, "bt_go", b => { b.action = MapCityPopupButton.Action.Go; b.glow = Spr(b.gameObject, "glow"); });
+		Btn<MapCityPopupButton>(pop, "bt_prev", b => b.action = MapCityPopupButton.Action.Previous);
+		Btn<MapCityPopupButton>(pop, "bt_next", b => b.action = MapCityPopupButton.Action.Next);
+		Btn<MapCityPopupButton>(pop, "bt_cancel", b => b.action = MapCityPopupButton.Action.Cancel);
+	}
+
+	static SpriteRenderer Npc(GameObject parent, string name)
+	{
+		var r = Child<SpriteRenderer>(parent, name);
+		r.material = new Material();
+		return r;
+	}
+
+	static UniversalSprite USpr(GameObject parent, string name)
+	{
+		return Child(parent, name, typeof(tk2dSprite), typeof(UniversalSprite)).GetComponent<UniversalSprite>();
+	}
+
+	/// <summary>The reward list of a quest popup: rows are MapQuestInfoPopUpRewardButtons ("reward_0"...).</summary>
+	static AEScrollViewHandler Rewards(GameObject pop, string name, bool adventure)
+	{
+		var row = Btn<MapQuestInfoPopUpRewardButton>(pop, "reward", b =>
+		{
+			b.advOrDungRoot = adventure;
+			b.icon = USpr(b.gameObject, "icon");
+			b.rarity = Spr(b.gameObject, "rarity");
+			b.lb_count = Lb(b.gameObject, "lb_count");
+			b.gameObject.AddComponent<TapName>();
+		});
+		var h = Scroll(pop, name, row.gameObject, 12, 3);
+		h.horizontal = true;
+		return h;
 	}
 
 	static void BuildHubPopups(GameObject scene)
 	{
+		// quest_info: a quest's description, level, exp range and rewards; Go starts it.
+		GameObject q = Popup(scene, "quest_info");
+		var qi = q.AddComponent<MapQuestInfoPopUp>();
+		qi.quest_icon = Spr(q, "quest_icon");
+		qi.lb_title = Lb(q, "lb_title");
+		qi.scrollDesc = Child<tk2dUIScrollableArea>(q, "desc");
+		qi.lb_desc = Lb(qi.scrollDesc.gameObject, "lb_desc");
+		qi.lb_dificulty = Lb(q, "lb_level");
+		qi.lb_exp = Lb(Child(q, "exp"), "lb_exp");
+		qi.npc_bg = Npc(q, "npc_bg");
+		qi.npc_icon = Npc(q, "npc_icon");
+		qi.scrollViewRewards = Rewards(q, "rewards", true);
+		qi.rii = Child(q, "reward_info");
+		qi.rii_title = Lb(qi.rii, "lb_title");
+		qi.rii_descs = new[] { Lb(qi.rii, "lb_desc0"), Lb(qi.rii, "lb_desc1"), Lb(qi.rii, "lb_desc2") };
+		qi.rii_count = Lb(qi.rii, "lb_count");
+		qi.rii_icon = USpr(qi.rii, "icon");
+		qi.rii_rarity = Spr(qi.rii, "rarity");
+		Btn<MapQuestInfoPopUpRewardButton>(qi.rii, "bt_reward_back", b => { b.icon = USpr(b.gameObject, "icon"); b.rarity = Spr(b.gameObject, "rarity"); b.lb_count = Lb(b.gameObject, "lb_count"); });
+		Btn<MapButton>(q, "bt_go_quest", b => b.action = MapButton.Action.GoQuest);
+		Btn<MapButton>(q, "bt_close_quest", b => b.action = MapButton.Action.CloseQuestInfo);
+
+		// dungeon_info: a dungeon's description, level range, rewards and collections.
+		GameObject d = Popup(scene, "dungeon_info");
+		var di = d.AddComponent<MapDungeonInfoPopUp>();
+		di.lb_title = Lb(d, "lb_title");
+		di.scrollDesc = Child<tk2dUIScrollableArea>(d, "desc");
+		di.lb_desc = Lb(di.scrollDesc.gameObject, "lb_desc");
+		di.lb_dificulty = Lb(d, "lb_level");
+		di.lb_exp = Lb(d, "lb_exp");
+		di.npc_bg = Npc(d, "npc_bg");
+		di.npc_icon = Npc(d, "npc_icon");
+		di.scrollViewLastRewards = Rewards(d, "rewards", false);
+		var col = Btn<MapQuestInfoPopUpCollectionButton>(d, "collection", b => { b.icon = USpr(b.gameObject, "icon"); b.rarity = Spr(b.gameObject, "rarity"); });
+		di.scrollViewCollections = Scroll(d, "collections", col.gameObject, 12, 3);
+		di.lb_collections_comming_soon = Lb(d, "lb_collections_soon").gameObject;
+		di.rii = Child(d, "reward_info");
+		di.rii_title = Lb(di.rii, "lb_title");
+		di.rii_count = Lb(di.rii, "lb_count");
+		di.rii_descs = new[] { Lb(di.rii, "lb_desc0"), Lb(di.rii, "lb_desc1"), Lb(di.rii, "lb_desc2") };
+		di.rii_icon = USpr(di.rii, "icon");
+		di.rii_rarity = Spr(di.rii, "rarity");
+		di.cii = Child(d, "collection_info");
+		di.cii_title = Lb(di.cii, "lb_title");
+		di.cii_desc = Lb(di.cii, "lb_desc");
+		di.cii_icon = USpr(di.cii, "icon");
+		di.cii_rarity = Spr(di.cii, "rarity");
+		Btn<MapButton>(d, "bt_dungeon_go", b => b.action = MapButton.Action.DungeonGo);
+		di.lb_bt_go_tp = Lb(Child(d, "bt_dungeon_go_label"), "lb_go");
+		Btn<MapButton>(d, "bt_dungeon_close", b => b.action = MapButton.Action.DungeonClose);
+
+		// The last campaign quest, the teleport-break warning and the way back to a teleported dungeon.
+		GameObject last = Popup(scene, "last_quest");
+		var lq = last.AddComponent<MapLastQuestPopup>();
+		lq.lb_title = Lb(last, "lb_title");
+		lq.lb_desc = Lb(last, "lb_desc");
+		lq.lb_difficulty = Lb(last, "lb_level");
+		lq.quest_icon = Spr(last, "quest_icon");
+		lq.npc_icon = Npc(last, "npc_icon");
+		lq.npc_bg = Npc(last, "npc_bg");
+		Btn<MapButton>(last, "bt_last_dismiss", b => b.action = MapButton.Action.LastCampainDismiss);
+		mapChamber.lastCampainPop = lq;
+
+		GameObject tb = Popup(scene, "teleport_break");
+		mapChamber.lb_teleport_break_desc = Lb(tb, "lb_desc");
+		Btn<MapButton>(tb, "bt_teleport_break_ok", b => b.action = MapButton.Action.TeleportBreakOk);
+		Btn<MapButton>(tb, "bt_teleport_break_cancel", b => b.action = MapButton.Action.TeleportBreakCancel);
+
+		GameObject back = Popup(scene, "teleport_back", typeof(TeleportBackPopup));
+		back.GetComponent<TeleportBackPopup>().lb_desc = Lb(back, "lb_desc");
+		Btn<TeleportBackPopupButton>(back, "bt_teleport_back_go", b => b.action = TeleportBackPopupButton.Action.Go);
+		Btn<TeleportBackPopupButton>(back, "bt_teleport_back_cancel", b => b.action = TeleportBackPopupButton.Action.Cancel);
+
+		// settings: music and sfx toggles, the version, a debug panel.
+		GameObject set = Popup(scene, "settings");
+		var sp = set.AddComponent<SettingsPopUp>();
+		sp.lb_music = Lb(set, "lb_music");
+		sp.lb_sfx = Lb(set, "lb_sfx");
+		sp.lb_version = Lb(set, "lb_version");
+		sp.panel_debug = Child(set, "panel_debug");
+		Btn<SettingsPopUpButton>(set, "bt_music", b => b.action = SettingsPopUpButton.Action.ToogleMusic);
+		Btn<SettingsPopUpButton>(set, "bt_sfx", b => b.action = SettingsPopUpButton.Action.ToogleSFX);
+		Btn<SettingsPopUpButton>(set, "bt_settings_close", b => b.action = SettingsPopUpButton.Action.Dismiss);
+		Btn<SettingsPopUpButton>(set, "bt_debug", b => b.action = SettingsPopUpButton.Action.ShowDebugView);
+		foreach (SettingsPopUpButton.Action a in System.Enum.GetValues(typeof(SettingsPopUpButton.Action)))
+			if (a.ToString().StartsWith("DEBUG_") || a == SettingsPopUpButton.Action.HideDebugView)
+				Btn<SettingsPopUpButton>(sp.panel_debug, "bt_" + a, b => b.action = a);
+
+		// stamina_refill: restore the stamina for gems.
+		GameObject st = Popup(scene, "stamina_refill", typeof(StaminaRefillPopup));
+		var sr = st.GetComponent<StaminaRefillPopup>();
+		sr.desc = Lb(st, "lb_desc");
+		sr.price = Lb(st, "lb_price");
+		sr.tc = new Color(1, 0.8f, 0.2f);
+		Btn<StaminaRefillPopupButton>(st, "bt_stamina_close", b => { b.action = StaminaRefillPopupButton.Action.Dismiss; b.label = Lb(b.gameObject, "label"); });
+		Btn<StaminaRefillPopupButton>(st, "bt_stamina_restore", b => { b.action = StaminaRefillPopupButton.Action.DismissRestore; b.label = Lb(b.gameObject, "label"); });
+
+		// player_profile: rank, level, experience; the name is changed in save_name.
+		GameObject pr = Popup(scene, "player_profile", typeof(PlayerProfilePopup));
+		var pp = pr.GetComponent<PlayerProfilePopup>();
+		pp.lb_plr_name = Lb(pr, "lb_name");
+		pp.lb_rank = Lb(pr, "lb_rank");
+		pp.lb_lvl = Lb(pr, "lb_level");
+		pp.lb_exp = Lb(pr, "lb_exp");
+		pp.xpBar = Child<AEProgressBar>(pr, "exp_bar");
+		pp.xpBar.fill = Spr(pp.xpBar.gameObject, "fill").transform;
+		pp.icon = Spr(pr, "rank_icon");
+		Btn<PlayerProfilePopupButton>(pr, "bt_profile_close", b => b.action = PlayerProfilePopupButton.Action.Dismiss);
+		Btn<PlayerProfilePopupButton>(pr, "bt_change_name", b => b.action = PlayerProfilePopupButton.Action.ChangeNamePop);
+
+		GameObject sn = Popup(scene, "save_name", typeof(AEPopupSavePlayerName));
+		var save = sn.GetComponent<AEPopupSavePlayerName>();
+		save.input_name = Child(sn, "input_name", typeof(tk2dUIItem), typeof(TextMeshPro), typeof(AEInputField)).GetComponent<AEInputField>();
+		Btn<ALTEVEL.Button>(sn, "bt_save_name", b => b.del_OnClick = save.Save);
+
+		// no_funds and the premium shop (its store answers unpaid: nothing is bought).
+		GameObject nf = Popup(scene, "no_funds", typeof(AENoFunds));
+		nf.GetComponent<AENoFunds>().lb_title = Lb(nf, "lb_title");
+		Btn<AENoFundsButton>(nf, "bt_no_funds_close", b => b.action = AENoFundsButton.Action.Dismiss);
+		Btn<AENoFundsButton>(nf, "bt_premium_shop", b => b.action = AENoFundsButton.Action.GoPremiumShop);
+
+		GameObject prem = Popup(scene, "premium", typeof(BuyPremiumPopUp));
+		Lb(prem, "lb_title").text = "premium_shop";
+		var premium = prem.GetComponent<BuyPremiumPopUp>();
+		Btn<ALTEVEL.Button>(prem, "bt_premium_close", b => b.del_OnClick = () => premium.Popup.Hide());
+
+		// The temple's heal, shown on the map when the squad was hurt.
+		GameObject te = Popup(scene, "temple_effect", typeof(TemplePopupEffectApplied));
+		var tpe = te.GetComponent<TemplePopupEffectApplied>();
+		tpe.lb_title_top = Lb(te, "lb_title_top");
+		tpe.lb_title = Lb(te, "lb_title");
+		tpe.lb_desc = Lb(te, "lb_desc");
+		tpe.uicon = USpr(te, "icon");
+		te.GetComponent<AEPopup>().voidItem = Child<tk2dUIItem>(te, "bt_heal_ok");
 	}
 }
 
-/// <summary>Start code: names a fast menu row after its action ("fm_City") so that a person can tap it by name.</summary>
-public class FastMenuRowName : MonoBehaviour
+/// <summary>Start code: names a list row after what it shows ("fm_City", "reward_0") so that a person can tap it by name.</summary>
+public class TapName : MonoBehaviour
 {
-	void LateUpdate() { name = "fm_" + GetComponent<FastMenuButton>().action; }
+	void LateUpdate()
+	{
+		var fm = GetComponent<FastMenuButton>();
+		if (fm != null) name = "fm_" + fm.action;
+		var rw = GetComponent<MapQuestInfoPopUpRewardButton>();
+		if (rw != null) name = "reward_" + rw.index;
+	}
 }
