@@ -25,14 +25,14 @@ public static partial class SceneBuilder
 		ui.addSchematicsUI = Child(row, "add_schematics");
 		SmithButton(ui.addSchematicsUI, "bt_go_schematics", BlacksmithButton.Action.GoUnlearnedSchematics);
 		GameObject normal = ui.normalUI = Child(row, "normal");
-		ui.icon = Child<SpriteRenderer>(normal, "icon");
+		ui.icon = IconRenderer(normal, "icon");
 		ui.rarity = Tk(normal, "rarity");
 		ui.glow = Tk(normal, "glow");
 		ui.lb_title = Child<TextMeshPro>(normal, "lb_title");
 		ui.lb_price = Child<TextMeshPro>(normal, "lb_price");
 		ui.c_essence_good = Color.white;
 		ui.c_essence_bad = Color.red;
-		Func<int, SpriteRenderer> essence = n => Child<SpriteRenderer>(Child(normal, "essence" + n), "icon");
+		Func<int, SpriteRenderer> essence = n => IconRenderer(Child(normal, "essence" + n), "icon");
 		Func<int, TextMeshPro> count = n => Child<TextMeshPro>(normal.transform.Find("essence" + n).gameObject, "lb_count");
 		ui.i1_icon = essence(1); ui.i2_icon = essence(2); ui.i3_icon = essence(3); ui.i4_icon = essence(4); ui.i5_icon = essence(5);
 		ui.i1_count = count(1); ui.i2_count = count(2); ui.i3_count = count(3); ui.i4_count = count(4); ui.i5_count = count(5);
@@ -51,10 +51,10 @@ public static partial class SceneBuilder
 		info.lb_desc = Child<TextMeshPro>(info.foreground, "lb_desc");
 		info.gold_price = Child(info.foreground, "price");
 		info.lb_price_gold = Child<TextMeshPro>(info.gold_price, "lb_price");
-		info.icon = Child<SpriteRenderer>(info.foreground, "icon");
+		info.icon = IconRenderer(info.foreground, "icon");
 		info.rarity = Tk(info.foreground, "rarity");
 		info.icons_mats = new SpriteRenderer[5];
-		for (int i = 0; i < 5; i++) info.icons_mats[i] = Child<SpriteRenderer>(Child(info.foreground, "mat" + i), "icon");
+		for (int i = 0; i < 5; i++) info.icons_mats[i] = IconRenderer(Child(info.foreground, "mat" + i), "icon");
 		info.bt_delete = SmithButton(info.foreground, "bt_scrap", BlacksmithButton.Action.RemoveSchematic);
 		info.bt_learn = SmithButton(info.foreground, "bt_learn", BlacksmithButton.Action.LearnSchematic);
 		SmithButton(bs.schematics, "bt_go_craft", BlacksmithButton.Action.GoCraftSchematics);
@@ -64,13 +64,13 @@ public static partial class SceneBuilder
 		craft.lb_title = Child<TextMeshPro>(craft.gameObject, "lb_title");
 		craft.lb_price = Child<TextMeshPro>(craft.gameObject, "lb_price");
 		craft.rarity = Tk(craft.gameObject, "rarity");
-		craft.item_icon = Child<SpriteRenderer>(craft.gameObject, "item_icon");
+		craft.item_icon = IconRenderer(craft.gameObject, "item_icon");
 		craft.comp_icon = new SpriteRenderer[5];
 		craft.lb_comp_count = new TextMeshPro[5];
 		for (int i = 0; i < 5; i++)
 		{
 			GameObject comp = Child(craft.gameObject, "comp" + i);
-			craft.comp_icon[i] = Child<SpriteRenderer>(comp, "icon");
+			craft.comp_icon[i] = IconRenderer(comp, "icon");
 			craft.lb_comp_count[i] = Child<TextMeshPro>(comp, "lb_count");
 		}
 		SmithButton(craft.gameObject, "bt_craft_ok", BlacksmithButton.Action.Craft);
@@ -89,14 +89,14 @@ public static partial class SceneBuilder
 		var add = Popup<BlacksmithPopupAddSchematic>(chamber, "add_schematic");
 		add.lb_title = Child<TextMeshPro>(add.gameObject, "lb_title");
 		add.lb_price = Child<TextMeshPro>(add.gameObject, "lb_price");
-		add.icon = Child<SpriteRenderer>(add.gameObject, "icon");
+		add.icon = IconRenderer(add.gameObject, "icon");
 		add.rarity = Tk(add.gameObject, "rarity");
 		SmithButton(add.gameObject, "bt_learn_ok", BlacksmithButton.Action.DoLearn);
 		SmithButton(add.gameObject, "bt_learn_cancel", BlacksmithButton.Action.CancelLearn);
 
 		var remove = Popup<BlacksmithPopupRemoveSchematic>(chamber, "remove_schematic");
 		remove.lb_title = Child<TextMeshPro>(remove.gameObject, "lb_title");
-		remove.icon = Child<SpriteRenderer>(remove.gameObject, "icon");
+		remove.icon = IconRenderer(remove.gameObject, "icon");
 		remove.rarity = Tk(remove.gameObject, "rarity");
 		SmithButton(remove.gameObject, "bt_scrap_ok", BlacksmithButton.Action.DoRemoveSchematic);
 		SmithButton(remove.gameObject, "bt_scrap_cancel", BlacksmithButton.Action.CancelRemoveSchematic);
@@ -108,7 +108,7 @@ public static partial class SceneBuilder
 
 		var none = Popup<BlacksmithPopupNoEssences>(chamber, "no_essences");
 		none.icons = new GameObject[5];
-		for (int i = 0; i < 5; i++) Child<SpriteRenderer>(none.icons[i] = Child(none.gameObject, "essence" + i), "icon");
+		for (int i = 0; i < 5; i++) IconRenderer(none.icons[i] = Child(none.gameObject, "essence" + i), "icon");
 		Tap<BlacksmithPopupNoEssencesButton>(none.gameObject, "bt_no_essences_ok").action = BlacksmithPopupNoEssencesButton.Action.Dismiss;
 		Tap<BlacksmithPopupNoEssencesButton>(none.gameObject, "bt_go_shop").action = BlacksmithPopupNoEssencesButton.Action.GoShop;
 	}
@@ -145,7 +145,7 @@ public static partial class SceneBuilder
 			item.locked = Child(item.gameObject, "locked");
 			item.selected = Child(item.gameObject, "selected");
 			item.rarity = Tk(item.gameObject, "rarity");
-			item.icon = Child<SpriteRenderer>(item.gameObject, "icon");
+			item.icon = IconRenderer(item.gameObject, "icon");
 			item.lb_count = Child<TextMeshPro>(item.gameObject, "lb_count");
 		}
 		return scroll;

@@ -23,7 +23,7 @@ public static partial class SceneBuilder
 		GameObject unitRow = units.scrollSquad.rowSample = Child(units.scrollSquad.gameObject, "unit");
 		unitRow.transform.localPosition = new Vector3(-6, 0, 0);
 		var unitUI = unitRow.AddComponent<InventoryUnitUI>();
-		unitUI.icon = Child<SpriteRenderer>(unitRow, "icon");
+		unitUI.icon = IconRenderer(unitRow, "icon");
 		unitUI.bt_prev = InvButton(unitRow, "UnitPrevious", InventoryButton.Action.UnitPrevious).gameObject;
 		unitUI.bt_next = InvButton(unitRow, "UnitNext", InventoryButton.Action.UnitNext).gameObject;
 		Func<int, float, float, InventoryUnitSlot> slot = (n, x, y) => EquipSlot(unitRow, "slot_" + n, new Vector3(x, y, 0));
@@ -48,7 +48,7 @@ public static partial class SceneBuilder
 		box.lb_lvl = Child<TextMeshPro>(box.gameObject, "lb_lvl");
 		box.lb_desc = new[] { Child<TextMeshPro>(box.gameObject, "lb_desc0"), Child<TextMeshPro>(box.gameObject, "lb_desc1"), Child<TextMeshPro>(box.gameObject, "lb_desc2") };
 		box.rarity = Tk(box.gameObject, "rarity");
-		box.icon = Child<SpriteRenderer>(box.gameObject, "icon");
+		box.icon = IconRenderer(box.gameObject, "icon");
 		box.foreground = Child(box.gameObject, "foreground");
 		box.lb_no_item_selected = Child(box.gameObject, "lb_no_item_selected");
 		box.bt_sell = InvButton(box.foreground, "bt_sell", InventoryButton.Action.SellItem).gameObject;
@@ -74,12 +74,12 @@ public static partial class SceneBuilder
 		var subUI = sub.AddComponent<InventoryCollectionSubitemUI>();
 		subUI.lb_title = Child<TextMeshPro>(sub, "lb_title");
 		subUI.lb_desc = Child<TextMeshPro>(sub, "lb_desc");
-		subUI.icon = Child<SpriteRenderer>(sub, "icon");
+		subUI.icon = IconRenderer(sub, "icon");
 		subUI.rarity = Tk(sub, "rarity");
 		col.top_desc = Child(col.gameObject, "top_desc");
 		col.lb_title = Child<TextMeshPro>(col.top_desc, "lb_title");
 		col.lb_desc = Child<TextMeshPro>(col.top_desc, "lb_desc");
-		col.icon = Child<SpriteRenderer>(col.top_desc, "icon");
+		col.icon = IconRenderer(col.top_desc, "icon");
 		col.rarity = Tk(col.top_desc, "rarity");
 
 		GameObject menu = Child(chamber, "categories");
@@ -87,9 +87,12 @@ public static partial class SceneBuilder
 			InventoryButton.Action.ShowItemsCategory4, InventoryButton.Action.ShowUnitInfo, InventoryButton.Action.ShowUnitInfoDesc })
 			InvButton(menu, a.ToString(), a);
 
+		StartsWithScene(items.gameObject);
+		StartsWithScene(col.gameObject);
+
 		// the popups
 		var sell = Popup<InventorySellPopUp>(chamber, "sell_item");
-		sell.icon = Child<SpriteRenderer>(sell.gameObject, "icon");
+		sell.icon = IconRenderer(sell.gameObject, "icon");
 		sell.rarity = Tk(sell.gameObject, "rarity");
 		sell.costIcon = Tk(sell.gameObject, "cost_icon");
 		sell.title = Child<TextMeshPro>(sell.gameObject, "lb_title");
@@ -104,9 +107,9 @@ public static partial class SceneBuilder
 		}
 
 		var brk = Popup<InventoryBreakPopUp>(chamber, "break_item");
-		brk.item_icon = Child<SpriteRenderer>(brk.gameObject, "item_icon");
+		brk.item_icon = IconRenderer(brk.gameObject, "item_icon");
 		brk.item_rarity = Tk(brk.gameObject, "item_rarity");
-		brk.reward_icon = Child<SpriteRenderer>(brk.gameObject, "reward_icon");
+		brk.reward_icon = IconRenderer(brk.gameObject, "reward_icon");
 		brk.reward_rarity = Tk(brk.gameObject, "reward_rarity");
 		brk.lb_title = Child<TextMeshPro>(brk.gameObject, "lb_title");
 		brk.lb_desc = Child<TextMeshPro>(brk.gameObject, "lb_desc");
@@ -114,7 +117,7 @@ public static partial class SceneBuilder
 		Tap<InventoryBreakPopUpButton>(brk.gameObject, "break_cancel").action = InventoryBreakPopUp.Action.Cancel;
 
 		var use = Popup<InventoryUsePopUp>(chamber, "use_item");
-		use.item_icon = Child<SpriteRenderer>(use.gameObject, "item_icon");
+		use.item_icon = IconRenderer(use.gameObject, "item_icon");
 		use.item_rarity = Tk(use.gameObject, "item_rarity");
 		use.reward_icon = Tk(use.gameObject, "reward_icon");
 		use.lb_title = Child<TextMeshPro>(use.gameObject, "lb_title");
@@ -124,7 +127,7 @@ public static partial class SceneBuilder
 
 		// receive_item: over every chamber (the Blacksmith shows it too)
 		var got = Popup<AEItemReceivedPopup>(Root("popup_receive_item"), "receive_item");
-		got.icon = Child<SpriteRenderer>(got.gameObject, "icon");
+		got.icon = IconRenderer(got.gameObject, "icon");
 		got.rarity = Tk(got.gameObject, "rarity");
 		got.lb_title = Child<TextMeshPro>(got.gameObject, "lb_title");
 		got.lb_desc = Child<TextMeshPro>(got.gameObject, "lb_desc");
@@ -141,10 +144,30 @@ public static partial class SceneBuilder
 		if (units != null) units.transform.parent.GetComponent<tk2dUILayout>().Reshape(Vector3.zero, Vector3.zero, true);
 	}
 
-	/// <summary>The stats calculator of a chamber ("units_calc") with one unit slot per squad position.</summary>
+	// A part whose Start sets it up starts with the scene, as Unity's first frame gives it, even though its
+	// chamber hides itself in that frame: it stands alone for the first frame, then goes back under its chamber.
+	static void StartsWithScene(GameObject part)
+	{
+		Transform parent = part.transform.parent;
+		part.SetActive(false);
+		part.transform.SetParent(null, false);
+		roots.Add(part);
+		int frames = 0;
+		Action back = null;
+		back = () =>
+		{
+			if (++frames < 2) return;
+			Host.BeforeFrame -= back;
+			part.transform.SetParent(parent, false);
+		};
+		Host.BeforeFrame += back;
+	}
+
+	/// <summary>The stats calculator of a chamber ("units_calc") with one unit slot per squad position, and the
+	/// BattleHandler its effects report to.</summary>
 	static BattleStatsCalculator UnitsCalc(GameObject parent, params Slots[] slots)
 	{
-		var calc = Child<BattleStatsCalculator>(parent, "units_calc");
+		var calc = Child(parent, "units_calc", typeof(BattleHandler), typeof(BattleStatsCalculator)).GetComponent<BattleStatsCalculator>();
 		calc.units = Array.ConvertAll(slots, s =>
 		{
 			var unit = Child<BattleSlotUnit>(calc.gameObject, "unit_" + s);
@@ -195,6 +218,14 @@ public static partial class SceneBuilder
 		return b;
 	}
 
+	/// <summary>An icon: a sprite renderer with its own material (the split-alpha shader's texture is set on it).</summary>
+	static SpriteRenderer IconRenderer(GameObject parent, string name)
+	{
+		var r = Child<SpriteRenderer>(parent, name);
+		r.material = new Material();
+		return r;
+	}
+
 	/// <summary>A tk2d sprite with the MeshRenderer tk2d draws it with.</summary>
 	static tk2dSprite Tk(GameObject parent, string name)
 	{
@@ -221,12 +252,11 @@ public static partial class SceneBuilder
 		sw.SwitchMaterial = new Material();
 		var slot = go.AddComponent<InventoryUnitSlot>();
 		slot.icon_slot = SwitchableSprite(Tk(go, "icon_slot").gameObject);
-		slot.icon = Child<SpriteRenderer>(go, "icon");
-		slot.icon.material = new Material();
+		slot.icon = IconRenderer(go, "icon");
 		slot.icon_rarity = Tk(go, "icon_rarity");
 		slot.fg_selected = Child(go, "fg_selected");
 		var dnd = go.AddComponent<InventoryItemDragnDrop>();
-		dnd.dragItem = Child(go, "drag", typeof(SpriteRenderer)).transform;
+		dnd.dragItem = IconRenderer(go, "drag").transform;
 		dnd.targets = new System.Collections.Generic.List<AEDragnDropItem>();
 		return slot;
 	}
@@ -237,10 +267,10 @@ public static partial class SceneBuilder
 		go.transform.localPosition = pos;
 		var dnd = go.AddComponent<InventoryItemDragnDrop>();
 		dnd.isInventoryItem = true;
-		dnd.dragItem = Child(go, "drag", typeof(SpriteRenderer)).transform;
+		dnd.dragItem = IconRenderer(go, "drag").transform;
 		dnd.targets = new System.Collections.Generic.List<AEDragnDropItem>();
 		var ui = go.AddComponent<InventoryItemUI>();
-		ui.icon = Child<SpriteRenderer>(go, "icon");
+		ui.icon = IconRenderer(go, "icon");
 		ui.bg = Child<tk2dSlicedSprite>(go, "bg");
 		ui.quantity = Child<TextMeshPro>(go, "lb_quantity");
 		ui.rarity = Tk(go, "rarity");
@@ -251,7 +281,7 @@ public static partial class SceneBuilder
 		ui.glow = Tk(go, "glow");
 		ui.icon_new_item = Child(go, "icon_new_item");
 		var fx = ui.icon_new_item.AddComponent<SelectedItemEffect>();
-		fx.cover = Child<SpriteRenderer>(ui.icon_new_item, "cover");
+		fx.cover = IconRenderer(ui.icon_new_item, "cover");
 		fx.sSmall = Tk(ui.icon_new_item, "small");
 		fx.sBig = Tk(ui.icon_new_item, "big");
 		return ui;
