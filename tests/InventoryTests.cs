@@ -1,16 +1,14 @@
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
-// The Inventory chamber (issue 11): entered from the Map's fast menu as the stand-in server's player p1.
+// The Inventory chamber (issue 11): entered from the Map's fast menu as the stand-in server's player p1
+// (sword, 3 potions, 5 ore; knight un1 in front, archer un2 behind), then left by the top menu's back button.
 [Collection("Host")]
 public class InventoryTests
 {
-	readonly ITestOutputHelper log;
-	public InventoryTests(ITestOutputHelper log) { this.log = log; }
-
-	// Starts at Map logged in as p1 (as a session after login holds it) and enters a chamber by its fast menu button.
+	// Starts at Map logged in as p1 (as a session after login holds it) and taps a fast menu button.
 	internal static string Enter(string button)
 	{
 		HostPlay.Start("Map");
@@ -23,14 +21,75 @@ public class InventoryTests
 		return HostPlay.Do("sec 3", "tap " + button, "sec 2", "screen");
 	}
 
+	internal static JObject Ask(string function) { return JObject.Parse(GameServer.Server.Run(function, "{\"pid\":\"p1\"}")); }
+
+	static string Weapon(string uid) { return (string)Ask("requestUnitInfoList")["units"].First(u => (string)u["uid"] == uid)["eq_items"].First(e => (string)e["slot"] == "Sixth")["iid"]; }
+
+	static int Count(string iid) { var it = Ask("requestInventoryForUnit")["items"].FirstOrDefault(i => (string)i["iid"] == iid); return it == null ? 0 : (int)it["cnt"]; }
+
+	static string EquippedWeapon() { return InventoryUnitAssambler.self.CurrentUnit.EquippedItems.First(e => e.Slot == Saga.Common.EquippmentSlot.Sixth).ItemID; }
+
 	[Fact]
-	public void Debug()
+	public void ADoubleTappedSwordGoesToTheKnightsWeaponSlotAndIsSavedOnLeave()
 	{
-		log.WriteLine(Enter("fm_Inventory"));
-		foreach (string c in (System.Environment.GetEnvironmentVariable("CH1CMDS") ?? "").Split(';'))
-			log.WriteLine("> " + c + "\n" + HostPlay.Do(c));
-		var a = InventoryItemAssambler.self;
-		log.WriteLine("items " + a.itemsAll.Count + " cat " + a.ItemsCountOnActiveCategory + " scroll " + a.scrollView.gameObject.activeInHierarchy + " dels " + (a.scrollView.del_ItemsCount != null) + " rows " + a.scrollView.transform.childCount + " cl " + a.scrollView.ScrollView.ContentLength);
-		foreach (var t in Object.FindObjectsOfType<InventoryItemUI>()) log.WriteLine("ui " + t.name + " " + t.gameObject.activeInHierarchy + " " + t.transform.parent.name);
+		Enter("fm_Inventory");
+		HostPlay.Do("tap item_0", "sec 0.5", "tap item_0", "tap item_0", "sec 0.5");
+		Assert.Equal("it_sword", EquippedWeapon());
+		Assert.Equal("", Weapon("un1"));
+
+		HostPlay.Do("tap bt_back", "sec 2");
+		Assert.Equal("it_sword", Weapon("un1"));
+		Assert.Equal("Map", Chamber.CurrentChamberID);
+	}
+
+	[Fact]
+	public void ADraggedSwordIsEquippedAndDoubleTappingItsSlotTakesItOff()
+	{
+		Enter("fm_Inventory");
+		HostPlay.Do("drag item_0 slot_6", "sec 0.5");
+		Assert.Equal("it_sword", EquippedWeapon());
+
+		HostPlay.Do("tap slot_6", "tap slot_6", "sec 0.5");
+		Assert.True(string.IsNullOrEmpty(EquippedWeapon()));
+		HostPlay.Do("tap bt_back", "sec 2");
+		Assert.Equal("", Weapon("un1"));
+	}
+
+	[Fact]
+	public void ASoldSwordPaysItsCoinsAndLeavesTheBagOnLeave()
+	{
+		Enter("fm_Inventory");
+		int gold = AETopMenuGold.self.Gold;
+		HostPlay.Do("tap item_0", "sec 0.5", "tap bt_sell", "sec 0.5", "tap sell_ok", "sec 0.5");
+		Assert.Equal(gold + 100, AETopMenuGold.self.Gold);
+
+		HostPlay.Do("tap bt_back", "sec 2");
+		Assert.Equal(0, Count("it_sword"));
+		Assert.Equal(1300, (int)Ask("requestStatusBarInfo")["coins"]);
+	}
+
+	[Fact]
+	public void ABrokenSwordShowsTheOreItGivesAndIsSentOnLeave()
+	{
+		Enter("fm_Inventory");
+		string shown = HostPlay.Do("tap item_0", "sec 0.5", "tap bt_break", "sec 0.5", "tap break_ok", "sec 0.5", "screen");
+		Assert.Contains("txt_item_ore", shown);
+
+		HostPlay.Do("tap receive_ok", "sec 0.5", "tap bt_back", "sec 2");
+		Assert.Equal(0, Count("it_sword"));
+	}
+
+	[Fact]
+	public void APotionUsedOnAUnitIsSentBeforeTheChamberIsLeft()
+	{
+		Enter("fm_Inventory");
+		HostPlay.Do("tap ShowItemsCategory2", "sec 0.5", "tap item_0", "sec 0.5", "tap bt_break", "sec 0.5", "tap use_ok", "sec 0.5");
+		Assert.Equal(2, InventoryItemAssambler.self.FindItemByID("it_potion").itemCount);
+		Assert.DoesNotContain("requestInventoryUseItem", GameServer.Server.Calls);
+
+		HostPlay.Do("tap bt_back", "sec 2");
+		Assert.Contains("requestInventoryUseItem", GameServer.Server.Calls);
+		Assert.Equal(2, Count("it_potion"));
+		Assert.Equal("Map", Chamber.CurrentChamberID);
 	}
 }

@@ -251,6 +251,7 @@ public static partial class SceneBuilder
 		sw.mode = MaterialSwitcher.Mode.GrayScale;
 		sw.SwitchMaterial = new Material();
 		var slot = go.AddComponent<InventoryUnitSlot>();
+		slot.allowDoubleClick = true;
 		slot.icon_slot = SwitchableSprite(Tk(go, "icon_slot").gameObject);
 		slot.icon = IconRenderer(go, "icon");
 		slot.icon_rarity = Tk(go, "icon_rarity");
