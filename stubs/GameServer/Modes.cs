@@ -162,7 +162,7 @@ namespace GameServer
 			var b = new JObject
 			{
 				{ "playerId", pid }, { "playerLevel", p["level"] }, { "playerUnits", new JArray(Units(pid)["units"].Where(x => S(x["slot"]) != "None")) },
-				{ "playerItems", ItemInfos(Array(Bag(p)["items"])) }, { "playerEffects", Units(pid)["actions"] }, { "mode", enemyPid == null ? "PvE" : "PvA" },
+				{ "playerItems", ItemInfos(Array(Bag(p)["items"])) }, { "playerEffects", Units(pid)["actions"] }, { "mode", enemyPid == null ? "PvE" : "PvA" }, { "gems", p["gems"] }, { "price_res", Data("balance")["revive_gems"] },
 			};
 			if (q != null)
 			{

@@ -35,7 +35,17 @@ namespace UnityEngine
 		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
 		public void SetInteger(string name, int v) { parameters[name] = v; }
 		public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) ? (int)v : 0; }
-		public void SetTrigger(string name) { triggers.Add(name); }
+		/// <summary>The controller's clip events: a trigger's clip calls the named method of the object's scripts on the next frame.</summary>
+		public readonly Dictionary<string, string> clipEvents = new Dictionary<string, string>();
+		public void SetTrigger(string name)
+		{
+			triggers.Add(name);
+			string method;
+			if (!clipEvents.TryGetValue(name, out method)) return;
+			System.Action fire = null;
+			fire = () => { Host.BeforeFrame -= fire; if (this != null) gameObject.SendMessage(method, null, SendMessageOptions.DontRequireReceiver); };
+			Host.BeforeFrame += fire;
+		}
 	}
 }
 

@@ -41,6 +41,7 @@ namespace UnityEngine
 
 		public Component AddComponent(Type type)
 		{
+			if (typeof(Transform).IsAssignableFrom(type)) return UseTransform(type);
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (Type t in new[] { r.m_Type0, r.m_Type1 })
 					if (t != null && GetComponent(t) == null) AddComponent(t);

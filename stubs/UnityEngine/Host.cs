@@ -293,6 +293,7 @@ namespace UnityEngine
 		static GameObject CloneTree(GameObject src, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
 		{
 			var dst = new GameObject(src.name) { active = src.active, layer = src.layer, tag = src.tag };
+			dst.UseTransform(src.transform.GetType());
 			map[src] = dst;
 			map[src.transform] = dst.transform;
 			dst.transform.localPosition = src.transform.localPosition;

@@ -125,8 +125,10 @@ namespace UnityEngine.UI
 	public class Toggle : Selectable
 	{
 		public bool isOn;
-		/// <summary>Host: a tap flips the toggle when it is active and interactable.</summary>
-		public void Press() { if (interactable && isActiveAndEnabled) isOn = !isOn; }
+		PerInstance<UnityEvent> changed;
+		public UnityEvent onValueChanged { get { return changed.Get(this); } }
+		/// <summary>Host: a tap flips the toggle when it is active and interactable; onValueChanged runs.</summary>
+		public void Press() { if (interactable && isActiveAndEnabled) { isOn = !isOn; onValueChanged.Invoke(); } }
 	}
 
 	public class InputField : Selectable

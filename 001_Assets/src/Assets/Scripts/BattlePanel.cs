@@ -48,7 +48,6 @@ public class BattlePanel : MonoBehaviour {
 
 	void Start ()
 	{
-		PlayerInfo.sharedInstance.settings.autoFight = false;
 		updateAutoFightValue();
 		updateBattleSpeedValue();
 

@@ -641,6 +641,17 @@ public abstract class BattleSlotBase : MonoBehaviour
         BattleHandler.Instance.callSkillPerformed(this, _savedMainTarget, _savedSkill);
     }
 
+    // a touch on the slot: a slot marked for the selected item or caster becomes its target, else a unit of the player that can move becomes the caster
+    public void OnTouchEnded(Vector2 position)
+    {
+        BattleController c = BattleController.Instance;
+        if (c == null || IsEmpty || !getInput()) return;
+        BattlePanelUnitInfo.LastSelectedUnit = this;
+        if (c.SelectedItem != null && (State == BattleSlotStates.SelectedWithAction || State == BattleSlotStates.DeadWithAction)) c.SelectItemTarget(this);
+        else if (c.SelectedSlot != null && Action != null && Action.caster == c.SelectedSlot) c.SelectTarget(this);
+        else if (Relation == Relation.Friendly && canMove()) c.SelectCaster(this);
+    }
+
     // - - - LIFE - - -
 
     public virtual void OnDeadth()

@@ -9,5 +9,12 @@ namespace flowgraph.nodes.saga.battle.ui
     [Serializable]
     public class ShowBattleLost : Node
     {
+        public string popUpId = "popUpDefeat";
+
+        public void Sync()
+        {
+            PanelPopUpHelper popup = PanelManager.showAllDialogs(popUpId);
+            if (popup) popup.OnPanelResult += result => SyncVia(result == DialogResult.Ok ? "OnOk" : "OnRestart");
+        }
     }
 }

@@ -8,5 +8,12 @@ namespace flowgraph.nodes.saga.battle.ui
     [Serializable]
     public class ShowBattleWon : Node
     {
+        public string popUpId = "popUpVictory";
+
+        public void Sync()
+        {
+            PanelPopUpHelper popup = PanelManager.showAllDialogs(popUpId);
+            if (popup) popup.OnPanelHidden += () => SyncVia("OnClose");
+        }
     }
 }

@@ -27,7 +27,7 @@ namespace flowgraph.nodes.saga.battle
         public override void start()
         {
     		base.start();
-			
+			controller = BattleController.Instance.GetComponent<BattleConditionsController>();
 			targetIndex = 0;
             targetCount = conditionsToCheck.Length;
         }

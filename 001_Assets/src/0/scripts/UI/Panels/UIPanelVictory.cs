@@ -336,7 +336,7 @@ public class UIPanelVictory : PanelDialog
 		Invoke("makeButtonClosePopUp", 0.1f);
 	}
 
-	void makeButtonClosePopUp(bool value)
+	void makeButtonClosePopUp()
 	{
 		buttonNext.GetComponent<PanelButton>().close = true;
 		buttonNext.GetComponent<PanelButton>().result = DialogResult.Ok;

@@ -114,7 +114,7 @@ namespace flowgraph.nodes.saga.battle
 
 		public void Sync ()
 		{
-			SyncVia ("OnMonstersPlaced");
+			start ();
 		}
 
 	}
