@@ -30,10 +30,10 @@ public static partial class SceneBuilder
 		Child<SpriteManager>(root, "cooldown");
 		controller.slotPrefab = Resources.Load<GameObject>("battle/slot_unit");
 		controller.slotMonster = Resources.Load<GameObject>("battle/slot_monster");
-		controller.friendlyUnitsSlots = Places(root, "friendly", 4);
-		controller.hostileUnitsSlots = Places(root, "hostile", 4);
-		controller.hostileMonstersSlots = Places(root, "monster", 5);
-		controller.hostileMonstersSlots2 = Places(root, "monster2", 5);
+		controller.friendlyUnitsSlots = PvePlaces(root, "friendly", 4);
+		controller.hostileUnitsSlots = PvePlaces(root, "hostile", 4);
+		controller.hostileMonstersSlots = PvePlaces(root, "monster", 5);
+		controller.hostileMonstersSlots2 = PvePlaces(root, "monster2", 5);
 		controller.listSlots = new[] { Slots.F0, Slots.F1, Slots.F2, Slots.F3, Slots.Hero };
 		// the slot prefab's button calls the slot's OnTouchEnded (its inspector wiring)
 		root.GetComponent<BattleHandler>().OnUnitAdded += slot =>
@@ -48,12 +48,12 @@ public static partial class SceneBuilder
 		GameObject panelGo = Root("BattlePanel", typeof(BattlePanel));
 		var panel = panelGo.GetComponent<BattlePanel>();
 		controller.battlePanel = panel;
-		panel.buttonChangeTurn = Btn(panelGo, "bt_skip", panel.callPushedSkip);
-		panel.buttonInventory = Btn(panelGo, "bt_inventory", () => popups.uiShowDialog("popUpInventory"));
-		panel.buttonMenu = Btn(panelGo, "bt_menu", scene.OnButtonMenu);
+		panel.buttonChangeTurn = PveButton(panelGo, "bt_skip", panel.callPushedSkip);
+		panel.buttonInventory = PveButton(panelGo, "bt_inventory", () => popups.uiShowDialog("popUpInventory"));
+		panel.buttonMenu = PveButton(panelGo, "bt_menu", scene.OnButtonMenu);
 		panel.buttonAutoFight = Child<Toggle>(panelGo, "bt_auto");
 		panel.buttonAutoFight.onValueChanged.AddListener(panel.OnAutoFightValueChanged);
-		panel.buttonInfo = Btn(panelGo, "bt_info", null);
+		panel.buttonInfo = PveButton(panelGo, "bt_info", null);
 		panel.buttonInfo.onClick.AddListener(panel.buttonInfo.gameObject.AddComponent<ButtonInfo>().OnPushed);
 		panel.panelPvP = Child(panelGo, "pvp");
 		panel.player = Child(panelGo, "player");
@@ -84,7 +84,7 @@ public static partial class SceneBuilder
 		Host.BeforeFrame += once;
 	}
 
-	static T N<T>(Graph g) where T : Node
+	static T GNode<T>(Graph g) where T : Node
 	{
 		T n = ScriptableObject.CreateInstance<T>();
 		n.title = typeof(T).Name;
@@ -96,29 +96,29 @@ public static partial class SceneBuilder
 	}
 
 	// links an output of a to an input of b: a sync link, or a value b reads from a
-	static void L(Node a, string output, Node b, string input = "Sync")
+	static void GLink(Node a, string output, Node b, string input = "Sync")
 	{
 		a.Link(b, a.getOutputByTitle(output).Id, b.getInputByTitle(input).Id);
 	}
 
-	static void Chain(params Node[] nodes)
+	static void GChain(params Node[] nodes)
 	{
-		for (int i = 1; i < nodes.Length; i++) L(nodes[i - 1], "Sync", nodes[i]);
+		for (int i = 1; i < nodes.Length; i++) GLink(nodes[i - 1], "Sync", nodes[i]);
 	}
 
-	static Dialog DialogNode(Graph g, string popUpId)
+	static Dialog GDialog(Graph g, string popUpId)
 	{
-		Dialog d = N<Dialog>(g);
+		Dialog d = GNode<Dialog>(g);
 		d.popUpId = popUpId;
 		return d;
 	}
 
-	static IfDialogResult IfOk(Graph g, Dialog dialog)
+	static IfDialogResult GIfOk(Graph g, Dialog dialog)
 	{
-		IfDialogResult r = N<IfDialogResult>(g);
+		IfDialogResult r = GNode<IfDialogResult>(g);
 		r.checkResult = DialogResult.Ok;
-		L(dialog, "OnResult", r);
-		L(dialog, "result", r, "result");
+		GLink(dialog, "OnResult", r);
+		GLink(dialog, "result", r, "result");
 		return r;
 	}
 
@@ -126,160 +126,160 @@ public static partial class SceneBuilder
 	static Graph BattleGraph()
 	{
 		Graph g = ScriptableObject.CreateInstance<Graph>();
-		var mode = N<GetBattleMode>(g);
-		var init = N<InitPvEBattle>(g);
-		var turn = N<GetTurn>(g);
-		var waveStarted = N<SendWaveStarted>(g);
-		var placeWave = N<PlaceMonsters>(g);
-		var started = N<SendBattleStarted>(g);
+		var mode = GNode<GetBattleMode>(g);
+		var init = GNode<InitPvEBattle>(g);
+		var turn = GNode<GetTurn>(g);
+		var waveStarted = GNode<SendWaveStarted>(g);
+		var placeWave = GNode<PlaceMonsters>(g);
+		var started = GNode<SendBattleStarted>(g);
 		started.relation = Relation.Friendly;
-		L(N<Start>(g), "Sync", mode);
-		L(mode, "OnPVE", init);
-		L(mode, "battleInfo", init, "battleInfo");
-		var place = N<PlaceMonsters>(g);
-		Chain(init, N<InitMonsters>(g), place);
-		var music = N<PlayPackMusic>(g);
-		L(place, "OnMonstersPlaced", music);
-		Chain(music, started, N<EnablePlayerInput>(g), waveStarted, N<ResetChargeForMonsters>(g), turn);
-		L(placeWave, "OnMonstersPlaced", waveStarted);
+		GLink(GNode<Start>(g), "Sync", mode);
+		GLink(mode, "OnPVE", init);
+		GLink(mode, "battleInfo", init, "battleInfo");
+		var place = GNode<PlaceMonsters>(g);
+		GChain(init, GNode<InitMonsters>(g), place);
+		var music = GNode<PlayPackMusic>(g);
+		GLink(place, "OnMonstersPlaced", music);
+		GChain(music, started, GNode<EnablePlayerInput>(g), waveStarted, GNode<ResetChargeForMonsters>(g), turn);
+		GLink(placeWave, "OnMonstersPlaced", waveStarted);
 
 		// the player's turn: a unit (or an item), its target, the skill (the super skill when charged)
-		var fStarted = N<SendTurnStarted>(g);
-		var fReset = N<ResetLocalEffects>(g);
+		var fStarted = GNode<SendTurnStarted>(g);
+		var fReset = GNode<ResetLocalEffects>(g);
 		fReset.relation = Relation.Friendly;
-		var fPassive = N<ApplyPassiveEffects>(g);
+		var fPassive = GNode<ApplyPassiveEffects>(g);
 		fPassive.applyTo = Relation.Friendly;
-		var fActive = N<ApplyActiveEffects>(g);
+		var fActive = GNode<ApplyActiveEffects>(g);
 		fActive.applyTo = Relation.Friendly;
-		var fConditions = N<CheckConditions>(g);
+		var fConditions = GNode<CheckConditions>(g);
 		fConditions.conditionsToCheck = new[] { ActionConditionTrigger.SLOT_HEALTH, ActionConditionTrigger.FRIENDLY, ActionConditionTrigger.HOSTILE };
-		var fState = N<CheckBattleState>(g);
-		Chain(fStarted, N<ResetMoved>(g), fReset, fPassive, fActive, fConditions, fState);
-		var fMode = N<SetMode>(g);
+		var fState = GNode<CheckBattleState>(g);
+		GChain(fStarted, GNode<ResetMoved>(g), fReset, fPassive, fActive, fConditions, fState);
+		var fMode = GNode<SetMode>(g);
 		fMode.relation = Relation.Friendly;
-		var select = N<SelectCasterOrItem>(g);
-		L(fState, "OnBattleRunning", fMode);
-		Chain(fMode, select);
-		var charged = N<IsCharged>(g);
-		var chargeReset = N<ChargeReset>(g);
-		var target = N<SelectTarget>(g);
-		var perform = N<PerformSkill>(g);
-		var chargeDown = N<ChargeDecreaseCooldown>(g);
-		var fWave = N<CheckWaveState>(g);
-		var fCooldown = N<DecreaseCooldown>(g);
+		var select = GNode<SelectCasterOrItem>(g);
+		GLink(fState, "OnBattleRunning", fMode);
+		GChain(fMode, select);
+		var charged = GNode<IsCharged>(g);
+		var chargeReset = GNode<ChargeReset>(g);
+		var target = GNode<SelectTarget>(g);
+		var perform = GNode<PerformSkill>(g);
+		var chargeDown = GNode<ChargeDecreaseCooldown>(g);
+		var fWave = GNode<CheckWaveState>(g);
+		var fCooldown = GNode<DecreaseCooldown>(g);
 		fCooldown.relation = Relation.Friendly;
-		var advance = N<AdvanceTurn>(g);
-		L(select, "OnSelectedUnit", charged);
-		L(select, "OnSelectedItem", charged);
-		L(select, "caster", charged, "unit");
-		L(select, "skill", charged, "itemSkill");
-		L(charged, "OnCharged", chargeReset);
-		L(charged, "unit", chargeReset, "unit");
-		L(charged, "Sync", target);
-		L(select, "caster", target, "Unit");
-		L(target, "OnSelected", perform);
-		L(target, "caster", perform, "caster");
-		L(target, "target", perform, "target");
-		L(charged, "updatedSkill", perform, "skill");
-		L(target, "OnDeselected", select);
-		L(target, "OnSkipped", fCooldown);
-		L(select, "OnSkipped", fCooldown);
-		L(perform, "OnSkillPerformed", chargeDown);
-		L(select, "caster", chargeDown, "unit");
-		Chain(chargeDown, fWave);
-		L(fWave, "OnWaveRunning", select);
-		Chain(fCooldown, N<SendTurnEnded>(g), advance);
-		L(turn, "OnFriendly", fStarted);
-		L(advance, "OnFriendly", fStarted);
+		var advance = GNode<AdvanceTurn>(g);
+		GLink(select, "OnSelectedUnit", charged);
+		GLink(select, "OnSelectedItem", charged);
+		GLink(select, "caster", charged, "unit");
+		GLink(select, "skill", charged, "itemSkill");
+		GLink(charged, "OnCharged", chargeReset);
+		GLink(charged, "unit", chargeReset, "unit");
+		GLink(charged, "Sync", target);
+		GLink(select, "caster", target, "Unit");
+		GLink(target, "OnSelected", perform);
+		GLink(target, "caster", perform, "caster");
+		GLink(target, "target", perform, "target");
+		GLink(charged, "updatedSkill", perform, "skill");
+		GLink(target, "OnDeselected", select);
+		GLink(target, "OnSkipped", fCooldown);
+		GLink(select, "OnSkipped", fCooldown);
+		GLink(perform, "OnSkillPerformed", chargeDown);
+		GLink(select, "caster", chargeDown, "unit");
+		GChain(chargeDown, fWave);
+		GLink(fWave, "OnWaveRunning", select);
+		GChain(fCooldown, GNode<SendTurnEnded>(g), advance);
+		GLink(turn, "OnFriendly", fStarted);
+		GLink(advance, "OnFriendly", fStarted);
 
 		// the monsters' turn: each monster that can move casts on the target it finds
-		var hStarted = N<SendTurnStarted>(g);
-		var hReset = N<ResetLocalEffects>(g);
+		var hStarted = GNode<SendTurnStarted>(g);
+		var hReset = GNode<ResetLocalEffects>(g);
 		hReset.relation = Relation.Hostile;
-		var hPassive = N<ApplyPassiveEffects>(g);
+		var hPassive = GNode<ApplyPassiveEffects>(g);
 		hPassive.applyTo = Relation.Hostile;
-		var hActive = N<ApplyActiveEffects>(g);
+		var hActive = GNode<ApplyActiveEffects>(g);
 		hActive.applyTo = Relation.Hostile;
-		var hState = N<CheckBattleState>(g);
-		Chain(hStarted, N<ResetMoved>(g), hReset, hPassive, hActive, hState);
-		var hMode = N<SetMode>(g);
+		var hState = GNode<CheckBattleState>(g);
+		GChain(hStarted, GNode<ResetMoved>(g), hReset, hPassive, hActive, hState);
+		var hMode = GNode<SetMode>(g);
 		hMode.relation = Relation.Hostile;
-		var find = N<FindCaster>(g);
+		var find = GNode<FindCaster>(g);
 		find.casterRelation = Relation.Hostile;
-		L(hState, "OnBattleRunning", hMode);
-		Chain(hMode, N<ChargeDecreaseCooldownForMonsters>(g), find);
-		var findTarget = N<FindTarget>(g);
-		var hPerform = N<PerformSkill>(g);
-		var hWave = N<CheckWaveState>(g);
-		var hCooldown = N<DecreaseCooldown>(g);
+		GLink(hState, "OnBattleRunning", hMode);
+		GChain(hMode, GNode<ChargeDecreaseCooldownForMonsters>(g), find);
+		var findTarget = GNode<FindTarget>(g);
+		var hPerform = GNode<PerformSkill>(g);
+		var hWave = GNode<CheckWaveState>(g);
+		var hCooldown = GNode<DecreaseCooldown>(g);
 		hCooldown.relation = Relation.Hostile;
-		L(find, "OnFound", findTarget);
-		L(find, "caster", findTarget, "Unit");
-		L(find, "skill", findTarget, "skill");
-		L(findTarget, "OnFound", hPerform);
-		L(findTarget, "caster", hPerform, "caster");
-		L(findTarget, "target", hPerform, "target");
-		L(findTarget, "skill", hPerform, "skill");
-		L(hPerform, "OnSkillPerformed", hWave);
-		L(hWave, "OnWaveRunning", find);
-		L(find, "OnNotFound", hCooldown);
-		L(findTarget, "OnNotFound", hCooldown);
-		Chain(hCooldown, N<SendTurnEnded>(g), advance);
-		L(turn, "OnHostile", hStarted);
-		L(advance, "OnHostile", hStarted);
+		GLink(find, "OnFound", findTarget);
+		GLink(find, "caster", findTarget, "Unit");
+		GLink(find, "skill", findTarget, "skill");
+		GLink(findTarget, "OnFound", hPerform);
+		GLink(findTarget, "caster", hPerform, "caster");
+		GLink(findTarget, "target", hPerform, "target");
+		GLink(findTarget, "skill", hPerform, "skill");
+		GLink(hPerform, "OnSkillPerformed", hWave);
+		GLink(hWave, "OnWaveRunning", find);
+		GLink(find, "OnNotFound", hCooldown);
+		GLink(findTarget, "OnNotFound", hCooldown);
+		GChain(hCooldown, GNode<SendTurnEnded>(g), advance);
+		GLink(turn, "OnHostile", hStarted);
+		GLink(advance, "OnHostile", hStarted);
 
 		// a wave won: the next one from the server, or the battle won
-		var waveEnded = N<SendWaveEnded>(g);
-		var advanceWave = N<AdvanceWave>(g);
-		var request = N<RequestWave>(g);
-		var monsters = N<InitMonsters>(g);
-		foreach (Node n in new Node[] { fState, hState }) L(n, "OnBattleWon", waveEnded);
-		foreach (Node n in new Node[] { fWave, hWave }) L(n, "OnWaveWon", waveEnded);
-		Chain(waveEnded, advanceWave, request);
-		L(init, "playerId", request, "playerId");
-		L(init, "questId", request, "questId");
-		L(init, "encounterId", request, "encounterId");
-		L(advanceWave, "waveIndex", request, "waveIndex");
+		var waveEnded = GNode<SendWaveEnded>(g);
+		var advanceWave = GNode<AdvanceWave>(g);
+		var request = GNode<RequestWave>(g);
+		var monsters = GNode<InitMonsters>(g);
+		foreach (Node n in new Node[] { fState, hState }) GLink(n, "OnBattleWon", waveEnded);
+		foreach (Node n in new Node[] { fWave, hWave }) GLink(n, "OnWaveWon", waveEnded);
+		GChain(waveEnded, advanceWave, request);
+		GLink(init, "playerId", request, "playerId");
+		GLink(init, "questId", request, "questId");
+		GLink(init, "encounterId", request, "encounterId");
+		GLink(advanceWave, "waveIndex", request, "waveIndex");
 		request.getInputByTitle("floorIndex").Value = 0;
-		L(request, "OnFinished", monsters);
-		L(request, "monsters", monsters, "Monsters");
-		Chain(monsters, placeWave);
-		var battleEnded = N<SendBattleEnded>(g);
+		GLink(request, "OnFinished", monsters);
+		GLink(request, "monsters", monsters, "Monsters");
+		GChain(monsters, placeWave);
+		var battleEnded = GNode<SendBattleEnded>(g);
 		battleEnded.winner = Relation.Friendly;
-		var won = N<RequestBattleWon>(g);
-		L(advanceWave, "OnCompleted", battleEnded);
-		Chain(battleEnded, won);
-		L(won, "OnFinished", N<ShowBattleWon>(g));
+		var won = GNode<RequestBattleWon>(g);
+		GLink(advanceWave, "OnCompleted", battleEnded);
+		GChain(battleEnded, won);
+		GLink(won, "OnFinished", GNode<ShowBattleWon>(g));
 
 		// all units down: revive for gems, or the battle lost
-		var revive = DialogNode(g, "popUpRevive");
-		foreach (Node n in new Node[] { fState, hState }) L(n, "OnBattleLost", revive);
-		foreach (Node n in new Node[] { fWave, hWave }) L(n, "OnWaveLost", revive);
-		IfDialogResult revived = IfOk(g, revive);
-		var battleRevive = N<RequestBattleRevive>(g);
-		L(revived, "OnTrue", battleRevive);
-		L(battleRevive, "OnFinished", turn);
-		var lostEnded = N<SendBattleEnded>(g);
+		var revive = GDialog(g, "popUpRevive");
+		foreach (Node n in new Node[] { fState, hState }) GLink(n, "OnBattleLost", revive);
+		foreach (Node n in new Node[] { fWave, hWave }) GLink(n, "OnWaveLost", revive);
+		IfDialogResult revived = GIfOk(g, revive);
+		var battleRevive = GNode<RequestBattleRevive>(g);
+		GLink(revived, "OnTrue", battleRevive);
+		GLink(battleRevive, "OnFinished", turn);
+		var lostEnded = GNode<SendBattleEnded>(g);
 		lostEnded.winner = Relation.Hostile;
-		var lost = N<RequestBattleLost>(g);
-		L(revived, "OnFalse", lostEnded);
-		Chain(lostEnded, lost);
-		L(lost, "OnFinished", N<ShowBattleLost>(g));
+		var lost = GNode<RequestBattleLost>(g);
+		GLink(revived, "OnFalse", lostEnded);
+		GChain(lostEnded, lost);
+		GLink(lost, "OnFinished", GNode<ShowBattleLost>(g));
 
 		// the menu (BattleScene.OnButtonMenu syncs OnPause): surrender, confirmed, leaves the battle
-		var pause = DialogNode(g, "popUpPause");
-		Chain(N<OnPause>(g), pause);
-		var leave = DialogNode(g, "leave");
-		L(IfOk(g, pause), "OnTrue", leave);
-		var left = N<RequestBattleLost>(g);
-		L(IfOk(g, leave), "OnTrue", left);
-		var exit = N<ExitBattle>(g);
+		var pause = GDialog(g, "popUpPause");
+		GChain(GNode<OnPause>(g), pause);
+		var leave = GDialog(g, "leave");
+		GLink(GIfOk(g, pause), "OnTrue", leave);
+		var left = GNode<RequestBattleLost>(g);
+		GLink(GIfOk(g, leave), "OnTrue", left);
+		var exit = GNode<ExitBattle>(g);
 		exit.state = BattleCompletionState.Left;
-		L(left, "OnFinished", exit);
+		GLink(left, "OnFinished", exit);
 		return g;
 	}
 
-	static GameObject[] Places(GameObject root, string name, int count)
+	static GameObject[] PvePlaces(GameObject root, string name, int count)
 	{
 		var places = new GameObject[count];
 		for (int i = 0; i < count; i++)
@@ -287,7 +287,7 @@ public static partial class SceneBuilder
 		return places;
 	}
 
-	static Button Btn(GameObject parent, string name, UnityAction click)
+	static Button PveButton(GameObject parent, string name, UnityAction click)
 	{
 		var b = Child<Button>(parent, name);
 		if (click != null) b.onClick.AddListener(click);
@@ -295,14 +295,14 @@ public static partial class SceneBuilder
 	}
 
 	// a button that closes its popup with a result (PanelButton)
-	static Button Result(GameObject popup, string name, DialogResult result, UnityAction click = null)
+	static Button PveResult(GameObject popup, string name, DialogResult result, UnityAction click = null)
 	{
-		Button b = Btn(popup, name, click);
+		Button b = PveButton(popup, name, click);
 		b.gameObject.AddComponent<PanelButton>().result = result;
 		return b;
 	}
 
-	static T Text<T>(GameObject parent, string name, string text = "") where T : Text
+	static T PveText<T>(GameObject parent, string name, string text = "") where T : Text
 	{
 		var t = Child<T>(parent, name);
 		t.text = text;
@@ -310,7 +310,7 @@ public static partial class SceneBuilder
 	}
 
 	// a popup of the manager: hidden, its closing clip ends in hide2 as the popup animator's event
-	static T Popup<T>(PanelManager manager, string id) where T : PanelPopUpHelper
+	static T PvePopup<T>(PanelManager manager, string id) where T : PanelPopUpHelper
 	{
 		GameObject go = Child(manager.gameObject, id, typeof(RectTransform), typeof(Animator), typeof(T));
 		go.GetComponent<Animator>().clipEvents["OnClosing"] = "hide2";
@@ -328,7 +328,7 @@ public static partial class SceneBuilder
 		m.fader = Child<FadeScreenAnimation>(go, "fader");
 		m.fader.image = m.fader.gameObject.AddComponent<Image>();
 
-		var victory = Popup<UIPanelVictory>(m, "popUpVictory");
+		var victory = PvePopup<UIPanelVictory>(m, "popUpVictory");
 		GameObject v = victory.gameObject;
 		victory.panelUnits = Child(v, "units");
 		victory.panelRewards = Child(v, "rewards");
@@ -339,62 +339,62 @@ public static partial class SceneBuilder
 		victory.objectNoLoot = Child(victory.panelRewards, "no_loot");
 		victory.objectNoLoot.SetActive(false);
 		victory.imageThumbnail = Child(v, "thumbnail", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
-		victory.textExpValue = Text<Text>(v, "exp");
-		victory.textCoinsValue = Text<Text>(v, "gems");
-		victory.buttonNext = Result(v, "bt_next", DialogResult.Ok, victory.OnButtonNextPressed);
-		victory.buttonBack = Btn(v, "bt_back", victory.OnButtonBackPressed);
+		victory.textExpValue = PveText<Text>(v, "exp");
+		victory.textCoinsValue = PveText<Text>(v, "gems");
+		victory.buttonNext = PveResult(v, "bt_next", DialogResult.Ok, victory.OnButtonNextPressed);
+		victory.buttonBack = PveButton(v, "bt_back", victory.OnButtonBackPressed);
 		victory.animationOnNext = Child<Animator>(v, "chest");
 		victory.animationOnNext.gameObject.SetActive(false);
 
-		var defeat = Popup<UIPanelDefeat>(m, "popUpDefeat");
-		defeat.buttonNext = Result(defeat.gameObject, "bt_next", DialogResult.Ok, defeat.OnButtonNextPressed);
+		var defeat = PvePopup<UIPanelDefeat>(m, "popUpDefeat");
+		defeat.buttonNext = PveResult(defeat.gameObject, "bt_next", DialogResult.Ok, defeat.OnButtonNextPressed);
 		defeat.imageThumbnail = Child<Image>(defeat.gameObject, "thumbnail");
 
-		var revive = Popup<UIPanelReviveParty>(m, "popUpRevive");
-		revive.textHave = Text<Text>(revive.gameObject, "have");
-		revive.textRevive = Text<Text>(revive.gameObject, "revive");
-		revive.textDescription = Text<Text>(revive.gameObject, "description");
-		revive.buttonRevive = Btn(revive.gameObject, "bt_revive", revive.OnPushedRevive);
-		revive.buttonClose = Result(revive.gameObject, "bt_close", DialogResult.Cancel);
+		var revive = PvePopup<UIPanelReviveParty>(m, "popUpRevive");
+		revive.textHave = PveText<Text>(revive.gameObject, "have");
+		revive.textRevive = PveText<Text>(revive.gameObject, "revive");
+		revive.textDescription = PveText<Text>(revive.gameObject, "description");
+		revive.buttonRevive = PveButton(revive.gameObject, "bt_revive", revive.OnPushedRevive);
+		revive.buttonClose = PveResult(revive.gameObject, "bt_close", DialogResult.Cancel);
 
 		GameObject premium = Child(go, "popUpPremium", typeof(AEPopup), typeof(BuyPremiumPopUp));
 		premium.GetComponent<AEPopup>().id = "buy_premium";
 		premium.GetComponent<AEPopup>().voidItem = Child<tk2dUIItem>(premium, "bt_premium_close");
 
-		var pause = Popup<PanelPauseMenu>(m, "popUpPause");
-		Result(pause.gameObject, "bt_resume", DialogResult.Cancel);
-		Result(pause.gameObject, "bt_surrender", DialogResult.Ok);
-		Btn(pause.gameObject, "bt_options", () => m.uiShowDialog("popUpOptions"));
+		var pause = PvePopup<PanelPauseMenu>(m, "popUpPause");
+		PveResult(pause.gameObject, "bt_resume", DialogResult.Cancel);
+		PveResult(pause.gameObject, "bt_surrender", DialogResult.Ok);
+		PveButton(pause.gameObject, "bt_options", () => m.uiShowDialog("popUpOptions"));
 
-		var leave = Popup<PanelLeaveMenu>(m, "leave");
-		Result(leave.gameObject, "bt_leave", DialogResult.Ok);
-		Result(leave.gameObject, "bt_stay", DialogResult.Cancel);
+		var leave = PvePopup<PanelLeaveMenu>(m, "leave");
+		PveResult(leave.gameObject, "bt_leave", DialogResult.Ok);
+		PveResult(leave.gameObject, "bt_stay", DialogResult.Cancel);
 
-		var options = Popup<UIPanelOptions>(m, "popUpOptions");
+		var options = PvePopup<UIPanelOptions>(m, "popUpOptions");
 		GameObject o = options.gameObject;
-		options.textAutoSkipValue = Text<Text>(o, "autoskip");
-		options.textSpeedValue = Text<Text>(o, "speed");
-		options.textMusicValue = Text<Text>(o, "music");
-		options.textSfxValue = Text<Text>(o, "sfx");
-		Btn(o, "bt_autoskip", options.OnAutoSkipValueChanged);
-		Btn(o, "bt_speed", options.OnBattleSpeedValueChanged);
-		Btn(o, "bt_music", options.OnBattleMusicValueChanged);
-		Btn(o, "bt_sfx", options.OnBattleSfxValueChanged);
-		Result(o, "bt_close", DialogResult.Ok);
+		options.textAutoSkipValue = PveText<Text>(o, "autoskip");
+		options.textSpeedValue = PveText<Text>(o, "speed");
+		options.textMusicValue = PveText<Text>(o, "music");
+		options.textSfxValue = PveText<Text>(o, "sfx");
+		PveButton(o, "bt_autoskip", options.OnAutoSkipValueChanged);
+		PveButton(o, "bt_speed", options.OnBattleSpeedValueChanged);
+		PveButton(o, "bt_music", options.OnBattleMusicValueChanged);
+		PveButton(o, "bt_sfx", options.OnBattleSfxValueChanged);
+		PveResult(o, "bt_close", DialogResult.Ok);
 
-		var inventory = Popup<UIPanelInventory>(m, "popUpInventory");
+		var inventory = PvePopup<UIPanelInventory>(m, "popUpInventory");
 		inventory.spawnerPanelsItems = Child<UISpawner>(inventory.gameObject, "items");
 		inventory.spawnerPanelsItems.prefab = Resources.Load<GameObject>("battle/inventory_item");
-		inventory.buttonClose = Result(inventory.gameObject, "bt_close", DialogResult.Cancel);
+		inventory.buttonClose = PveResult(inventory.gameObject, "bt_close", DialogResult.Cancel);
 
-		Result(Popup<PanelDialog>(m, "popUpBattleError").gameObject, "bt_ok", DialogResult.Ok);
+		PveResult(PvePopup<PanelDialog>(m, "popUpBattleError").gameObject, "bt_ok", DialogResult.Ok);
 		return m;
 	}
 
 	// The prefabs the battle instantiates: unit and monster slots, the monsters' skins, the victory and inventory list items.
 	static void Register_Pve()
 	{
-		var unit = Prefab("battle/slot_unit");
+		var unit = PvePrefab("battle/slot_unit");
 		unit.AddComponent<RectTransform>();
 		var slot = unit.AddComponent<BattleSlotUnit>();
 		var h = unit.AddComponent<SlotHelper>();
@@ -402,7 +402,7 @@ public static partial class SceneBuilder
 		slot.center = unit.transform;
 		h.selector = unit.AddComponent<Button>();
 		h.imageThumbnail = Child<Image>(unit, "thumbnail");
-		h.textHealth = Text<Text>(unit, "hp");
+		h.textHealth = PveText<Text>(unit, "hp");
 		h.chargeBarHelper = Child<ChargeBarHelper>(unit, "charge");
 		h.skillHelper = Child<SkillHelper>(unit, "skill");
 		h.skillHelper.imageSkill = Child<Image>(h.skillHelper.gameObject, "icon");
@@ -418,7 +418,7 @@ public static partial class SceneBuilder
 		h.gameObjectRoot = unit;
 		h.shaker = unit.AddComponent<SlotShaker>();
 
-		var monster = Prefab("battle/slot_monster");
+		var monster = PvePrefab("battle/slot_monster");
 		var ms = monster.AddComponent<BattleSlotMonster>();
 		var mh = monster.AddComponent<MonsterSlotHelper>();
 		ms.helper = mh;
@@ -428,11 +428,11 @@ public static partial class SceneBuilder
 		GameObject c = mh.Canvas.gameObject;
 		mh.monsterBar = Child(c, "bar", typeof(RectTransform));
 		mh.imageHealth = Child<Image>(mh.monsterBar, "hp");
-		mh.textCooldown = Text<Text>(c, "cooldown");
+		mh.textCooldown = PveText<Text>(c, "cooldown");
 		mh.groupIsCharged = Child(c, "charged", typeof(RendererOptionsAll));
 		mh.groupIsCharged.SetActive(false);
 		mh.groupIconIsCharged = Child(mh.groupIsCharged, "icon");
-		mh.bossMarks = Places(c, "boss", 3);
+		mh.bossMarks = PvePlaces(c, "boss", 3);
 		mh.selectedArrow = Child(c, "arrow");
 		mh.imageBarOverlayAnim = Child<Animator>(mh.monsterBar, "overlay");
 		mh.animatorRoot = Child<Animator>(c, "root");
@@ -443,48 +443,48 @@ public static partial class SceneBuilder
 
 		foreach (string skin in new[] { "wolf", "skeleton" })
 		{
-			var s = Prefab(string.Format("monsters/{0}/{0}", skin));
+			var s = PvePrefab(string.Format("monsters/{0}/{0}", skin));
 			s.AddComponent<MonsterSkinOptions>();
 			s.AddComponent<BoxCollider2D>();
 			s.AddComponent<ITouchable2D>();
 		}
 
-		var vu = Prefab("battle/victory_unit");
+		var vu = PvePrefab("battle/victory_unit");
 		var u = vu.AddComponent<UIPanelVictoryUnit>();
-		u.textTitle = Text<Text>(vu, "title");
+		u.textTitle = PveText<Text>(vu, "title");
 		u.imageThumbnail = Child<Image>(vu, "thumbnail");
 		u.levelUpAnimator = Child<Animator>(vu, "level_up");
-		u.textLevelValue = Text<Text>(vu, "level");
-		u.textExpToNextLvLValue = Text<Text>(vu, "exp_to_next");
+		u.textLevelValue = PveText<Text>(vu, "level");
+		u.textExpToNextLvLValue = PveText<Text>(vu, "exp_to_next");
 		u.imageExperienceSlider = Child<Image>(vu, "exp");
 
-		var vr = Prefab("battle/victory_reward");
+		var vr = PvePrefab("battle/victory_reward");
 		vr.AddComponent<CanvasGroup>();
 		var r = vr.AddComponent<UIPanelVictoryReward>();
-		r.helperItem = ItemHelper(vr);
-		r.textTitle = Text<Text>(vr, "title");
-		r.textDescription = Text<Text>(vr, "description");
-		r.textCount = Text<Text>(vr, "count");
+		r.helperItem = PveItemHelper(vr);
+		r.textTitle = PveText<Text>(vr, "title");
+		r.textDescription = PveText<Text>(vr, "description");
+		r.textCount = PveText<Text>(vr, "count");
 
-		var ii = Prefab("battle/inventory_item");
+		var ii = PvePrefab("battle/inventory_item");
 		ii.AddComponent<PanelButton>();
-		ii.AddComponent<UIPanelInventoryItem>().helperItem = ItemHelper(ii);
+		ii.AddComponent<UIPanelInventoryItem>().helperItem = PveItemHelper(ii);
 	}
 
 	// an object registered as a prefab at the path (out of the scene) before its parts are added
-	static GameObject Prefab(string path)
+	static GameObject PvePrefab(string path)
 	{
 		var go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
 		Resources.Register(path, go);
 		return go;
 	}
 
-	static UIInventoryItemHelper ItemHelper(GameObject parent)
+	static UIInventoryItemHelper PveItemHelper(GameObject parent)
 	{
 		var h = Child<UIInventoryItemHelper>(parent, "item");
 		h.imageWithMask = Child(h.gameObject, "icon", typeof(Image), typeof(SpriteWithMask)).GetComponent<SpriteWithMask>();
 		h.imageRarity = Child<Image>(h.gameObject, "rarity");
-		h.textCount = Text<Text>(h.gameObject, "count");
+		h.textCount = PveText<Text>(h.gameObject, "count");
 		h.rarityColors = new[] { Color.white };
 		return h;
 	}
