@@ -6,6 +6,8 @@ public static class Program
 {
 	public static void Main(string[] args)
 	{
+		// the stand-in servers keep the players they know from one run to the next, as the real ones do
+		GameServer.Server.KeepState(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "saga-server.json"));
 		HostCommands.Start(args.Length > 0 ? args[0] : null);
 		HostCommands.Run(Console.In, Console.Out);
 	}

@@ -100,6 +100,14 @@ namespace App42
 			return Data.Keys.Where(k => k.StartsWith(db + "/")).Select(k => k.Substring(db.Length + 1)).ToList();
 		}
 
+		/// <summary>The whole store (collection -> document id -> document), and back: for a server that keeps its state between runs.</summary>
+		public static JObject Export() { return new JObject(Data.Select(kv => new JProperty(kv.Key, new JObject(kv.Value.Select(d => new JProperty(d.id, JObject.Parse(d.json))))))); }
+		public static void Import(JObject state)
+		{
+			collections = state.Properties().ToDictionary(c => c.Name, c => ((JObject)c.Value).Properties()
+				.Select(d => new Doc { id = d.Name, json = d.Value.ToString(Newtonsoft.Json.Formatting.None), created = Now(), updated = Now() }).ToList());
+		}
+
 		/// <summary>A document's JSON, for the game server stand-in that works on the same store.</summary>
 		public static JObject Get(string db, string coll, string id)
 		{

@@ -50,7 +50,7 @@ namespace GameServer
 				Func<JObject, JToken> answer;
 				if (!Modes.TryGetValue(mode, out answer))
 					throw new App42Exception("Unknown request mode " + mode, 400, 4000);
-				reply[mode.ToString()] = answer(input);
+				reply[mode.ToString()] = FailingModes.Contains(mode) ? JValue.CreateNull() : answer(input);
 			}
 			return reply;
 		}
@@ -434,7 +434,7 @@ namespace GameServer
 					return new JObject { { "userName", name }, { "err", "txt_register_error_name_taken" } };
 				return new JObject { { "userName", name }, { "uid", have["uid"] }, { "pid", found.GetDocId() }, { "err", "" } };
 			}
-			if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(pass))
+			if (string.IsNullOrEmpty(name))
 				return new JObject { { "userName", name }, { "err", "txt_register_error_empty" } };
 			string uid = Guid.NewGuid().ToString("N"), bagId = DocumentStore.Insert(Db, "pitems", "{\"size\":30,\"items\":[]}")[0].GetDocId();
 			var doc = DocumentStore.Insert(Db, "players", new JObject { { "id", uid }, { "uid", uid }, { "name", b64 }, { "gems", 0 }, { "invId", bagId } }.ToString())[0];
@@ -446,7 +446,10 @@ namespace GameServer
 
 		static JToken ServerInfo(JObject i)
 		{
-			return JObject.Parse(DocumentStore.ByKeyValue(Db, "server", "id", "serverInfoId")[0].GetJsonDoc());
+			var info = JObject.Parse(DocumentStore.ByKeyValue(Db, "server", "id", "serverInfoId")[0].GetJsonDoc());
+			string[] v = (MinVersion ?? "").Split('.');
+			if (MinVersion != null) { info["smaxv"] = v[0]; info["sminv"] = v.Length > 1 ? v[1] : "0"; info["srev"] = v.Length > 2 ? v[2] : "0"; }
+			return info;
 		}
 
 		static JToken Revive(JObject i)

@@ -26,15 +26,40 @@ namespace GameServer
 			return data[name];
 		}
 
+		/// <summary>Stand-in only: the least client version the server asks for ("major.minor.revision"; null: its data's),
+		/// and the request modes whose table it fails to read (answered empty). Reset takes them from the
+		/// environment (SAGA_SERVER_VERSION, SAGA_SERVER_FAILING: mode numbers); tests set them.</summary>
+		public static string MinVersion;
+		public static readonly HashSet<int> FailingModes = new HashSet<int>();
+
 		/// <summary>Loads the data set again (the App42 store is reset on its own).</summary>
 		public static void Reset()
 		{
 			data = new Dictionary<string, JObject>();
+			stateFile = null;
 			Calls.Clear();
+			MinVersion = Environment.GetEnvironmentVariable("SAGA_SERVER_VERSION");
+			FailingModes.Clear();
+			foreach (string m in (Environment.GetEnvironmentVariable("SAGA_SERVER_FAILING") ?? "").Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries))
+				FailingModes.Add(int.Parse(m));
 			var asm = typeof(Server).Assembly;
 			foreach (string res in asm.GetManifestResourceNames().Where(n => n.StartsWith("GameServer/data/")))
 				using (var reader = new StreamReader(asm.GetManifestResourceStream(res)))
 					data[Path.GetFileNameWithoutExtension(res)] = JObject.Parse(reader.ReadToEnd());
+		}
+
+		static string stateFile;
+
+		/// <summary>Keeps the server's state (its tables and the App42 store) in the file from one run to the next,
+		/// starting from what the file holds (the host's choice; otherwise the state lasts as long as the process).</summary>
+		public static void KeepState(string file)
+		{
+			Data("accounts");
+			stateFile = file;
+			if (!File.Exists(file)) return;
+			var state = JObject.Parse(File.ReadAllText(file));
+			DocumentStore.Import((JObject)state["store"]);
+			data = ((JObject)state["data"]).Properties().ToDictionary(p => p.Name, p => (JObject)p.Value);
 		}
 
 		/// <summary>Runs the named function on the JSON body and gives back the JSON reply.</summary>
@@ -45,7 +70,10 @@ namespace GameServer
 			if (!Functions.TryGetValue(name, out function))
 				throw new App42Exception("Custom code '" + name + "' not found", 404, 1401);
 			JObject input = string.IsNullOrEmpty(body) ? new JObject() : JObject.Parse(body);
-			return function(input).ToString(Newtonsoft.Json.Formatting.None);
+			string reply = function(input).ToString(Newtonsoft.Json.Formatting.None);
+			if (stateFile != null)
+				File.WriteAllText(stateFile, new JObject { { "store", DocumentStore.Export() }, { "data", JObject.FromObject(data) } }.ToString());
+			return reply;
 		}
 
 		// ---- player state: the storage documents and the server's own tables ----

@@ -12,7 +12,7 @@ namespace UnityEngine
 	{
 		public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
 		public static string deviceModel { get { return Environment.MachineName; } }
-		public static string deviceUniqueIdentifier { get { return ((uint)Environment.MachineName.GetHashCode()).ToString("x8"); } }
+		public static string deviceUniqueIdentifier { get { uint h = 2166136261; foreach (char c in Environment.MachineName) h = (h ^ c) * 16777619; return h.ToString("x8"); } }
 		public static string processorType { get { return RuntimeInformation.ProcessArchitecture.ToString(); } }
 		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
 		public static string graphicsDeviceName { get { return "Null Device"; } }

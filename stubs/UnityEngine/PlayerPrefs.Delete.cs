@@ -3,6 +3,6 @@ namespace UnityEngine
 {
 	public static partial class PlayerPrefs
 	{
-		public static void DeleteKey(string key) { prefs.Remove(key); }
+		public static void DeleteKey(string key) { Prefs.Remove(key); }
 	}
 }

@@ -49,7 +49,7 @@ public class PlayerInfo
 
 	public bool isUserInfoValid()
 	{
-		return !string.IsNullOrEmpty(userName) && !string.IsNullOrEmpty(userPass);
+		return !string.IsNullOrEmpty(userName);
 	}
 
 	public void Clear()

@@ -48,6 +48,7 @@ namespace flowgraph.nodes.saga.requests
                             if (serverInfo.Parse(storage.jsonDocList[0].jsonDoc))
                             {
                                 setValue("serverInfo", serverInfo);
+                                SyncVia("OnSuccess");
                                 return;
                             }
                         }
