@@ -28,6 +28,8 @@ public static partial class SceneBuilder
 		scene.resourceAsyncLoader = root.GetComponent<ResourseAsyncLoaderController>();
 		scene.graph = BattleGraph();
 		Child<SpriteManager>(root, "cooldown");
+		Child<BattlePackSelector>(root, "pack");
+		Root("Input2D", typeof(Input2D));
 		controller.slotPrefab = Resources.Load<GameObject>("battle/slot_unit");
 		controller.slotMonster = Resources.Load<GameObject>("battle/slot_monster");
 		controller.friendlyUnitsSlots = PvePlaces(root, "friendly", 4);
@@ -67,9 +69,11 @@ public static partial class SceneBuilder
 			EnterWithConsoleBattle();
 	}
 
-	// Started with no battle: the console's `battle` command of BattleScene fetches one (Explore, inventory, party) and enters it.
+	// Started with no battle (and maybe no boot: the cloud as the boot graph sets it up): the console's `battle` command of BattleScene fetches one (Explore, inventory, party) and enters it.
 	static void EnterWithConsoleBattle()
 	{
+		if (!Saga.Cloud.IsInitialized())
+			Saga.Cloud.initialize("game_db", App42ApiKey, App42SecretKey);
 		if (string.IsNullOrEmpty(PlayerPrefs.GetString("playerId", string.Empty)))
 		{
 			PlayerInfo.sharedInstance.playerId = PvePlayer;
@@ -394,6 +398,10 @@ public static partial class SceneBuilder
 	// The prefabs the battle instantiates: unit and monster slots, the monsters' skins, the victory and inventory list items.
 	static void Register_Pve()
 	{
+		PvePrefab("_DebugTimer").AddComponent<DebugTimer>();
+		var message = PvePrefab("battle/message");
+		message.AddComponent<UIMessageItem>().textTitle = PveText<Text>(message, "text");
+
 		var unit = PvePrefab("battle/slot_unit");
 		unit.AddComponent<RectTransform>();
 		var slot = unit.AddComponent<BattleSlotUnit>();
@@ -415,6 +423,7 @@ public static partial class SceneBuilder
 		h.effectsHelper = Child<EffectsHelper>(unit, "effects");
 		h.spriteWithMaskCooldown = Child(unit, "cooldown", typeof(Image), typeof(SpriteWithMask)).GetComponent<SpriteWithMask>();
 		h.panelMessages = Child<UIPanelMessages>(unit, "messages");
+		h.panelMessages.prefab = message;
 		h.gameObjectRoot = unit;
 		h.shaker = unit.AddComponent<SlotShaker>();
 
@@ -440,11 +449,20 @@ public static partial class SceneBuilder
 		mh.shaker = monster.AddComponent<SlotShaker>();
 		mh.effectsHelper = Child<EffectsHelper>(c, "effects");
 		mh.messages = Child<UIPanelMessages>(c, "messages");
+		mh.messages.prefab = message;
+
+		foreach (string location in new[] { "forest", "crypt" })
+			PvePrefab(string.Format("Packs/{0}/{0}", location)).AddComponent<UIPack>().music = new AudioClip { name = location, length = 60 };
 
 		foreach (string skin in new[] { "wolf", "skeleton" })
 		{
 			var s = PvePrefab(string.Format("monsters/{0}/{0}", skin));
 			s.AddComponent<MonsterSkinOptions>();
+			s.AddComponent<UnitAudioCollection>();
+			var spine = s.AddComponent<SkeletonAnimation>();
+			spine.Durations["Attack"] = 0.4f;
+			spine.Durations["Hit"] = 0.3f;
+			spine.Durations["Death"] = 0.4f;
 			s.AddComponent<BoxCollider2D>();
 			s.AddComponent<ITouchable2D>();
 		}

@@ -38,7 +38,8 @@ public class BattleSlots : List<BattleSlotBase>
 
     public BattleSlots Alive() { return Where(s => s.Alive); }
     public BattleSlots AllNotEmpty() { return Where(s => !s.IsEmpty); }
-    public BattleSlots WithRelation(Relation relation) { return Where(s => (s.Relation & relation) != 0); }
+    // the slots holding a unit of that side (the battle's result and revive read each one's Entity)
+    public BattleSlots WithRelation(Relation relation) { return Where(s => (s.Relation & relation) != 0 && s.Entity != null); }
     public BattleSlots WithFraction(Fractions fraction) { return Where(s => (s.Fraction & fraction) != 0); }
     public BattleSlots WithSlot(Slots slots) { return Where(s => (s.Slot & slots) != 0); }
     public BattleSlots Excluding(BattleSlotBase slot) { return Where(s => s != slot); }
