@@ -41,7 +41,11 @@ public static class HostCommands
 			case "quit": return false;
 			case "wait": Host.Run(arg == null ? 1 : int.Parse(arg)); break;
 			case "sec": Host.Run(Mathf.CeilToInt(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture) / Host.FrameTime)); break;
-			case "tap": Tap(Find(arg, output)); Host.Frame(); break;
+			case "tap":
+				try { Tap(Find(arg, output)); }
+				catch (Exception e) { Debug.LogException(e); }	// as Unity's player logs a script's exception and plays on
+				Host.Frame();
+				break;
 			case "drag": Drag(Find(arg, output), Find(words.Length > 2 ? words[2] : null, output)); break;
 			case "hold": Hold(Find(arg, output), float.Parse(words.Length > 2 ? words[2] : "1", System.Globalization.CultureInfo.InvariantCulture)); break;
 			case "type": Type(Find(arg, output), words.Length > 2 ? words[2] : ""); Host.Frame(); break;
@@ -116,6 +120,14 @@ public static class HostCommands
 	{
 		var field = go == null ? null : go.GetComponent<UnityEngine.UI.InputField>();
 		if (field != null) field.Type(text);
+		var ae = go == null ? null : go.GetComponent<AEInputField>();
+		if (ae == null) return;
+		Tap(go);
+		Input.SetKey(KeyCode.Backspace, true, null);
+		for (int n = 0; n < 1000 && ae.text.Length > 0; n++) Host.Frame();
+		Input.SetKey(KeyCode.Backspace, false, null);
+		Input.SetKey(KeyCode.None, true, text);
+		Input.SetKey(KeyCode.None, false, null);
 	}
 
 	/// <summary>The texts the active objects show.</summary>

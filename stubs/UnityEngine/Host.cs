@@ -81,9 +81,10 @@ namespace UnityEngine
 				Frame();
 		}
 
-		/// <summary>Forgets every object, coroutine, invoke, the loaded level and the time (tests).</summary>
+		/// <summary>Destroys the scene's objects (kept ones too), forgets every object, coroutine, invoke, the loaded level and the time (tests).</summary>
 		public static void Reset()
 		{
+			foreach (GameObject g in SceneObjects().Where(g => g.transform.parent == null)) DestroyNow(g);
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear();
 			pendingLevel = null; pendingOp = null;
 			Application.loadedLevelName = ""; Application.loadedLevel = -1;

@@ -16,17 +16,18 @@ public static partial class SceneBuilder
 
 	static void Register_MapShared()
 	{
-		GameObject red = Prefab("red_notifier");
-		red.AddComponent<RedNotifier>().lb_count = Child<TextMeshPro>(red, "lb_count");
-
-		// The sprite sheets the code looks up by name (blank: no sprites yet), when no other part made them.
-		foreach (string sheet in new[] { "blueprints", "characters", "consumables", "effects", "eq_slots", "equippment", "essences", "inventory",
-			"monsters-thumbnails", "npcs", "persistent_actions_icons", "skills", "thumbnails", "tiers" })
-			if (Resources.Load<GameObject>(sheet) == null)
-			{
-				var sm = Prefab(sheet).AddComponent<SpriteManager>();
-				sm.keys = new System.Collections.Generic.List<string>();
-			}
+		// The music player (two sources cross-faded, the mixer's music/sfx volumes), when no other part made it.
+		if (Resources.Load<GameObject>("_BackgroundMusic") == null)
+		{
+			GameObject music = Prefab("_BackgroundMusic");
+			var bm = music.AddComponent<BackgroundMusic>();
+			bm.audioSources = new[] { Child<AudioSource>(music, "music0"), Child<AudioSource>(music, "music1") };
+			bm.animator = music.AddComponent<Animator>();
+			bm.mainMixer = new UnityEngine.Audio.AudioMixer();
+			bm.snapshotDefault = new UnityEngine.Audio.AudioMixerSnapshot { audioMixer = bm.mainMixer };
+			bm.snapshotPaused = new UnityEngine.Audio.AudioMixerSnapshot { audioMixer = bm.mainMixer };
+			bm.snapshotLoading = new UnityEngine.Audio.AudioMixerSnapshot { audioMixer = bm.mainMixer };
+		}
 
 		// Analytics and the request overlay/error panel (UIErrorPanel.CheckSelf), when no other part made them.
 		if (Resources.Load<GameObject>("_google-analitics") == null) Prefab("_google-analitics").AddComponent<GoogleAnaliticsComponent>();
@@ -59,12 +60,11 @@ public static partial class SceneBuilder
 	static TextMeshPro Lb(GameObject parent, string name) { return Child<TextMeshPro>(parent, name); }
 	static tk2dSprite Spr(GameObject parent, string name) { return Child<tk2dSprite>(parent, name); }
 
-	/// <summary>A popup by id (AEPopup on it); built active so that it registers, it hides itself at Start.</summary>
+	/// <summary>A popup by id: its components, then AEPopup (built active so that it registers; its Start, the last, hides it).</summary>
 	static GameObject Popup(GameObject parent, string id, params Type[] components)
 	{
-		GameObject go = Child(parent, id, typeof(AEPopup));
-		go.GetComponent<AEPopup>().id = id;
-		foreach (Type t in components) go.AddComponent(t);
+		GameObject go = Child(parent, id, components);
+		go.AddComponent<AEPopup>().id = id;
 		return go;
 	}
 
@@ -161,8 +161,8 @@ public static partial class SceneBuilder
 
 	static void BuildCityPopup(GameObject scene)
 	{
-		GameObject pop = Popup(scene, "city_popup");
-		var city = pop.AddComponent<MapCityPopup>();
+		GameObject pop = Popup(scene, "city_popup", typeof(MapCityPopup));
+		var city = pop.GetComponent<MapCityPopup>();
 		city.chamber_icon = Spr(pop, "chamber_icon");
 		city.lb_title = Lb(pop, "lb_title");
 		city.lb_desc = Lb(pop, "lb_desc");
@@ -213,8 +213,8 @@ public static partial class SceneBuilder
 	static void BuildHubPopups(GameObject scene)
 	{
 		// quest_info: a quest's description, level, exp range and rewards; Go starts it.
-		GameObject q = Popup(scene, "quest_info");
-		var qi = q.AddComponent<MapQuestInfoPopUp>();
+		GameObject q = Popup(scene, "quest_info", typeof(MapQuestInfoPopUp));
+		var qi = q.GetComponent<MapQuestInfoPopUp>();
 		qi.quest_icon = Spr(q, "quest_icon");
 		qi.lb_title = Lb(q, "lb_title");
 		qi.scrollDesc = Child<tk2dUIScrollableArea>(q, "desc");
@@ -235,8 +235,8 @@ public static partial class SceneBuilder
 		Btn<MapButton>(q, "bt_close_quest", b => b.action = MapButton.Action.CloseQuestInfo);
 
 		// dungeon_info: a dungeon's description, level range, rewards and collections.
-		GameObject d = Popup(scene, "dungeon_info");
-		var di = d.AddComponent<MapDungeonInfoPopUp>();
+		GameObject d = Popup(scene, "dungeon_info", typeof(MapDungeonInfoPopUp));
+		var di = d.GetComponent<MapDungeonInfoPopUp>();
 		di.lb_title = Lb(d, "lb_title");
 		di.scrollDesc = Child<tk2dUIScrollableArea>(d, "desc");
 		di.lb_desc = Lb(di.scrollDesc.gameObject, "lb_desc");
@@ -264,8 +264,8 @@ public static partial class SceneBuilder
 		Btn<MapButton>(d, "bt_dungeon_close", b => b.action = MapButton.Action.DungeonClose);
 
 		// The last campaign quest, the teleport-break warning and the way back to a teleported dungeon.
-		GameObject last = Popup(scene, "last_quest");
-		var lq = last.AddComponent<MapLastQuestPopup>();
+		GameObject last = Popup(scene, "last_quest", typeof(MapLastQuestPopup));
+		var lq = last.GetComponent<MapLastQuestPopup>();
 		lq.lb_title = Lb(last, "lb_title");
 		lq.lb_desc = Lb(last, "lb_desc");
 		lq.lb_difficulty = Lb(last, "lb_level");
@@ -286,8 +286,8 @@ public static partial class SceneBuilder
 		Btn<TeleportBackPopupButton>(back, "bt_teleport_back_cancel", b => b.action = TeleportBackPopupButton.Action.Cancel);
 
 		// settings: music and sfx toggles, the version, a debug panel.
-		GameObject set = Popup(scene, "settings");
-		var sp = set.AddComponent<SettingsPopUp>();
+		GameObject set = Popup(scene, "settings", typeof(SettingsPopUp));
+		var sp = set.GetComponent<SettingsPopUp>();
 		sp.lb_music = Lb(set, "lb_music");
 		sp.lb_sfx = Lb(set, "lb_sfx");
 		sp.lb_version = Lb(set, "lb_version");
