@@ -177,4 +177,16 @@ public class MapTests
 		Assert.Equal(2, HostPlay.Do("tap fm_Settings", "wait 20", "screen").Split('\n').Count(l => l.Trim() == "lb_off"));
 		Assert.False(PlayerInfo.sharedInstance.settings.musicOn);
 	}
+
+	[Fact]
+	public void StatusBarRequestOutsideAChamberSwitchGoesThrough()
+	{
+		StartMap();
+		Assert.Null(Chamber.GoingToChamberID);
+		bool done = false;
+		AETopMenu.self.RequestData(finilize => ALTEVEL.UnifiedRequest.Instance.Send(data => { finilize(); done = true; }));
+		HostPlay.Do("wait 10");
+		Assert.True(done);
+		Assert.Equal(2, AETopMenu.self.Info.level);
+	}
 }
