@@ -1,0 +1,42 @@
+using System;
+using TMPro;
+using UnityEngine;
+
+// Small makers for the chambers' parts (issues 13, 14): buttons, labels, popups and scroll views as
+// the chambers' scripts dereference them.
+public static partial class SceneBuilder
+{
+	/// <summary>A button of type T (tk2dUIItem, a collider so that Active holds, no fading children).</summary>
+	static T ChBt<T>(GameObject parent, string name, params Type[] more) where T : ALTEVEL.Button
+	{
+		GameObject go = Child(parent, name, typeof(BoxCollider2D), typeof(tk2dUIItem));
+		foreach (Type t in more) go.AddComponent(t);
+		T bt = go.AddComponent<T>();
+		bt.fadeChildren = new GameObject[0];
+		return bt;
+	}
+
+	static TextMeshPro ChLabel(GameObject parent, string name) { return Child<TextMeshPro>(parent, name); }
+
+	static tk2dSprite ChSprite(GameObject parent, string name) { return Child(parent, name, typeof(MeshRenderer), typeof(tk2dSprite)).GetComponent<tk2dSprite>(); }
+
+	/// <summary>A popup registered by id; a tap on its "void" hides it.</summary>
+	static AEPopup ChPopup(GameObject parent, string id, params Type[] more)
+	{
+		GameObject go = parent == null ? Root(id, more) : Child(parent, id, more);
+		AEPopup pop = go.AddComponent<AEPopup>();
+		pop.id = id;
+		pop.voidItem = Child<tk2dUIItem>(go, id + "_void");
+		return pop;
+	}
+
+	/// <summary>A scroll view showing `visible` rows of the row sample (made as its child).</summary>
+	static AEScrollViewHandler ChScroll(GameObject parent, string name, float visible, out GameObject row)
+	{
+		GameObject go = Child(parent, name, typeof(tk2dUIScrollableArea));
+		go.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength = visible;
+		var scroll = go.AddComponent<AEScrollViewHandler>();
+		scroll.rowSample = row = Child(go, name + "_row");
+		return scroll;
+	}
+}

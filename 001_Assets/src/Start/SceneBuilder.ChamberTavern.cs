@@ -1,0 +1,59 @@
+using UnityEngine;
+
+// The Tavern chamber (SceneTavern, the squad screen): the three squad slots (front, back left, back
+// right), the roster list (four drag-and-drop units per row), the unit info box and the sort button.
+public static partial class SceneBuilder
+{
+	static partial void BuildChamber_Tavern(GameObject chamber)
+	{
+		var tavern = chamber.GetComponent<SceneTavern>();
+		tavern.bsCalc = Child<BattleStatsCalculator>(chamber, "bsCalc");
+		tavern.main = Child(chamber, "main");
+		tavern.top_unit_info = Child(chamber, "top_unit_info");
+		tavern.lb_filter_view = ChLabel(tavern.main, "lb_filter_view");
+		tavern.lb_placeholder = ChLabel(tavern.main, "lb_placeholder");
+		ChBt<TavernButton>(tavern.main, "bt_sort").action = TavernButton.Action.FilterNext;
+		ChBt<TavernButton>(tavern.main, "bt_unit_info").action = TavernButton.Action.UnitInfo;
+
+		tavern.squadUI = new TavernUnitUI[3];
+		for (int i = 0; i < 3; i++)
+			(tavern.squadUI[i] = TavernSlot(tavern.main, "squad" + (i + 1), new Vector3(2 * i - 2, 3, 0))).squadMember = true;
+
+		GameObject row;
+		tavern.scrollUnits = ChScroll(tavern.main, "scrollUnits", 3, out row);
+		for (int i = 0; i < 4; i++)
+			TavernSlot(row, "roster" + (i + 1), new Vector3(2 * i - 3, 0, 0));
+
+		var info = tavern.unitInfoBox = Child<TavernUnitInfo>(tavern.main, "unitInfoBox");
+		GameObject box = info.gameObject;
+		info.lb_name = ChLabel(box, "lb_name");
+		info.lb_level = ChLabel(box, "lb_level");
+		info.lb_hp = ChLabel(box, "lb_hp");
+		info.lb_race = ChLabel(box, "lb_race");
+		info.lb_class = ChLabel(box, "lb_class");
+		info.lb_str = ChLabel(box, "lb_str");
+		info.lb_vit = ChLabel(box, "lb_vit");
+		info.lb_dex = ChLabel(box, "lb_dex");
+		info.lb_int = ChLabel(box, "lb_int");
+		info.dead_icon = Child(box, "dead_icon");
+		info.icon = Child<SpriteRenderer>(box, "icon");
+		info.tier = Child<SpriteRenderer>(box, "tier");
+		info.xpBar = Child<HPBarHandler>(box, "xpBar");
+		info.xpBar.mask = Child<UnityEngine.UI.Image>(info.xpBar.gameObject, "mask");
+	}
+
+	/// <summary>A unit slot: tap shows its info, drag onto a slot of the other side swaps the units.</summary>
+	static TavernUnitUI TavernSlot(GameObject parent, string name, Vector3 at)
+	{
+		var slot = ChBt<TavernUnitUI>(parent, name, typeof(tk2dSlicedSprite), typeof(TavernUnitUIDnD));
+		slot.transform.localPosition = at;
+		slot.GetComponent<BoxCollider2D>().size = new Vector2(1.5f, 1.5f);
+		slot.icon = Child<SpriteRenderer>(slot.gameObject, "icon");
+		slot.target = Child(slot.gameObject, "target");
+		slot.dead_icon = Child(slot.gameObject, "dead_icon");
+		var dnd = slot.GetComponent<TavernUnitUIDnD>();
+		dnd.targets = new System.Collections.Generic.List<AEDragnDropItem>();
+		dnd.dragItem = Child<SpriteRenderer>(slot.gameObject, "drag").transform;
+		return slot;
+	}
+}

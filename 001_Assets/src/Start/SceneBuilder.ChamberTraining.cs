@@ -1,0 +1,40 @@
+using UnityEngine;
+
+// The Training chamber (SceneTraining): the units list and the level_up popup.
+public static partial class SceneBuilder
+{
+	static partial void BuildChamber_Training(GameObject chamber)
+	{
+		var training = chamber.GetComponent<SceneTraining>();
+		training.bsCalc = Child<BattleStatsCalculator>(chamber, "bsCalc");
+
+		GameObject row;
+		training.scrollView = ChScroll(chamber, "scrollView", 3, out row);
+		var item = row.AddComponent<TrainingItemUI>();
+		item.icon = Child<SpriteRenderer>(row, "icon");
+		item.tier = Child<SpriteRenderer>(row, "tier");
+		item.unitName = ChLabel(row, "unitName");
+		item.unitRace = ChLabel(row, "unitRace");
+		item.unitClass = ChLabel(row, "unitClass");
+		item.unitLevel = ChLabel(row, "unitLevel");
+		item.unitXPCur = ChLabel(row, "unitXPCur");
+		item.unitXPMax = ChLabel(row, "unitXPMax");
+		item.lb_info_upgrade = ChLabel(row, "lb_info_upgrade");
+		item.xpBar = Child<AEProgressBar>(row, "xpBar");
+		item.xpBar.fill = Child(item.xpBar.gameObject, "fill").transform;
+		item.ps_trail = Child<ParticleSystem>(row, "ps_trail");
+		item.block_buy = Child(row, "block_buy");
+		item.lb_cost = ChLabel(item.block_buy, "lb_cost");
+		var bt = ChBt<TrainingItemUIButton>(item.block_buy, "bt_upgrade");
+		bt.trainItem = item;
+		item.bt_upgrade = bt;
+		bt = ChBt<TrainingItemUIButton>(row, "bt_unit_info");
+		bt.trainItem = item;
+		bt.action = TrainingItemUIButton.Action.UnitInfo;
+
+		AEPopup pop = ChPopup(chamber, "level_up");
+		training.lb_lvlup_cost = ChLabel(pop.gameObject, "lb_lvlup_cost");
+		ChBt<TrainingButton>(pop.gameObject, "bt_levelup_yes").action = TrainingButton.Action.LevelUpYes;
+		ChBt<TrainingButton>(pop.gameObject, "bt_levelup_no").action = TrainingButton.Action.LevelUpNo;
+	}
+}
