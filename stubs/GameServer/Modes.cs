@@ -355,7 +355,11 @@ namespace GameServer
 		static JToken ShopSave(JObject i)
 		{
 			var p = Player(S(i["pid"]));
-			AddItems(p, Array(i["bitems"]).Concat(Array(i["bpitems"])), 1);
+			var bought = Array(i["bitems"]).Concat(Array(i["bpitems"])).ToList();
+			AddItems(p, bought, 1);
+			p = Player(S(i["pid"]));
+			p["gems"] = I(p["gems"]) - bought.Sum(b => I(ItemInfo(S(b["iid"]) ?? S(b["id"]), 1)["gems"]) * (b["cnt"] != null ? I(b["cnt"]) : 1));
+			SavePlayer(S(i["pid"]), p);
 			return new JObject();
 		}
 

@@ -18,6 +18,21 @@ public static partial class SceneBuilder
 
 	static TextMeshPro ChLabel(GameObject parent, string name) { return Child<TextMeshPro>(parent, name); }
 
+	/// <summary>A sprite renderer with its material (blank art).</summary>
+	static SpriteRenderer ChRenderer(GameObject parent, string name)
+	{
+		var sr = Child<SpriteRenderer>(parent, name);
+		sr.material = new Material();
+		return sr;
+	}
+
+	static UniversalSprite ChUniversal(GameObject parent, string name)
+	{
+		GameObject go = ChRenderer(parent, name).gameObject;
+		go.AddComponent<tk2dSprite>();
+		return go.AddComponent<UniversalSprite>();
+	}
+
 	static tk2dSprite ChSprite(GameObject parent, string name) { return Child(parent, name, typeof(MeshRenderer), typeof(tk2dSprite)).GetComponent<tk2dSprite>(); }
 
 	/// <summary>A popup registered by id; a tap on its "void" hides it.</summary>
@@ -38,5 +53,19 @@ public static partial class SceneBuilder
 		var scroll = go.AddComponent<AEScrollViewHandler>();
 		scroll.rowSample = row = Child(go, name + "_row");
 		return scroll;
+	}
+
+	/// <summary>The sprite managers that the code loads by name, with blank art (no sprites), unless another part made them.</summary>
+	static void Register_ChamberSpriteManagers()
+	{
+		foreach (string name in new[] { "blueprints", "characters", "consumables", "effects", "eq_slots", "equippment", "essences", "inventory", "npcs", "persistent_actions_icons", "skills", "thumbnails", "tiers" })
+		{
+			if (Resources.Load<GameObject>(name) != null) continue;
+			var go = new GameObject(name);
+			go.SetActive(false);
+			go.AddComponent<SpriteManager>().clear();
+			Resources.Register(name, go);
+			go.SetActive(true);
+		}
 	}
 }

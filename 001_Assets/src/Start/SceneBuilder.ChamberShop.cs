@@ -12,7 +12,7 @@ public static partial class SceneBuilder
 		GameObject row;
 		shop.scrollViewConsumables = ChScroll(chamber, "scrollViewConsumables", 3, out row);
 		var item = row.AddComponent<ShopItemUI>();
-		item.icon = Child<SpriteRenderer>(row, "icon");
+		item.icon = ChRenderer(row, "icon");
 		item.rarity = ChSprite(row, "rarity");
 		item.price_icon = ChSprite(row, "price_icon");
 		item.lb_title = ChLabel(row, "lb_title");
@@ -44,7 +44,7 @@ public static partial class SceneBuilder
 
 		AEPopup pop = ChPopup(chamber, "buy_item", typeof(ShopBuyItemPopup));
 		var buy = pop.GetComponent<ShopBuyItemPopup>();
-		buy.icon = Child(pop.gameObject, "icon", typeof(SpriteRenderer), typeof(tk2dSprite), typeof(UniversalSprite)).GetComponent<UniversalSprite>();
+		buy.icon = ChUniversal(pop.gameObject, "icon");
 		buy.rarity = ChSprite(pop.gameObject, "rarity");
 		buy.icon_count = ChSprite(pop.gameObject, "icon_count");
 		buy.lb_pop_title = ChLabel(pop.gameObject, "lb_pop_title");

@@ -17,14 +17,14 @@ public static partial class SceneBuilder
 		{
 			var tab = ChBt<MercenariesButton>(mercs.mainUI, "tier" + (i + 1), typeof(tk2dSlicedSprite));
 			tab.action = MercenariesButton.Action.ShowTier1 + i;
-			Child<SpriteRenderer>(tab.gameObject, "icon");
+			ChRenderer(tab.gameObject, "icon");
 		}
 
 		GameObject row;
 		mercs.scrollView = ChScroll(mercs.mainUI, "scrollView", 3, out row);
 		var item = row.AddComponent<MercenariesUIItem>();
-		item.icon = Child<SpriteRenderer>(row, "icon");
-		item.tier = Child<SpriteRenderer>(row, "tier");
+		item.icon = ChRenderer(row, "icon");
+		item.tier = ChRenderer(row, "tier");
 		item.unitName = ChLabel(row, "unitName");
 		item.unitDesc = ChLabel(row, "unitDesc");
 		item.unitPrice = ChLabel(row, "unitPrice");
@@ -41,7 +41,7 @@ public static partial class SceneBuilder
 		ChBt<MercenariesButton>(pop.gameObject, "bt_hire_no").action = MercenariesButton.Action.CancelHire;
 
 		pop = ChPopup(chamber, "received_unit");
-		mercs.receiveUnitIcon = Child<SpriteRenderer>(pop.gameObject, "receiveUnitIcon");
+		mercs.receiveUnitIcon = ChRenderer(pop.gameObject, "receiveUnitIcon");
 	}
 
 	static void Register_ChamberShopUnits()

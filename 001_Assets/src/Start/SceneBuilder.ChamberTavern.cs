@@ -36,8 +36,8 @@ public static partial class SceneBuilder
 		info.lb_dex = ChLabel(box, "lb_dex");
 		info.lb_int = ChLabel(box, "lb_int");
 		info.dead_icon = Child(box, "dead_icon");
-		info.icon = Child<SpriteRenderer>(box, "icon");
-		info.tier = Child<SpriteRenderer>(box, "tier");
+		info.icon = ChRenderer(box, "icon");
+		info.tier = ChRenderer(box, "tier");
 		info.xpBar = Child<HPBarHandler>(box, "xpBar");
 		info.xpBar.mask = Child<UnityEngine.UI.Image>(info.xpBar.gameObject, "mask");
 	}
@@ -48,12 +48,12 @@ public static partial class SceneBuilder
 		var slot = ChBt<TavernUnitUI>(parent, name, typeof(tk2dSlicedSprite), typeof(TavernUnitUIDnD));
 		slot.transform.localPosition = at;
 		slot.GetComponent<BoxCollider2D>().size = new Vector2(1.5f, 1.5f);
-		slot.icon = Child<SpriteRenderer>(slot.gameObject, "icon");
+		slot.icon = ChRenderer(slot.gameObject, "icon");
 		slot.target = Child(slot.gameObject, "target");
 		slot.dead_icon = Child(slot.gameObject, "dead_icon");
 		var dnd = slot.GetComponent<TavernUnitUIDnD>();
 		dnd.targets = new System.Collections.Generic.List<AEDragnDropItem>();
-		dnd.dragItem = Child<SpriteRenderer>(slot.gameObject, "drag").transform;
+		dnd.dragItem = ChRenderer(slot.gameObject, "drag").transform;
 		return slot;
 	}
 }

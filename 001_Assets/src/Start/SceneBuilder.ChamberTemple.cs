@@ -32,7 +32,7 @@ public static partial class SceneBuilder
 		applied.lb_title_top = ChLabel(pop.gameObject, "lb_title_top");
 		applied.lb_title = ChLabel(pop.gameObject, "lb_title");
 		applied.lb_desc = ChLabel(pop.gameObject, "lb_desc");
-		applied.uicon = Child(pop.gameObject, "uicon", typeof(SpriteRenderer), typeof(tk2dSprite), typeof(UniversalSprite)).GetComponent<UniversalSprite>();
+		applied.uicon = ChUniversal(pop.gameObject, "uicon");
 		ChBt<TemplePopupEffectAppliedButton>(pop.gameObject, "bt_temple_ok").glow = Child(pop.gameObject, "glow");
 	}
 

@@ -11,8 +11,8 @@ public static partial class SceneBuilder
 		GameObject row;
 		training.scrollView = ChScroll(chamber, "scrollView", 3, out row);
 		var item = row.AddComponent<TrainingItemUI>();
-		item.icon = Child<SpriteRenderer>(row, "icon");
-		item.tier = Child<SpriteRenderer>(row, "tier");
+		item.icon = ChRenderer(row, "icon");
+		item.tier = ChRenderer(row, "tier");
 		item.unitName = ChLabel(row, "unitName");
 		item.unitRace = ChLabel(row, "unitRace");
 		item.unitClass = ChLabel(row, "unitClass");
