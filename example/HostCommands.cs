@@ -3,6 +3,7 @@
 //   tap NAME         tap the active object of that name (its tk2dUIItem click, or its uGUI button/toggle)
 //   drag A B         press on A, move onto B, lift         type NAME TEXT   type into an input field
 //   screen           print the active objects' texts       scene            print the loaded scene
+//   key K            hold key K for one frame    mouse X Y [down|up]   move, press or lift the mouse at a screen point
 //   quit
 using System;
 using System.Collections.Generic;
@@ -43,6 +44,8 @@ public static class HostCommands
 			case "tap": Tap(Find(arg, output)); Host.Frame(); break;
 			case "drag": Drag(Find(arg, output), Find(words.Length > 2 ? words[2] : null, output)); break;
 			case "type": Type(Find(arg, output), words.Length > 2 ? words[2] : ""); Host.Frame(); break;
+			case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
+			case "mouse": string[] m = words[2].Split(' '); Mouse(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture), float.Parse(m[0], System.Globalization.CultureInfo.InvariantCulture), m.Length > 1 ? m[1] : null); break;
 			case "screen": foreach (string t in Texts()) output.WriteLine(t); break;
 			case "scene": output.WriteLine(Application.loadedLevelName); break;
 			default: output.WriteLine("unknown command: " + words[0]); break;
@@ -90,6 +93,38 @@ public static class HostCommands
 		Host.Frame();
 		item.Lift();
 		Host.Frame();
+	}
+
+	static void Key(KeyCode k)
+	{
+		Input.SetKey(k, true, k.ToString().ToLower());
+		Host.Frame();
+		Input.SetKey(k, false, null);
+	}
+
+	static GameObject mouseDownOn;
+
+	// Unity sends OnMouseDown/Drag/Up/UpAsButton to the object whose collider is under the mouse.
+	static void Mouse(float x, float y, string state)
+	{
+		var p = new Vector3(x, y, 0);
+		Input.SetMouse(0, state == "down" || (state != "up" && Input.GetMouseButton(0)), p);
+		Vector2 w = Camera.main != null ? (Vector2)Camera.main.ScreenToWorldPoint(p) : (Vector2)p;
+		GameObject over = Active().FirstOrDefault(g => g.GetComponents<Collider2D>().Any(c => c.enabled && c.OverlapPoint(w)));
+		if (state == "down") { mouseDownOn = over; Send(over, "OnMouseDown"); }
+		else if (state == "up")
+		{
+			Send(mouseDownOn, "OnMouseUp");
+			if (over == mouseDownOn) Send(over, "OnMouseUpAsButton");
+			mouseDownOn = null;
+		}
+		else Send(mouseDownOn, "OnMouseDrag");
+		Host.Frame();
+	}
+
+	static void Send(GameObject go, string message)
+	{
+		if (go != null) go.SendMessage(message, null, SendMessageOptions.DontRequireReceiver);
 	}
 
 	static void Type(GameObject go, string text)

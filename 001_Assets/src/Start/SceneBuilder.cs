@@ -34,13 +34,14 @@ public static partial class SceneBuilder
 	public static void Load(string name)
 	{
 		MethodInfo build = typeof(SceneBuilder).GetMethod("Build_" + name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
-		if (build == null)
+		Action test = build == null ? TestScene(name) : null;
+		if (build == null && test == null)
 		{
 			Debug.LogError("Scene '" + name + "' couldn't be loaded: the start code does not build it");
 			return;
 		}
 		roots.Clear();
-		build.Invoke(null, null);
+		if (test != null) test(); else build.Invoke(null, null);
 		foreach (GameObject root in roots.ToArray())
 			root.SetActive(true);
 		roots.Clear();
