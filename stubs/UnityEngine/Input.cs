@@ -17,10 +17,12 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
+		static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3], nextDown = new bool[3], nextUp = new bool[3];
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		static readonly List<Touch> touchList = new List<Touch>();
-		static bool hooked;
+		static readonly Dictionary<int, int> touchSetAt = new Dictionary<int, int>();
+		static bool hooked, nextAnyKey;
+		static string nextString = "";
 		public static Vector3 mousePosition;
 		public static string inputString = "";
 		public static bool anyKeyDown;
@@ -34,21 +36,22 @@ namespace UnityEngine
 
 		static void Hook() { if (!hooked) { hooked = true; Host.BeforeFrame += EndFrame; } }
 
+		// A frame begins: it sees the edges the host set since the last one; touches ended before it are gone.
 		static void EndFrame()
 		{
-			for (int i = 0; i < 3; i++) down[i] = up[i] = false;
-			anyKeyDown = false;
-			inputString = "";
-			touchList.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
+			for (int i = 0; i < 3; i++) { down[i] = nextDown[i]; up[i] = nextUp[i]; nextDown[i] = nextUp[i] = false; }
+			anyKeyDown = nextAnyKey; nextAnyKey = false;
+			inputString = nextString; nextString = "";
+			touchList.RemoveAll(t => (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) && touchSetAt[t.fingerId] != Time.frameCount);
 		}
 
-		/// <summary>Host: press or lift a mouse button at a screen point; the edge is seen until the next frame ends.</summary>
+		/// <summary>Host: press or lift a mouse button at a screen point; the next frame sees the edge.</summary>
 		public static void SetMouse(int button, bool pressed, Vector3 position)
 		{
 			Hook();
 			mousePosition = position;
-			if (pressed && !held[button]) down[button] = anyKeyDown = true;
-			if (!pressed && held[button]) up[button] = true;
+			if (pressed && !held[button]) nextDown[button] = nextAnyKey = true;
+			if (!pressed && held[button]) nextUp[button] = true;
 			held[button] = pressed;
 		}
 
@@ -56,7 +59,7 @@ namespace UnityEngine
 		public static void SetKey(KeyCode k, bool pressed, string typed)
 		{
 			Hook();
-			if (pressed) { anyKeyDown |= keys.Add(k); inputString += typed ?? ""; } else keys.Remove(k);
+			if (pressed) { nextAnyKey |= keys.Add(k); nextString += typed ?? ""; } else keys.Remove(k);
 		}
 
 		/// <summary>Host: set a touch (replaces the one with the same finger).</summary>
@@ -65,6 +68,7 @@ namespace UnityEngine
 			Hook();
 			touchList.RemoveAll(x => x.fingerId == t.fingerId);
 			touchList.Add(t);
+			touchSetAt[t.fingerId] = Time.frameCount;
 		}
 	}
 

@@ -16,6 +16,7 @@ public static partial class SceneBuilder
 		{ "MatrixSkyTest", b => { var m = (MatrixSkyTest)b; m.texMaps = new[] { Checker(4), Checker(2) }; m.sample.gameObject.AddComponent<MeshRenderer>(); } },
 		{ "UnitSlotsSwaper", b => { var s = (UnitSlotsSwaper)b; s.slotSize = Vector2.one * 2; s.slots = Children(b, "slot", 2); for (int i = 0; i < 2; i++) { s.slots[i].position = new Vector3(i * 3 - 1.5f, 0, 0); Child<SpriteRenderer>(s.slots[i].gameObject, "sprite").sprite = new Sprite { name = "sprite" + i }; } } },
 		{ "RotationTrail", b => { var r = (RotationTrail)b; r.count = 3; r.speed = r.speed2 = Vector3.one * 90; Child(r.trail.gameObject, "spark"); } },
+		{ "TestColorDodge", b => { b.GetComponent<MeshFilter>().sharedMesh = new Mesh(); b.GetComponent<Renderer>().material = new Material(); ((TestColorDodge)b).newMat = new Material(); } },
 		{ "EventTestButton", b => roots.First(r => r.name == "EventTest").AddComponent<Animation>() },
 	};
 

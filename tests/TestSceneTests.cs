@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The test and debug behaviours (issue 21) started by name as the example starts them, played with the host's input.
+[Collection("Host")]
+public class TestSceneTests
+{
+	public TestSceneTests()
+	{
+		if (ALTEVEL.TweenEngine.Instance != null) UnityEngine.Object.DestroyImmediate(ALTEVEL.TweenEngine.Instance.gameObject);
+	}
+
+	[Fact]
+	public void EachBehaviourRunsInItsTestSceneAndShowsItsEffect()
+	{
+		TextWriter console = Console.Out;
+		var log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			HostPlay.Start("TestJSONUseage");
+			HostPlay.Do("wait 2");
+			Assert.Contains("1 : val1 , 2 : val2", log.ToString());
+
+			HostPlay.Start("TestTweenAndTimeScale");
+			Transform moved = Host.FindObject("trans").transform;
+			HostPlay.Do("sec 2.5");
+			Assert.InRange(moved.position.y, 1f, 4f);
+
+			HostPlay.Start("TestAEButton");
+			HostPlay.Do("wait 2", "tap TestAEButton");
+			Assert.True(Host.FindObject("TestAEButton").GetComponent<TestAEButton>().Highlighted);
+
+			// the button finds the EventTest singleton of its scene and plays its animation
+			HostPlay.Start("EventTestButton");
+			HostPlay.Do("wait 2", "tap EventTestButton");
+			Assert.True(Host.FindObject("EventTest").GetComponent<Animation>().isPlaying);
+
+			// dragging with the mouse from one slot onto the other swaps their sprites
+			HostPlay.Start("UnitSlotsSwaper");
+			SpriteRenderer first = Host.FindObject("slot0").GetComponentInChildren<SpriteRenderer>();
+			Assert.Equal("sprite0", first.sprite.name);
+			HostPlay.Do("wait 2", "mouse 532 360 down", "mouse 748 360", "mouse 748 360 up");
+			Assert.Equal("sprite1", first.sprite.name);
+		}
+		finally { Console.SetOut(console); }
+	}
+}
