@@ -1,7 +1,8 @@
 // The host's typed commands: a person plays the program through them (and the tests do the same).
 //   wait [N]         run N frames (1)            sec S        run S seconds of frames
-//   tap NAME         tap the active object of that name (its tk2dUIItem click, or its uGUI button/toggle)
-//   drag A B         press on A, move onto B, lift         type NAME TEXT   type into an input field
+//   tap NAME         tap the active object of that name (its tk2dUIItem click, its uGUI button/toggle, or a touch on its 2D collider)
+//   drag A B         press on A, hold, move onto B, lift   type NAME TEXT   type into an input field
+//   hold NAME S      press on NAME, hold S seconds, lift
 //   screen           print the active objects' texts       scene            print the loaded scene
 //   key K            hold key K for one frame    mouse X Y [down|up]   move, press or lift the mouse at a screen point
 //   quit
@@ -43,6 +44,7 @@ public static class HostCommands
 			case "sec": Host.Run(Mathf.CeilToInt(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture) / Host.FrameTime)); break;
 			case "tap": Tap(Find(arg, output)); Host.Frame(); break;
 			case "drag": Drag(Find(arg, output), Find(words.Length > 2 ? words[2] : null, output)); break;
+			case "hold": Hold(Find(arg, output), float.Parse(words.Length > 2 ? words[2] : "1", System.Globalization.CultureInfo.InvariantCulture)); break;
 			case "type": Type(Find(arg, output), words.Length > 2 ? words[2] : ""); Host.Frame(); break;
 			case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
 			case "mouse": string[] m = words[2].Split(' '); Mouse(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture), float.Parse(m[0], System.Globalization.CultureInfo.InvariantCulture), m.Length > 1 ? m[1] : null); break;
@@ -79,19 +81,37 @@ public static class HostCommands
 		var button = go.GetComponent<UnityEngine.UI.Button>();
 		if (button != null) { button.Press(); return; }
 		var toggle = go.GetComponent<UnityEngine.UI.Toggle>();
-		if (toggle != null) toggle.Press();
+		if (toggle != null) { toggle.Press(); return; }
+		if (go.GetComponent<Collider2D>() == null) return;
+		Input.SetTouch(new Touch { position = ScreenPoint(go), phase = TouchPhase.Began });
+		Host.Frame();
+		Input.SetTouch(new Touch { position = ScreenPoint(go), phase = TouchPhase.Ended });
 	}
 
+	static int Frames(float seconds) { return Mathf.CeilToInt(seconds / Host.FrameTime); }
+
+	static void Hold(GameObject go, float seconds)
+	{
+		var item = go == null ? null : go.GetComponent<tk2dUIItem>();
+		if (item == null) return;
+		item.Press(ScreenPoint(go));
+		Host.Run(Frames(seconds));
+		item.Lift();
+		Host.Frame();
+	}
+
+	// A finger rests on A a moment, slides onto B (leaving A: OnUp) and lifts there (OnRelease, no click on A).
 	static void Drag(GameObject from, GameObject to)
 	{
 		if (from == null || to == null) return;
 		var item = from.GetComponent<tk2dUIItem>();
 		if (item == null) return;
 		item.Press(ScreenPoint(from));
-		Host.Frame();
+		Host.Run(Frames(0.2f));
 		item.Move(ScreenPoint(to));
 		Host.Frame();
-		item.Lift();
+		item.Exit();
+		item.Release();
 		Host.Frame();
 	}
 
@@ -108,7 +128,7 @@ public static class HostCommands
 	static void Mouse(float x, float y, string state)
 	{
 		var p = new Vector3(x, y, 0);
-		Input.SetMouse(0, state == "down" || (state != "up" && Input.GetMouseButton(0)), p);
+		if (state == null) Input.mousePosition = p; else Input.SetMouse(0, state == "down", p);
 		Vector2 w = Camera.main != null ? (Vector2)Camera.main.ScreenToWorldPoint(p) : (Vector2)p;
 		GameObject over = Active().FirstOrDefault(g => g.GetComponents<Collider2D>().Any(c => c.enabled && c.OverlapPoint(w)));
 		if (state == "down") { mouseDownOn = over; Send(over, "OnMouseDown"); }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine input and screen: Input keeps the mouse, touches and keys that the
-// host sets (edges last one frame); Screen keeps a fixed size; TouchScreenKeyboard holds typed text.
+// host sets (edges last the next frame); Screen keeps a fixed size; TouchScreenKeyboard holds typed text.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -17,12 +17,11 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3], nextDown = new bool[3], nextUp = new bool[3];
+		static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		static readonly List<Touch> touchList = new List<Touch>();
-		static readonly Dictionary<int, int> touchSetAt = new Dictionary<int, int>();
-		static bool hooked, nextAnyKey;
-		static string nextString = "";
+		static bool hooked;
+		static bool fresh;
 		public static Vector3 mousePosition;
 		public static string inputString = "";
 		public static bool anyKeyDown;
@@ -34,24 +33,28 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int b) { return up[b]; }
 		public static bool GetKey(KeyCode k) { return keys.Contains(k); }
 
-		static void Hook() { if (!hooked) { hooked = true; Host.BeforeFrame += EndFrame; } }
+		static void Hook() { fresh = true; if (!hooked) { hooked = true; Host.BeforeFrame += EndFrame; } }
 
-		// A frame begins: it sees the edges the host set since the last one; touches ended before it are gone.
+		// What the host set between two frames is seen by the whole next frame; a touch that began or moved then rests.
 		static void EndFrame()
 		{
-			for (int i = 0; i < 3; i++) { down[i] = nextDown[i]; up[i] = nextUp[i]; nextDown[i] = nextUp[i] = false; }
-			anyKeyDown = nextAnyKey; nextAnyKey = false;
-			inputString = nextString; nextString = "";
-			touchList.RemoveAll(t => (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) && touchSetAt[t.fingerId] != Time.frameCount);
+			if (fresh) { fresh = false; return; }
+			for (int i = 0; i < touchList.Count; i++)
+				if (touchList[i].phase == TouchPhase.Began || touchList[i].phase == TouchPhase.Moved)
+					touchList[i] = new Touch { fingerId = touchList[i].fingerId, position = touchList[i].position, phase = TouchPhase.Stationary };
+			for (int i = 0; i < 3; i++) down[i] = up[i] = false;
+			anyKeyDown = false;
+			inputString = "";
+			touchList.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
 		}
 
-		/// <summary>Host: press or lift a mouse button at a screen point; the next frame sees the edge.</summary>
+		/// <summary>Host: press or lift a mouse button at a screen point; the edge is seen until the next frame ends.</summary>
 		public static void SetMouse(int button, bool pressed, Vector3 position)
 		{
 			Hook();
 			mousePosition = position;
-			if (pressed && !held[button]) nextDown[button] = nextAnyKey = true;
-			if (!pressed && held[button]) nextUp[button] = true;
+			if (pressed && !held[button]) down[button] = anyKeyDown = true;
+			if (!pressed && held[button]) up[button] = true;
 			held[button] = pressed;
 		}
 
@@ -59,7 +62,7 @@ namespace UnityEngine
 		public static void SetKey(KeyCode k, bool pressed, string typed)
 		{
 			Hook();
-			if (pressed) { nextAnyKey |= keys.Add(k); nextString += typed ?? ""; } else keys.Remove(k);
+			if (pressed) { anyKeyDown |= keys.Add(k); inputString += typed ?? ""; } else keys.Remove(k);
 		}
 
 		/// <summary>Host: set a touch (replaces the one with the same finger).</summary>
@@ -68,7 +71,6 @@ namespace UnityEngine
 			Hook();
 			touchList.RemoveAll(x => x.fingerId == t.fingerId);
 			touchList.Add(t);
-			touchSetAt[t.fingerId] = Time.frameCount;
 		}
 	}
 
