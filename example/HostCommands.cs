@@ -5,6 +5,7 @@
 //   hold NAME S      press on NAME, hold S seconds, lift
 //   screen           print the active objects' texts       scene            print the loaded scene
 //   key K            hold key K for one frame    mouse X Y [down|up]   move, press or lift the mouse at a screen point
+//   console [CMD]    open the debug console, or run a console command (reset, tutorial off, scene Map, battle Q E P, win...)
 //   quit
 using System;
 using System.Collections.Generic;
@@ -48,6 +49,7 @@ public static class HostCommands
 			case "type": Type(Find(arg, output), words.Length > 2 ? words[2] : ""); Host.Frame(); break;
 			case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
 			case "mouse": string[] m = words[2].Split(' '); Mouse(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture), float.Parse(m[0], System.Globalization.CultureInfo.InvariantCulture), m.Length > 1 ? m[1] : null); break;
+			case "console": if (arg == null) SceneBuilder.OpenConsole(); else output.WriteLine(GameConsole.Instance.execute(line.Trim().Substring(8))); Host.Frame(); break;
 			case "screen": foreach (string t in Texts()) output.WriteLine(t); break;
 			case "scene": output.WriteLine(Application.loadedLevelName); break;
 			default: output.WriteLine("unknown command: " + words[0]); break;
@@ -82,6 +84,8 @@ public static class HostCommands
 		if (button != null) { button.Press(); return; }
 		var toggle = go.GetComponent<UnityEngine.UI.Toggle>();
 		if (toggle != null) { toggle.Press(); return; }
+		var clicked = go.GetComponent<UnityEngine.EventSystems.IPointerClickHandler>();
+		if (clicked != null) { clicked.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { position = ScreenPoint(go) }); return; }
 		if (go.GetComponent<Collider2D>() == null) return;
 		Input.SetTouch(new Touch { position = ScreenPoint(go), phase = TouchPhase.Began });
 		Host.Frame();

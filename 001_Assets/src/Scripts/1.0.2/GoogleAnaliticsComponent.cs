@@ -22,6 +22,10 @@ public class GoogleAnaliticsComponent : MonoBehaviour {
 		Current = this;
 	}
 
+	void Start() {
+		DebugTimer.StartRecording();
+	}
+
 	//google analytics
 
 	public void LogEvent(string category, string action, string label, long value = 0) {

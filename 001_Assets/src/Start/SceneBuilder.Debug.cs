@@ -1,0 +1,68 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+// The developers' tools: the analytics and debug-timer prefabs the code loads, and the debug console
+// (ConsolePanelAdvanced with its replay panel), an object of its own kept across scenes, opened by the host.
+public static partial class SceneBuilder
+{
+	static readonly string[] consoleCommands = { "debug", "debug-targets", "debug-conditional-actions", "debug-effects", "reset", "tutorialoff", "tutorialon", "login", "map", "adventures", "battle", "replay", "pvp" };
+
+	static void Register_Debug()
+	{
+		var ga = new GameObject("_google-analitics");
+		ga.AddComponent<GoogleAnalyticsV3>();
+		ga.AddComponent<GoogleAnaliticsComponent>();
+		Resources.Register("_google-analitics", ga);
+		Resources.Register("_DebugTimer", new GameObject("_DebugTimer").AddComponent<DebugTimer>());
+	}
+
+	/// <summary>Opens the debug console (made on its first opening, kept across scenes) and shows its advanced panel.</summary>
+	public static ConsolePanelAdvanced OpenConsole()
+	{
+		if (PanelManager.findAllDialogs("popUpAdvanced") == null)
+		{
+			roots.Clear();
+			GameObject console = Root("DebugConsole", typeof(PanelManager));
+			Object.DontDestroyOnLoad(console);
+			var manager = console.GetComponent<PanelManager>();
+			manager.isMain = false;
+			manager.panels = new System.Collections.Generic.List<PanelPopUpHelper>();
+			manager.fader = Child<FadeScreenAnimation>(console, "fader");
+			manager.fader.image = Child<Image>(manager.fader.gameObject, "image");
+
+			var advanced = Panel<ConsolePanelAdvanced>(console, "popUpAdvanced");
+			Fill(advanced, Camera.main, 1);
+			advanced.pages = new[] { Child(advanced.gameObject, "page0"), Child(advanced.gameObject, "page1") };
+			foreach (string c in consoleCommands)
+			{
+				string command = c;
+				Child<Button>(advanced.gameObject, command).onClick.AddListener(() => advanced.ExecuteCommand(command));
+			}
+			Child<Button>(advanced.gameObject, "Close").onClick.AddListener(advanced.Close);
+
+			var replays = Panel<UIPanelLoadReplay>(console, "popUpReplayConsole");
+			replays.inputTitle = Child<InputField>(replays.gameObject, "inputTitle");
+			replays.inputEmail = Child<InputField>(replays.gameObject, "inputEmail");
+			replays.buttonSave = Child<Button>(replays.gameObject, "Save");
+			replays.buttonSave.onClick.AddListener(replays.saveCurrentReplay);
+			replays.spawner = Child<UISpawner>(replays.gameObject, "replays");
+			var item = new GameObject("replay");
+			item.AddComponent<UIReplay>().textTitle = Child<Text>(item, "title");
+			Resources.Register("_replay-item", item);
+			replays.spawner.prefab = item;
+			console.SetActive(true);
+			roots.Clear();
+		}
+		GameConsole.Instance.Visible = true;
+		return (ConsolePanelAdvanced)PanelManager.showAllDialogs("popUpAdvanced");
+	}
+
+	static T Panel<T>(GameObject manager, string id) where T : PanelPopUpHelper
+	{
+		T panel = Child<T>(manager, id);
+		panel.popUpId = id;
+		panel.gameObject.AddComponent<Animator>();
+		panel.gameObject.SetActive(false);
+		return panel;
+	}
+}

@@ -1,0 +1,76 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The developers' tools (issue 20): the debug console, the battle replays, the analytics.
+[Collection("Host")]
+public class DebugTests
+{
+	public DebugTests()
+	{
+		PanelManager.managers.Clear();
+		HostPlay.Start("TestJSONUseage");
+		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");
+	}
+
+	[Fact]
+	public void ConsoleTogglesFlagsAndRunsItsCommandsOrTheCurrentScenesFunctions()
+	{
+		bool debug = GameConsole.isDebugOn;
+		HostPlay.Do("console", "wait 10", "tap debug");
+		Assert.NotEqual(debug, GameConsole.isDebugOn);
+		Assert.True(GameConsole.Instance.Visible);
+
+		Assert.Equal("State_Finished", GameConsole.Instance.execute("tutorial off"));
+		Assert.Equal(TutorialStep.State_Finished, TutorialManager.Instance.CurrentStep);
+		Assert.Equal("unknown command: nothing", GameConsole.Instance.execute("nothing"));
+
+		// a scene's own console functions: the test scene of TestAssetBundles answers `load`
+		HostPlay.Do("console scene TestAssetBundles", "wait 30");
+		Assert.Equal("TestAssetBundles", Application.loadedLevelName);
+		Assert.Equal("", GameConsole.Instance.execute("load 3"));
+		Assert.Equal(2, Host.FindObject("TestAssetBundles").GetComponents<BattlePackLoader>().Length);
+		Assert.NotNull(Host.FindObject("DebugConsole"));
+	}
+
+	[Fact]
+	public void AReplayIsStoredListedAndReopenedInTheBattleScene()
+	{
+		var battle = new GameObject("BattleController").AddComponent<BattleController>();
+		battle.battle = new BattleInfo { PlayerId = "p1", MainQuestId = "q1", SubQuestId = "w1", Floor = 0 };
+		HostPlay.Do("console", "wait 10", "tap replay", "wait 10", "type inputTitle forest run", "tap Save", "wait 20");
+		Assert.Single(App42.DocumentStore.All("game_db", "battles", 0, 0));
+
+		var replays = Host.FindObject("replays").GetComponentsInChildren<UIReplay>();
+		Assert.Equal("forest run", replays.Single().textTitle.text);
+		Assert.Equal("q1", replays[0].battleInfo.QuestId);
+
+		HostPlay.Do("tap " + replays[0].name, "wait 30");
+		Assert.Equal(SceneIDs.PVE, Application.loadedLevelName);
+		var opened = (BattleInfo)SceneManager.sharedManager.userData;
+		Assert.Equal("q1", opened.MainQuestId);
+		Assert.NotEmpty(opened.PlayerUnits);
+	}
+
+	static flowgraph.nodes.analitics.LogEventOnce LogOnce(string label)
+	{
+		var node = ScriptableObject.CreateInstance<flowgraph.nodes.analitics.LogEventOnce>();
+		node.sortInputs();
+		node.sortOutputs();
+		node.category = "tutorial";
+		node.action = "step";
+		node.label = label;
+		return node;
+	}
+
+	[Fact]
+	public void LogEventOnceReachesTheAnalyticsOncePerKey()
+	{
+		var ga = new GameObject("GAv3").AddComponent<GoogleAnalyticsV3>();
+		var node = LogOnce("first");
+		node.Sync();
+		node.Sync();
+		LogOnce("other").Sync();
+		Assert.Equal(new[] { "event tutorial/step/first/0", "event tutorial/step/other/0" }, ga.Hits);
+	}
+}
