@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// The developers' tools: the analytics and debug-timer prefabs the code loads, and the debug console
+// The developers' tools: the debug-timer prefab the code loads, and the debug console
 // (ConsolePanelAdvanced with its replay panel), an object of its own kept across scenes, opened by the host.
 public static partial class SceneBuilder
 {
@@ -9,10 +9,6 @@ public static partial class SceneBuilder
 
 	static void Register_Debug()
 	{
-		var ga = new GameObject("_google-analitics");
-		ga.AddComponent<GoogleAnalyticsV3>();
-		ga.AddComponent<GoogleAnaliticsComponent>();
-		Resources.Register("_google-analitics", ga);
 		Resources.Register("_DebugTimer", new GameObject("_DebugTimer").AddComponent<DebugTimer>());
 	}
 
