@@ -1,6 +1,6 @@
 // The host's typed commands: a person plays the program through them (and the tests do the same).
 //   wait [N]         run N frames (1)            sec S        run S seconds of frames
-//   tap NAME         tap the active object of that name (its tk2dUIItem click, its uGUI button/toggle, or a touch on its 2D collider)
+//   tap NAME         tap the active object of that name (its tk2dUIItem click, its uGUI button/toggle, its pointer-click handler, or a touch on its 2D collider)
 //   drag A B         press on A, hold, move onto B, lift   type NAME TEXT   type into an input field
 //   hold NAME S      press on NAME, hold S seconds, lift
 //   screen           print the active objects' texts       scene            print the loaded scene
