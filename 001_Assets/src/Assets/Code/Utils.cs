@@ -770,7 +770,7 @@ namespace ALTEVEL
 			}
 			else
 			{
-				SceneManager.sharedManager.changeSceneAsync(name, data);
+				SceneManager.sharedManager.changeSceneAsync(Chamber.SceneMerged(name) ? "Map" : name, Chamber.SceneMerged(name) ? name : data);
 			}
 		}
 

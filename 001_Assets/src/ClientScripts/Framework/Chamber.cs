@@ -171,7 +171,7 @@ public class Chamber : MonoBehaviour
 
         CurrentChamber = null;
 
-        string sceneID = "Map";
+        string sceneID = SceneManager.sharedManager.userData as string ?? "Map";
         
 
         Utils.printFormat("HAS AN STARTED QEUST : {0}", UserPrefs.HasKey(UserPrefsKey.key_started_quest_id));
@@ -186,7 +186,7 @@ public class Chamber : MonoBehaviour
             sceneID = "Blacksmith";
         else if (TutorialManager.Instance.CurrentStep == TutorialStep.State_07_029)
             sceneID = "Inventory";
-        else if (UserPrefs.HasKey(UserPrefsKey.key_started_quest_id))
+        else if (UserPrefs.HasKey(UserPrefsKey.key_started_quest_id) && sceneID == "Map")
             sceneID = "Adventures";
         GoingToChamberID = sceneID;
 

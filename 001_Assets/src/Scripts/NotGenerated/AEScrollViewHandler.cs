@@ -16,6 +16,8 @@ public class AEScrollViewHandler : MonoBehaviour
 	float rowSize { get { return itemExtend + rowSpacing; } }
 	public bool horizontal;
 	public float animTime = 0.25f;
+	/// <summary>Loads the rows on its first frame (lists whose owner sets the delegates and never reloads).</summary>
+	public bool loadAtStart;
 
 	public delItemsCount del_ItemsCount;
 	public delSetItemAtRow del_SetItemAtRow;
@@ -51,6 +53,7 @@ public class AEScrollViewHandler : MonoBehaviour
 
 	void Update()
 	{
+		if (loadAtStart) { loadAtStart = false; ReloadData(); }
 		if (ScrollView.Value != shownValue) Layout(false);
 	}
 

@@ -21,7 +21,8 @@ public class CityButton : Button
         Tavern,
         Training,
         Vault,
-        TeleportBack
+        TeleportBack,
+        LiveEvents
     }
 
 

@@ -13,7 +13,7 @@ public class CityButtonTable : MonoBehaviour
         {"Blacksmith", CityButton.Action.Blacksmith},
         {"Event Log", CityButton.Action.EventLog},
         {"Guilds", CityButton.Action.Guilds},
-        {"Live Events", CityButton.Action.Blacksmith},
+        {"Live Events", CityButton.Action.LiveEvents},
         {"Lottery", CityButton.Action.Lottey},
         {"Lore", CityButton.Action.Lore},
         {"Shop", CityButton.Action.Shop},

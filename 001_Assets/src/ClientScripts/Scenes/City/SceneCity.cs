@@ -80,7 +80,7 @@ public class SceneCity : IScene
 
         AETopMenu.self.RequestData(delegate(voidEmpty finilize)
         {
-            finilize();
+            UnifiedRequest.Instance.Send(data => finilize());
         });
     }
 
@@ -89,6 +89,8 @@ public class SceneCity : IScene
         switch (action)
         {
             case CityButton.Action.Blacksmith:
+            default:
+                Utils.LoadLevelAsync(action.ToString(), true, null);
                 break;
 
             case CityButton.Action.Lottey:

@@ -120,12 +120,12 @@ public class AETopMenu : MonoBehaviour
         TrackReady = true;
         UnifiedRequest.Data = null;
  
-        bool showSocial = Chamber.GoingToChamberID.Equals("Map");
+        bool showSocial = "Map".Equals(Chamber.GoingToChamberID);
         if ( !showSocial ) {
             ToogleVisibleButtons (showSocial);
         }
 
-		if ( Chamber.GoingToChamberID.Equals("Map") || Chamber.GoingToChamberID.Equals("ShopUnits") ) {
+		if ( "Map".Equals(Chamber.GoingToChamberID) || "ShopUnits".Equals(Chamber.GoingToChamberID) ) {
             UnifiedRequest.Instance.AppendRequest(
                 RequestMode.MercenariesDailyGeneration
             );
