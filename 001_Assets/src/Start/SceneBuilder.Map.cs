@@ -8,18 +8,32 @@ public static partial class SceneBuilder
 	{
 		GameObject scene = Root("MapIScene", typeof(MapIScene));
 
-		BuildChamber_Map(Root("Map", typeof(SceneMap)));
-		BuildChamber_Adventures(Root("Adventures", typeof(SceneAdventures)));
-		BuildChamber_Squad(Root("Squad", typeof(SceneSquad)));
-		BuildChamber_Inventory(Root("Inventory", typeof(SceneInventory)));
-		BuildChamber_Blacksmith(Root("Blacksmith", typeof(SceneBlacksmith)));
-		BuildChamber_Shop(Root("Shop", typeof(SceneShop)));
-		BuildChamber_ShopUnits(Root("ShopUnits", typeof(SceneMercenaries)));
-		BuildChamber_Tavern(Root("Tavern", typeof(SceneTavern)));
-		BuildChamber_Temple(Root("Temple", typeof(SceneTemple)));
-		BuildChamber_Training(Root("Training", typeof(SceneTraining)));
-		BuildChamber_Vault(Root("Vault", typeof(SceneVault)));
-		BuildChamber_Lottery(Root("Lottery", typeof(SceneLottery)));
+		GameObject map = Root("Map", typeof(SceneMap));
+		GameObject adventures = Root("Adventures", typeof(SceneAdventures));
+		GameObject squad = Root("Squad", typeof(SceneSquad));
+		GameObject inventory = Root("Inventory", typeof(SceneInventory));
+		GameObject blacksmith = Root("Blacksmith", typeof(SceneBlacksmith));
+		GameObject shop = Root("Shop", typeof(SceneShop));
+		GameObject shopunits = Root("ShopUnits", typeof(SceneMercenaries));
+		GameObject tavern = Root("Tavern", typeof(SceneTavern));
+		GameObject temple = Root("Temple", typeof(SceneTemple));
+		GameObject training = Root("Training", typeof(SceneTraining));
+		GameObject vault = Root("Vault", typeof(SceneVault));
+		GameObject lottery = Root("Lottery", typeof(SceneLottery));
+
+		// (a partial method no one wrote is dropped with its arguments: the objects are made above)
+		BuildChamber_Map(map);
+		BuildChamber_Adventures(adventures);
+		BuildChamber_Squad(squad);
+		BuildChamber_Inventory(inventory);
+		BuildChamber_Blacksmith(blacksmith);
+		BuildChamber_Shop(shop);
+		BuildChamber_ShopUnits(shopunits);
+		BuildChamber_Tavern(tavern);
+		BuildChamber_Temple(temple);
+		BuildChamber_Training(training);
+		BuildChamber_Vault(vault);
+		BuildChamber_Lottery(lottery);
 		BuildMapShared(scene);
 	}
 
