@@ -112,6 +112,7 @@ namespace GameServer
 			var p = Progress(S(i["pid"]));
 			p["lqid"] = S(i["qid"]);
 			QuestProgress(S(i["pid"]), S(i["qid"]))["floor"] = 0;
+			QuestProgress(S(i["pid"]), S(i["qid"]))["encounters"] = new JObject();
 			return new JObject();
 		}
 
@@ -135,9 +136,31 @@ namespace GameServer
 			return new JObject();
 		}
 
+		/// <summary>The floor's grid (the quest's "grid": one row a string; C chest, T trap, M monster, B boss, S start, . empty)
+		/// with each cell's status as the player left it.</summary>
 		static JObject Floor(JObject q, JObject qp)
 		{
-			return new JObject { { "index", qp["floor"] }, { "waves", new JArray(q["waves"]) } };
+			var rows = Array(q["grid"]).Select(S).ToList();
+			var enc = (JObject)qp["encounters"];
+			var cells = new JArray();
+			for (int y = 0; y < rows.Count; y++)
+				for (int x = 0; x < rows[y].Length; x++)
+				{
+					char c = rows[y][x];
+					string id = S(q["qid"]) + "_" + qp["floor"] + "_" + x + "_" + y;
+					cells.Add(new JObject { { "id", id }, { "x", x }, { "y", y }, { "mandatory", c == 'B' },
+						{ "type", c == 'C' ? "Chest" : c == 'T' ? "Trap" : c == 'M' || c == 'B' ? "Special" : "Wall" },
+						{ "status", enc[id] != null ? I(enc[id]) : c == 'S' ? 9 : 1 } });
+				}
+			return new JObject { { "id", "floor_" + qp["floor"] }, { "index", qp["floor"] }, { "w", rows.Count == 0 ? 0 : rows[0].Length }, { "h", rows.Count }, { "ticks", q["ticks"] ?? 0 }, { "quests", cells } };
+		}
+
+		/// <summary>What each chest and trap of the floor holds (its loot, its debuff), known before it is opened.</summary>
+		static JArray Explores(JObject floor, JObject q)
+		{
+			return new JArray(floor["quests"].Where(e => S(e["type"]) == "Chest" || S(e["type"]) == "Trap").Select(e => S(e["type"]) == "Chest"
+				? new JObject { { "questId", e["id"] }, { "encounterType", "Chest" }, { "loot", ItemInfos(Array(q["loot"])) } }
+				: new JObject { { "questId", e["id"] }, { "encounterType", "Trap" }, { "debuff", q["trap"] } }));
 		}
 
 		static JToken EnterQuest(JObject i)
@@ -145,15 +168,16 @@ namespace GameServer
 			var q = Quest(S(i["qid"]));
 			var qp = QuestProgress(S(i["pid"]), S(i["qid"]));
 			var rewards = ItemInfos(Array(q["rewards"]));
+			var floor = Floor(q, qp);
 			if (S(q["topo"]) == "Dungeon")
 				return new JObject { { "dng", new JObject {
-					{ "name", q["title"] }, { "desc", q["desc"] }, { "topo", q["topo"] }, { "dif", q["dif"] }, { "floor", Floor(q, qp) },
+					{ "name", q["title"] }, { "desc", q["desc"] }, { "topo", q["topo"] }, { "dif", q["dif"] }, { "floor", floor },
 					{ "floorCount", q["floors"] }, { "current", qp["floor"] }, { "reached", qp["reached"] }, { "teleportPrice", q["teleportPrice"] },
-					{ "floorExp", q["earned_exp"] }, { "status", qp["status"] }, { "stamina_cost", q["stamina_cost"] }, { "mlvl", q["mlvl"] }, { "explores", new JArray() } } } };
+					{ "floorExp", q["earned_exp"] }, { "status", qp["status"] }, { "stamina_cost", q["stamina_cost"] }, { "mlvl", q["mlvl"] }, { "explores", Explores(floor, q) } } } };
 			return new JObject { { "adv", new JObject {
 				{ "questId", q["qid"] }, { "name", q["title"] }, { "desc", q["desc"] }, { "image", q["skin"] }, { "topo", q["topo"] },
 				{ "type", q["type"] }, { "dif", q["dif"] }, { "rewards", rewards }, { "status", qp["status"] },
-				{ "stamina_cost", q["stamina_cost"] }, { "explores", new JArray() }, { "mlvl", q["mlvl"] } } } };
+				{ "stamina_cost", q["stamina_cost"] }, { "explores", Explores(floor, q) }, { "mlvl", q["mlvl"] }, { "adventureInfo", new JObject { { "floor", floor } } } } } };
 		}
 
 		static JObject Battle(string pid, JObject q, string enemyPid)
@@ -185,7 +209,11 @@ namespace GameServer
 			var p = Player(S(i["pid"]));
 			p["stamina"] = Math.Max(0, I(p["stamina"]) - I(q["stamina_cost"]));
 			SavePlayer(S(i["pid"]), p);
-			return new JObject { { "questId", q["qid"] }, { "stamina", p["stamina"] }, { "encounterType", "Special" }, { "battleInfo", Battle(S(i["pid"]), q, null) }, { "loot", new JArray() } };
+			var qp = QuestProgress(S(i["pid"]), S(q["qid"]));
+			qp["encounters"][S(i["dqid"])] = 7;
+			var battle = Battle(S(i["pid"]), q, null);
+			battle["subQuestId"] = i["dqid"]; battle["floor"] = qp["floor"];
+			return new JObject { { "questId", q["qid"] }, { "stamina", p["stamina"] }, { "encounterType", "Special" }, { "battleInfo", battle }, { "loot", new JArray() } };
 		}
 
 		static JToken Pva(JObject i)
@@ -212,7 +240,18 @@ namespace GameServer
 			SavePlayer(pid, p);
 			AddItems(p, Array(nb["itemsGained"]).Select(it => new JObject { { "iid", S(it["iid"]) ?? S(it["id"]) }, { "cnt", it["cnt"] ?? it["ccount"] ?? 1 } }), 1);
 			if (S(nb["res"]) == "Won" && S(nb["qid"]) != null) Progress(pid)["kc"] = I(Progress(pid)["kc"]) + 1;
+			if (S(nb["subqId"]) != null && S(nb["qid"]) != null) WonEncounter(pid, Quest(S(nb["qid"])), S(nb["subqId"]));
 			return new JObject { { "leveling", leveling } };
+		}
+
+		/// <summary>A won encounter is claimed; a boss is cleared where it ends the quest (a quest, a dungeon's last floor).</summary>
+		static void WonEncounter(string pid, JObject q, string eid)
+		{
+			var qp = QuestProgress(pid, S(q["qid"]));
+			var cell = Floor(q, qp)["quests"].FirstOrDefault(e => S(e["id"]) == eid);
+			if (cell == null) return;
+			bool ends = S(q["topo"]) != "Dungeon" || I(qp["floor"]) == I(q["floors"]) - 1;
+			qp["encounters"][eid] = (bool)cell["mandatory"] && ends ? 10 : 9;
 		}
 
 		static JToken ClaimRewards(JObject i)
@@ -484,6 +523,13 @@ namespace GameServer
 
 		static JToken LotteryOpen(JObject i)
 		{
+			var p = Player(S(i["pid"]));
+			var keys = new JArray(Enumerable.Range(0, 4).Select(n => I(Array(p["keys"]).ElementAtOrDefault(n))));
+			int kind = Math.Abs(I(i["ckt"])) % 4;
+			if (I(keys[kind]) <= 0) throw new App42Exception("No key of kind " + kind, 400, 4005);
+			keys[kind] = I(keys[kind]) - 1;
+			p["keys"] = keys;
+			SavePlayer(S(i["pid"]), p);
 			var pool = Data("shop")["lottery"].Select(S).ToList();
 			string id = pool[Math.Abs(I(i["ckt"])) % pool.Count];
 			AddItems(Player(S(i["pid"])), new[] { new JObject { { "id", id }, { "cnt", 1 } } }, 1);
