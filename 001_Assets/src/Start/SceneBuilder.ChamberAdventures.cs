@@ -135,6 +135,7 @@ public static partial class SceneBuilder
 		enc.completeEncAtlas.spriteDefinitions = System.Array.ConvertAll(done, n => new tk2dSpriteDefinition { name = n });
 
 		QuestEncounterCoverButton cover = Tappable<QuestEncounterCoverButton>(enc.gameObject, "cover");
+		cover.Active = false;
 		cover.gameObject.AddComponent<tk2dSprite>();
 		cover.icon_blocked = Child<tk2dSprite>(cover.gameObject, "icon_blocked").gameObject;
 		cover.glow = Child<tk2dSprite>(cover.gameObject, "glow");
