@@ -138,6 +138,9 @@ namespace GameServer
 			return new JObject();
 		}
 
+		// the client's QuestStatus by number (the client sends numbers and reads names)
+		static readonly string[] QuestStatus = { "Hide", "Avaible", "Enabled", "Active", "Completed", "Covered", "NotCovered", "CellOpened", "KeyReceived", "CellClaimed", "Cleared" };
+
 		/// <summary>The floor's grid (the quest's "grid": one row a string; C chest, T trap, M monster, B boss, S start, . empty)
 		/// with each cell's status as the player left it.</summary>
 		static JObject Floor(JObject q, JObject qp)
@@ -152,7 +155,7 @@ namespace GameServer
 					string id = S(q["qid"]) + "_" + qp["floor"] + "_" + x + "_" + y;
 					cells.Add(new JObject { { "id", id }, { "x", x }, { "y", y }, { "mandatory", c == 'B' },
 						{ "type", c == 'C' ? "Chest" : c == 'T' ? "Trap" : c == 'M' || c == 'B' ? "Special" : "Wall" },
-						{ "status", enc[id] != null ? I(enc[id]) : c == 'S' ? 9 : 1 } });
+						{ "status", QuestStatus[enc[id] != null ? I(enc[id]) : c == 'S' ? 9 : 1] } });
 				}
 			return new JObject { { "id", "floor_" + qp["floor"] }, { "index", qp["floor"] }, { "w", rows.Count == 0 ? 0 : rows[0].Length }, { "h", rows.Count }, { "ticks", q["ticks"] ?? 0 }, { "quests", cells } };
 		}

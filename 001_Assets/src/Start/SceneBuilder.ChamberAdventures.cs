@@ -10,7 +10,7 @@ public static partial class SceneBuilder
 	{
 		SceneAdventures adv = chamber.GetComponent<SceneAdventures>();
 		adv.camMain = Child<Camera>(chamber, "cam_adv");
-		adv.bsc = Child<BattleStatsCalculator>(chamber, "bsc");
+		adv.bsc = SquadCalculator(chamber);
 
 		adv.top_adv = Child(chamber, "top_adv");
 		adv.quest_icon = Child<tk2dSprite>(adv.top_adv, "quest_icon");
@@ -109,6 +109,15 @@ public static partial class SceneBuilder
 		rp.lb_title = Child<TextMeshPro>(p, "lb_title");
 		rp.lb_desc = Child<TextMeshPro>(p, "lb_desc");
 		Tappable<AEItemReceivedPopupButton>(p, "bt_receive_equip_ok").popup = rp;
+	}
+
+	/// <summary>A BattleStatsCalculator with one unit slot per squad place (calcStats fills them from the party).</summary>
+	static BattleStatsCalculator SquadCalculator(GameObject parent)
+	{
+		BattleStatsCalculator bsc = Child<BattleStatsCalculator>(parent, "bsc");
+		Saga.Common.Slots[] slots = { Saga.Common.Slots.Front, Saga.Common.Slots.FrontLeft, Saga.Common.Slots.FrontRight, Saga.Common.Slots.BackLeft, Saga.Common.Slots.BackRight };
+		bsc.units = System.Array.ConvertAll(slots, s => { BattleSlotUnit u = Child<BattleSlotUnit>(bsc.gameObject, "slot_" + s); u.Slot = s; return (BattleSlotBase)u; });
+		return bsc;
 	}
 
 	static AdventuresButton AdvButton(GameObject parent, string name, AdventuresButton.Action action)
