@@ -39,8 +39,10 @@ public static partial class SceneBuilder
 		AdvButton(p, "bt_alarm_start_ok", AdventuresButton.Action.DismissAlarmStart);
 		AdvButton(ChamberPopup(chamber, "alarm_end"), "bt_alarm_end_ok", AdventuresButton.Action.DismissAlarmEnd);
 
-		p = ChamberPopup(chamber, "trap");
-		AdventureTrapPopUp trap = p.AddComponent<AdventureTrapPopUp>();
+		// the trap popup reads its AEPopup at Start: it comes before the AEPopup, which hides the popup at its own Start
+		p = Child(chamber, "trap", typeof(AdventureTrapPopUp), typeof(AEPopup));
+		p.GetComponent<AEPopup>().id = "trap";
+		AdventureTrapPopUp trap = p.GetComponent<AdventureTrapPopUp>();
 		trap.lb_skill_name = Child<TextMeshPro>(p, "lb_skill_name");
 		trap.lb_skill_desc = Child<TextMeshPro>(p, "lb_skill_desc");
 		trap.skill_icon = Child<SpriteRenderer>(p, "skill_icon");
