@@ -34,7 +34,7 @@ public class AdventureTests
 	}
 
 	[Fact]
-	public void TheGridComesFromEnterQuestAndATrapUncoveredBesideTheStartHurtsTheSquad()
+	public void TheGridComesFromEnterQuestATrapBesideTheStartHurtsTheSquadAndAMonsterStartsTheBattle()
 	{
 		EnterChamber("Adventures", "q1");
 		Assert.Equal("Adventures", Chamber.CurrentChamberID);
@@ -51,13 +51,9 @@ public class AdventureTests
 		Assert.Contains("txt_trap_spikes", screen);
 		Assert.Contains("20/22", screen);
 		Assert.True(AdventureSquadUnit.items.Any(u => u.lb_hp.text == "100/120" || u.lb_hp.text == "60/80"), string.Join(",", AdventureSquadUnit.items.Select(u => u.lb_hp.text)));
-	}
 
-	[Fact]
-	public void AMonsterEncounterEntersTheBattleWithTheServersBattleInfo()
-	{
-		EnterChamber("Adventures", "q1");
-		HostPlay.Do("tap cover_1_3", "sec 2", "tap enc_1_3", "sec 1");
+		// a monster beside the start: the battle scene is entered with the server's battle info
+		HostPlay.Do("tap bt_trap_ok", "sec 1", "tap cover_1_3", "sec 2", "tap enc_1_3", "sec 1");
 		var info = SceneManager.sharedManager.userData as BattleInfo;
 		Assert.NotNull(info);
 		Assert.Equal("q1", info.MainQuestId);
