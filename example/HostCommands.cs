@@ -1,9 +1,11 @@
 // The host's typed commands: a person plays the program through them (and the tests do the same).
 //   wait [N]         run N frames (1)            sec S        run S seconds of frames
-//   tap NAME         tap the active object of that name (its tk2dUIItem click, its uGUI button/toggle, or a touch on its 2D collider)
+//   tap NAME         tap the active object of that name (its tk2dUIItem click, its uGUI button/toggle, its pointer-click handler, or a touch on its 2D collider)
 //   drag A B         press on A, hold, move onto B, lift   type NAME TEXT   type into an input field
 //   hold NAME S      press on NAME, hold S seconds, lift
 //   screen           print the active objects' texts       scene            print the loaded scene
+//   key K            hold key K for one frame    mouse X Y [down|up]   move, press or lift the mouse at a screen point
+//   console [CMD]    open the debug console, or run a console command (reset, tutorial off, scene Map, battle Q E P, win...)
 //   quit
 using System;
 using System.Collections.Generic;
@@ -49,6 +51,9 @@ public static class HostCommands
 			case "drag": Drag(Find(arg, output), Find(words.Length > 2 ? words[2] : null, output)); break;
 			case "hold": Hold(Find(arg, output), float.Parse(words.Length > 2 ? words[2] : "1", System.Globalization.CultureInfo.InvariantCulture)); break;
 			case "type": Type(Find(arg, output), words.Length > 2 ? words[2] : ""); Host.Frame(); break;
+			case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
+			case "mouse": string[] m = words[2].Split(' '); Mouse(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture), float.Parse(m[0], System.Globalization.CultureInfo.InvariantCulture), m.Length > 1 ? m[1] : null); break;
+			case "console": if (arg == null) SceneBuilder.OpenConsole(); else output.WriteLine(GameConsole.Instance.execute(line.Trim().Substring(8))); Host.Frame(); break;
 			case "screen": foreach (string t in Texts()) output.WriteLine(t); break;
 			case "scene": output.WriteLine(Application.loadedLevelName); break;
 			default: output.WriteLine("unknown command: " + words[0]); break;
@@ -83,6 +88,8 @@ public static class HostCommands
 		if (button != null) { button.Press(); return; }
 		var toggle = go.GetComponent<UnityEngine.UI.Toggle>();
 		if (toggle != null) { toggle.Press(); return; }
+		var clicked = go.GetComponent<UnityEngine.EventSystems.IPointerClickHandler>();
+		if (clicked != null) { clicked.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null) { position = ScreenPoint(go) }); return; }
 		if (go.GetComponent<Collider2D>() == null) return;
 		Input.SetTouch(new Touch { position = ScreenPoint(go), phase = TouchPhase.Began });
 		Host.Frame();
@@ -114,6 +121,38 @@ public static class HostCommands
 		item.Exit();
 		item.Release();
 		Host.Frame();
+	}
+
+	static void Key(KeyCode k)
+	{
+		Input.SetKey(k, true, k.ToString().ToLower());
+		Host.Frame();
+		Input.SetKey(k, false, null);
+	}
+
+	static GameObject mouseDownOn;
+
+	// Unity sends OnMouseDown/Drag/Up/UpAsButton to the object whose collider is under the mouse.
+	static void Mouse(float x, float y, string state)
+	{
+		var p = new Vector3(x, y, 0);
+		if (state == null) Input.mousePosition = p; else Input.SetMouse(0, state == "down", p);
+		Vector2 w = Camera.main != null ? (Vector2)Camera.main.ScreenToWorldPoint(p) : (Vector2)p;
+		GameObject over = Active().FirstOrDefault(g => g.GetComponents<Collider2D>().Any(c => c.enabled && c.OverlapPoint(w)));
+		if (state == "down") { mouseDownOn = over; Send(over, "OnMouseDown"); }
+		else if (state == "up")
+		{
+			Send(mouseDownOn, "OnMouseUp");
+			if (over == mouseDownOn) Send(over, "OnMouseUpAsButton");
+			mouseDownOn = null;
+		}
+		else Send(mouseDownOn, "OnMouseDrag");
+		Host.Frame();
+	}
+
+	static void Send(GameObject go, string message)
+	{
+		if (go != null) go.SendMessage(message, null, SendMessageOptions.DontRequireReceiver);
 	}
 
 	static void Type(GameObject go, string text)
