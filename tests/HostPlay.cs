@@ -6,10 +6,6 @@ public static class HostPlay
 {
 	public static void Start(string scene = null)
 	{
-		// the last test's objects are destroyed (their OnDestroy leaves the code's static lists) before the world is forgotten
-		Host.SceneLoader = name => { };
-		Application.LoadLevel("");
-		foreach (var t in Object.FindObjectsOfType<Transform>()) if (t != null && t.parent == null) Object.DestroyImmediate(t.gameObject);
 		Host.Reset();
 		PlayerPrefs.Clear();
 		App42.DocumentStore.Reset();
