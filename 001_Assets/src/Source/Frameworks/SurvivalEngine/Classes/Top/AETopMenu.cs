@@ -102,6 +102,7 @@ public class AETopMenu : MonoBehaviour
 
         AETopMenuLevel.self.UpdateData ();
         AETopMenuGems.self.UpdateGems (TutorialManager.Instance.CurrentStep <= TutorialStep.State_01_003 ? 0 : Info.gems.Value );
+        AETopMenuGold.self.UpdateGold (Info.coins.Value);
 
         PlayerLevel currentLevel = Info.GetCurrentLevelData ();
 
