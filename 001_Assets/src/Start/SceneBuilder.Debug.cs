@@ -57,7 +57,7 @@ public static partial class SceneBuilder
 	{
 		T panel = Child<T>(manager, id);
 		panel.popUpId = id;
-		panel.gameObject.AddComponent<Animator>();
+		panel.gameObject.AddComponent<Animator>().clipEvents["OnClosing"] = "hide2";
 		panel.gameObject.SetActive(false);
 		return panel;
 	}

@@ -34,6 +34,7 @@ public static partial class SceneBuilder
 		popups.fader.image = popups.fader.gameObject.AddComponent<Image>();
 		GameObject dialog = Child(popups.gameObject, "popUpConnectionError", typeof(CanvasGroup), typeof(Animator), typeof(PanelDialog));
 		dialog.GetComponent<PanelDialog>().popUpId = dialog.name;
+		dialog.GetComponent<Animator>().clipEvents["OnClosing"] = "hide2";
 		dialog.SetActive(false);
 		Child(dialog, "txt_description", typeof(Text), typeof(TextWithStringID)).GetComponent<TextWithStringID>().stringId = "txt_msg_request_failure";
 		Child(Child(dialog, "bt_retry", typeof(Button), typeof(PanelButton)), "label", typeof(Text), typeof(TextWithStringID)).GetComponent<TextWithStringID>().stringId = "txt_bt_retry";
