@@ -17,6 +17,17 @@ public class LanguageAsset : ScriptableObject
 		}
 	}
 
+	/// <summary>Takes the strings the server sends (RequestLanguage): each id's text, added or updated.</summary>
+	public void set(Saga.Database.Entities.StringIDList strings)
+	{
+		foreach (var s in strings)
+		{
+			int i = keys.IndexOf(s.Id);
+			if (i >= 0 && i < values.Count) values[i] = s.Text;
+			else { keys.Add(s.Id); values.Add(s.Text); }
+		}
+	}
+
 	/// <summary>The text of an id, or null.</summary>
 	public string find(string id)
 	{

@@ -44,6 +44,7 @@ namespace flowgraph.nodes.saga.cloud
                 if (output != null)
                 {
                     var stringIDList = output.lang_en;
+                    LanguageAsset.Instance.set(stringIDList);
                     var lastUpdateString = output.lastDateUpdated;
                     PlayerInfo.sharedInstance.clientInfo.LastLangDateTime = Saga.Utils.Convert.toDateTime(lastUpdateString, PlayerInfo.GetServerTime());
                     PlayerInfo.sharedInstance.Save();
