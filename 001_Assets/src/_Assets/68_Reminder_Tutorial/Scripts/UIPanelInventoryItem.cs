@@ -11,6 +11,7 @@ public class UIPanelInventoryItem : MonoBehaviour
         item = value;
         name = item.itemID;
         helperItem.init(SpriteManager.Consumables.findSpriteByName(item.icon), item.itemCount, item.rarity);
+        GetComponent<UnityEngine.UI.Button>().onClick.AddListener(OnPushed);
     }
 
     // the item becomes the selected one; the battle marks its targets

@@ -1,0 +1,115 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// A PvE battle (issue 10): scene_pve started alone enters quest q1 through BattleScene's console `battle` command.
+[Collection("Host")]
+public class PveTests
+{
+	static BattleSlotBase Slot(string name) { return Object.FindObjectsOfType<BattleSlotBase>().First(s => s.name == name); }
+
+	static bool Shown(string popup) { var go = Host.FindObject(popup); return go != null && go.activeSelf; }
+
+	static string Start()
+	{
+		// a fresh world: no popup managers, scene data or saved settings left by an earlier test
+		PanelManager.managers.Clear();
+		SceneManager.sharedManager.userData = null;
+		PlayerInfo.sharedInstance.Reset();
+		HostPlay.Start("scene_pve");
+		return HostPlay.Do("wait 300", "screen");
+	}
+
+	[Fact]
+	public void AutoFightWinsBothWavesSendsTheResultAndNextGoesToMap()
+	{
+		Assert.Contains("120", Start());
+		HostPlay.Do("tap bt_auto", "wait 1500");
+
+		Assert.Equal(1, BattleController.Instance.currentWave);
+		Assert.Contains("requestWaveInfo", GameServer.Server.Calls);
+		Assert.NotNull(BattleController.Instance.battle.LastNotifyBattleResult);
+		Assert.True(Shown("popUpVictory"));
+		string screen = HostPlay.Do("screen");
+		Assert.Contains("190", screen);
+		Assert.Contains(BattleController.Instance.battle.ItemsGained, i => i.icon == "potion");
+		HostPlay.Do("tap bt_next", "wait 10", "tap bt_next", "wait 60");
+		Assert.Equal("Map", HostPlay.Do("scene").Trim());
+	}
+
+	[Fact]
+	public void ThePlayerTapsUnitsAndTargetsDrinksAPotionAndFiresTheChargedSuperSkill()
+	{
+		Start();
+		BattleSlotBase knight = Slot("Hero-Allies-Front"), wolf = Slot("Hero-Hostile-Front");
+		HostPlay.Do("tap Hero-Allies-Front", "tap Hero-Hostile-Front", "wait 60");
+		Assert.Equal(10f, wolf.ActiveHealth);
+		HostPlay.Do("tap Hero-Allies-LeftEnd", "tap Hero-Hostile-Front", "wait 60");
+		Assert.False(wolf.Alive);
+
+		HostPlay.Do("tap bt_skip", "wait 200", "tap bt_skip", "wait 200");
+		Assert.Equal(112f, knight.ActiveHealth);
+		HostPlay.Do("tap bt_inventory", "wait 5", "tap it_potion", "wait 30", "tap Hero-Allies-Front", "wait 60");
+		Assert.Equal(120f, knight.ActiveHealth);
+
+		// the knight's second cast charges its super skill; it fires once the turn that charged it has ended
+		HostPlay.Do("tap Hero-Allies-Front", "tap Hero-Hostile-FrontLeft", "wait 60");
+		Assert.True(knight.IsCharged);
+		HostPlay.Do("tap Hero-Allies-LeftEnd", "tap Hero-Hostile-FrontLeft", "wait 300");
+		BattleSlotBase skeleton = Slot("Hero-Hostile-Front");
+		string cast = null;
+		BattleHandler.Instance.OnSkillPerformed += (c, t, s) => { if (c == knight) cast = s.Name; };
+		HostPlay.Do("tap bt_skip", "wait 300", "tap Hero-Allies-Front", "tap Hero-Hostile-Front", "wait 60");
+		Assert.Equal("txt_skill_cleave", cast);
+		Assert.Equal(20f, skeleton.ActiveHealth);
+		Assert.False(knight.IsCharged);
+	}
+
+	static void SkipUntilAllDown()
+	{
+		for (int i = 0; i < 40 && !Shown("popUpRevive"); i++)
+			HostPlay.Do("tap bt_skip", "wait 100");
+		Assert.True(Shown("popUpRevive"));
+	}
+
+	[Fact]
+	public void AllUnitsDownRevivesForGemsOrShowsThePremiumPopupAndTheDefeat()
+	{
+		Start();
+		SkipUntilAllDown();
+		HostPlay.Do("tap bt_revive", "wait 60");
+		Assert.All(BattleController.Instance.AllSlots.WithRelation(Saga.Common.Relation.Friendly), s => Assert.True(s.Alive));
+		Assert.Equal(47, BattleController.Instance.battle.GemsHad);
+
+		Start();
+		BattleController.Instance.battle.GemsHad = 1;
+		SkipUntilAllDown();
+		HostPlay.Do("tap bt_revive", "wait 30");
+		Assert.Equal(BuyPremiumPopUp.Mode.Gems, BuyPremiumPopUp.Instance.CurrentMode);
+		Assert.Equal(1, BattleController.Instance.battle.GemsHad);
+		Assert.True(Shown("popUpRevive"));
+		HostPlay.Do("tap bt_premium_close", "wait 90", "tap bt_close", "wait 60");
+		Assert.True(Shown("popUpDefeat"));
+		HostPlay.Do("tap bt_next", "wait 60");
+		Assert.Equal("Map", HostPlay.Do("scene").Trim());
+	}
+
+	[Fact]
+	public void ThePauseMenuTogglesTheOptionsAndSurrenderLeavesTheBattle()
+	{
+		Start();
+		var settings = PlayerInfo.sharedInstance.settings;
+		bool skip = settings.autoSkip, music = settings.musicOn, sfx = settings.sfxOn;
+		int speed = settings.speed;
+		HostPlay.Do("tap bt_menu", "wait 5", "tap bt_options", "wait 5");
+		Assert.True(Shown("popUpOptions"));
+		HostPlay.Do("tap bt_autoskip", "tap bt_speed", "tap bt_music", "tap bt_sfx");
+		settings = PlayerInfo.sharedInstance.settings;
+		Assert.Equal(!skip, settings.autoSkip);
+		Assert.Equal(!music, settings.musicOn);
+		Assert.Equal(!sfx, settings.sfxOn);
+		Assert.NotEqual(speed, settings.speed);
+		HostPlay.Do("tap bt_close", "wait 5", "tap bt_menu", "wait 5", "tap bt_surrender", "wait 5", "tap bt_leave", "wait 60");
+		Assert.Equal("Map", HostPlay.Do("scene").Trim());
+	}
+}
