@@ -81,9 +81,13 @@ namespace UnityEngine
 				Frame();
 		}
 
-		/// <summary>Forgets every object, coroutine, invoke, the loaded level and the time (tests).</summary>
+		/// <summary>Destroys every scene object (their OnDisable/OnDestroy run, as when the player quits), then forgets
+		/// every object, coroutine, invoke, the loaded level and the time (tests).</summary>
 		public static void Reset()
 		{
+			foreach (GameObject g in objects.ToArray())
+				if (!g.destroyed && !g.isAsset && g.transform.parent == null)
+					try { DestroyNow(g); } catch (Exception e) { Debug.LogException(e); }
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear();
 			pendingLevel = null; pendingOp = null;
 			Application.loadedLevelName = ""; Application.loadedLevel = -1;

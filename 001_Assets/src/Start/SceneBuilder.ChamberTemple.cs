@@ -1,7 +1,7 @@
 using UnityEngine;
 
-// The Temple chamber (SceneTemple): four temple items, the animation camera, the applied-effect popup;
-// the temple_animation prefab (Spine animations, blank art).
+// The Temple chamber (SceneTemple): four temple items, the animation camera;
+// the temple_animation prefab (Spine animations, blank art). The applied-effect popup is the Map's (temple_effect).
 public static partial class SceneBuilder
 {
 	static readonly string[] templeItemNames = { "bt_resurrect", "bt_remove_debuffs", "bt_buff_weak", "bt_buff_strong" };
@@ -26,14 +26,6 @@ public static partial class SceneBuilder
 			bt.glow = ChSprite(bt.gameObject, "glow");
 			item.bt_apply = bt;
 		}
-
-		AEPopup pop = ChPopup(null, "temple_effect_applied", typeof(TemplePopupEffectApplied));
-		var applied = pop.GetComponent<TemplePopupEffectApplied>();
-		applied.lb_title_top = ChLabel(pop.gameObject, "lb_title_top");
-		applied.lb_title = ChLabel(pop.gameObject, "lb_title");
-		applied.lb_desc = ChLabel(pop.gameObject, "lb_desc");
-		applied.uicon = ChUniversal(pop.gameObject, "uicon");
-		ChBt<TemplePopupEffectAppliedButton>(pop.gameObject, "bt_temple_ok").glow = Child(pop.gameObject, "glow");
 	}
 
 	static void Register_ChamberTemple()

@@ -82,7 +82,7 @@ public class SceneShop : Chamber
                 foreach (var kvp in boughtEssPacks)
 				{
 					GoogleAnaliticsComponent.Instance.LogEvent("currency_gems", "spent", kvp.Key, 
-						kvp.Value * itemsEssences.Find(obj => obj.itemID.Equals(kvp.Key)).costGems);
+						kvp.Value * itemsAll.Find(obj => obj.itemID.Equals(kvp.Key)).costGems);
 
                     listEss.Add(new ItemIDCount(kvp.Key, kvp.Value));
                 }

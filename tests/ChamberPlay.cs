@@ -1,0 +1,20 @@
+using UnityEngine;
+
+// The stand-in's player "p1" at the Map, past the tutorial; a chamber entered as its Map/city button does.
+public static class ChamberPlay
+{
+	public static string Enter(string chamber)
+	{
+		HostPlay.Start("Map");
+		// what the boot scene leaves behind (kept on load): the load panel, the cloud, the player
+		if (UILoadPanel.Current == null || !UILoadPanel.Current) new GameObject("UILoadPanel").AddComponent<UILoadPanel>();
+		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");
+		PlayerInfo.sharedInstance.playerId = "p1";
+		TutorialManager.Instance.SkipToStep(TutorialStep.State_Finished);
+		HostPlay.Do("sec 1");
+		Chamber.EnterChamber(chamber);
+		return HostPlay.Do("sec 1", "screen");
+	}
+
+	public static Newtonsoft.Json.Linq.JObject Player() { return App42.DocumentStore.Get("game_db", "players", "p1"); }
+}
