@@ -81,13 +81,10 @@ namespace UnityEngine
 				Frame();
 		}
 
-		/// <summary>Destroys every scene object (their OnDisable/OnDestroy run, as when the player quits), then forgets
-		/// every object, coroutine, invoke, the loaded level and the time (tests).</summary>
+		/// <summary>Destroys the scene's objects (kept ones too), forgets every object, coroutine, invoke, the loaded level and the time (tests).</summary>
 		public static void Reset()
 		{
-			foreach (GameObject g in objects.ToArray())
-				if (!g.destroyed && !g.isAsset && g.transform.parent == null)
-					try { DestroyNow(g); } catch (Exception e) { Debug.LogException(e); }
+			foreach (GameObject g in SceneObjects().Where(g => g.transform.parent == null)) DestroyNow(g);
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear();
 			pendingLevel = null; pendingOp = null;
 			Application.loadedLevelName = ""; Application.loadedLevel = -1;
@@ -297,6 +294,7 @@ namespace UnityEngine
 		static GameObject CloneTree(GameObject src, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
 		{
 			var dst = new GameObject(src.name) { active = src.active, layer = src.layer, tag = src.tag };
+			dst.UseTransform(src.transform.GetType());
 			map[src] = dst;
 			map[src.transform] = dst.transform;
 			dst.transform.localPosition = src.transform.localPosition;
