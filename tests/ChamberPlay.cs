@@ -1,3 +1,4 @@
+using Xunit;
 using UnityEngine;
 
 // The stand-in's player "p1" at the Map, past the tutorial; a chamber entered as its Map/city button does.
@@ -11,9 +12,17 @@ public static class ChamberPlay
 		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");
 		PlayerInfo.sharedInstance.playerId = "p1";
 		TutorialManager.Instance.SkipToStep(TutorialStep.State_Finished);
-		HostPlay.Do("sec 1");
+		Until("Map");
 		Chamber.EnterChamber(chamber);
-		return HostPlay.Do("sec 1", "screen");
+		Until(chamber);
+		return HostPlay.Do("wait 10", "screen");
+	}
+
+	/// <summary>Runs frames until the chamber is the current one (at most 10 s).</summary>
+	public static void Until(string chamber)
+	{
+		for (int i = 0; i < 300 && Chamber.CurrentChamberID != chamber; i++) HostPlay.Do("wait");
+		Assert.Equal(chamber, Chamber.CurrentChamberID);
 	}
 
 	public static Newtonsoft.Json.Linq.JObject Player() { return App42.DocumentStore.Get("game_db", "players", "p1"); }
