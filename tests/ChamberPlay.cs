@@ -6,7 +6,9 @@ public static class ChamberPlay
 {
 	public static string Enter(string chamber)
 	{
+		R.InputEnabled = true; // static input locks as a fresh process has them
 		HostPlay.Start("Map");
+		tk2dUIManager.Instance.InputEnabled = true;
 		// what the boot scene leaves behind (kept on load): the load panel, the cloud, the player
 		if (UILoadPanel.Current == null || !UILoadPanel.Current) new GameObject("UILoadPanel").AddComponent<UILoadPanel>();
 		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");

@@ -45,6 +45,17 @@ public static partial class SceneBuilder
 		return pop;
 	}
 
+	/// <summary>The stats calculator with one unit slot per squad position (it fills them from unit infos).</summary>
+	static BattleStatsCalculator ChCalc(GameObject parent)
+	{
+		var calc = Child<BattleStatsCalculator>(parent, "bsCalc");
+		var slots = new[] { Saga.Common.Slots.Front, Saga.Common.Slots.FrontLeft, Saga.Common.Slots.FrontRight, Saga.Common.Slots.BackLeft, Saga.Common.Slots.BackRight };
+		calc.units = new BattleSlotBase[slots.Length];
+		for (int i = 0; i < slots.Length; i++)
+			((BattleSlotUnit)(calc.units[i] = Child<BattleSlotUnit>(calc.gameObject, "unit_" + slots[i]))).Slot = slots[i];
+		return calc;
+	}
+
 	/// <summary>A scroll view showing `visible` rows of the row sample (made as its child).</summary>
 	static AEScrollViewHandler ChScroll(GameObject parent, string name, float visible, out GameObject row)
 	{

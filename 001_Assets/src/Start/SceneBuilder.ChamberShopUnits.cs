@@ -7,7 +7,7 @@ public static partial class SceneBuilder
 	static partial void BuildChamber_ShopUnits(GameObject chamber)
 	{
 		var mercs = chamber.GetComponent<SceneMercenaries>();
-		mercs.bsCalc = Child<BattleStatsCalculator>(chamber, "bsCalc");
+		mercs.bsCalc = ChCalc(chamber);
 		mercs.mainUI = Child(chamber, "mainUI");
 		mercs.unitInfoUI = Child(chamber, "unitInfoUI");
 		mercs.placeholder = Child(mercs.mainUI, "placeholder");

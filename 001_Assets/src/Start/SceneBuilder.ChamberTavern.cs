@@ -7,7 +7,7 @@ public static partial class SceneBuilder
 	static partial void BuildChamber_Tavern(GameObject chamber)
 	{
 		var tavern = chamber.GetComponent<SceneTavern>();
-		tavern.bsCalc = Child<BattleStatsCalculator>(chamber, "bsCalc");
+		tavern.bsCalc = ChCalc(chamber);
 		tavern.main = Child(chamber, "main");
 		tavern.top_unit_info = Child(chamber, "top_unit_info");
 		tavern.lb_filter_view = ChLabel(tavern.main, "lb_filter_view");

@@ -9,7 +9,7 @@ public static partial class SceneBuilder
 	static partial void BuildChamber_Temple(GameObject chamber)
 	{
 		var temple = chamber.GetComponent<SceneTemple>();
-		temple.bsCalc = Child<BattleStatsCalculator>(chamber, "bsCalc");
+		temple.bsCalc = ChCalc(chamber);
 		temple.camTempleAnim = Child<Camera>(chamber, "camTempleAnim");
 		temple.items = new TempleItemUI[4];
 		for (int i = 0; i < 4; i++)

@@ -6,7 +6,7 @@ public static partial class SceneBuilder
 	static partial void BuildChamber_Training(GameObject chamber)
 	{
 		var training = chamber.GetComponent<SceneTraining>();
-		training.bsCalc = Child<BattleStatsCalculator>(chamber, "bsCalc");
+		training.bsCalc = ChCalc(chamber);
 
 		GameObject row;
 		training.scrollView = ChScroll(chamber, "scrollView", 3, out row);

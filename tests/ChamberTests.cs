@@ -1,0 +1,29 @@
+using System.Linq;
+using Xunit;
+
+public class ChamberTests
+{
+	// the player's units as the server answers RequestMode.PlayerUnits
+	static Newtonsoft.Json.Linq.JArray Units()
+	{
+		return (Newtonsoft.Json.Linq.JArray)Newtonsoft.Json.Linq.JObject.Parse(GameServer.Server.Run("requestUnityV1", "{\"input\":{\"mode\":[{\"val\":20}],\"pid\":\"p1\"}}"))["20"]["units"];
+	}
+
+	static Newtonsoft.Json.Linq.JToken Unit(string uid) { return Units().First(u => (string)u["uid"] == uid); }
+
+	[Fact]
+	public void MercenariesHireAUnitForGemsWithTheReceivedAnimationAndSaveItOnLeave()
+	{
+		string shown = ChamberPlay.Enter("ShopUnits");
+		Assert.Contains("txt_unit_dwarf", shown);
+		Assert.Contains("01<#ffc000>:</color>00<#ffc000>:</color>00", shown);
+		Assert.Contains("00<#ffc000>:</color>59<#ffc000>:</color>58", HostPlay.Do("sec 2", "screen"));
+		HostPlay.Do("tap bt_hire", "wait 10", "tap bt_hire_yes", "wait 10");
+		Assert.Equal(45, AETopMenuGems.self.Gems);
+		Assert.Contains("txt_unit_dwarf", HostPlay.Do("screen"));
+		HostPlay.Do("tap receive_unit_anim(Clone)", "wait 10");
+		Assert.True(AEPopup.GetPopUpByID("received_unit").Visible);
+		HostPlay.Do("tap received_unit_void", "wait 10", "tap bt_back", "sec 2");
+		Assert.Contains(Units(), u => (string)u["cid"] == "ch_dwarf");
+	}
+}
