@@ -1,0 +1,82 @@
+using System;
+using TMPro;
+using UnityEngine;
+
+// Small makers for the chambers' parts (issues 13, 14): buttons, labels, popups and scroll views as
+// the chambers' scripts dereference them.
+public static partial class SceneBuilder
+{
+	/// <summary>A button of type T (tk2dUIItem, a collider so that Active holds, no fading children).</summary>
+	static T ChBt<T>(GameObject parent, string name, params Type[] more) where T : ALTEVEL.Button
+	{
+		GameObject go = Child(parent, name, typeof(BoxCollider2D), typeof(tk2dUIItem));
+		foreach (Type t in more) go.AddComponent(t);
+		T bt = go.AddComponent<T>();
+		bt.fadeChildren = new GameObject[0];
+		return bt;
+	}
+
+	static TextMeshPro ChLabel(GameObject parent, string name) { return Child<TextMeshPro>(parent, name); }
+
+	/// <summary>A sprite renderer with its material (blank art).</summary>
+	static SpriteRenderer ChRenderer(GameObject parent, string name)
+	{
+		var sr = Child<SpriteRenderer>(parent, name);
+		sr.material = new Material();
+		return sr;
+	}
+
+	static UniversalSprite ChUniversal(GameObject parent, string name)
+	{
+		GameObject go = ChRenderer(parent, name).gameObject;
+		go.AddComponent<tk2dSprite>();
+		return go.AddComponent<UniversalSprite>();
+	}
+
+	static tk2dSprite ChSprite(GameObject parent, string name) { return Child(parent, name, typeof(MeshRenderer), typeof(tk2dSprite)).GetComponent<tk2dSprite>(); }
+
+	/// <summary>A popup registered by id; a tap on its "void" hides it.</summary>
+	static AEPopup ChPopup(GameObject parent, string id, params Type[] more)
+	{
+		GameObject go = parent == null ? Root(id, more) : Child(parent, id, more);
+		AEPopup pop = go.AddComponent<AEPopup>();
+		pop.id = id;
+		pop.voidItem = Child<tk2dUIItem>(go, id + "_void");
+		return pop;
+	}
+
+	/// <summary>The stats calculator with one unit slot per squad position (it fills them from unit infos).</summary>
+	static BattleStatsCalculator ChCalc(GameObject parent)
+	{
+		var calc = Child<BattleStatsCalculator>(parent, "bsCalc");
+		var slots = new[] { Saga.Common.Slots.Front, Saga.Common.Slots.FrontLeft, Saga.Common.Slots.FrontRight, Saga.Common.Slots.BackLeft, Saga.Common.Slots.BackRight };
+		calc.units = new BattleSlotBase[slots.Length];
+		for (int i = 0; i < slots.Length; i++)
+			((BattleSlotUnit)(calc.units[i] = Child<BattleSlotUnit>(calc.gameObject, "unit_" + slots[i]))).Slot = slots[i];
+		return calc;
+	}
+
+	/// <summary>A scroll view showing `visible` rows of the row sample (made as its child).</summary>
+	static AEScrollViewHandler ChScroll(GameObject parent, string name, float visible, out GameObject row)
+	{
+		GameObject go = Child(parent, name, typeof(tk2dUIScrollableArea));
+		go.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength = visible;
+		var scroll = go.AddComponent<AEScrollViewHandler>();
+		scroll.rowSample = row = Child(go, name + "_row");
+		return scroll;
+	}
+
+	/// <summary>The sprite managers that the code loads by name, with blank art (no sprites), unless another part made them.</summary>
+	static void Register_ChamberSpriteManagers()
+	{
+		foreach (string name in new[] { "blueprints", "characters", "consumables", "effects", "eq_slots", "equippment", "essences", "inventory", "npcs", "persistent_actions_icons", "skills", "thumbnails", "tiers" })
+		{
+			if (Resources.Load<GameObject>(name) != null) continue;
+			var go = new GameObject(name);
+			go.SetActive(false);
+			go.AddComponent<SpriteManager>().clear();
+			Resources.Register(name, go);
+			go.SetActive(true);
+		}
+	}
+}
