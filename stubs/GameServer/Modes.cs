@@ -95,7 +95,15 @@ namespace GameServer
 		static JToken Party(JObject i)
 		{
 			var u = Units(S(i["pid"]));
-			return new JObject { { "units", new JArray(u["units"].Where(x => S(x["slot"]) != "None")) }, { "actions", u["actions"] } };
+			var units = u["units"].Where(x => S(x["slot"]) != "None").Select(x => { var c = (JObject)x.DeepClone(); if (!Array(c["eq_items"]).Any()) c["eq_items"] = EquipmentSlots(); return c; });
+			return new JObject { { "units", new JArray(units) }, { "actions", u["actions"] } };
+		}
+
+		// a unit's six equipment slots, empty, each taking its own kind of item
+		static JArray EquipmentSlots()
+		{
+			string[] slots = { "First", "Second", "Third", "Fourth", "Fifth", "Sixth" }, kinds = { "Head", "Belt", "Armor", "Boots", "Gloves", "Weapon" };
+			return new JArray(slots.Select((sl, n) => new JObject { { "slot", sl }, { "etype", kinds[n] }, { "iid", "" } }));
 		}
 
 		static JToken PlayerUnits(JObject i) { return new JObject { { "units", UnitList(S(i["pid"])) } }; }
@@ -399,6 +407,7 @@ namespace GameServer
 			foreach (var e in Array(i["unequipedItems"]).Concat(Array(i["equipedItems"])))
 			{
 				var u = UnitList(pid).FirstOrDefault(x => S(x["slot"]) == S(e["uslot"]));
+				if (u != null && !Array(u["eq_items"]).Any()) u["eq_items"] = EquipmentSlots();
 				var eq = u == null ? null : Array(u["eq_items"]).FirstOrDefault(x => S(x["slot"]) == S(e["eslot"]));
 				if (eq != null) eq["iid"] = S(e["itemID"]) ?? "";
 			}

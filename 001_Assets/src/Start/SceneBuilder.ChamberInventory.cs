@@ -14,7 +14,7 @@ public static partial class SceneBuilder
 		inv.squad = Child(chamber, "squad");
 		inv.squad_bg = Child(chamber, "squad_bg");
 		inv.item_info = Child(chamber, "item_info");
-		inv.battleStatCalc = UnitsCalc(chamber, Slots.Front, Slots.BackLeft, Slots.BackRight);
+		inv.battleStatCalc = UnitsCalc(chamber, Slots.Front, Slots.BackLeft);
 
 		// the squad: one InventoryUnitUI per unit in a horizontal list whose layout is fitted to the screen
 		GameObject layout = Child(inv.squad, "squad_layout", typeof(tk2dUILayout));
