@@ -6,6 +6,7 @@
 //   screen           print the active objects' texts       scene            print the loaded scene
 //   key K            hold key K for one frame    mouse X Y [down|up]   move, press or lift the mouse at a screen point
 //   console [CMD]    open the debug console, or run a console command (reset, tutorial off, scene Map, battle Q E P, win...)
+//   opponent join NAME | ready [off] | chat TEXT | leave     the other PvP player (user NAME) joins the lobby or your room, marks ready, sends a chat (its moves), leaves
 //   quit
 using System;
 using System.Collections.Generic;
@@ -54,11 +55,24 @@ public static class HostCommands
 			case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
 			case "mouse": string[] m = words[2].Split(' '); Mouse(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture), float.Parse(m[0], System.Globalization.CultureInfo.InvariantCulture), m.Length > 1 ? m[1] : null); break;
 			case "console": if (arg == null) SceneBuilder.OpenConsole(); else output.WriteLine(GameConsole.Instance.execute(line.Trim().Substring(8))); Host.Frame(); break;
+			case "opponent": Opponent(arg, words.Length > 2 ? words[2] : null); Host.Frame(); break;
 			case "screen": foreach (string t in Texts()) output.WriteLine(t); break;
 			case "scene": output.WriteLine(Application.loadedLevelName); break;
 			default: output.WriteLine("unknown command: " + words[0]); break;
 		}
 		return true;
+	}
+
+	static void Opponent(string what, string rest)
+	{
+		var warp = com.shephertz.app42.gaming.multiplayer.client.WarpClient.GetInstance();
+		switch (what)
+		{
+			case "join": warp.OpponentJoin(rest); break;
+			case "ready": warp.OpponentReady(rest != "off"); break;
+			case "chat": warp.OpponentChat(rest); break;
+			case "leave": warp.OpponentLeave(); break;
+		}
 	}
 
 	static IEnumerable<GameObject> Active()

@@ -10,6 +10,7 @@ public static class HostPlay
 		PlayerPrefs.Clear();
 		App42.DocumentStore.Reset();
 		GameServer.Server.Reset();
+		com.shephertz.app42.gaming.multiplayer.client.WarpClient.Reset();
 		HostCommands.Start(scene);
 	}
 

@@ -1,6 +1,11 @@
-// Stand-in for the AppWarp client SDK (com.shephertz.app42.gaming.multiplayer.client): an
-// in-process lobby and room list. Subscribing answers the listeners at once; nothing leaves the process.
+// Stand-in for the AppWarp client SDK (com.shephertz.app42.gaming.multiplayer.client): the lobby and the
+// rooms (users, properties, chat) kept in memory; every answer and notification reaches the listeners at the
+// start of a later frame (UnityEngine.Host.BeforeFrame), as over a network. Nothing leaves the process.
+// The other player of a lobby or room is played here too (the Opponent* calls, stand-in only): a test or the
+// host's typed commands tell it to join, mark ready, chat or leave, and it does what its own client would do.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using com.shephertz.app42.gaming.multiplayer.client.events;
 using com.shephertz.app42.gaming.multiplayer.client.listener;
 
@@ -13,15 +18,28 @@ namespace com.shephertz.app42.gaming.multiplayer.client
 
 	public class WarpClient
 	{
+		class Room { public RoomData data; public List<string> users = new List<string>(); public Dictionary<string, object> properties = new Dictionary<string, object>(); }
+
 		static WarpClient instance;
 		readonly List<NotifyListener> notify = new List<NotifyListener>();
 		readonly List<LobbyRequestListener> lobby = new List<LobbyRequestListener>();
 		readonly List<RoomRequestListener> room = new List<RoomRequestListener>();
-		readonly Dictionary<string, RoomData> rooms = new Dictionary<string, RoomData>();
+		readonly Dictionary<string, Room> rooms = new Dictionary<string, Room>();
 		readonly HashSet<string> subscribedRooms = new HashSet<string>();
+		List<Action> pending = new List<Action>();
+		bool hooked;
+
 		public bool LobbySubscribed { get; private set; }
+		/// <summary>The user this client is connected as, and the room it has joined.</summary>
+		public string UserName { get; private set; }
+		public string JoinedRoomId { get; private set; }
+		/// <summary>Stand-in only: the other player that the last OpponentJoin named.</summary>
+		public string Opponent { get; private set; }
 
 		public static WarpClient GetInstance() { return instance ?? (instance = new WarpClient()); }
+
+		/// <summary>Stand-in only: a fresh service (tests).</summary>
+		public static void Reset() { if (instance != null) UnityEngine.Host.BeforeFrame -= instance.Deliver; instance = null; }
 
 		public void AddNotificationListener(NotifyListener l) { notify.Add(l); }
 		public void RemoveNotificationListener(NotifyListener l) { notify.Remove(l); }
@@ -30,43 +48,181 @@ namespace com.shephertz.app42.gaming.multiplayer.client
 		public void AddRoomRequestListener(RoomRequestListener l) { room.Add(l); }
 		public void RemoveRoomRequestListener(RoomRequestListener l) { room.Remove(l); }
 
+		void Later(Action a)
+		{
+			if (!hooked) { UnityEngine.Host.BeforeFrame += Deliver; hooked = true; }
+			pending.Add(a);
+		}
+
+		void Deliver()
+		{
+			var now = pending;
+			pending = new List<Action>();
+			foreach (Action a in now) a();
+		}
+
+		void ToRoom(Action<RoomRequestListener> a) { Later(() => { foreach (var l in room.ToArray()) a(l); }); }
+
+		// a notification that this client hears only when subscribed to the room (or to the lobby)
+		void Notify(string roomId, Action<NotifyListener> a)
+		{
+			Later(() => { if (roomId == null ? LobbySubscribed : subscribedRooms.Contains(roomId)) foreach (var l in notify.ToArray()) a(l); });
+		}
+
+		Room Find(string roomId) { Room r; return roomId != null && rooms.TryGetValue(roomId, out r) ? r : null; }
+
+		LiveRoomInfoEvent Info(string roomId)
+		{
+			Room r = Find(roomId);
+			return r == null ? new LiveRoomInfoEvent(WarpResponseResultCode.RESOURCE_NOT_FOUND, new RoomData(roomId, "", roomId), new string[0], new Dictionary<string, object>())
+				: new LiveRoomInfoEvent(WarpResponseResultCode.SUCCESS, r.data, r.users.ToArray(), new Dictionary<string, object>(r.properties));
+		}
+
+		RoomEvent Event(string roomId)
+		{
+			Room r = Find(roomId);
+			return new RoomEvent(r != null ? r.data : new RoomData(roomId, "", roomId), r != null ? WarpResponseResultCode.SUCCESS : WarpResponseResultCode.RESOURCE_NOT_FOUND);
+		}
+
+		public void Connect(string userName) { UserName = userName; }
+
 		public void SubscribeLobby()
 		{
 			LobbySubscribed = true;
 			var e = new LobbyEvent(new LobbyData("lobby", "", "lobby"), WarpResponseResultCode.SUCCESS);
-			foreach (var l in lobby.ToArray()) l.onSubscribeLobbyDone(e);
+			Later(() => { foreach (var l in lobby.ToArray()) l.onSubscribeLobbyDone(e); });
 		}
 
 		public void SubscribeRoom(string roomId)
 		{
-			RoomData data;
-			bool found = roomId != null && rooms.TryGetValue(roomId, out data);
-			if (found) subscribedRooms.Add(roomId);
-			var e = new RoomEvent(found ? rooms[roomId] : new RoomData(roomId, "", roomId), found ? WarpResponseResultCode.SUCCESS : WarpResponseResultCode.RESOURCE_NOT_FOUND);
-			foreach (var l in room.ToArray()) l.onSubscribeRoomDone(e);
+			if (Find(roomId) != null) subscribedRooms.Add(roomId);
+			RoomEvent e = Event(roomId);
+			ToRoom(l => l.onSubscribeRoomDone(e));
 		}
 
-		/// <summary>A room made by another player: kept, and announced to lobby subscribers.</summary>
-		public void CreateRoom(string roomId, string owner)
+		public void UnsubscribeRoom(string roomId)
 		{
-			var data = new RoomData(roomId, owner, roomId);
-			rooms[roomId] = data;
-			if (LobbySubscribed) foreach (var l in notify.ToArray()) l.onRoomCreated(data);
+			subscribedRooms.Remove(roomId);
+			RoomEvent e = Event(roomId);
+			ToRoom(l => l.onUnSubscribeRoomDone(e));
 		}
 
-		/// <summary>A player joins a room: subscribers of that room hear of it.</summary>
-		public void JoinRoom(string roomId, string user)
+		public void JoinRoom(string roomId)
 		{
-			if (subscribedRooms.Contains(roomId)) foreach (var l in notify.ToArray()) l.onUserJoinedRoom(rooms[roomId], user);
+			Room r = Find(roomId);
+			if (r != null && UserName != null && !r.users.Contains(UserName))
+			{
+				r.users.Add(UserName);
+				JoinedRoomId = roomId;
+				Notify(roomId, l => l.onUserJoinedRoom(r.data, UserName));
+			}
+			RoomEvent e = Event(roomId);
+			ToRoom(l => l.onJoinRoomDone(e));
+		}
+
+		public void LeaveRoom(string roomId)
+		{
+			Room r = Find(roomId);
+			RoomEvent e = Event(roomId);
+			if (roomId == JoinedRoomId) JoinedRoomId = null;
+			if (r != null && r.users.Remove(UserName)) Notify(roomId, l => l.onUserLeftRoom(r.data, UserName));
+			ToRoom(l => l.onLeaveRoomDone(e));
 		}
 
 		public void DeleteRoom(string roomId)
 		{
-			RoomData data;
-			if (!rooms.TryGetValue(roomId, out data)) return;
+			Room r = Find(roomId);
+			if (r == null) return;
 			rooms.Remove(roomId);
 			subscribedRooms.Remove(roomId);
-			if (LobbySubscribed) foreach (var l in notify.ToArray()) l.onRoomDestroyed(data);
+			Notify(null, l => l.onRoomDestroyed(r.data));
+		}
+
+		public void GetLiveRoomInfo(string roomId)
+		{
+			LiveRoomInfoEvent e = Info(roomId);
+			ToRoom(l => l.onGetLiveRoomInfoDone(e));
+		}
+
+		public void UpdateRoomProperties(string roomId, Dictionary<string, object> properties, List<string> removeKeys)
+		{
+			Update(roomId, UserName, properties, removeKeys);
+			LiveRoomInfoEvent e = Info(roomId);
+			ToRoom(l => l.onUpdatePropertyDone(e));
+		}
+
+		void Update(string roomId, string sender, Dictionary<string, object> properties, IEnumerable<string> removeKeys)
+		{
+			Room r = Find(roomId);
+			if (r == null) return;
+			if (properties != null) foreach (var kv in properties) r.properties[kv.Key] = kv.Value;
+			if (removeKeys != null) foreach (string key in removeKeys) r.properties.Remove(key);
+			var all = new Dictionary<string, object>(r.properties);
+			Notify(roomId, l => l.onUserChangeRoomProperty(r.data, sender, all, new Dictionary<string, string>()));
+		}
+
+		public void SendChat(string message) { Chat(JoinedRoomId, UserName, message); }
+
+		void Chat(string roomId, string sender, string message)
+		{
+			if (Find(roomId) == null) return;
+			var e = new ChatEvent(sender, message, roomId, WarpResponseResultCode.SUCCESS);
+			Notify(roomId, l => l.onChatReceived(e));
+		}
+
+		// ---- the other player (stand-in only) ----
+
+		Room OpponentRoom() { return rooms.Values.FirstOrDefault(r => r.users.Contains(Opponent)); }
+
+		/// <summary>The other player comes: into the room this client has joined (the second seat), or else into the
+		/// lobby with a room of its own (the host's seat), its seat's properties set as its client sets them.</summary>
+		public void OpponentJoin(string name)
+		{
+			Opponent = name;
+			Room r = Find(JoinedRoomId);
+			bool host = r == null;
+			if (host)
+			{
+				r = new Room { data = new RoomData("room-" + name, name, name) };
+				rooms[r.data.getId()] = r;
+				Notify(null, l => l.onRoomCreated(r.data));
+			}
+			r.users.Add(name);
+			if (!host) Notify(r.data.getId(), l => l.onUserJoinedRoom(r.data, name));
+			var doc = App42.DocumentStore.ByKeyValue("game_db", "players", "uid", name).FirstOrDefault();
+			var player = doc == null ? new Newtonsoft.Json.Linq.JObject() : Newtonsoft.Json.Linq.JObject.Parse(doc.jsonDoc);
+			string n = host ? "1" : "2", playerName = (string)player["name"];
+			Update(r.data.getId(), name, new Dictionary<string, object>
+			{
+				{ "id" + n, doc == null ? name : doc.docId }, { "name" + n, playerName == null ? name : System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(playerName)) },
+				{ "avater" + n, "t1-undead-zombie-goon" }, { "level" + n, (int?)player["lvl"] ?? 1 }, { "ready" + n, false }, { "host" + n, host }, { "uname" + n, name },
+			}, null);
+		}
+
+		/// <summary>The other player marks its seat ready (or not).</summary>
+		public void OpponentReady(bool ready)
+		{
+			Room r = OpponentRoom();
+			if (r == null) return;
+			string n = Equals(r.properties.ContainsKey("uname1") ? r.properties["uname1"] : null, Opponent) ? "1" : "2";
+			Update(r.data.getId(), Opponent, new Dictionary<string, object> { { "ready" + n, ready } }, null);
+		}
+
+		/// <summary>The other player sends a chat message (its moves in a battle) to its room.</summary>
+		public void OpponentChat(string message)
+		{
+			Room r = OpponentRoom();
+			if (r != null) Chat(r.data.getId(), Opponent, message);
+		}
+
+		/// <summary>The other player goes: it leaves the room it shares, or its own room is destroyed.</summary>
+		public void OpponentLeave()
+		{
+			Room r = OpponentRoom();
+			if (r == null) return;
+			r.users.Remove(Opponent);
+			if (r.users.Count == 0) DeleteRoom(r.data.getId());
+			else Notify(r.data.getId(), l => l.onUserLeftRoom(r.data, Opponent));
 		}
 	}
 }
@@ -100,8 +256,27 @@ namespace com.shephertz.app42.gaming.multiplayer.client.events
 		public byte getResult() { return result; }
 	}
 
-	public class LiveRoomInfoEvent { }
-	public class ChatEvent { }
+	public class LiveRoomInfoEvent
+	{
+		readonly byte result; readonly RoomData data; readonly string[] users; readonly Dictionary<string, object> properties;
+		public LiveRoomInfoEvent(byte result, RoomData data, string[] users, Dictionary<string, object> properties) { this.result = result; this.data = data; this.users = users; this.properties = properties; }
+		public byte getResult() { return result; }
+		public RoomData getData() { return data; }
+		public string[] getJoinedUsers() { return users; }
+		public Dictionary<string, object> getProperties() { return properties; }
+		public string getCustomData() { return string.Empty; }
+	}
+
+	public class ChatEvent
+	{
+		readonly string sender, message, locationId; readonly byte result;
+		public ChatEvent(string sender, string message, string locationId, byte result) { this.sender = sender; this.message = message; this.locationId = locationId; this.result = result; }
+		public string getSender() { return sender; }
+		public string getMessage() { return message; }
+		public string getLocationId() { return locationId; }
+		public byte getResult() { return result; }
+	}
+
 	public class UpdateEvent { }
 	public class MoveEvent { }
 }

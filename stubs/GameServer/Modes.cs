@@ -203,6 +203,7 @@ namespace GameServer
 			{
 				var e = Player(enemyPid);
 				b["enemyId"] = enemyPid; b["enemyLevel"] = e["level"];
+				b["playerName"] = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(S(p["name"])));
 				b["enemyName"] = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(S(e["name"])));
 				b["enemyUnits"] = new JArray(Units(enemyPid)["units"].Where(x => S(x["slot"]) != "None"));
 			}
@@ -245,8 +246,9 @@ namespace GameServer
 			p["gems"] = I(p["gems"]) + I(nb["gems"]);
 			SavePlayer(pid, p);
 			AddItems(p, Array(nb["itemsGained"]).Select(it => new JObject { { "iid", S(it["iid"]) ?? S(it["id"]) }, { "cnt", it["cnt"] ?? it["ccount"] ?? 1 } }), 1);
-			if (S(nb["res"]) == "Won" && S(nb["qid"]) != null) Progress(pid)["kc"] = I(Progress(pid)["kc"]) + 1;
-			if (S(nb["subqId"]) != null && S(nb["qid"]) != null) WonEncounter(pid, Quest(S(nb["qid"])), S(nb["subqId"]));
+			bool quest = !string.IsNullOrEmpty(S(nb["qid"]));	// none in a PvA/PvP battle
+			if (S(nb["res"]) == "Won" && quest) Progress(pid)["kc"] = I(Progress(pid)["kc"]) + 1;
+			if (S(nb["subqId"]) != null && quest) WonEncounter(pid, Quest(S(nb["qid"])), S(nb["subqId"]));
 			return new JObject { { "leveling", leveling } };
 		}
 
@@ -488,7 +490,7 @@ namespace GameServer
 			string uid = Guid.NewGuid().ToString("N"), bagId = DocumentStore.Insert(Db, "pitems", "{\"size\":30,\"items\":[]}")[0].GetDocId();
 			var doc = DocumentStore.Insert(Db, "players", new JObject { { "id", uid }, { "uid", uid }, { "name", b64 }, { "gems", 0 }, { "invId", bagId } }.ToString())[0];
 			var p = Player(doc.GetDocId());
-			p["pass"] = pass; p["mail"] = S(i["pmail"]);
+			p["pass"] = pass; p["mail"] = S(i["pmail"]); p["id"] = doc.GetDocId();
 			SavePlayer(doc.GetDocId(), p);
 			return new JObject { { "userName", name }, { "uid", uid }, { "pid", doc.GetDocId() }, { "err", "" } };
 		}

@@ -46,6 +46,7 @@ public static partial class SceneBuilder
 		};
 
 		PanelManager popups = PvePopups();
+		PvPPopups(popups);
 
 		GameObject panelGo = Root("BattlePanel", typeof(BattlePanel));
 		var panel = panelGo.GetComponent<BattlePanel>();
@@ -280,6 +281,7 @@ public static partial class SceneBuilder
 		var exit = GNode<ExitBattle>(g);
 		exit.state = BattleCompletionState.Left;
 		GLink(left, "OnFinished", exit);
+		PvPBattleGraph(g, mode);
 		return g;
 	}
 

@@ -6,6 +6,7 @@ namespace flowgraph.nodes.saga.battle.events
     [FlowgraphInput("Sync", AnchorType.Default)]
     [FlowgraphOutput("Sync", AnchorType.Default)]
     [FlowgraphInput("userName", AnchorType.String)]
+    [FlowgraphInput("playerId", AnchorType.String)]
     [Serializable]
     public class SendUserLeftLobby : Node
     {
@@ -15,7 +16,7 @@ namespace flowgraph.nodes.saga.battle.events
 			UIPanelMatchMaking matchMaking = PanelManager.findAllDialogs("popUpMatchMaking") as UIPanelMatchMaking;
 			if (matchMaking) {
 				string userName = getInputString("userName", null);
-				matchMaking.OnPlayerDisappeared(userName);
+				matchMaking.OnPlayerDisappeared(getInputString("playerId", null));
 				GameConsole.LogWarning("A player disconnected!");
 			}
 			else {

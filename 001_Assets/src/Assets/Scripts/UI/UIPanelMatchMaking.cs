@@ -48,6 +48,9 @@ public class UIPanelMatchMaking : PanelDialog {
         host.getProperties(item.properties, true);
         me.playerId = PlayerInfo.sharedInstance.playerId.ToString();
         me.playerName = PlayerInfo.sharedInstance.userName;
+        hideDialog();
+        AppWarpConnection.Instance.JoinRoom(item.RoomId);
+        PanelManager.showAllDialogs("popUpVersus");
         panelPlayers.initWithRoomIdAndCurrentPlayer(item.RoomId, me, host);
     }
 

@@ -255,7 +255,7 @@ public class UIPanelMatchmakingPlayers : PanelDialog
         ALTEVEL.UnifiedRequest.Instance.AppendInputField(ALTEVEL.InputParam.PlayerID, currentPlayer.playerId);
         ALTEVEL.UnifiedRequest.Instance.AppendInputField(ALTEVEL.InputParam.TargetPlayerID, otherPlayer.playerId);
         ALTEVEL.UnifiedRequest.Instance.Send((output)=>{
-            OnRequestPvABattleFinished(ALTEVEL.UnifiedRequest.Data.Explore.battleInfo);
+            OnRequestPvABattleFinished(output.PVA.battleInfo);
         });
     }
 
@@ -360,8 +360,8 @@ public class UIPanelMatchmakingPlayers : PanelDialog
 
     public bool HasBothPlayers()
     {
-        if (currentPlayer != null && !string.IsNullOrEmpty(currentPlayer.playerId)) return false;
-        if (otherPlayer != null && !string.IsNullOrEmpty(otherPlayer.playerId))     return false;
+        if (currentPlayer == null || string.IsNullOrEmpty(currentPlayer.playerId)) return false;
+        if (otherPlayer == null || string.IsNullOrEmpty(otherPlayer.playerId))     return false;
 
         return true;
     }

@@ -357,6 +357,9 @@ namespace ALTEVEL
 			[Db ("8")]
 			public RequestExploreDungeonQuestConfirm.RequestExploreDungeonQuestConfirmResult Explore { get; set; }
 
+			[Db ("9")]
+			public RequestExploreDungeonQuestConfirm.RequestExploreDungeonQuestConfirmResult PVA { get; set; }
+
 			[Db ("10")]
 			public RequestNotifyBattleResult NotifyBattle { get; set; }
 
