@@ -135,6 +135,7 @@ public class TrainingItemUI : MonoBehaviour
 		{
 			case TrainingItemUIButton.Action.UnitInfo:
 			{
+				SceneUnitInfo.unitSelected = unit;
 				SceneTraining.self.ToogleUnitInfoVisible(true, index);
 			}
 			break;

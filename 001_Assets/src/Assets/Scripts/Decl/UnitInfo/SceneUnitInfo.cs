@@ -37,7 +37,7 @@ public class SceneUnitInfo : IScene
 				{
 					var data = (request as RequestInventoryForUnit).Result;
 
-					finilize();
+					UnifiedRequest.Instance.Send(o => finilize());
 				}
 			});
 		});

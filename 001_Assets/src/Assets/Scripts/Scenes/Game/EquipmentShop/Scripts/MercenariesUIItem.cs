@@ -62,7 +62,7 @@ public class MercenariesUIItem : MonoBehaviour {
 				break;
 			}
 			case MercenariesUIItemButton.Action.UnitInfo: {
-				
+				SceneUnitInfo.unitSelected = unit;
 				SceneMercenaries.self.SelectedUnit = unit;
 				SceneMercenaries.self.ShowUnitInfo(true);
 				

@@ -616,6 +616,7 @@ public class SceneAdventures : Chamber
     public void UnitInfoShow( BattleSlotBase bsb )
     {
         unitInfo = bsb;
+        SceneUnitInfo.unitSelected = bsb.Entity;
         SplashOverlay.self.Splash( 0.5f );
     }
 
