@@ -1,0 +1,509 @@
+using System;
+using flowgraph.nodes.common;
+using flowgraph.nodes.saga.battle;
+using flowgraph.nodes.saga.battle.charge;
+using flowgraph.nodes.saga.battle.effects;
+using flowgraph.nodes.saga.battle.events;
+using flowgraph.nodes.saga.battle.panel;
+using flowgraph.nodes.saga.battle.ui;
+using flowgraph.nodes.saga.cloud;
+using flowgraph.nodes.saga.ui;
+using Saga.Common;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+// Scene scene_pve: a battle. BattleScene runs the battle graph (nodes.md §6) on the object that holds
+// BattleController and BattleHandler; the panel, the monsters' charge bar and the popups the battle opens.
+public static partial class SceneBuilder
+{
+	// The data set's player, taken as the logged-in one when the scene is started with nothing saved.
+	const string PvePlayer = "p1", PveQuest = "q1";
+
+	static void Build_scene_pve()
+	{
+		GameObject root = Root("BattleScene", typeof(BattleController), typeof(BattleHandler), typeof(BattleConditionsController), typeof(ResourseAsyncLoaderController), typeof(BattleScene));
+		var scene = root.GetComponent<BattleScene>();
+		var controller = root.GetComponent<BattleController>();
+		scene.resourceAsyncLoader = root.GetComponent<ResourseAsyncLoaderController>();
+		scene.graph = BattleGraph();
+		Child<SpriteManager>(root, "cooldown");
+		Child<BattlePackSelector>(root, "pack");
+		Root("Input2D", typeof(Input2D));
+		controller.slotPrefab = Resources.Load<GameObject>("battle/slot_unit");
+		controller.slotMonster = Resources.Load<GameObject>("battle/slot_monster");
+		controller.friendlyUnitsSlots = PvePlaces(root, "friendly", 4);
+		controller.hostileUnitsSlots = PvePlaces(root, "hostile", 4);
+		controller.hostileMonstersSlots = PvePlaces(root, "monster", 5);
+		controller.hostileMonstersSlots2 = PvePlaces(root, "monster2", 5);
+		controller.listSlots = new[] { Slots.F0, Slots.F1, Slots.F2, Slots.F3, Slots.Hero };
+		// the slot prefab's button calls the slot's OnTouchEnded (its inspector wiring)
+		root.GetComponent<BattleHandler>().OnUnitAdded += slot =>
+		{
+			Button b = slot.GetComponent<Button>();
+			b.onClick.RemoveAllListeners();
+			b.onClick.AddListener(() => slot.OnTouchEnded(Vector2.zero));
+		};
+
+		PanelManager popups = PvePopups();
+
+		GameObject panelGo = Root("BattlePanel", typeof(BattlePanel));
+		var panel = panelGo.GetComponent<BattlePanel>();
+		controller.battlePanel = panel;
+		panel.buttonChangeTurn = PveButton(panelGo, "bt_skip", panel.callPushedSkip);
+		panel.buttonInventory = PveButton(panelGo, "bt_inventory", () => popups.uiShowDialog("popUpInventory"));
+		panel.buttonMenu = PveButton(panelGo, "bt_menu", scene.OnButtonMenu);
+		panel.buttonAutoFight = Child<Toggle>(panelGo, "bt_auto");
+		panel.buttonAutoFight.onValueChanged.AddListener(panel.OnAutoFightValueChanged);
+		panel.buttonInfo = PveButton(panelGo, "bt_info", null);
+		panel.buttonInfo.onClick.AddListener(panel.buttonInfo.gameObject.AddComponent<ButtonInfo>().OnPushed);
+		panel.panelPvP = Child(panelGo, "pvp");
+		panel.player = Child(panelGo, "player");
+		Child<BattlePotionsHandler>(panelGo, "potions");
+
+		GameObject bar = Root("TempChargeBar", typeof(TempChargeBar));
+		bar.GetComponent<TempChargeBar>().skillIcon = Child(bar, "skill", typeof(Animator));
+		bar.GetComponent<TempChargeBar>().helper = Child<ChargeBarHelper>(bar, "charge");
+
+		if (SceneManager.sharedManager.userData == null)
+			EnterWithConsoleBattle();
+	}
+
+	// Started with no battle (and maybe no boot: the cloud as the boot graph sets it up): the console's `battle` command of BattleScene fetches one (Explore, inventory, party) and enters it.
+	static void EnterWithConsoleBattle()
+	{
+		if (!Saga.Cloud.IsInitialized())
+			Saga.Cloud.initialize("game_db", App42ApiKey, App42SecretKey);
+		if (string.IsNullOrEmpty(PlayerPrefs.GetString("playerId", string.Empty)))
+		{
+			PlayerInfo.sharedInstance.playerId = PvePlayer;
+			PlayerInfo.sharedInstance.Save();
+		}
+		Action once = null;
+		once = () =>
+		{
+			Host.BeforeFrame -= once;
+			GameConsole.Instance.execute("battle " + PveQuest + "  " + PlayerPrefs.GetString("playerId", PvePlayer));
+		};
+		Host.BeforeFrame += once;
+	}
+
+	static T GNode<T>(Graph g) where T : Node
+	{
+		T n = ScriptableObject.CreateInstance<T>();
+		n.title = typeof(T).Name;
+		n.sortInputs();
+		n.sortOutputs();
+		n.graph = g;
+		g.nodes.Add(n);
+		return n;
+	}
+
+	// links an output of a to an input of b: a sync link, or a value b reads from a
+	static void GLink(Node a, string output, Node b, string input = "Sync")
+	{
+		a.Link(b, a.getOutputByTitle(output).Id, b.getInputByTitle(input).Id);
+	}
+
+	static void GChain(params Node[] nodes)
+	{
+		for (int i = 1; i < nodes.Length; i++) GLink(nodes[i - 1], "Sync", nodes[i]);
+	}
+
+	static Dialog GDialog(Graph g, string popUpId)
+	{
+		Dialog d = GNode<Dialog>(g);
+		d.popUpId = popUpId;
+		return d;
+	}
+
+	static IfDialogResult GIfOk(Graph g, Dialog dialog)
+	{
+		IfDialogResult r = GNode<IfDialogResult>(g);
+		r.checkResult = DialogResult.Ok;
+		GLink(dialog, "OnResult", r);
+		GLink(dialog, "result", r, "result");
+		return r;
+	}
+
+	// The battle graph: start and first wave, the player's turn, the monsters' turn, waves, victory, defeat or revive, pause.
+	static Graph BattleGraph()
+	{
+		Graph g = ScriptableObject.CreateInstance<Graph>();
+		var mode = GNode<GetBattleMode>(g);
+		var init = GNode<InitPvEBattle>(g);
+		var turn = GNode<GetTurn>(g);
+		var waveStarted = GNode<SendWaveStarted>(g);
+		var placeWave = GNode<PlaceMonsters>(g);
+		var started = GNode<SendBattleStarted>(g);
+		started.relation = Relation.Friendly;
+		GLink(GNode<Start>(g), "Sync", mode);
+		GLink(mode, "OnPVE", init);
+		GLink(mode, "battleInfo", init, "battleInfo");
+		var place = GNode<PlaceMonsters>(g);
+		GChain(init, GNode<InitMonsters>(g), place);
+		var music = GNode<PlayPackMusic>(g);
+		GLink(place, "OnMonstersPlaced", music);
+		GChain(music, started, GNode<EnablePlayerInput>(g), waveStarted, GNode<ResetChargeForMonsters>(g), turn);
+		GLink(placeWave, "OnMonstersPlaced", waveStarted);
+
+		// the player's turn: a unit (or an item), its target, the skill (the super skill when charged)
+		var fStarted = GNode<SendTurnStarted>(g);
+		var fReset = GNode<ResetLocalEffects>(g);
+		fReset.relation = Relation.Friendly;
+		var fPassive = GNode<ApplyPassiveEffects>(g);
+		fPassive.applyTo = Relation.Friendly;
+		var fActive = GNode<ApplyActiveEffects>(g);
+		fActive.applyTo = Relation.Friendly;
+		var fConditions = GNode<CheckConditions>(g);
+		fConditions.conditionsToCheck = new[] { ActionConditionTrigger.SLOT_HEALTH, ActionConditionTrigger.FRIENDLY, ActionConditionTrigger.HOSTILE };
+		var fState = GNode<CheckBattleState>(g);
+		GChain(fStarted, GNode<ResetMoved>(g), fReset, fPassive, fActive, fConditions, fState);
+		var fMode = GNode<SetMode>(g);
+		fMode.relation = Relation.Friendly;
+		var select = GNode<SelectCasterOrItem>(g);
+		GLink(fState, "OnBattleRunning", fMode);
+		GChain(fMode, select);
+		var charged = GNode<IsCharged>(g);
+		var chargeReset = GNode<ChargeReset>(g);
+		var target = GNode<SelectTarget>(g);
+		var perform = GNode<PerformSkill>(g);
+		var chargeDown = GNode<ChargeDecreaseCooldown>(g);
+		var fWave = GNode<CheckWaveState>(g);
+		var fCooldown = GNode<DecreaseCooldown>(g);
+		fCooldown.relation = Relation.Friendly;
+		var advance = GNode<AdvanceTurn>(g);
+		GLink(select, "OnSelectedUnit", charged);
+		GLink(select, "OnSelectedItem", charged);
+		GLink(select, "caster", charged, "unit");
+		GLink(select, "skill", charged, "itemSkill");
+		GLink(charged, "OnCharged", chargeReset);
+		GLink(charged, "unit", chargeReset, "unit");
+		GLink(charged, "Sync", target);
+		GLink(select, "caster", target, "Unit");
+		GLink(target, "OnSelected", perform);
+		GLink(target, "caster", perform, "caster");
+		GLink(target, "target", perform, "target");
+		GLink(charged, "updatedSkill", perform, "skill");
+		GLink(target, "OnDeselected", select);
+		GLink(target, "OnSkipped", fCooldown);
+		GLink(select, "OnSkipped", fCooldown);
+		GLink(perform, "OnSkillPerformed", chargeDown);
+		GLink(select, "caster", chargeDown, "unit");
+		GChain(chargeDown, fWave);
+		GLink(fWave, "OnWaveRunning", select);
+		GChain(fCooldown, GNode<SendTurnEnded>(g), advance);
+		GLink(turn, "OnFriendly", fStarted);
+		GLink(advance, "OnFriendly", fStarted);
+
+		// the monsters' turn: each monster that can move casts on the target it finds
+		var hStarted = GNode<SendTurnStarted>(g);
+		var hReset = GNode<ResetLocalEffects>(g);
+		hReset.relation = Relation.Hostile;
+		var hPassive = GNode<ApplyPassiveEffects>(g);
+		hPassive.applyTo = Relation.Hostile;
+		var hActive = GNode<ApplyActiveEffects>(g);
+		hActive.applyTo = Relation.Hostile;
+		var hState = GNode<CheckBattleState>(g);
+		GChain(hStarted, GNode<ResetMoved>(g), hReset, hPassive, hActive, hState);
+		var hMode = GNode<SetMode>(g);
+		hMode.relation = Relation.Hostile;
+		var find = GNode<FindCaster>(g);
+		find.casterRelation = Relation.Hostile;
+		GLink(hState, "OnBattleRunning", hMode);
+		GChain(hMode, GNode<ChargeDecreaseCooldownForMonsters>(g), find);
+		var findTarget = GNode<FindTarget>(g);
+		var hPerform = GNode<PerformSkill>(g);
+		var hWave = GNode<CheckWaveState>(g);
+		var hCooldown = GNode<DecreaseCooldown>(g);
+		hCooldown.relation = Relation.Hostile;
+		GLink(find, "OnFound", findTarget);
+		GLink(find, "caster", findTarget, "Unit");
+		GLink(find, "skill", findTarget, "skill");
+		GLink(findTarget, "OnFound", hPerform);
+		GLink(findTarget, "caster", hPerform, "caster");
+		GLink(findTarget, "target", hPerform, "target");
+		GLink(findTarget, "skill", hPerform, "skill");
+		GLink(hPerform, "OnSkillPerformed", hWave);
+		GLink(hWave, "OnWaveRunning", find);
+		GLink(find, "OnNotFound", hCooldown);
+		GLink(findTarget, "OnNotFound", hCooldown);
+		GChain(hCooldown, GNode<SendTurnEnded>(g), advance);
+		GLink(turn, "OnHostile", hStarted);
+		GLink(advance, "OnHostile", hStarted);
+
+		// a wave won: the next one from the server, or the battle won
+		var waveEnded = GNode<SendWaveEnded>(g);
+		var advanceWave = GNode<AdvanceWave>(g);
+		var request = GNode<RequestWave>(g);
+		var monsters = GNode<InitMonsters>(g);
+		foreach (Node n in new Node[] { fState, hState }) GLink(n, "OnBattleWon", waveEnded);
+		foreach (Node n in new Node[] { fWave, hWave }) GLink(n, "OnWaveWon", waveEnded);
+		GChain(waveEnded, advanceWave, request);
+		GLink(init, "playerId", request, "playerId");
+		GLink(init, "questId", request, "questId");
+		GLink(init, "encounterId", request, "encounterId");
+		GLink(advanceWave, "waveIndex", request, "waveIndex");
+		request.getInputByTitle("floorIndex").Value = 0;
+		GLink(request, "OnFinished", monsters);
+		GLink(request, "monsters", monsters, "Monsters");
+		GChain(monsters, placeWave);
+		var battleEnded = GNode<SendBattleEnded>(g);
+		battleEnded.winner = Relation.Friendly;
+		var won = GNode<RequestBattleWon>(g);
+		GLink(advanceWave, "OnCompleted", battleEnded);
+		GChain(battleEnded, won);
+		GLink(won, "OnFinished", GNode<ShowBattleWon>(g));
+
+		// all units down: revive for gems, or the battle lost
+		var revive = GDialog(g, "popUpRevive");
+		foreach (Node n in new Node[] { fState, hState }) GLink(n, "OnBattleLost", revive);
+		foreach (Node n in new Node[] { fWave, hWave }) GLink(n, "OnWaveLost", revive);
+		IfDialogResult revived = GIfOk(g, revive);
+		var battleRevive = GNode<RequestBattleRevive>(g);
+		GLink(revived, "OnTrue", battleRevive);
+		GLink(battleRevive, "OnFinished", turn);
+		var lostEnded = GNode<SendBattleEnded>(g);
+		lostEnded.winner = Relation.Hostile;
+		var lost = GNode<RequestBattleLost>(g);
+		GLink(revived, "OnFalse", lostEnded);
+		GChain(lostEnded, lost);
+		GLink(lost, "OnFinished", GNode<ShowBattleLost>(g));
+
+		// the menu (BattleScene.OnButtonMenu syncs OnPause): surrender, confirmed, leaves the battle
+		var pause = GDialog(g, "popUpPause");
+		GChain(GNode<OnPause>(g), pause);
+		var leave = GDialog(g, "leave");
+		GLink(GIfOk(g, pause), "OnTrue", leave);
+		var left = GNode<RequestBattleLost>(g);
+		GLink(GIfOk(g, leave), "OnTrue", left);
+		var exit = GNode<ExitBattle>(g);
+		exit.state = BattleCompletionState.Left;
+		GLink(left, "OnFinished", exit);
+		return g;
+	}
+
+	static GameObject[] PvePlaces(GameObject root, string name, int count)
+	{
+		var places = new GameObject[count];
+		for (int i = 0; i < count; i++)
+			places[i] = Child(root, name + "_" + i);
+		return places;
+	}
+
+	static Button PveButton(GameObject parent, string name, UnityAction click)
+	{
+		var b = Child<Button>(parent, name);
+		if (click != null) b.onClick.AddListener(click);
+		return b;
+	}
+
+	// a button that closes its popup with a result (PanelButton)
+	static Button PveResult(GameObject popup, string name, DialogResult result, UnityAction click = null)
+	{
+		Button b = PveButton(popup, name, click);
+		b.gameObject.AddComponent<PanelButton>().result = result;
+		return b;
+	}
+
+	static T PveText<T>(GameObject parent, string name, string text = "") where T : Text
+	{
+		var t = Child<T>(parent, name);
+		t.text = text;
+		return t;
+	}
+
+	// a popup of the manager: hidden, its closing clip ends in hide2 as the popup animator's event
+	static T PvePopup<T>(PanelManager manager, string id) where T : PanelPopUpHelper
+	{
+		GameObject go = Child(manager.gameObject, id, typeof(RectTransform), typeof(Animator), typeof(T));
+		go.GetComponent<Animator>().clipEvents["OnClosing"] = "hide2";
+		go.SetActive(false);
+		var p = go.GetComponent<T>();
+		p.popUpId = id;
+		return p;
+	}
+
+	static PanelManager PvePopups()
+	{
+		GameObject go = Root("PanelManager", typeof(PanelManager));
+		var m = go.GetComponent<PanelManager>();
+		m.panels = new System.Collections.Generic.List<PanelPopUpHelper>();
+		m.fader = Child<FadeScreenAnimation>(go, "fader");
+		m.fader.image = m.fader.gameObject.AddComponent<Image>();
+
+		var victory = PvePopup<UIPanelVictory>(m, "popUpVictory");
+		GameObject v = victory.gameObject;
+		victory.panelUnits = Child(v, "units");
+		victory.panelRewards = Child(v, "rewards");
+		victory.spawnerUnits = Child<UISpawner>(victory.panelUnits, "list");
+		victory.spawnerUnits.prefab = Resources.Load<GameObject>("battle/victory_unit");
+		victory.spawnerRewards = Child<UISpawner>(victory.panelRewards, "list");
+		victory.spawnerRewards.prefab = Resources.Load<GameObject>("battle/victory_reward");
+		victory.objectNoLoot = Child(victory.panelRewards, "no_loot");
+		victory.objectNoLoot.SetActive(false);
+		victory.imageThumbnail = Child(v, "thumbnail", typeof(RectTransform), typeof(Image)).GetComponent<Image>();
+		victory.textExpValue = PveText<Text>(v, "exp");
+		victory.textCoinsValue = PveText<Text>(v, "gems");
+		victory.buttonNext = PveResult(v, "bt_next", DialogResult.Ok, victory.OnButtonNextPressed);
+		victory.buttonBack = PveButton(v, "bt_back", victory.OnButtonBackPressed);
+		victory.animationOnNext = Child<Animator>(v, "chest");
+		victory.animationOnNext.gameObject.SetActive(false);
+
+		var defeat = PvePopup<UIPanelDefeat>(m, "popUpDefeat");
+		defeat.buttonNext = PveResult(defeat.gameObject, "bt_next", DialogResult.Ok, defeat.OnButtonNextPressed);
+		defeat.imageThumbnail = Child<Image>(defeat.gameObject, "thumbnail");
+
+		var revive = PvePopup<UIPanelReviveParty>(m, "popUpRevive");
+		revive.textHave = PveText<Text>(revive.gameObject, "have");
+		revive.textRevive = PveText<Text>(revive.gameObject, "revive");
+		revive.textDescription = PveText<Text>(revive.gameObject, "description");
+		revive.buttonRevive = PveButton(revive.gameObject, "bt_revive", revive.OnPushedRevive);
+		revive.buttonClose = PveResult(revive.gameObject, "bt_close", DialogResult.Cancel);
+
+		GameObject premium = Child(go, "popUpPremium", typeof(AEPopup), typeof(BuyPremiumPopUp));
+		premium.GetComponent<AEPopup>().id = "buy_premium";
+		premium.GetComponent<AEPopup>().voidItem = Child<tk2dUIItem>(premium, "bt_premium_close");
+
+		var pause = PvePopup<PanelPauseMenu>(m, "popUpPause");
+		PveResult(pause.gameObject, "bt_resume", DialogResult.Cancel);
+		PveResult(pause.gameObject, "bt_surrender", DialogResult.Ok);
+		PveButton(pause.gameObject, "bt_options", () => m.uiShowDialog("popUpOptions"));
+
+		var leave = PvePopup<PanelLeaveMenu>(m, "leave");
+		PveResult(leave.gameObject, "bt_leave", DialogResult.Ok);
+		PveResult(leave.gameObject, "bt_stay", DialogResult.Cancel);
+
+		var options = PvePopup<UIPanelOptions>(m, "popUpOptions");
+		GameObject o = options.gameObject;
+		options.textAutoSkipValue = PveText<Text>(o, "autoskip");
+		options.textSpeedValue = PveText<Text>(o, "speed");
+		options.textMusicValue = PveText<Text>(o, "music");
+		options.textSfxValue = PveText<Text>(o, "sfx");
+		PveButton(o, "bt_autoskip", options.OnAutoSkipValueChanged);
+		PveButton(o, "bt_speed", options.OnBattleSpeedValueChanged);
+		PveButton(o, "bt_music", options.OnBattleMusicValueChanged);
+		PveButton(o, "bt_sfx", options.OnBattleSfxValueChanged);
+		PveResult(o, "bt_close", DialogResult.Ok);
+
+		var inventory = PvePopup<UIPanelInventory>(m, "popUpInventory");
+		inventory.spawnerPanelsItems = Child<UISpawner>(inventory.gameObject, "items");
+		inventory.spawnerPanelsItems.prefab = Resources.Load<GameObject>("battle/inventory_item");
+		inventory.buttonClose = PveResult(inventory.gameObject, "bt_close", DialogResult.Cancel);
+
+		PveResult(PvePopup<PanelDialog>(m, "popUpBattleError").gameObject, "bt_ok", DialogResult.Ok);
+		return m;
+	}
+
+	// The prefabs the battle instantiates: unit and monster slots, the monsters' skins, the victory and inventory list items.
+	static void Register_Pve()
+	{
+		PvePrefab("_DebugTimer").AddComponent<DebugTimer>();
+		var message = PvePrefab("battle/message");
+		message.AddComponent<UIMessageItem>().textTitle = PveText<Text>(message, "text");
+
+		var unit = PvePrefab("battle/slot_unit");
+		unit.AddComponent<RectTransform>();
+		var slot = unit.AddComponent<BattleSlotUnit>();
+		var h = unit.AddComponent<SlotHelper>();
+		slot.helper = h;
+		slot.center = unit.transform;
+		h.selector = unit.AddComponent<Button>();
+		h.imageThumbnail = Child<Image>(unit, "thumbnail");
+		h.textHealth = PveText<Text>(unit, "hp");
+		h.chargeBarHelper = Child<ChargeBarHelper>(unit, "charge");
+		h.skillHelper = Child<SkillHelper>(unit, "skill");
+		h.skillHelper.imageSkill = Child<Image>(h.skillHelper.gameObject, "icon");
+		h.skillHelper.imageOverlay = Child<Image>(h.skillHelper.gameObject, "overlay");
+		h.skillHelper.imageFrozen = Child<Image>(h.skillHelper.gameObject, "frozen");
+		h.imageDeath = Child<Image>(unit, "death");
+		h.imageSelection = Child<Image>(unit, "selection");
+		h.imageInactive = Child<Image>(unit, "inactive");
+		h.imageHpMask = Child<Image>(unit, "hp_mask");
+		h.effectsHelper = Child<EffectsHelper>(unit, "effects");
+		h.spriteWithMaskCooldown = Child(unit, "cooldown", typeof(Image), typeof(SpriteWithMask)).GetComponent<SpriteWithMask>();
+		h.panelMessages = Child<UIPanelMessages>(unit, "messages");
+		h.panelMessages.prefab = message;
+		h.gameObjectRoot = unit;
+		h.shaker = unit.AddComponent<SlotShaker>();
+
+		var monster = PvePrefab("battle/slot_monster");
+		var ms = monster.AddComponent<BattleSlotMonster>();
+		var mh = monster.AddComponent<MonsterSlotHelper>();
+		ms.helper = mh;
+		ms.center = monster.transform;
+		monster.AddComponent<Button>();
+		mh.Canvas = Child<Canvas>(monster, "canvas");
+		GameObject c = mh.Canvas.gameObject;
+		mh.monsterBar = Child(c, "bar", typeof(RectTransform));
+		mh.imageHealth = Child<Image>(mh.monsterBar, "hp");
+		mh.textCooldown = PveText<Text>(c, "cooldown");
+		mh.groupIsCharged = Child(c, "charged", typeof(RendererOptionsAll));
+		mh.groupIsCharged.SetActive(false);
+		mh.groupIconIsCharged = Child(mh.groupIsCharged, "icon");
+		mh.bossMarks = PvePlaces(c, "boss", 3);
+		mh.selectedArrow = Child(c, "arrow");
+		mh.imageBarOverlayAnim = Child<Animator>(mh.monsterBar, "overlay");
+		mh.animatorRoot = Child<Animator>(c, "root");
+		mh.animatorImmune = Child<Animator>(c, "immune");
+		mh.shaker = monster.AddComponent<SlotShaker>();
+		mh.effectsHelper = Child<EffectsHelper>(c, "effects");
+		mh.messages = Child<UIPanelMessages>(c, "messages");
+		mh.messages.prefab = message;
+
+		foreach (string location in new[] { "forest", "crypt" })
+			PvePrefab(string.Format("Packs/{0}/{0}", location)).AddComponent<UIPack>().music = new AudioClip { name = location, length = 60 };
+
+		foreach (string skin in new[] { "wolf", "skeleton" })
+		{
+			var s = PvePrefab(string.Format("monsters/{0}/{0}", skin));
+			s.AddComponent<MonsterSkinOptions>();
+			s.AddComponent<UnitAudioCollection>();
+			var spine = s.AddComponent<SkeletonAnimation>();
+			spine.Durations["Attack"] = 0.4f;
+			spine.Durations["Hit"] = 0.3f;
+			spine.Durations["Death"] = 0.4f;
+			s.AddComponent<BoxCollider2D>();
+			s.AddComponent<ITouchable2D>();
+		}
+
+		var vu = PvePrefab("battle/victory_unit");
+		var u = vu.AddComponent<UIPanelVictoryUnit>();
+		u.textTitle = PveText<Text>(vu, "title");
+		u.imageThumbnail = Child<Image>(vu, "thumbnail");
+		u.levelUpAnimator = Child<Animator>(vu, "level_up");
+		u.textLevelValue = PveText<Text>(vu, "level");
+		u.textExpToNextLvLValue = PveText<Text>(vu, "exp_to_next");
+		u.imageExperienceSlider = Child<Image>(vu, "exp");
+
+		var vr = PvePrefab("battle/victory_reward");
+		vr.AddComponent<CanvasGroup>();
+		var r = vr.AddComponent<UIPanelVictoryReward>();
+		r.helperItem = PveItemHelper(vr);
+		r.textTitle = PveText<Text>(vr, "title");
+		r.textDescription = PveText<Text>(vr, "description");
+		r.textCount = PveText<Text>(vr, "count");
+
+		var ii = PvePrefab("battle/inventory_item");
+		ii.AddComponent<PanelButton>();
+		ii.AddComponent<UIPanelInventoryItem>().helperItem = PveItemHelper(ii);
+	}
+
+	// an object registered as a prefab at the path (out of the scene) before its parts are added
+	static GameObject PvePrefab(string path)
+	{
+		var go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+		Resources.Register(path, go);
+		return go;
+	}
+
+	static UIInventoryItemHelper PveItemHelper(GameObject parent)
+	{
+		var h = Child<UIInventoryItemHelper>(parent, "item");
+		h.imageWithMask = Child(h.gameObject, "icon", typeof(Image), typeof(SpriteWithMask)).GetComponent<SpriteWithMask>();
+		h.imageRarity = Child<Image>(h.gameObject, "rarity");
+		h.textCount = PveText<Text>(h.gameObject, "count");
+		h.rarityColors = new[] { Color.white };
+		return h;
+	}
+}
