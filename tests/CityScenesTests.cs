@@ -32,9 +32,7 @@ public class CityScenesTests
 	static string StartCity()
 	{
 		Start("Map");
-		HostPlay.Do("wait 60");
-		SceneMap.self.OnButtonClick(MapButton.Action.City);
-		return HostPlay.Do("wait 30", "scene", "screen");
+		return HostPlay.Do("wait 60", "tap bt_city", "wait 30", "scene", "screen");
 	}
 
 	static bool Entering(string chamber)
@@ -51,6 +49,12 @@ public class CityScenesTests
 		foreach (string room in new[] { "BLACKSMITH", "SHOP", "TAVERN", "TEMPLE", "TRAINING", "VAULT", "Event Log", "Live Events", "Guilds", "Lore", "Auction" })
 			Assert.Contains(room, city);
 
+		// a finger drawn leftwards over the rooms turns to their next page, and back
+		HostPlay.Do("mouse 1000 360 down", "mouse 300 360", "mouse 300 360 up", "wait 30");
+		Assert.Equal(1, SceneCity.self.pager.currentPage);
+		HostPlay.Do("mouse 300 360 down", "mouse 1000 360", "mouse 1000 360 up", "wait 30");
+		Assert.Equal(0, SceneCity.self.pager.currentPage);
+
 		// a room is a chamber of the Map: the Map is loaded and enters it
 		Assert.Equal("Map\n", HostPlay.Do("tap GoTemple", "wait 20", "scene").Replace("\r", ""));
 		Assert.True(Entering("Temple"));
@@ -62,5 +66,66 @@ public class CityScenesTests
 		Assert.Equal("City\n", HostPlay.Do("tap bt_back", "wait 10", "scene").Replace("\r", ""));
 		Assert.Equal("Map\n", HostPlay.Do("wait 10", "tap city_Map", "wait 30", "scene").Replace("\r", ""));
 		Assert.True(Entering("Map"));
+	}
+
+	[Fact]
+	public void WithAQuestUnderwayARoomIsStillEnteredButLeavingTheCityGoesBackToTheQuest()
+	{
+		StartCity();
+		UserPrefs.SetStringWithKey(UserPrefsKey.key_started_quest_id, "q1");
+		HostPlay.Do("tap GoTraining", "wait 20");
+		Assert.True(Entering("Training"));
+
+		StartCity();
+		UserPrefs.SetStringWithKey(UserPrefsKey.key_started_quest_id, "q1");
+		Assert.Equal("Map\n", HostPlay.Do("tap fm_Leave", "wait 20", "scene").Replace("\r", ""));
+		Assert.True(Entering("Adventures"));
+		Assert.Empty(Utils.sceneBackStack.Where(s => s == "City"));
+	}
+
+	[Theory]
+	[InlineData("Guilds")]
+	[InlineData("EventLog")]
+	[InlineData("Lore")]
+	[InlineData("LiveEvents")]
+	[InlineData("Auction")]
+	public void ACityPlaceLoadsShowsItsRowsAndItsBackButtonReturnsToTheCity(string place)
+	{
+		StartCity();
+		Assert.Equal(place + "\n", HostPlay.Do("tap city_" + place, "wait 10", "scene").Replace("\r", ""));
+		var rows = Host.FindObject("events");
+		Assert.Equal(place == "EventLog" ? 13 : 0, rows == null ? 0 : rows.transform.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+		Assert.Equal("City\n", HostPlay.Do("tap bt_back", "wait 10", "scene").Replace("\r", ""));
+	}
+
+	[Fact]
+	public void UnitInfoAsksForTheChosenUnitAndLeavesToWhereItWasOpened()
+	{
+		StartCity();
+		var unit = new UnitInfo { UnitID = "un2" };
+		SceneUnitInfo.unitSelected = unit;
+		var log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		string screen;
+		try { Utils.LoadLevelAsync("UnitInfo"); screen = HostPlay.Do("wait 30", "scene", "screen"); }
+		finally { Console.SetOut(console); }
+		Assert.StartsWith("UnitInfo", screen);
+		Assert.Contains("\"uid\":\"un2\"", log.ToString());	// requestInventoryForUnit for the chosen unit
+		Assert.Contains("22/22", screen);	// then the status request, answered
+		Assert.Equal("City\n", HostPlay.Do("tap bt_leave", "wait 10", "scene").Replace("\r", ""));
+		Assert.Null(SceneUnitInfo.unitSelected);
+	}
+
+	[Fact]
+	public void PlayerInfoLeavesBackAndItsAchievementsButtonAsksForTheAchievementsScene()
+	{
+		StartCity();
+		Utils.LoadLevelAsync("PlayerInfo");
+		Assert.Equal("PlayerInfo\n", HostPlay.Do("wait 10", "scene").Replace("\r", ""));
+		Assert.Equal("City\n", HostPlay.Do("tap bt_leave", "wait 10", "scene").Replace("\r", ""));
+		Utils.LoadLevelAsync("PlayerInfo");
+		Assert.Equal("Achievements\n", HostPlay.Do("wait 10", "tap bt_achievements", "wait 10", "scene").Replace("\r", ""));
+		Assert.Equal("PlayerInfo", Utils.BackScene());
 	}
 }

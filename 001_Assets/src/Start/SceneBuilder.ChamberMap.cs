@@ -68,5 +68,6 @@ public static partial class SceneBuilder
 		fog.regions = new Texture2D[regionSkins.Length];
 		for (int i = 0; i < regionSkins.Length; i++) fog.regions[i] = FogMap(i);
 		map.matrixFogOfWar = fog;
+		Btn<MapButton>(chamber, "bt_city", b => b.action = MapButton.Action.City);	// the way to the City scene
 	}
 }
