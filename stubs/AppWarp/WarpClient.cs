@@ -58,7 +58,9 @@ namespace com.shephertz.app42.gaming.multiplayer.client
 		{
 			var now = pending;
 			pending = new List<Action>();
-			foreach (Action a in now) a();
+			foreach (Action a in now)
+				try { a(); }
+				catch (Exception e) { UnityEngine.Debug.LogException(e); }	// a listener's fault is logged, as Unity does, and the others are still answered
 		}
 
 		void ToRoom(Action<RoomRequestListener> a) { Later(() => { foreach (var l in room.ToArray()) a(l); }); }

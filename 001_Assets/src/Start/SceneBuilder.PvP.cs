@@ -175,6 +175,7 @@ public static partial class SceneBuilder
 	static void PvPPopups(PanelManager m)
 	{
 		var lost = PvePopup<UIPanelMatchmakingConnectionLost>(m, "popUpPvPLost");
+		PveText<Text>(lost.gameObject, "title", "txt_pvp_connection_lost");
 		PveResult(lost.gameObject, "bt_pvp_wait", DialogResult.Ok);
 		PveResult(lost.gameObject, "bt_pvp_end", DialogResult.Cancel);
 	}
