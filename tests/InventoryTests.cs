@@ -12,6 +12,7 @@ public class InventoryTests
 	internal static string Enter(string button)
 	{
 		HostPlay.Start("Map");
+		SagaRequestHandler.Instance.reset(); // no request left pending by an earlier test
 		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");
 		PlayerInfo.sharedInstance.playerId = "p1";
 		PlayerInfo.sharedInstance.userId = "u1";
