@@ -1,6 +1,7 @@
 using System.Linq;
 using Xunit;
 
+[Collection("Host")]
 public class ChamberTests
 {
 	// the player's units as the server answers RequestMode.PlayerUnits

@@ -1,5 +1,6 @@
 using Xunit;
 
+[Collection("Host")]
 public class ShopTests
 {
 	[Fact]
