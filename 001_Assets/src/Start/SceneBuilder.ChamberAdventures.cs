@@ -45,8 +45,8 @@ public static partial class SceneBuilder
 		AdventureTrapPopUp trap = p.GetComponent<AdventureTrapPopUp>();
 		trap.lb_skill_name = Child<TextMeshPro>(p, "lb_skill_name");
 		trap.lb_skill_desc = Child<TextMeshPro>(p, "lb_skill_desc");
-		trap.skill_icon = Child<SpriteRenderer>(p, "skill_icon");
-		trap.unit_icon = Child<SpriteRenderer>(p, "unit_icon");
+		trap.skill_icon = Icon(p, "skill_icon");
+		trap.unit_icon = Icon(p, "unit_icon");
 		AdvButton(p, "bt_trap_ok", AdventuresButton.Action.DismissTrap);
 		AdvButton(p, "bt_trap_details", AdventuresButton.Action.ShowTrapDetails);
 		AdvButton(ChamberPopup(chamber, "trap_immune"), "bt_trap_immune_ok", AdventuresButton.Action.TrapImmuneDismiss);
@@ -61,7 +61,7 @@ public static partial class SceneBuilder
 		AdvButton(p, "bt_defeat_ok", AdventuresButton.Action.DismissDefeat_Leave);
 
 		p = ChamberPopup(chamber, "descend");
-		adv.icon_key_descend = Child<SpriteRenderer>(p, "icon_key");
+		adv.icon_key_descend = Icon(p, "icon_key");
 		AdvButton(p, "bt_descend", AdventuresButton.Action.Descend);
 		AdvButton(p, "bt_descend_no", AdventuresButton.Action.DismissDescend);
 
@@ -71,11 +71,11 @@ public static partial class SceneBuilder
 		AdvButton(p, "bt_floor_cleared_ok", AdventuresButton.Action.FloorClearedDismiss);
 
 		p = ChamberPopup(chamber, "received_unit");
-		adv.received_unit_icon = Child<SpriteRenderer>(p, "icon_unit");
+		adv.received_unit_icon = Icon(p, "icon_unit");
 
 		p = ChamberPopup(chamber, "quest_complete_not_clear");
 		adv.lb_qst_complete_not_clear_ttl = Child<TextMeshPro>(p, "lb_title");
-		adv.icon_key_qst_complete_not_clear = Child<SpriteRenderer>(p, "icon_key");
+		adv.icon_key_qst_complete_not_clear = Icon(p, "icon_key");
 		AdvButton(p, "bt_stay", AdventuresButton.Action.QuestCompleteNotClear_Stay);
 		AdvButton(p, "bt_leave_quest", AdventuresButton.Action.QuestCompleteNotClear_Leave);
 
@@ -106,7 +106,7 @@ public static partial class SceneBuilder
 		p.GetComponent<AEPopup>().id = "receive_equip_item";
 		AEItemReceivedPopup rp = p.AddComponent<AEItemReceivedPopup>();
 		rp.equip = true;
-		rp.icon = Child<SpriteRenderer>(p, "icon");
+		rp.icon = Icon(p, "icon");
 		rp.rarity = Child<tk2dSprite>(p, "rarity");
 		rp.lb_title = Child<TextMeshPro>(p, "lb_title");
 		rp.lb_desc = Child<TextMeshPro>(p, "lb_desc");
@@ -166,7 +166,7 @@ public static partial class SceneBuilder
 		AdventureSquadUnit unit = go.AddComponent<AdventureSquadUnit>();
 		unit.glow = Child(go, "glow");
 		unit.dead = Child(go, "dead");
-		unit.icon = Child<SpriteRenderer>(go, "icon");
+		unit.icon = Icon(go, "icon");
 		unit.lb_hp = Child<TextMeshPro>(go, "lb_hp");
 		unit.hpBar = Child<HPBarHandler>(go, "hp_bar");
 		unit.hpBar.mask = Child<UnityEngine.UI.Image>(unit.hpBar.gameObject, "mask");
@@ -198,7 +198,7 @@ public static partial class SceneBuilder
 	{
 		AdventureQuestCompleteUIItem it = Tappable<AdventureQuestCompleteUIItem>(parent, name);
 		it.isFull = full;
-		it.icon = Child<SpriteRenderer>(it.gameObject, "icon");
+		it.icon = Icon(it.gameObject, "icon");
 		it.rarity = Child<tk2dSprite>(it.gameObject, "rarity");
 		it.lb_title = Child<TextMeshPro>(it.gameObject, "lb_title");
 		it.lb_count = Child<TextMeshPro>(it.gameObject, "lb_count");
@@ -213,7 +213,7 @@ public static partial class SceneBuilder
 		sp.scrollView.ScrollView = sp.scrollView.GetComponent<tk2dUIScrollableArea>();
 		sp.scrollView.ScrollView.VisibleAreaLength = 4;
 		SquadUsePotionPopupItemUI row = Tappable<SquadUsePotionPopupItemUI>(sp.scrollView.gameObject, "potion");
-		row.icon = Child<SpriteRenderer>(row.gameObject, "icon");
+		row.icon = Icon(row.gameObject, "icon");
 		row.lb_title = Child<TextMeshPro>(row.gameObject, "lb_title");
 		row.lb_count = Child<TextMeshPro>(row.gameObject, "lb_count");
 		row.icon_selected = Child(row.gameObject, "icon_selected");

@@ -58,7 +58,7 @@ public static partial class SceneBuilder
 		lp.scroll.ScrollView.VisibleAreaLength = 4;
 		lp.scroll.rowSample = Child(lp.scroll.gameObject, "loot_item");
 		LotteryPopupLootItemUI row = lp.scroll.rowSample.AddComponent<LotteryPopupLootItemUI>();
-		row.icon = Child<SpriteRenderer>(row.gameObject, "icon");
+		row.icon = Icon(row.gameObject, "icon");
 		row.lb_title = Child<TextMeshPro>(row.gameObject, "lb_title");
 		row.lb_item_lvl = Child<TextMeshPro>(row.gameObject, "lb_item_lvl");
 		row.lb_count = Child<TextMeshPro>(row.gameObject, "lb_count");

@@ -38,12 +38,20 @@ public static partial class SceneBuilder
 			VaultItemUI cell = Tappable<VaultItemUI>(scroll.rowSample, cellName + i);
 			cell.transform.localPosition = new Vector3(i * 1.1f, 0, 0);
 			cell.inVault = inVault;
-			cell.icon = Child<SpriteRenderer>(cell.gameObject, "icon");
+			cell.icon = Icon(cell.gameObject, "icon");
 			cell.rarity = Child<tk2dSprite>(cell.gameObject, "rarity");
 			cell.quantity = Child<TextMeshPro>(cell.gameObject, "quantity");
 			cell.icon_selected = Child(cell.gameObject, "icon_selected");
 		}
 		return scroll;
+	}
+
+	/// <summary>An item icon: a sprite renderer with its material (the split-alpha texture is set on it).</summary>
+	public static SpriteRenderer Icon(GameObject parent, string name)
+	{
+		SpriteRenderer r = Child<SpriteRenderer>(parent, name);
+		r.material = new Material();
+		return r;
 	}
 
 	/// <summary>A tappable object: a button of the given type with its collider (ALTEVEL.Button reads it for Active).</summary>
