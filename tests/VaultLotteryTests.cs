@@ -48,6 +48,29 @@ public class VaultLotteryTests
 	}
 
 	[Fact]
+	public void VaultBuysFiveMoreSlotsForGems()
+	{
+		Enter("Vault");
+		HostPlay.Do("tap bt_add_slots", "wait 20", "tap bt_confirm", "sec 1");
+		Assert.Equal(15, VaultItemsAssambler.self.SlotsCount);
+		Assert.Contains("0/15", HostPlay.Do("screen"));
+		Assert.Equal(40, AETopMenuGems.self.Gems);
+	}
+
+	[Fact]
+	public void VaultSellsTheSelectedItemsAndTheSaleRidesWithTheNextRequest()
+	{
+		Enter("Vault");
+		int gold = AETopMenuGold.self.Gold;
+		HostPlay.Do("tap bt_category4", "wait 5", "tap inv_item_2", "tap bt_sell", "wait 20", "tap sell_right", "tap sell_ok", "wait 20");
+		Assert.Equal(gold + 10, AETopMenuGold.self.Gold);
+		Assert.Equal(3, VaultPlayerItemsAssambler.self.FindItemByID("it_ore").itemCount);
+		HostPlay.Do("tap bt_back", "sec 2");
+		JObject bag = JObject.Parse(GameServer.Server.Run("requestUnityV1", "{\"input\":{\"mode\":[{\"val\":\"3\"}],\"pid\":\"p1\"}}"));
+		Assert.Equal(3, (int)bag.SelectToken("$.3.items[?(@.iid == 'it_ore')].cnt"));
+	}
+
+	[Fact]
 	public void LotteryShowsTheChestsAndKeysAndABronzeKeyOpensItsChest()
 	{
 		string screen = Enter("Lottery");

@@ -111,7 +111,7 @@ namespace GameServer
 			{
 				string id = S(it["iid"]) ?? S(it["id"]) ?? S(it["itemID"]);
 				int cnt = it["cnt"] != null ? I(it["cnt"]) : it["count"] != null ? I(it["count"]) : 1;
-				var have = list.FirstOrDefault(x => S(x["iid"]) == id);
+				var have = list.FirstOrDefault(x => (S(x["iid"]) ?? S(x["id"])) == id);
 				if (have == null) list.Add(have = new JObject { { "iid", id }, { "cnt", 0 } });
 				have["cnt"] = Math.Max(0, I(have["cnt"]) + sign * cnt);
 				if (I(have["cnt"]) == 0) have.Remove();

@@ -91,7 +91,7 @@ public static partial class SceneBuilder
 		StartsWithScene(col.gameObject);
 
 		// the popups
-		var sell = Popup<InventorySellPopUp>(chamber, "sell_item");
+		var sell = Popup<InventorySellPopUp>(Root("popup_sell_item"), "sell_item");	// shared with the Vault
 		sell.icon = IconRenderer(sell.gameObject, "icon");
 		sell.rarity = Tk(sell.gameObject, "rarity");
 		sell.costIcon = Tk(sell.gameObject, "cost_icon");
@@ -106,7 +106,7 @@ public static partial class SceneBuilder
 			b.action = a;
 		}
 
-		var brk = Popup<InventoryBreakPopUp>(chamber, "break_item");
+		var brk = Popup<InventoryBreakPopUp>(Root("popup_break_item"), "break_item");
 		brk.item_icon = IconRenderer(brk.gameObject, "item_icon");
 		brk.item_rarity = Tk(brk.gameObject, "item_rarity");
 		brk.reward_icon = IconRenderer(brk.gameObject, "reward_icon");
