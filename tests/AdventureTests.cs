@@ -9,10 +9,10 @@ using Xunit;
 public class AdventureTests
 {
 	// Logged in on the Map, then the quest started as the Map's Go does (its id kept, the chamber loaded).
-	internal static void EnterChamber(string chamber, string quest = null, bool dungeon = false)
+	internal static void EnterChamber(string chamber, string quest = null, bool dungeon = false, System.Action server = null)
 	{
-		if (TweenEngine.Instance != null) Object.DestroyImmediate(TweenEngine.Instance.gameObject);
 		HostPlay.Start("Map");
+		if (server != null) server();
 		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");
 		PlayerInfo.sharedInstance.playerId = "p1";
 		PlayerInfo.sharedInstance.userId = "u1";
@@ -59,5 +59,117 @@ public class AdventureTests
 		Assert.Equal("q1", info.MainQuestId);
 		Assert.Equal("q1_0_1_3", info.SubQuestId);
 		Assert.Equal(2, info.PlayerUnits.Count);
+	}
+
+	// The server told what the client sends on leaving a quest: these cells' statuses (as a won battle leaves them).
+	static void ServerKnows(string quest, params (string cell, QuestStatus status)[] cells)
+	{
+		var info = new Newtonsoft.Json.Linq.JArray(cells.Select(c => new Newtonsoft.Json.Linq.JObject { { "id", c.cell }, { "s", (int)c.status } }));
+		GameServer.Server.Run("requestUnityV1", new Newtonsoft.Json.Linq.JObject { { "input", new Newtonsoft.Json.Linq.JObject {
+			{ "mode", new Newtonsoft.Json.Linq.JArray(new Newtonsoft.Json.Linq.JObject { { "val", "5" } }) }, { "pid", "p1" }, { "qid", quest }, { "qInfo", info } } } }.ToString());
+	}
+
+	[Fact]
+	public void AChestBesideTheStartShowsItsLootWhichIsKept()
+	{
+		EnterChamber("Adventures", "q1");
+		int potions = SceneAdventures.self.inventory.items.First(i => i.itemID == "it_potion").itemCount;
+		string screen = HostPlay.Do("tap cover_0_4", "sec 2", "tap enc_0_4", "sec 3", "screen");
+		Assert.True(Host.FindObject("receive_item").activeSelf);
+		Assert.Contains("txt_item_potion", screen);
+		Assert.Equal(QuestStatus.CellClaimed, Cell(0, 4).status);
+		Assert.Equal(potions + 1, SceneAdventures.self.inventory.items.First(i => i.itemID == "it_potion").itemCount);
+		HostPlay.Do("tap receive_ok", "sec 1");
+		Assert.False(Host.FindObject("receive_item").activeSelf);
+		Assert.Single(SceneAdventures.self.lootItems);
+	}
+
+	[Fact]
+	public void APotionDrunkHealsTheHurtUnitAndIsSavedOnLeaving()
+	{
+		EnterChamber("Adventures", "q1");
+		HostPlay.Do("tap cover_2_4", "sec 8", "tap bt_trap_ok", "sec 1");
+		int hurt = System.Array.FindIndex(SceneAdventures.self.squadUnits, u => u.lb_hp.text == "100/120" || u.lb_hp.text == "60/80");
+		string popup = HostPlay.Do("tap bt_unit_" + hurt, "sec 1", "screen");
+		Assert.True(Host.FindObject("use_potion").activeSelf);
+		Assert.Contains("txt_item_potion", popup);
+		HostPlay.Do("tap potion", "tap bt_drink", "sec 1");
+		Assert.Contains(SceneAdventures.self.squadUnits[hurt].lb_hp.text, new[] { "120/120", "80/80" });
+		Assert.Equal(1, SquadUsePotionPopUp.self.usedItems["it_potion"]);
+		Assert.Equal(2, SceneAdventures.self.inventory.items.First(i => i.itemID == "it_potion").itemCount);
+	}
+
+	[Fact]
+	public void LeavingAQuestAsksAndTheServerForgetsTheFloor()
+	{
+		EnterChamber("Adventures", "q1");
+		HostPlay.Do("tap cover_2_4", "sec 8", "tap bt_trap_ok", "sec 1", "tap fm_Leave", "sec 1");
+		Assert.True(Host.FindObject("leave").activeSelf);
+		HostPlay.Do("tap bt_leave_yes", "sec 3");
+		Assert.Equal("Map", Chamber.CurrentChamberID);
+		Assert.Equal("", UserPrefs.GetStringByKey(UserPrefsKey.key_started_quest_id) ?? "");
+		Assert.Equal("q1", SceneMap.self.data.LastQuestID.ToString());
+	}
+
+	[Fact]
+	public void ABeatenBossCompletesTheQuestItsRewardsAreClaimedAndLeavingCompletesIt()
+	{
+		EnterChamber("Adventures", "q1", false, () => ServerKnows("q1", ("q1_0_2_0", QuestStatus.Cleared)));
+		Assert.True(SceneAdventures.self.QuestComplete);
+		string screen = HostPlay.Do("sec 1", "screen");
+		Assert.True(Host.FindObject("quest_complete").activeSelf);
+		Assert.Contains("25", screen);
+		Assert.Contains("txt_item_ore", HostPlay.Do("tap reward", "wait 5", "screen"));
+		HostPlay.Do("tap bt_quest_complete_ok", "sec 2");
+		Assert.True(Host.FindObject("quest_complete_not_clear").activeSelf);
+		HostPlay.Do("tap bt_leave_quest", "sec 3");
+		Assert.Equal("Map", Chamber.CurrentChamberID);
+		Assert.Equal(QuestStatus.Completed, SceneMap.self.data.Quests.First(q => (string)q.QuestID == "q1").Status);
+	}
+
+	[Fact]
+	public void InADungeonTheOpenStairsDescendToTheNextFloor()
+	{
+		EnterChamber("Adventures", "q2", true, () => ServerKnows("q2", ("q2_0_2_0", QuestStatus.CellClaimed)));
+		HostPlay.Do("sec 2", "tap bt_floor_cleared_ok", "sec 1", "tap enc_2_0", "sec 1");
+		Assert.True(Host.FindObject("descend").activeSelf);
+		HostPlay.Do("tap bt_descend", "sec 3");
+		Assert.Equal("Adventures", Chamber.CurrentChamberID);
+		Assert.Equal(1, SceneAdventures.self.CurrentFloor);
+		Assert.Contains("adv_lb_floor 2/3", HostPlay.Do("screen"));
+	}
+
+	[Fact]
+	public void ATeleportOutOfADungeonCostsGemsAndKeepsTheFloorForTheWayBack()
+	{
+		EnterChamber("Adventures", "q2", true);
+		HostPlay.Do("tap fm_Teleport", "sec 1");
+		Assert.Contains("5", HostPlay.Do("screen").Split('\n').Select(l => l.Trim()));
+		HostPlay.Do("tap bt_teleport_yes", "sec 3");
+		Assert.Equal("Map", Chamber.CurrentChamberID);
+		Assert.Equal(45, AETopMenuGems.self.Gems);
+		Assert.Equal("q2", UserPrefs.GetStringByKey(UserPrefsKey.key_dungeon_teleported_id));
+	}
+
+	[Fact]
+	public void AfterAWonBattleTheChamberComesBackWithTheMonsterBeaten()
+	{
+		EnterChamber("Adventures", "q1");
+		HostPlay.Do("tap cover_1_3", "sec 2", "tap enc_1_3", "sec 3", "tap bt_auto", "wait 1500", "tap bt_next", "wait 10", "tap bt_next", "sec 4");
+		Assert.Equal("Map", Application.loadedLevelName);
+		Assert.Equal("Adventures", Chamber.CurrentChamberID);
+		Assert.Equal(QuestStatus.CellClaimed, Cell(1, 3).status);
+	}
+
+	[Fact]
+	public void AfterALostBattleTheDeadSquadMeetsTheDefeatPopupAndLeaves()
+	{
+		EnterChamber("Adventures", "q1");
+		HostPlay.Do("tap cover_1_3", "sec 2", "tap enc_1_3", "sec 3", "tap bt_menu", "wait 5", "tap bt_surrender", "wait 5", "tap bt_leave", "sec 4");
+		Assert.Equal("Adventures", Chamber.CurrentChamberID);
+		Assert.False(SceneAdventures.self.IsSquadAlive);
+		HostPlay.Do("tap enc_1_3", "sec 1");
+		Assert.True(Host.FindObject("defeat").activeSelf);
+		HostPlay.Do("tap bt_defeat_ok", "sec 3");
 	}
 }

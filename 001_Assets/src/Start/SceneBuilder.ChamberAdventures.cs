@@ -188,6 +188,7 @@ public static partial class SceneBuilder
 		qc.scrollView.ScrollView = qc.scrollView.GetComponent<tk2dUIScrollableArea>();
 		qc.scrollView.ScrollView.VisibleAreaLength = 4;
 		qc.scrollView.rowSample = RewardItem(qc.scrollView.gameObject, "reward", false).gameObject;
+		qc.scrollView.rowSample.AddComponent<CloneName>();
 		qc.fullItem = RewardItem(p, "reward_full", true);
 		qc.lb_exp_earn = Child<TextMeshPro>(Child(p, "exp_earn"), "lb_exp_earn");
 		qc.lb_exp_to_next_lvl = Child<TextMeshPro>(Child(p, "exp_next"), "lb_exp_to_next_lvl");
@@ -219,6 +220,7 @@ public static partial class SceneBuilder
 		row.icon_selected = Child(row.gameObject, "icon_selected");
 		row.glow = Child<tk2dSprite>(row.gameObject, "glow");
 		sp.scrollView.rowSample = row.gameObject;
+		row.gameObject.AddComponent<CloneName>();
 		SquadUsePotionPopupButton drink = Tappable<SquadUsePotionPopupButton>(p, "bt_drink");
 		drink.glow = Child<tk2dSprite>(drink.gameObject, "glow");
 		SquadUsePotionPopupButton cancel = Tappable<SquadUsePotionPopupButton>(p, "bt_potion_cancel");
@@ -246,4 +248,10 @@ public class EncounterCellName : MonoBehaviour
 		name = "enc_" + enc.X + "_" + enc.Y;
 		GetComponent<QuestEncounterUI>().bt_cover.name = "cover_" + enc.X + "_" + enc.Y;
 	}
+}
+
+/// <summary>Start code: a list row keeps its sample's name ("reward", "potion"), so that a person can tap it.</summary>
+public class CloneName : MonoBehaviour
+{
+	void Awake() { name = name.Replace("(Clone)", ""); }
 }
