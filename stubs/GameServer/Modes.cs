@@ -26,7 +26,7 @@ namespace GameServer
 			{ 13, NextFloor }, { 14, Teleport }, { 15, SmithSchemas }, { 16, SmithAddSlots }, { 17, SmithCraft },
 			{ 18, i => SmithLearn(i, true) }, { 19, i => SmithLearn(i, false) }, { 20, PlayerUnits }, { 21, TavernParty },
 			{ 22, i => Data("balance")["temple"] }, { 23, TempleUpdate }, { 24, VaultItems }, { 25, VaultAddSlots },
-			{ 26, i => { AddItems(Player(S(i["pid"])), Array(i["sitems"]), -1); return new JObject(); } },
+			{ 26, SellItems },
 			{ 27, ToggleEquip },
 			{ 28, i => { AddItems(Player(S(i["pid"])), Array(i["breakItems"]), -1); return new JObject(); } },
 			{ 29, i => new JObject { { "items", new JArray(Data("shop")["items"].Select(id => ItemInfo(S(id), 1))) } } },
@@ -281,20 +281,32 @@ namespace GameServer
 			return reply;
 		}
 
+		// the schematics (their essences under items, the gems a craft costs), the player's essences (cmats), and the
+		// player's level under the key "" that the client reads it from
 		static JToken SmithSchemas(JObject i)
 		{
 			var sm = Smith(S(i["pid"]));
 			var sc = Data("schematics");
 			var learned = new HashSet<string>(sm["learned"].Select(S));
-			var schemas = new JArray(sc["schemas"].Select(s => { var info = ItemInfo(S(s["iid"]), 1); info["learned"] = learned.Contains(S(s["id"])); info["gems"] = s["gems"]; info["coins"] = s["coins"]; return info; }));
-			var reply = new JObject { { "bLvl", sm["bLvl"] }, { "ssc", sm["ssc"] }, { "schemas", schemas }, { "bscost", sc["levels"] }, { "cmats", new JArray(sc["schemas"].SelectMany(s => s["mats"])) } };
+			var schemas = new JArray(sc["schemas"].Select(s => { var info = ItemInfo(S(s["iid"]), 1); info["learned"] = learned.Contains(S(s["id"])); info["cost"] = s["gems"]; info["items"] = new JArray(s["mats"].Select(m => ItemInfo(S(m["iid"]), I(m["count"])))); return info; }));
+			var p = Player(S(i["pid"]));
+			var mats = new JArray(Array(Bag(p)["items"]).Select(it => new JObject { { "iid", it["iid"] }, { "count", it["cnt"] } }));
+			var reply = new JObject { { "bLvl", sm["bLvl"] }, { "ssc", sm["ssc"] }, { "schemas", schemas }, { "bscost", sc["levels"] }, { "cmats", mats }, { "", p["level"] } };
 			foreach (var c in (JObject)sc["costs"]) reply[c.Key] = c.Value;
 			return reply;
+		}
+
+		static void SpendGems(string pid, int gems)
+		{
+			var p = Player(pid);
+			p["gems"] = I(p["gems"]) - gems;
+			SavePlayer(pid, p);
 		}
 
 		static JToken SmithAddSlots(JObject i)
 		{
 			var sm = Smith(S(i["pid"]));
+			SpendGems(S(i["pid"]), I(Data("schematics")["costs"]["casg"]));
 			sm["ssc"] = I(sm["ssc"]) + 1;
 			return new JObject { { "sc", sm["ssc"] } };
 		}
@@ -309,6 +321,7 @@ namespace GameServer
 		static JToken SmithCraft(JObject i)
 		{
 			var s = Schema(S(i["ciid"]));
+			SpendGems(S(i["pid"]), I(s["gems"]));
 			var p = Player(S(i["pid"]));
 			AddItems(p, Array(s["mats"]), -1);
 			AddItems(p, new[] { new JObject { { "id", s["iid"] }, { "cnt", 1 } } }, 1);
@@ -320,7 +333,7 @@ namespace GameServer
 			string id = S(Schema(S(i["ciid"]))["id"]);
 			var learned = (JArray)Smith(S(i["pid"]))["learned"];
 			var have = learned.FirstOrDefault(x => S(x) == id);
-			if (learn && have == null) learned.Add(id);
+			if (learn && have == null) { learned.Add(id); SpendGems(S(i["pid"]), I(Data("schematics")["costs"]["clsg"])); }
 			if (!learn && have != null) have.Remove();
 			return new JObject();
 		}
@@ -381,26 +394,42 @@ namespace GameServer
 			return new JObject { { "sc", v["vsize"] } };
 		}
 
+		// a unit's equipment slot (eq_items: slot, etype, iid) gets the item sent for it, or none
 		static JToken ToggleEquip(JObject i)
 		{
 			string pid = S(i["pid"]);
-			foreach (var e in Array(i["unequipedItems"]))
-				foreach (JObject u in UnitList(pid))
-					if (u["eq_items"] is JArray eq) eq.Where(x => S(x["eslot"]) == S(e["eslot"]) && S(u["slot"]) == S(e["uslot"])).ToList().ForEach(x => x.Remove());
-			foreach (var e in Array(i["equipedItems"]))
+			foreach (var e in Array(i["unequipedItems"]).Concat(Array(i["equipedItems"])))
 			{
-				var u = UnitList(pid).FirstOrDefault(x => S(x["slot"]) == S(e["uslot"])) as JObject;
-				if (u == null) continue;
-				if (!(u["eq_items"] is JArray)) u["eq_items"] = new JArray();
-				((JArray)u["eq_items"]).Add(new JObject { { "eslot", e["eslot"] }, { "itemID", e["itemID"] } });
+				var u = UnitList(pid).FirstOrDefault(x => S(x["slot"]) == S(e["uslot"]));
+				var eq = u == null ? null : Array(u["eq_items"]).FirstOrDefault(x => S(x["slot"]) == S(e["eslot"]));
+				if (eq != null) eq["iid"] = S(e["itemID"]) ?? "";
 			}
+			return new JObject();
+		}
+
+		// sold items leave the bag; the player gets their coins (or gems when they cost no coins)
+		static JToken SellItems(JObject i)
+		{
+			var p = Player(S(i["pid"]));
+			foreach (var it in Array(i["sitems"]))
+			{
+				var info = ItemInfo(S(it["id"]), 1);
+				int n = it["cnt"] != null ? I(it["cnt"]) : 1;
+				if (I(info["coins"]) != 0) p["coins"] = I(p["coins"]) + n * I(info["coins"]); else p["gems"] = I(p["gems"]) + n * I(info["gems"]);
+			}
+			SavePlayer(S(i["pid"]), p);
+			AddItems(p, Array(i["sitems"]), -1);
 			return new JObject();
 		}
 
 		static JToken ShopSave(JObject i)
 		{
 			var p = Player(S(i["pid"]));
-			AddItems(p, Array(i["bitems"]).Concat(Array(i["bpitems"])), 1);
+			var bought = Array(i["bitems"]).Concat(Array(i["bpitems"])).ToList();
+			AddItems(p, bought, 1);
+			p = Player(S(i["pid"]));
+			p["gems"] = I(p["gems"]) - bought.Sum(b => I(ItemInfo(S(b["iid"]) ?? S(b["id"]), 1)["gems"]) * (b["cnt"] != null ? I(b["cnt"]) : 1));
+			SavePlayer(S(i["pid"]), p);
 			return new JObject();
 		}
 
