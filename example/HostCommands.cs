@@ -3,8 +3,9 @@
 //   tap NAME         tap the active object of that name (its tk2dUIItem click, its uGUI button/toggle, its pointer-click handler, or a touch on its 2D collider)
 //   drag A B         press on A, hold, move onto B, lift   type NAME TEXT   type into an input field
 //   hold NAME S      press on NAME, hold S seconds, lift
-//   screen           print the active objects' texts       scene            print the loaded scene
+//   screen           print the active objects' texts and OnGUI's       scene            print the loaded scene
 //   key K            hold key K for one frame    mouse X Y [down|up]   move, press or lift the mouse at a screen point
+//   gui LABEL        click the OnGUI button of that label on the next frame
 //   console [CMD]    open the debug console, or run a console command (reset, tutorial off, scene Map, battle Q E P, win...)
 //   quit
 using System;
@@ -53,7 +54,12 @@ public static class HostCommands
 			case "type": Type(Find(arg, output), words.Length > 2 ? words[2] : ""); Host.Frame(); break;
 			case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
 			case "mouse": string[] m = words[2].Split(' '); Mouse(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture), float.Parse(m[0], System.Globalization.CultureInfo.InvariantCulture), m.Length > 1 ? m[1] : null); break;
-			case "console": if (arg == null) SceneBuilder.OpenConsole(); else output.WriteLine(GameConsole.Instance.execute(line.Trim().Substring(8))); Host.Frame(); break;
+			case "console":
+				try { if (arg == null) SceneBuilder.OpenConsole(); else output.WriteLine(GameConsole.Instance.execute(line.Trim().Substring(8))); }
+				catch (Exception e) { Debug.LogException(e.InnerException ?? e); }
+				Host.Frame();
+				break;
+			case "gui": Host.GuiClick = line.Trim().Substring(4).Trim(); Host.Frame(); break;
 			case "screen": foreach (string t in Texts()) output.WriteLine(t); break;
 			case "scene": output.WriteLine(Application.loadedLevelName); break;
 			default: output.WriteLine("unknown command: " + words[0]); break;
@@ -169,7 +175,7 @@ public static class HostCommands
 		Input.SetKey(KeyCode.None, false, null);
 	}
 
-	/// <summary>The texts the active objects show.</summary>
+	/// <summary>The texts the active objects show, and those drawn by OnGUI.</summary>
 	public static List<string> Texts()
 	{
 		var texts = new List<string>();
@@ -180,6 +186,6 @@ public static class HostCommands
 			foreach (var t in g.GetComponents<tk2dTextMesh>()) texts.Add(t.text);
 			foreach (var t in g.GetComponents<TextMesh>()) texts.Add(t.text);
 		}
-		return texts.Where(t => !string.IsNullOrEmpty(t)).ToList();
+		return texts.Concat(Host.GuiTexts).Where(t => !string.IsNullOrEmpty(t)).ToList();
 	}
 }

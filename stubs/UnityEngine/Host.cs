@@ -24,6 +24,12 @@ namespace UnityEngine
 		/// <summary>The fixed time step of one frame, so that runs repeat.</summary>
 		public static float FrameTime = 1f / 30f;
 
+		/// <summary>The label of the GUI button the host clicks: the next GUI.Button drawn with it (spaces and line breaks as one space) returns true.</summary>
+		public static string GuiClick;
+
+		/// <summary>The texts the OnGUI calls of the last frame drew.</summary>
+		public static readonly List<string> GuiTexts = new List<string>();
+
 		internal class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -35,7 +41,7 @@ namespace UnityEngine
 		internal static AsyncOperation pendingOp;
 		static bool inFrame;
 
-		/// <summary>Runs one frame: BeforeFrame, time, Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end of frame, destroys, level load.</summary>
+		/// <summary>Runs one frame: BeforeFrame, time, Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, OnGUI, end of frame, destroys, level load.</summary>
 		public static void Frame()
 		{
 			inFrame = true;
@@ -62,6 +68,8 @@ namespace UnityEngine
 				}
 				StepCoroutines(false);
 				foreach (MonoBehaviour b in Runnable()) if (b.started) Call(b, "LateUpdate");
+				GuiTexts.Clear();
+				foreach (MonoBehaviour b in Runnable()) if (b.started) Call(b, "OnGUI");
 				StepCoroutines(true);
 				while (toDestroy.Count > 0)
 				{
@@ -86,7 +94,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in SceneObjects().Where(g => g.transform.parent == null)) DestroyNow(g);
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear();
-			pendingLevel = null; pendingOp = null;
+			pendingLevel = null; pendingOp = null; GuiClick = null; GuiTexts.Clear();
 			Application.loadedLevelName = ""; Application.loadedLevel = -1;
 			Time.Reset();
 			Random.InitState(0);

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine platform services: SystemInfo from this machine, WWW reading local
-// files only (anything else answers an error: nothing leaves the process), AssetBundle, Caching,
-// and the immediate-mode GUI/Gizmos, which draw nothing.
+// files only (anything else answers an error: nothing leaves the process; a file read opens as a blank
+// AssetBundle whose main asset is an empty prefab named after it), Caching, and the immediate-mode
+// GUI/Gizmos, which draw nothing: GUI keeps the frame's texts and clicks the button the host names.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -38,7 +39,16 @@ namespace UnityEngine
 		public byte[] bytes;
 		public string error;
 		public bool isDone { get { return true; } }
-		public AssetBundle assetBundle { get { return null; } }
+		AssetBundle bundle;
+		public AssetBundle assetBundle
+		{
+			get
+			{
+				if (bundle != null || bytes == null) return bundle;
+				var main = new GameObject(Path.GetFileNameWithoutExtension(url)) { isAsset = true };
+				return bundle = new AssetBundle { name = main.name, mainAsset = main };
+			}
+		}
 
 		public WWW(string url)
 		{
@@ -62,10 +72,16 @@ namespace UnityEngine
 	{
 		public static Color color = Color.white;
 		public static GUISkin skin = new GUISkin();
-		public static bool Button(Rect r, string text) { return false; }
-		public static void Label(Rect r, string text) { }
-		public static void Box(Rect r, string text) { }
-		public static string TextField(Rect r, string text) { return text; }
+		public static bool Button(Rect r, string text)
+		{
+			Host.GuiTexts.Add(text);
+			if (Host.GuiClick == null || string.Join(" ", text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)) != Host.GuiClick) return false;
+			Host.GuiClick = null;
+			return true;
+		}
+		public static void Label(Rect r, string text) { Host.GuiTexts.Add(text); }
+		public static void Box(Rect r, string text) { Host.GuiTexts.Add(text); }
+		public static string TextField(Rect r, string text) { Host.GuiTexts.Add(text); return text; }
 		public static void DrawTexture(Rect r, Texture t) { }
 	}
 

@@ -157,6 +157,25 @@ public static partial class SceneBuilder
 		Link(registerPlayer, "Sync", registerUser, "Sync");
 		Link(registerUser, "Sync", unmute, "Sync");
 
+		// the Facebook branch (nodes.md §6.9): sign-in is not rebuilt, its nodes fail at once; the failure goes to the analytics log
+		var fbInit = AddNode<flowgraph.nodes.facebook.Init>(g, "Facebook.Init");
+		Link(unmute, "Sync", fbInit, "Sync");
+		var fbCheck = AddNode<flowgraph.nodes.facebook.CheckLogin>(g, "Facebook.CheckLogin");
+		Link(fbInit, "OnSuccess", fbCheck, "Sync");
+		var fbLogin = AddNode<flowgraph.nodes.facebook.Login>(g, "Facebook.Login");
+		Link(fbCheck, "OnDoLogin", fbLogin, "Sync");
+		var fbUser = AddNode<GetUserId>(g);
+		Link(fbLogin, "OnSuccess", fbUser, "Sync");
+		var fbUpdate = AddNode<Cloud.RequestUpdateUserFacebookId>(g);
+		Link(fbUser, "userId", fbUpdate, "userId");
+		Link(fbLogin, "userId", fbUpdate, "fbUserId");
+		Link(fbUser, "OnSuccess", fbUpdate, "Sync");
+		var fbFailed = AddNode<LogEvent>(g);
+		fbFailed.category = "facebook";
+		fbFailed.action = "failed";
+		Link(fbInit, "OnFailed", fbFailed, "Sync");
+		Link(fbLogin, "OnFailed", fbFailed, "Sync");
+
 		var hide = AddNode<HideLoadPanel>(g);
 		Link(unmute, "Sync", hide, "Sync");
 		var fade = AddNode<FadeScreen>(g);
@@ -219,7 +238,7 @@ public static partial class SceneBuilder
 		lp.logo = Child(load, "logo");
 		Resources.Register(load.name, load);
 
-		GameObject music = new GameObject("_BackgroundMusic");
+		GameObject music = Prefab("_BackgroundMusic");
 		var bm = music.AddComponent<BackgroundMusic>();
 		bm.animator = music.AddComponent<Animator>();
 		bm.audioSources = new[] { Child<AudioSource>(music, "source0"), Child<AudioSource>(music, "source1") };
@@ -230,7 +249,6 @@ public static partial class SceneBuilder
 		bm.snapshotDefault = new AudioMixerSnapshot { audioMixer = bm.mainMixer };
 		bm.snapshotPaused = new AudioMixerSnapshot { audioMixer = bm.mainMixer };
 		bm.snapshotLoading = new AudioMixerSnapshot { audioMixer = bm.mainMixer };
-		Resources.Register(music.name, music);
 
 		var version = ScriptableObject.CreateInstance<VersionAsset>();
 		version.MajorVersion = 1;

@@ -18,6 +18,10 @@ public static partial class SceneBuilder
 		{ "RotationTrail", b => { var r = (RotationTrail)b; r.count = 3; r.speed = r.speed2 = Vector3.one * 90; Child(r.trail.gameObject, "spark"); } },
 		{ "TestColorDodge", b => { b.GetComponent<MeshFilter>().sharedMesh = new Mesh(); b.GetComponent<Renderer>().material = new Material(); ((TestColorDodge)b).newMat = new Material(); } },
 		{ "EventTestButton", b => roots.First(r => r.name == "EventTest").AddComponent<Animation>() },
+		// the battle pack's url: the placeholder bundle shipped with the start code (nothing is fetched)
+		{ "TestAssetBundles", b => ((TestAssetBundles)b).url = "file://" + System.IO.Path.Combine(Resources.Folder, "dead_forest_swamp.unity3d") },
+		// the Map's top menu, in place of the bare AETopMenu singleton
+		{ "TestIAP", b => { GameObject bare = roots.First(r => r.name == "AETopMenu"); roots.Remove(bare); UnityEngine.Object.DestroyImmediate(bare); BuildTopMenu(Root("Top")); } },
 	};
 
 	/// <summary>The builder of the test scene of the behaviour of that name, or null when no MonoBehaviour has it.</summary>
