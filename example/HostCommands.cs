@@ -7,6 +7,7 @@
 //   key K            hold key K for one frame    mouse X Y [down|up]   move, press or lift the mouse at a screen point
 //   gui LABEL        click the OnGUI button of that label on the next frame
 //   console [CMD]    open the debug console, or run a console command (reset, tutorial off, scene Map, battle Q E P, win...)
+//   opponent join NAME | ready [off] | chat TEXT | leave     the other PvP player (user NAME) joins the lobby or your room, marks ready, sends a chat (its moves), leaves
 //   quit
 using System;
 using System.Collections.Generic;
@@ -60,11 +61,24 @@ public static class HostCommands
 				Host.Frame();
 				break;
 			case "gui": Host.GuiClick = line.Trim().Substring(4).Trim(); Host.Frame(); break;
+			case "opponent": Opponent(arg, words.Length > 2 ? words[2] : null); Host.Frame(); break;
 			case "screen": foreach (string t in Texts()) output.WriteLine(t); break;
 			case "scene": output.WriteLine(Application.loadedLevelName); break;
 			default: output.WriteLine("unknown command: " + words[0]); break;
 		}
 		return true;
+	}
+
+	static void Opponent(string what, string rest)
+	{
+		var warp = com.shephertz.app42.gaming.multiplayer.client.WarpClient.GetInstance();
+		switch (what)
+		{
+			case "join": warp.OpponentJoin(rest); break;
+			case "ready": warp.OpponentReady(rest != "off"); break;
+			case "chat": warp.OpponentChat(rest); break;
+			case "leave": warp.OpponentLeave(); break;
+		}
 	}
 
 	static IEnumerable<GameObject> Active()
