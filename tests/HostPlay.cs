@@ -8,6 +8,10 @@ public static class HostPlay
 	{
 		Host.Reset();
 		PlayerPrefs.Clear();
+		// the program's statics that outlive a scene: popup managers, scene data, settings
+		PanelManager.managers.Clear();
+		SceneManager.sharedManager.userData = null;
+		PlayerInfo.sharedInstance.settings = new PlayerInfo.Settings();
 		App42.DocumentStore.Reset();
 		GameServer.Server.Reset();
 		com.shephertz.app42.gaming.multiplayer.client.WarpClient.Reset();
