@@ -16,6 +16,7 @@ public class AdventureTests
 		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");
 		PlayerInfo.sharedInstance.playerId = "p1";
 		PlayerInfo.sharedInstance.userId = "u1";
+		PlayerInfo.sharedInstance.Save();
 		TutorialManager.Instance.SkipToStep(TutorialStep.State_Finished);
 		for (int i = 0; i < 300 && Chamber.CurrentChamberID != "Map"; i++) Host.Frame();
 		HostPlay.Do("sec 1");
@@ -162,14 +163,14 @@ public class AdventureTests
 	}
 
 	[Fact]
-	public void AfterALostBattleTheDeadSquadMeetsTheDefeatPopupAndLeaves()
+	public void ALostBattleForfeitsTheQuestAndGoesBackToTheMap()
 	{
 		EnterChamber("Adventures", "q1");
-		HostPlay.Do("tap cover_1_3", "sec 2", "tap enc_1_3", "sec 3", "tap bt_menu", "wait 5", "tap bt_surrender", "wait 5", "tap bt_leave", "sec 4");
-		Assert.Equal("Adventures", Chamber.CurrentChamberID);
-		Assert.False(SceneAdventures.self.IsSquadAlive);
-		HostPlay.Do("tap enc_1_3", "sec 1");
-		Assert.True(Host.FindObject("defeat").activeSelf);
-		HostPlay.Do("tap bt_defeat_ok", "sec 3");
+		HostPlay.Do("tap cover_1_3", "sec 2", "tap enc_1_3", "sec 3");
+		for (int i = 0; i < 40 && !Host.FindObject("popUpRevive").activeSelf; i++) HostPlay.Do("tap bt_skip", "wait 100");
+		HostPlay.Do("tap bt_close", "wait 90", "tap bt_next", "sec 4");
+		Assert.Equal("Map", Chamber.CurrentChamberID);
+		Assert.False(UserPrefs.HasKey(UserPrefsKey.key_started_quest_id));
+		Assert.Equal("q1", SceneMap.self.data.LastQuestID.ToString());
 	}
 }

@@ -135,6 +135,9 @@ namespace GameServer
 
 		static JToken Teleport(JObject i)
 		{
+			var p = Player(S(i["pid"]));
+			p["gems"] = I(p["gems"]) - I(Quest(S(i["qid"]))["teleportPrice"]);
+			SavePlayer(S(i["pid"]), p);
 			QuestProgress(S(i["pid"]), S(i["qid"]))["floor"] = I(i["floorIndex"]);
 			return new JObject();
 		}
