@@ -11,6 +11,7 @@ public class AdventureTests
 	// Logged in on the Map, then the quest started as the Map's Go does (its id kept, the chamber loaded).
 	internal static void EnterChamber(string chamber, string quest = null, bool dungeon = false, System.Action server = null)
 	{
+		PlayerInfo.sharedInstance.Reset();	// no settings (auto fight...) left by an earlier test
 		HostPlay.Start("Map");
 		if (server != null) server();
 		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");
