@@ -46,6 +46,7 @@ public static partial class SceneBuilder
 		};
 
 		PanelManager popups = PvePopups();
+		PvPPopups(popups);
 
 		GameObject panelGo = Root("BattlePanel", typeof(BattlePanel));
 		var panel = panelGo.GetComponent<BattlePanel>();
@@ -280,6 +281,7 @@ public static partial class SceneBuilder
 		var exit = GNode<ExitBattle>(g);
 		exit.state = BattleCompletionState.Left;
 		GLink(left, "OnFinished", exit);
+		PvPBattleGraph(g, mode);
 		return g;
 	}
 
@@ -329,6 +331,7 @@ public static partial class SceneBuilder
 		GameObject go = Root("PanelManager", typeof(PanelManager));
 		var m = go.GetComponent<PanelManager>();
 		m.panels = new System.Collections.Generic.List<PanelPopUpHelper>();
+		m.scaleTo = 0.1f; // a popup slows the battle down as the project's TimeScaller does
 		m.fader = Child<FadeScreenAnimation>(go, "fader");
 		m.fader.image = m.fader.gameObject.AddComponent<Image>();
 

@@ -1,0 +1,31 @@
+using Xunit;
+using UnityEngine;
+
+// The stand-in's player "p1" at the Map, past the tutorial; a chamber entered as its Map/city button does.
+public static class ChamberPlay
+{
+	public static string Enter(string chamber)
+	{
+		R.InputEnabled = true; // static input locks as a fresh process has them
+		HostPlay.Start("Map");
+		tk2dUIManager.Instance.InputEnabled = true;
+		// what the boot scene leaves behind (kept on load): the load panel, the cloud, the player
+		if (UILoadPanel.Current == null || !UILoadPanel.Current) new GameObject("UILoadPanel").AddComponent<UILoadPanel>();
+		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");
+		PlayerInfo.sharedInstance.playerId = "p1";
+		TutorialManager.Instance.SkipToStep(TutorialStep.State_Finished);
+		Until("Map");
+		Chamber.EnterChamber(chamber);
+		Until(chamber);
+		return HostPlay.Do("wait 10", "screen");
+	}
+
+	/// <summary>Runs frames until the chamber is the current one (at most 10 s).</summary>
+	public static void Until(string chamber)
+	{
+		for (int i = 0; i < 300 && Chamber.CurrentChamberID != chamber; i++) HostPlay.Do("wait");
+		Assert.Equal(chamber, Chamber.CurrentChamberID);
+	}
+
+	public static Newtonsoft.Json.Linq.JObject Player() { return App42.DocumentStore.Get("game_db", "players", "p1"); }
+}
