@@ -31,6 +31,24 @@ public class DebugTests
 		Assert.Equal("", GameConsole.Instance.execute("load 3"));
 		Assert.Equal(2, Host.FindObject("TestAssetBundles").GetComponents<BattlePackLoader>().Length);
 		Assert.NotNull(Host.FindObject("DebugConsole"));
+		// each load opens the placeholder bundle the scene points at and spawns its main asset
+		HostPlay.Do("wait 5");
+		Assert.Equal(2, Object.FindObjectsOfType<Transform>().Count(t => t.name == "dead_forest_swamp(Clone)"));
+	}
+
+	[Fact]
+	public void TheConsoleOpensInABattleAndWinReportsTheBattleWonThenReturnsToTheMap()
+	{
+		SceneManager.sharedManager.userData = null;
+		PlayerInfo.sharedInstance.Reset();
+		HostPlay.Start("scene_pve");
+		HostPlay.Do("wait 60", "console", "wait 10", "tap Close", "wait 10");
+		Assert.Equal(SceneIDs.PVE, Application.loadedLevelName);
+		Assert.NotNull(BattleController.Instance.battle);
+		HostPlay.Do("console win", "wait 60");
+		Assert.Equal("Map", Application.loadedLevelName);
+		var un1 = Newtonsoft.Json.Linq.JObject.Parse(GameServer.Server.Run("requestUnitInfoList", "{\"pid\":\"p1\"}"))["units"].First(u => (string)u["uid"] == "un1");
+		Assert.True((int)un1["exp"] > 40, "the won battle's experience reached the server");
 	}
 
 	[Fact]

@@ -44,6 +44,12 @@ public class TestSceneTests
 			Assert.Equal("sprite0", first.sprite.name);
 			HostPlay.Do("wait 2", "mouse 532 360 down", "mouse 748 360", "mouse 748 360 up");
 			Assert.Equal("sprite1", first.sprite.name);
+
+			// an OnGUI button clicked by its label starts its tween
+			HostPlay.Start("AnimTest");
+			Assert.Contains("custom interpolation", HostPlay.Do("wait 2", "screen"));
+			HostPlay.Do("gui custom interpolation", "sec 3.5");
+			Assert.Equal(3f, Host.FindObject("transInterpolation").transform.localPosition.x, 2);
 		}
 		finally { Console.SetOut(console); }
 	}
