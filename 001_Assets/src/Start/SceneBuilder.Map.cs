@@ -35,10 +35,12 @@ public static partial class SceneBuilder
 		BuildChamber_Vault(vault);
 		BuildChamber_Lottery(lottery);
 		BuildMapShared(scene);
+		BuildTutorial(scene);
 	}
 
 	// The Map's shared parts (top menu, fast menu, popups...) under the MapIScene object.
 	static partial void BuildMapShared(GameObject scene);
+	static partial void BuildTutorial(GameObject scene);
 
 	static partial void BuildChamber_Map(GameObject chamber);
 	static partial void BuildChamber_Adventures(GameObject chamber);
