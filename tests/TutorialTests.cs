@@ -1,0 +1,77 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The first-play tutorial (issue 17): a new player boots into the Map; the state after the first battle
+// (its last step moves to State_03_001) is kept in the player's prefs and read on the next start.
+[Collection("Host")]
+public class TutorialTests
+{
+	// A new start of the program on the same saved world (prefs and server kept), as a second run of the example.
+	static void Restart()
+	{
+		Host.Reset();
+		typeof(TutorialManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		HostCommands.Start();
+	}
+
+	static string[] Allowed()
+	{
+		return Object.FindObjectsOfType<ALTEVEL.Button>().Where(b => b.gameObject.activeInHierarchy && b.uiItem.enabled).Select(b => b.name).ToArray();
+	}
+
+	static void NewPlayerAfterTheFirstBattle()
+	{
+		HostPlay.Start();
+		HostPlay.Do("sec 15");
+		Assert.Equal("Map", Application.loadedLevelName);
+		TutorialManager.Instance.SkipToStep(TutorialStep.State_03_001);
+	}
+
+	[Fact]
+	public void TutorialLeadsThroughTheMapStepsAndResumesAfterARestart()
+	{
+		NewPlayerAfterTheFirstBattle();
+		Restart();
+		Assert.Contains("txt_tut_state_3_001_lb_desc", HostPlay.Do("sec 15", "screen"));
+
+		// level-up and rank-up animations, then the next popup, then the adventure quest alone is allowed
+		Assert.Contains("txt_tut_state_3_004_lb_desc", HostPlay.Do("tap bt_tutorial_next", "sec 2", "tap level_up_anim(Clone)", "sec 4", "screen"));
+		string quests = HostPlay.Do("tap bt_tutorial_next", "sec 2", "tap fm_City", "sec 1", "screen");
+		Assert.Contains("txt_tut_state_3_007_lb_desc", quests);
+		Assert.Equal(TutorialStep.State_03_007, TutorialManager.Instance.CurrentStep);
+		Assert.Equal(new[] { "quest_0" }, Allowed());
+		Assert.False(AEPopup.GetPopUpByID("city_popup").Visible);
+
+		// the quest's popup: only Explore, glowing; its close button is off
+		HostPlay.Do("tap quest_0", "sec 2");
+		Assert.Equal(TutorialStep.State_03_008, TutorialManager.Instance.CurrentStep);
+		Assert.True(MapQuestInfoPopUp.self.pop.Visible);
+		Assert.False(MapButton.FindByAction(MapButton.Action.CloseQuestInfo).Active);
+		Assert.False(MapQuestInfoPopUp.self.pop.HideableByVoidClick);
+		Assert.True(MapButton.FindByAction(MapButton.Action.GoQuest).glow.gameObject.activeSelf);
+
+		// a restart in the quest's popup resumes at the step that opens it
+		Restart();
+		Assert.Contains("txt_tut_state_3_007_lb_desc", HostPlay.Do("sec 15", "screen"));
+		Assert.Equal(TutorialStep.State_03_007, TutorialManager.Instance.CurrentStep);
+		HostPlay.Do("tap quest_0", "sec 2", "tap bt_go_quest", "sec 6");
+		Assert.Equal(TutorialStep.State_03_009, TutorialManager.Instance.CurrentStep);
+		Assert.Equal("Adventures", Chamber.CurrentChamberID);
+		Assert.Equal(new[] { "cover_2_3" }, Allowed());
+	}
+
+	[Fact]
+	public void ConsoleTutorialOffSkipsItForGood()
+	{
+		NewPlayerAfterTheFirstBattle();
+		HostPlay.Do("console tutorial off");
+		Restart();
+		string map = HostPlay.Do("sec 15", "screen");
+		Assert.Equal(TutorialStep.State_Finished, TutorialManager.Instance.CurrentStep);
+		Assert.DoesNotContain("txt_tut_", map);
+		HostPlay.Do("tap fm_City", "sec 1");
+		Assert.True(AEPopup.GetPopUpByID("city_popup").Visible);
+	}
+}
