@@ -74,4 +74,22 @@ public class TutorialTests
 		HostPlay.Do("tap fm_City", "sec 1");
 		Assert.True(AEPopup.GetPopUpByID("city_popup").Visible);
 	}
+
+	[Fact]
+	public void ScriptedBattleTutorialShowsItsMessagesStepByStep()
+	{
+		// the developers' console command of the battle scene starts the first tutorial battle (its squad, its monsters)
+		HostPlay.Start("scene_pve");
+		HostPlay.Do("sec 10", "console tutorial1", "sec 10", "tap bt_skip", "sec 10");
+		Assert.Equal("334006cd-e478-4ce0-9a0a-c12212ab1bb5", BattleController.Instance.battle.SubQuestId);
+		Assert.Contains("txt_tut_state_01_001", HostPlay.Do("screen"));
+		Assert.Contains("txt_tut_state_01_002", HostPlay.Do("tap bt_tutorial_ok", "sec 2", "screen"));
+		HostPlay.Do("tap bt_tutorial_ok", "sec 2", "tap bt_tutorial_ok", "sec 5");
+		Assert.Equal(TutorialStep.State_02_001, TutorialManager.Instance.CurrentStep);
+
+		// the scripted tutorial holds the player's turn: the panel's buttons are off, the hint tutorial keeps quiet
+		var tutorial = Object.FindObjectsOfType<ScriptedBattleTutorial>().Single(t => t.enabled);
+		Assert.False(tutorial.buttonInventory.interactable);
+		Assert.True(tutorial.GetComponent<BattleTutorial>().getValue("tutorial_player_turn"));
+	}
 }

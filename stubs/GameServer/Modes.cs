@@ -95,6 +95,8 @@ namespace GameServer
 		static JToken Party(JObject i)
 		{
 			var u = Units(S(i["pid"]));
+			var tutorial = Array(Data("quests")["tutorial"]).FirstOrDefault(q => S(q["qid"]) == S(i["qid"]));	// a tutorial battle is fought by its own squad
+			if (tutorial != null) u = new JObject { { "units", tutorial["squad"] }, { "actions", new JArray() } };
 			return new JObject { { "units", new JArray(u["units"].Where(x => S(x["slot"]) != "None")) }, { "actions", u["actions"] } };
 		}
 

@@ -148,7 +148,7 @@ namespace GameServer
 
 		static JObject Quest(string qid)
 		{
-			var q = Data("quests")["quests"].FirstOrDefault(x => S(x["qid"]) == qid) as JObject;
+			var q = Data("quests")["quests"].Concat(Array(Data("quests")["tutorial"])).FirstOrDefault(x => S(x["qid"]) == qid) as JObject;
 			if (q == null) throw new App42Exception("Quest '" + qid + "' not found", 400, 4002);
 			return q;
 		}

@@ -65,6 +65,7 @@ public static partial class SceneBuilder
 		bar.GetComponent<TempChargeBar>().skillIcon = Child(bar, "skill", typeof(Animator));
 		bar.GetComponent<TempChargeBar>().helper = Child<ChargeBarHelper>(bar, "charge");
 
+		BuildPveTutorial(panelGo, popups);
 		if (SceneManager.sharedManager.userData == null)
 			EnterWithConsoleBattle();
 	}

@@ -276,6 +276,7 @@ public class ScriptedBattleTutorial : MonoBehaviour
                     this.enabled = false;
                 }
             }
+            if (enabled) GetComponent<BattleTutorial>().setValue("tutorial_player_turn");
         }
     }
 
