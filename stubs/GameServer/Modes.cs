@@ -95,6 +95,8 @@ namespace GameServer
 		static JToken Party(JObject i)
 		{
 			var u = Units(S(i["pid"]));
+			var tutorial = Array(Data("quests")["tutorial"]).FirstOrDefault(q => S(q["qid"]) == S(i["qid"]));	// a tutorial battle is fought by its own squad
+			if (tutorial != null) u = new JObject { { "units", tutorial["squad"] }, { "actions", new JArray() } };
 			return new JObject { { "units", new JArray(u["units"].Where(x => S(x["slot"]) != "None")) }, { "actions", u["actions"] } };
 		}
 
@@ -135,6 +137,9 @@ namespace GameServer
 
 		static JToken Teleport(JObject i)
 		{
+			var p = Player(S(i["pid"]));
+			p["gems"] = I(p["gems"]) - I(Quest(S(i["qid"]))["teleportPrice"]);
+			SavePlayer(S(i["pid"]), p);
 			QuestProgress(S(i["pid"]), S(i["qid"]))["floor"] = I(i["floorIndex"]);
 			return new JObject();
 		}
