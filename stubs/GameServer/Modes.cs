@@ -95,6 +95,8 @@ namespace GameServer
 		static JToken Party(JObject i)
 		{
 			var u = Units(S(i["pid"]));
+			var tutorial = Array(Data("quests")["tutorial"]).FirstOrDefault(q => S(q["qid"]) == S(i["qid"]));	// a tutorial battle is fought by its own squad
+			if (tutorial != null) u = new JObject { { "units", tutorial["squad"] }, { "actions", new JArray() } };
 			var units = u["units"].Where(x => S(x["slot"]) != "None").Select(x => { var c = (JObject)x.DeepClone(); if (!Array(c["eq_items"]).Any()) c["eq_items"] = EquipmentSlots(); return c; });
 			return new JObject { { "units", new JArray(units) }, { "actions", u["actions"] } };
 		}
