@@ -12,6 +12,8 @@ public static class HostPlay
 		PanelManager.managers.Clear();
 		SceneManager.sharedManager.userData = null;
 		PlayerInfo.sharedInstance.settings = new PlayerInfo.Settings();
+		LanguageAsset.Instance.keys.Clear();
+		LanguageAsset.Instance.values.Clear();
 		App42.DocumentStore.Reset();
 		GameServer.Server.Reset();
 		com.shephertz.app42.gaming.multiplayer.client.WarpClient.Reset();
