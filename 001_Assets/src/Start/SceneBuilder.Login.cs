@@ -239,6 +239,7 @@ public static partial class SceneBuilder
 		Resources.Register(load.name, load);
 
 		GameObject music = new GameObject("_BackgroundMusic");
+		Resources.Register(music.name, music);	// a prefab before its scripts: they wake in its copies, with their fields set
 		var bm = music.AddComponent<BackgroundMusic>();
 		bm.animator = music.AddComponent<Animator>();
 		bm.audioSources = new[] { Child<AudioSource>(music, "source0"), Child<AudioSource>(music, "source1") };
@@ -249,7 +250,6 @@ public static partial class SceneBuilder
 		bm.snapshotDefault = new AudioMixerSnapshot { audioMixer = bm.mainMixer };
 		bm.snapshotPaused = new AudioMixerSnapshot { audioMixer = bm.mainMixer };
 		bm.snapshotLoading = new AudioMixerSnapshot { audioMixer = bm.mainMixer };
-		Resources.Register(music.name, music);
 
 		var version = ScriptableObject.CreateInstance<VersionAsset>();
 		version.MajorVersion = 1;
