@@ -27,4 +27,19 @@ public class ChamberTests
 		HostPlay.Do("tap received_unit_void", "wait 10", "tap bt_back", "sec 2");
 		Assert.Contains(Units(), u => (string)u["cid"] == "ch_dwarf");
 	}
+
+	[Fact]
+	public void TavernSwapsARosterUnitIntoTheSquadByDragSortsTheRosterAndSavesThePartyOnLeave()
+	{
+		Assert.Contains("txt_party_sort_level_hl", ChamberPlay.Enter("Tavern"));
+		HostPlay.Do("tap squad2", "wait 5");
+		Assert.Contains("txt_unit_archer", HostPlay.Do("screen"));
+		HostPlay.Do("drag roster1 squad2", "wait 5", "tap squad2", "wait 5");
+		Assert.Contains("txt_unit_priest", HostPlay.Do("screen"));
+		Assert.Contains("txt_party_sort_level_lh", HostPlay.Do("tap bt_sort", "wait 5", "screen"));
+		HostPlay.Do("tap bt_back", "sec 2");
+		Assert.Equal("Map", Chamber.CurrentChamberID);
+		Assert.Equal("None", (string)Unit("un2")["slot"]);
+		Assert.Equal(Saga.Common.Slots.BackLeft, System.Enum.Parse<Saga.Common.Slots>((string)Unit("un3")["slot"]));
+	}
 }

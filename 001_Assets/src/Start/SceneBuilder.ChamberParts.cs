@@ -62,6 +62,7 @@ public static partial class SceneBuilder
 		GameObject go = Child(parent, name, typeof(tk2dUIScrollableArea));
 		go.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength = visible;
 		var scroll = go.AddComponent<AEScrollViewHandler>();
+		scroll.ScrollView = go.GetComponent<tk2dUIScrollableArea>();
 		scroll.rowSample = row = Child(go, name + "_row");
 		return scroll;
 	}

@@ -1,23 +1,26 @@
 using UnityEngine;
 
-// The Tavern chamber (SceneTavern, the squad screen): the three squad slots (front, back left, back
-// right), the roster list (four drag-and-drop units per row), the unit info box and the sort button.
+// The Tavern chamber (SceneTavern, the squad screen): the squad slots (as many as the data set's
+// squad: RefreshSquad fills every slot from the squad), the roster list (four drag-and-drop units per row), the unit info box and the sort button.
 public static partial class SceneBuilder
 {
 	static partial void BuildChamber_Tavern(GameObject chamber)
 	{
 		var tavern = chamber.GetComponent<SceneTavern>();
 		tavern.bsCalc = ChCalc(chamber);
+		// main is off in the scene until Enter shows it: the roster list wakes there, after the first rows
+		// are copied from a still active sample (copies that wake at once, before SetUnit); the squad slots sit outside it
 		tavern.main = Child(chamber, "main");
+		tavern.main.SetActive(false);
 		tavern.top_unit_info = Child(chamber, "top_unit_info");
 		tavern.lb_filter_view = ChLabel(tavern.main, "lb_filter_view");
 		tavern.lb_placeholder = ChLabel(tavern.main, "lb_placeholder");
 		ChBt<TavernButton>(tavern.main, "bt_sort").action = TavernButton.Action.FilterNext;
 		ChBt<TavernButton>(tavern.main, "bt_unit_info").action = TavernButton.Action.UnitInfo;
 
-		tavern.squadUI = new TavernUnitUI[3];
-		for (int i = 0; i < 3; i++)
-			(tavern.squadUI[i] = TavernSlot(tavern.main, "squad" + (i + 1), new Vector3(2 * i - 2, 3, 0))).squadMember = true;
+		tavern.squadUI = new TavernUnitUI[2];
+		for (int i = 0; i < 2; i++)
+			(tavern.squadUI[i] = TavernSlot(chamber, "squad" + (i + 1), new Vector3(2 * i - 2, 3, 0))).squadMember = true;
 
 		GameObject row;
 		tavern.scrollUnits = ChScroll(tavern.main, "scrollUnits", 3, out row);
