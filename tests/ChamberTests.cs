@@ -42,4 +42,17 @@ public class ChamberTests
 		Assert.Equal("None", (string)Unit("un2")["slot"]);
 		Assert.Equal(Saga.Common.Slots.BackLeft, System.Enum.Parse<Saga.Common.Slots>((string)Unit("un3")["slot"]));
 	}
+
+	[Fact]
+	public void TrainingLevelsAUnitUpForGemsAndSavesLevelAndGemsOnLeave()
+	{
+		Assert.Contains("txt_unit_knight", ChamberPlay.Enter("Training"));
+		HostPlay.Do("tap bt_upgrade", "wait 10");
+		Assert.Equal("11", SceneTraining.self.lb_lvlup_cost.text); // the knight (tier One, level 2) to level 3
+		HostPlay.Do("tap bt_levelup_yes", "sec 3");
+		Assert.Equal(39, AETopMenuGems.self.Gems);
+		HostPlay.Do("tap bt_back", "sec 2");
+		Assert.Equal(39, (int)ChamberPlay.Player()["gems"]);
+		Assert.Equal(3, (int)Unit("un1")["lvl"]);
+	}
 }

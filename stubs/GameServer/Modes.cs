@@ -452,9 +452,9 @@ namespace GameServer
 			string pid = S(i["pid"]);
 			foreach (var t in Array(i["tdata"]))
 			{
-				var u = Unit(pid, S(t["uid"]));
+				var u = Unit(pid, S(t["uid"]) ?? S(t["id"])); // TrainingOutData names the unit "id"
 				if (u == null) continue;
-				foreach (var pr in ((JObject)t).Properties().Where(pr => pr.Name != "uid")) u[pr.Name] = pr.Value;
+				foreach (var pr in ((JObject)t).Properties().Where(pr => pr.Name != "uid" && pr.Name != "id")) u[pr.Name] = pr.Value;
 			}
 			Spend(i);
 			return new JObject();
