@@ -238,7 +238,7 @@ public static partial class SceneBuilder
 		lp.logo = Child(load, "logo");
 		Resources.Register(load.name, load);
 
-		GameObject music = new GameObject("_BackgroundMusic");
+		GameObject music = Prefab("_BackgroundMusic");
 		var bm = music.AddComponent<BackgroundMusic>();
 		bm.animator = music.AddComponent<Animator>();
 		bm.audioSources = new[] { Child<AudioSource>(music, "source0"), Child<AudioSource>(music, "source1") };
@@ -249,7 +249,6 @@ public static partial class SceneBuilder
 		bm.snapshotDefault = new AudioMixerSnapshot { audioMixer = bm.mainMixer };
 		bm.snapshotPaused = new AudioMixerSnapshot { audioMixer = bm.mainMixer };
 		bm.snapshotLoading = new AudioMixerSnapshot { audioMixer = bm.mainMixer };
-		Resources.Register(music.name, music);
 
 		var version = ScriptableObject.CreateInstance<VersionAsset>();
 		version.MajorVersion = 1;
