@@ -9,7 +9,7 @@ public class TestIAP : IScene
 
         AETopMenu.self.RequestData(delegate(voidEmpty finilize)
          {
-             finilize();
+             UnifiedRequest.Instance.Send(data => finilize());
          });
     }
 
