@@ -20,25 +20,10 @@ public class FlowgraphTests
 
     public FlowgraphTests() { Host.Reset(); }
 
-    static T Add<T>(Graph g, string title = null) where T : Node
-    {
-        T n = ScriptableObject.CreateInstance<T>();
-        n.title = title ?? typeof(T).Name;
-        n.sortInputs();
-        n.sortOutputs();
-        n.graph = g;
-        g.nodes.Add(n);
-        return n;
-    }
-
-    static void Link(Node a, string output, Node b, string input)
-    {
-        a.Link(b, a.getOutputByTitle(output).Id, b.getInputByTitle(input).Id);
-    }
 
     ProbeNode Probe(Graph g, string title)
     {
-        ProbeNode p = Add<ProbeNode>(g, title);
+        ProbeNode p = SceneBuilder.AddNode<ProbeNode>(g, title);
         p.log = log;
         return p;
     }
@@ -54,20 +39,20 @@ public class FlowgraphTests
     public void SequenceDelayForeachEndRunFrameByFrameAndTheRootGraphStartsAgain()
     {
         Graph g = ScriptableObject.CreateInstance<Graph>();
-        Start start = Add<Start>(g);
-        Sequence seq = Add<Sequence>(g);
-        Delay delay = Add<Delay>(g);
+        Start start = SceneBuilder.AddNode<Start>(g);
+        Sequence seq = SceneBuilder.AddNode<Sequence>(g);
+        Delay delay = SceneBuilder.AddNode<Delay>(g);
         delay.Time = 0.09f;
-        Foreach each = Add<Foreach>(g);
-        End end = Add<End>(g);
-        Link(start, "Sync", seq, "Sync");
-        Link(seq, "Sync1", delay, "Sync");
-        Link(seq, "Sync2", Probe(g, "s2"), "Sync");
-        Link(delay, "Sync", each, "Sync");
+        Foreach each = SceneBuilder.AddNode<Foreach>(g);
+        End end = SceneBuilder.AddNode<End>(g);
+        SceneBuilder.Link(start, "Sync", seq, "Sync");
+        SceneBuilder.Link(seq, "Sync1", delay, "Sync");
+        SceneBuilder.Link(seq, "Sync2", Probe(g, "s2"), "Sync");
+        SceneBuilder.Link(delay, "Sync", each, "Sync");
         ProbeNode step = Probe(g, "step");
-        Link(each, "OnStep", step, "Sync");
-        Link(each, "Item", step, "Value");
-        Link(each, "OnFinished", end, "Sync");
+        SceneBuilder.Link(each, "OnStep", step, "Sync");
+        SceneBuilder.Link(each, "Item", step, "Value");
+        SceneBuilder.Link(each, "OnFinished", end, "Sync");
         g.setDataValue("Array", new[] { 1, 2, 3 });
         Run(g);
 
@@ -81,19 +66,19 @@ public class FlowgraphTests
     {
         Graph child = ScriptableObject.CreateInstance<Graph>();
         child.name = "child";
-        Start cStart = Add<Start>(child);
-        Delay delay = Add<Delay>(child);
+        Start cStart = SceneBuilder.AddNode<Start>(child);
+        Delay delay = SceneBuilder.AddNode<Delay>(child);
         delay.Time = 0.05f;
-        End cEnd = Add<End>(child);
-        Link(cStart, "Sync", delay, "Sync");
-        Link(delay, "Sync", cEnd, "Sync");
+        End cEnd = SceneBuilder.AddNode<End>(child);
+        SceneBuilder.Link(cStart, "Sync", delay, "Sync");
+        SceneBuilder.Link(delay, "Sync", cEnd, "Sync");
         Graph g = ScriptableObject.CreateInstance<Graph>();
-        Start start = Add<Start>(g);
-        Execute exec = Add<Execute>(g);
+        Start start = SceneBuilder.AddNode<Start>(g);
+        Execute exec = SceneBuilder.AddNode<Execute>(g);
         exec.childGraph = child;
-        Link(start, "Sync", exec, "Sync");
-        Link(exec, "Sync", Probe(g, "after"), "Sync");
-        Link(exec, "Sync", Add<Restart>(g), "Sync");
+        SceneBuilder.Link(start, "Sync", exec, "Sync");
+        SceneBuilder.Link(exec, "Sync", Probe(g, "after"), "Sync");
+        SceneBuilder.Link(exec, "Sync", SceneBuilder.AddNode<Restart>(g), "Sync");
         GameObject go = Run(g);
 
         Host.Run(5);
@@ -114,16 +99,16 @@ public class FlowgraphTests
     {
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "saga-tests-" + System.Guid.NewGuid());
         Graph g = ScriptableObject.CreateInstance<Graph>();
-        Start start = Add<Start>(g);
-        SaveFile save = Add<SaveFile>(g);
+        Start start = SceneBuilder.AddNode<Start>(g);
+        SaveFile save = SceneBuilder.AddNode<SaveFile>(g);
         save.fileName = "note.txt";
-        ReadFile read = Add<ReadFile>(g);
+        ReadFile read = SceneBuilder.AddNode<ReadFile>(g);
         read.fileName = "note.txt";
         ProbeNode got = Probe(g, "read:");
-        Link(start, "Sync", save, "Sync");
-        Link(save, "OnSuccess", read, "Sync");
-        Link(read, "OnSuccess", got, "Sync");
-        Link(read, "Text", got, "Value");
+        SceneBuilder.Link(start, "Sync", save, "Sync");
+        SceneBuilder.Link(save, "OnSuccess", read, "Sync");
+        SceneBuilder.Link(read, "OnSuccess", got, "Sync");
+        SceneBuilder.Link(read, "Text", got, "Value");
         g.setDataValue("Text", "hello");
 
         g.startGraph("Sync");

@@ -46,7 +46,7 @@ public static partial class SceneBuilder
 		}
 	}
 
-	static T AddNode<T>(Graph g, string title = null) where T : Node
+	public static T AddNode<T>(Graph g, string title = null) where T : Node
 	{
 		T n = ScriptableObject.CreateInstance<T>();
 		n.title = title ?? typeof(T).Name;
@@ -57,7 +57,7 @@ public static partial class SceneBuilder
 		return n;
 	}
 
-	static void Link(Node a, string output, Node b, string input)
+	public static void Link(Node a, string output, Node b, string input)
 	{
 		a.Link(b, a.getOutputByTitle(output).Id, b.getInputByTitle(input).Id);
 	}
