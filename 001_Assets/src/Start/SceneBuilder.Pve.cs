@@ -92,19 +92,13 @@ public static partial class SceneBuilder
 
 	static T GNode<T>(Graph g) where T : Node
 	{
-		T n = ScriptableObject.CreateInstance<T>();
-		n.title = typeof(T).Name;
-		n.sortInputs();
-		n.sortOutputs();
-		n.graph = g;
-		g.nodes.Add(n);
-		return n;
+		return AddNode<T>(g);
 	}
 
 	// links an output of a to an input of b: a sync link, or a value b reads from a
 	static void GLink(Node a, string output, Node b, string input = "Sync")
 	{
-		a.Link(b, a.getOutputByTitle(output).Id, b.getInputByTitle(input).Id);
+		Link(a, output, b, input);
 	}
 
 	static void GChain(params Node[] nodes)
