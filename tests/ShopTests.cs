@@ -32,4 +32,19 @@ public class ShopTests
 		Assert.Equal(45, (int)ChamberPlay.Player()["gems"]);
 		Assert.True(AEPopup.GetPopUpByID("thx_purchase").Visible);
 	}
+
+	[Fact]
+	public void PremiumPopupListsTheGemPackagesAndTheUnpaidPurchaseAddsNothing()
+	{
+		ChamberPlay.Enter("Shop");
+		int gems = AETopMenuGems.self.Gems;
+		string shown = HostPlay.Do("tap bt_gems", "wait 20", "screen");
+		Assert.Contains("100 txt_gems_small 0.99 USD", shown);
+		Assert.Contains("550 txt_gems_big 4.99 USD", shown);
+		HostPlay.Do("tap bt_gem_pack", "wait 20");
+		Assert.False(BuyPremiumPopUp.Instance.Popup.Visible);
+		Assert.Equal(0, BuyPremiumPopUp.Instance.LastBoughtGems);
+		Assert.Equal(gems, AETopMenuGems.self.Gems);
+		Assert.Equal(gems, (int)ChamberPlay.Player()["gems"]);
+	}
 }

@@ -33,7 +33,7 @@ namespace GameServer
 			{ 30, ShopSave }, { 31, i => Data("balance")["training"] }, { 32, TrainingSave }, { 33, Mercenaries },
 			{ 34, MercenariesSave }, { 35, i => new JObject() }, { 36, RefillStamina }, { 37, UpdateProfile }, { 38, UseItems },
 			{ 39, i => new JObject { { "packs", Data("shop")["gemPacks"] } } },
-			{ 40, i => new JObject { { "valid", false } } },
+			{ 40, ValidatePurchase },
 			{ 41, i => new JObject() }, { 42, Language }, { 43, Register }, { 44, ServerInfo },
 			{ 45, i => Data("balance")["stats"] }, { 46, Revive }, { 47, BattleRevive }, { 48, ClaimKeys },
 			{ 49, i => new JObject { { "items", new JArray(Data("shop")["lottery"].Select(id => ItemInfo(S(id), 1))) }, { "userKeys", UserKeys(S(i["pid"])) } } },
@@ -474,6 +474,16 @@ namespace GameServer
 				UnitList(pid).Add(unit);
 			}
 			return new JObject();
+		}
+
+		/// <summary>pf0: the pack's sku, pf1: the store's receipt; a receipt the store stand-in issued adds the pack's gems.</summary>
+		static JToken ValidatePurchase(JObject i)
+		{
+			var pack = Data("shop")["gemPacks"].FirstOrDefault(g => S(g["sku"]) == S(i["pf0"]));
+			var p = Player(S(i["pid"]));
+			bool valid = pack != null && Billing.BillingService.Verify(S(i["pf0"]), S(i["pf1"]));
+			if (valid) { p["gems"] = I(p["gems"]) + I(pack["gems"]); SavePlayer(S(i["pid"]), p); }
+			return new JObject { { "valid", valid }, { "gems", p["gems"] } };
 		}
 
 		static JToken RefillStamina(JObject i)

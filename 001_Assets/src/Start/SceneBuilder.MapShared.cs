@@ -57,6 +57,15 @@ public static partial class SceneBuilder
 		return b;
 	}
 
+	/// <summary>The premium popup's list of gem packages: a row shows one ("lb_gem_pack"), its "bt_gem_pack" buys it.</summary>
+	static void PremiumPacks(GameObject prem)
+	{
+		GameObject row;
+		prem.GetComponent<BuyPremiumPopUp>().scrollView = ChScroll(prem, "gem_packs", 3, out row);
+		Lb(row, "lb_gem_pack");
+		Btn<ALTEVEL.Button>(row, "bt_gem_pack");
+	}
+
 	static TextMeshPro Lb(GameObject parent, string name) { return Child<TextMeshPro>(parent, name); }
 	static tk2dSprite Spr(GameObject parent, string name) { return Child<tk2dSprite>(parent, name); }
 
@@ -337,6 +346,7 @@ public static partial class SceneBuilder
 		Lb(prem, "lb_title").text = "premium_shop";
 		var premium = prem.GetComponent<BuyPremiumPopUp>();
 		Btn<ALTEVEL.Button>(prem, "bt_premium_close", b => b.del_OnClick = () => premium.Popup.Hide());
+		PremiumPacks(prem);
 
 		// The temple's heal, shown on the map when the squad was hurt.
 		GameObject te = Popup(scene, "temple_effect", typeof(TemplePopupEffectApplied));

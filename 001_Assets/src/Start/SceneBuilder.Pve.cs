@@ -368,6 +368,7 @@ public static partial class SceneBuilder
 		GameObject premium = Child(go, "popUpPremium", typeof(AEPopup), typeof(BuyPremiumPopUp));
 		premium.GetComponent<AEPopup>().id = "buy_premium";
 		premium.GetComponent<AEPopup>().voidItem = Child<tk2dUIItem>(premium, "bt_premium_close");
+		PremiumPacks(premium);
 
 		var pause = PvePopup<PanelPauseMenu>(m, "popUpPause");
 		PveResult(pause.gameObject, "bt_resume", DialogResult.Cancel);
