@@ -238,8 +238,7 @@ public static partial class SceneBuilder
 		lp.logo = Child(load, "logo");
 		Resources.Register(load.name, load);
 
-		GameObject music = new GameObject("_BackgroundMusic");
-		Resources.Register(music.name, music);	// a prefab before its scripts: they wake in its copies, with their fields set
+		GameObject music = Prefab("_BackgroundMusic");
 		var bm = music.AddComponent<BackgroundMusic>();
 		bm.animator = music.AddComponent<Animator>();
 		bm.audioSources = new[] { Child<AudioSource>(music, "source0"), Child<AudioSource>(music, "source1") };
