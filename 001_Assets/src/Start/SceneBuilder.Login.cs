@@ -46,7 +46,7 @@ public static partial class SceneBuilder
 		}
 	}
 
-	static T AddNode<T>(Graph g, string title = null) where T : Node
+	public static T AddNode<T>(Graph g, string title = null) where T : Node
 	{
 		T n = ScriptableObject.CreateInstance<T>();
 		n.title = title ?? typeof(T).Name;
@@ -57,7 +57,7 @@ public static partial class SceneBuilder
 		return n;
 	}
 
-	static void Link(Node a, string output, Node b, string input)
+	public static void Link(Node a, string output, Node b, string input)
 	{
 		a.Link(b, a.getOutputByTitle(output).Id, b.getInputByTitle(input).Id);
 	}
@@ -238,8 +238,7 @@ public static partial class SceneBuilder
 		lp.logo = Child(load, "logo");
 		Resources.Register(load.name, load);
 
-		GameObject music = new GameObject("_BackgroundMusic");
-		Resources.Register(music.name, music);	// a prefab before its scripts: they wake in its copies, with their fields set
+		GameObject music = Prefab("_BackgroundMusic");
 		var bm = music.AddComponent<BackgroundMusic>();
 		bm.animator = music.AddComponent<Animator>();
 		bm.audioSources = new[] { Child<AudioSource>(music, "source0"), Child<AudioSource>(music, "source1") };
