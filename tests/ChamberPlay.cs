@@ -15,7 +15,7 @@ public static class ChamberPlay
 		PlayerInfo.sharedInstance.playerId = "p1";
 		TutorialManager.Instance.SkipToStep(TutorialStep.State_Finished);
 		Until("Map");
-		HostPlay.Do("sec 1"); // the Map's own start (its heal popup after 0.1 s reads the Map's answer) runs before the player leaves it
+		HostPlay.Do("sec 1", "tap bt_heal_ok", "sec 1"); // the Map's own start runs (its heal popup, dismissed) before the player leaves it
 		Chamber.EnterChamber(chamber);
 		Until(chamber);
 		return HostPlay.Do("wait 10", "screen");

@@ -55,4 +55,20 @@ public class ChamberTests
 		Assert.Equal(39, (int)ChamberPlay.Player()["gems"]);
 		Assert.Equal(3, (int)Unit("un1")["lvl"]);
 	}
+
+	[Fact]
+	public void TempleResurrectsAndBuffsTheSquadForConfirmedGemsAndSavesTheEffectsOnLeave()
+	{
+		Assert.Contains("15", ChamberPlay.Enter("Temple"));
+		HostPlay.Do("tap bt_resurrect", "sec 3");
+		Assert.Contains("txt_skl_tmpl_exp_popup_nam", HostPlay.Do("screen"));
+		HostPlay.Do("tap bt_heal_ok", "wait 10", "tap bt_buff_strong", "wait 10", "tap bt_confirm", "sec 3");
+		Assert.Contains("txt_skl_tmpl_strong_", HostPlay.Do("screen"));
+		HostPlay.Do("tap bt_heal_ok", "sec 1");
+		Assert.Equal(35, AETopMenuGems.self.Gems);
+		HostPlay.Do("tap bt_back", "sec 2");
+		Assert.Equal(35, (int)ChamberPlay.Player()["gems"]);
+		string party = GameServer.Server.Run("requestUnityV1", "{\"input\":{\"mode\":[{\"val\":4}],\"pid\":\"p1\"}}");
+		Assert.Contains("txt_skl_tmpl_strong_", party);
+	}
 }

@@ -354,7 +354,7 @@ public static partial class SceneBuilder
 		tpe.lb_title_top = Lb(te, "lb_title_top");
 		tpe.lb_title = Lb(te, "lb_title");
 		tpe.lb_desc = Lb(te, "lb_desc");
-		tpe.uicon = USpr(te, "icon");
+		tpe.uicon = ChUniversal(te, "icon"); // the temple sets a tk2d name or a skill sprite on it
 		te.GetComponent<AEPopup>().voidItem = Child<tk2dUIItem>(te, "bt_heal_ok");
 	}
 }
