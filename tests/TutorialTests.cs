@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The first-play tutorial (issue 17): a new player boots into the Map; the state after the first battle
+// The first-play tutorial (issue 17): a new player boots into the first tutorial battle; the state after the first battle
 // (its last step moves to State_03_001) is kept in the player's prefs and read on the next start.
 [Collection("Host")]
 public class TutorialTests
@@ -25,8 +25,18 @@ public class TutorialTests
 	{
 		HostPlay.Start();
 		HostPlay.Do("sec 15");
-		Assert.Equal("Map", Application.loadedLevelName);
 		TutorialManager.Instance.SkipToStep(TutorialStep.State_03_001);
+	}
+
+	[Fact]
+	public void NewPlayersFirstStartGoesIntoTheTutorialBattle()
+	{
+		// registered at the boot, then the first tutorial battle with its quest; its tutorial starts on the first player turn
+		HostPlay.Start();
+		Assert.Contains("txt_tut_state_01_001", HostPlay.Do("sec 15", "screen"));
+		Assert.Equal("scene_pve", Application.loadedLevelName);
+		Assert.Equal("adcbcd64-6664-4f85-829f-310bc722fcdb", BattleController.Instance.battle.MainQuestId);
+		Assert.Equal(TutorialStep.State_01_001, TutorialManager.Instance.CurrentStep);
 	}
 
 	[Fact]
@@ -80,7 +90,7 @@ public class TutorialTests
 	{
 		// the developers' console command of the battle scene starts the first tutorial battle (its squad, its monsters)
 		HostPlay.Start("scene_pve");
-		HostPlay.Do("sec 10", "console tutorial1", "sec 10", "tap bt_skip", "sec 10");
+		HostPlay.Do("sec 10", "console tutorial1", "sec 10");
 		Assert.Equal("334006cd-e478-4ce0-9a0a-c12212ab1bb5", BattleController.Instance.battle.SubQuestId);
 		Assert.Contains("txt_tut_state_01_001", HostPlay.Do("screen"));
 		Assert.Contains("txt_tut_state_01_002", HostPlay.Do("tap bt_tutorial_ok", "sec 2", "screen"));

@@ -155,7 +155,15 @@ public static partial class SceneBuilder
 		var registerUser = AddNode<SetUserId>(g);
 		Link(register, "userId", registerUser, "userId");
 		Link(registerPlayer, "Sync", registerUser, "Sync");
-		Link(registerUser, "Sync", unmute, "Sync");
+		// a new player starts in the first tutorial battle (BattleScene.tutorial1's quest); its end sets State_03_001 for the Map
+		var tutorial = AddNode<Cloud.RequestSpecificBattle>(g);
+		tutorial.getInputByTitle("questId").Value = "adcbcd64-6664-4f85-829f-310bc722fcdb";
+		tutorial.getInputByTitle("subQuestId").Value = "334006cd-e478-4ce0-9a0a-c12212ab1bb5";
+		Link(register, "playerId", tutorial, "playerId");
+		Link(registerUser, "Sync", tutorial, "Sync");
+		var battle = AddNode<PvPEnterBattle>(g);
+		Link(tutorial, "battleInfo", battle, "battleInfo");
+		Link(tutorial, "OnSuccess", battle, "Sync");
 
 		// the Facebook branch (nodes.md §6.9): sign-in is not rebuilt, its nodes fail at once; the failure goes to the analytics log
 		var fbInit = AddNode<flowgraph.nodes.facebook.Init>(g, "Facebook.Init");

@@ -140,7 +140,8 @@ public static partial class SceneBuilder
 		GChain(init, GNode<InitMonsters>(g), place);
 		var music = GNode<PlayPackMusic>(g);
 		GLink(place, "OnMonstersPlaced", music);
-		GChain(music, started, GNode<EnablePlayerInput>(g), waveStarted, GNode<ResetChargeForMonsters>(g), turn);
+		// SetMode None until the first turn: that turn's SetMode then raises BattlePanel.OnStateChangedEvent
+		GChain(music, started, GNode<SetMode>(g), GNode<EnablePlayerInput>(g), waveStarted, GNode<ResetChargeForMonsters>(g), turn);
 		GLink(placeWave, "OnMonstersPlaced", waveStarted);
 
 		// the player's turn: a unit (or an item), its target, the skill (the super skill when charged)
