@@ -544,11 +544,11 @@ namespace GameServer
 			var doc = DocumentStore.Insert(Db, "players", new JObject { { "id", uid }, { "uid", uid }, { "name", b64 }, { "gems", 0 }, { "invId", bagId } }.ToString())[0];
 			var p = Player(doc.GetDocId());
 			p["pass"] = pass; p["mail"] = S(i["pmail"]); p["id"] = doc.GetDocId();
-			// a new player starts with the data set's starting squad, bag and gems: those of its player p1
+			// a new player starts with the data set's starting squad, bag, gems and coins: those of its player p1
 			var first = Player("p1");
 			Units(doc.GetDocId())["units"] = UnitList("p1").DeepClone();
 			SaveBag(p, (JObject)Bag(first).DeepClone());
-			p["gems"] = first["gems"];
+			p["gems"] = first["gems"]; p["coins"] = first["coins"];
 			SavePlayer(doc.GetDocId(), p);
 			return new JObject { { "userName", name }, { "uid", uid }, { "pid", doc.GetDocId() }, { "err", "" } };
 		}
