@@ -42,6 +42,20 @@ public class PveTests
 	{
 		Start();
 		BattleSlotBase knight = Slot("Hero-Allies-Front"), wolf = Slot("Hero-Hostile-Front");
+		// the info button of a selected unit, and the monster info the panel opens for a monster
+		HostPlay.Do("tap Hero-Allies-Front", "tap bt_info", "wait 5");
+		Assert.True(Shown("popUpUnitInfo"));
+		string info = HostPlay.Do("screen");
+		Assert.Contains("txt_unit_knight", info);
+		Assert.Contains("/120", info);
+		Assert.Contains("txt_skill_cleave", info);
+		HostPlay.Do("tap bt_close", "wait 30");
+		BattleController.Instance.battlePanel.showUnitDescriptionAtSkill(wolf);
+		info = HostPlay.Do("wait 5", "screen");
+		Assert.Contains("txt_unit_wolf", info);
+		Assert.Contains("txt_skill_bite", info);
+		HostPlay.Do("tap bt_close", "wait 30");
+		Assert.False(Shown("popUpMonsterInfo"));
 		HostPlay.Do("tap Hero-Allies-Front", "tap Hero-Hostile-Front", "wait 60");
 		Assert.Equal(10f, wolf.ActiveHealth);
 		HostPlay.Do("tap Hero-Allies-LeftEnd", "tap Hero-Hostile-Front", "wait 60");
@@ -80,6 +94,12 @@ public class PveTests
 		HostPlay.Do("tap bt_revive", "wait 60");
 		Assert.All(BattleController.Instance.AllSlots.WithRelation(Saga.Common.Relation.Friendly), s => Assert.True(s.Alive));
 		Assert.Equal(47, BattleController.Instance.battle.GemsHad);
+		// a second defeat brings the revive popup back
+		Assert.False(Shown("popUpRevive"));
+		SkipUntilAllDown();
+		Assert.All(BattleController.Instance.AllSlots.WithRelation(Saga.Common.Relation.Friendly), s => Assert.False(s.Alive));
+		HostPlay.Do("tap bt_revive", "wait 60");
+		Assert.Equal(44, BattleController.Instance.battle.GemsHad);
 
 		Start();
 		BattleController.Instance.battle.GemsHad = 1;

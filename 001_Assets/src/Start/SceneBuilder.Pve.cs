@@ -392,7 +392,57 @@ public static partial class SceneBuilder
 		inventory.buttonClose = PveResult(inventory.gameObject, "bt_close", DialogResult.Cancel);
 
 		PveResult(PvePopup<PanelDialog>(m, "popUpBattleError").gameObject, "bt_ok", DialogResult.Ok);
+		PveInfo(PvePopup<UIPanelMonsterInfo>(m, "popUpMonsterInfo"));
+		var unitInfo = PvePopup<UIPanelUnitInfo>(m, "popUpUnitInfo");
+		PveInfo(unitInfo);
+		unitInfo.equippment = new UIEquippmentItemHelper[6];
+		for (int i = 0; i < 6; i++)
+		{
+			var e = unitInfo.equippment[i] = Child<UIEquippmentItemHelper>(unitInfo.gameObject, "eq_" + i);
+			e.imageIcon = Child(e.gameObject, "icon", typeof(Image), typeof(SpriteWithMask)).GetComponent<Image>();
+			e.imageRarity = Child<Image>(e.gameObject, "rarity");
+			e.rarityColors = new[] { Color.white };
+		}
+		PveButton(unitInfo.gameObject, "bt_left", unitInfo.OnPushedLeft);
+		PveButton(unitInfo.gameObject, "bt_right", unitInfo.OnPushedRight);
 		return m;
+	}
+
+	// the unit/monster info popup: its texts, stats, the skills/perks/effects tabs and their rows
+	static void PveInfo(UIPanelMonsterInfo p)
+	{
+		GameObject go = p.gameObject;
+		p.imageUnitThumbnail = Child<Image>(go, "thumbnail");
+		p.imageUnitHp = Child<Image>(go, "hp_bar");
+		p.spriteWithMaskTier = Child(go, "tier", typeof(Image), typeof(SpriteWithMask)).GetComponent<SpriteWithMask>();
+		p.textUnitTitle = PveText<Text>(go, "title");
+		p.textUnitLevel = PveText<Text>(go, "level");
+		p.textHP = PveText<Text>(go, "hp");
+		p.textHPTotal = PveText<Text>(go, "hp_total");
+		p.textRace = PveText<Text>(go, "race");
+		p.textClass = PveText<Text>(go, "class");
+		p.panelDescription = Child(go, "description");
+		p.textDescription = PveText<Text>(p.panelDescription, "text");
+		p.panelStats = Child(go, "stats");
+		p.textSTR = PveText<Text>(p.panelStats, "str");
+		p.textINT = PveText<Text>(p.panelStats, "int");
+		p.textDEX = PveText<Text>(p.panelStats, "dex");
+		p.textVIT = PveText<Text>(p.panelStats, "vit");
+		p.statsLabels = new Text[4];
+		for (int i = 0; i < 4; i++) p.statsLabels[i] = PveText<Text>(p.panelStats, "label_" + i);
+		p.tabPages = new Toggle[3];
+		for (int i = 0; i < 3; i++)
+		{
+			int tab = i;
+			p.tabPages[i] = Child<Toggle>(go, new[] { "tab_skills", "tab_perks", "tab_effects" }[i]);
+			PveText<Text>(p.tabPages[i].gameObject, "label");
+			p.tabPages[i].onValueChanged.AddListener(() => { if (p.tabPages[tab].isOn) p.OnToggleChanged(tab); });
+		}
+		p.spawnerSkills = Child<UISpawner>(go, "skills");
+		p.spawnerSkills.prefab = Resources.Load<GameObject>("battle/skill_info");
+		p.spritesForSkillIcon = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
+		PveButton(go, "bt_stats", p.toggleUnitStatsOrDescription);
+		PveResult(go, "bt_close", DialogResult.Cancel);
 	}
 
 	// The prefabs the battle instantiates: unit and monster slots, the monsters' skins, the victory and inventory list items.
@@ -483,6 +533,17 @@ public static partial class SceneBuilder
 		r.textTitle = PveText<Text>(vr, "title");
 		r.textDescription = PveText<Text>(vr, "description");
 		r.textCount = PveText<Text>(vr, "count");
+
+		var si = PvePrefab("battle/skill_info").AddComponent<UISkillInfo>();
+		si.textSkillTitle = PveText<Text>(si.gameObject, "title");
+		si.textSkillDescription = PveText<Text>(si.gameObject, "description");
+		si.imageSkillIcon = Child(si.gameObject, "icon", typeof(Image), typeof(SpriteWithMask)).GetComponent<Image>();
+		si.imageSkillIcon2 = Child(si.gameObject, "icon2", typeof(Image), typeof(SpriteWithMask)).GetComponent<Image>();
+		si.imageTitleBar = Child<Image>(si.gameObject, "title_bar");
+		si.imageSuperSkillGear = Child<Image>(si.gameObject, "gear");
+		si.objectTime = Child(si.gameObject, "time");
+		si.textTime = PveText<Text>(si.objectTime, "text");
+		si.spritesSkillMods = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
 
 		var ii = PvePrefab("battle/inventory_item");
 		ii.AddComponent<PanelButton>();
