@@ -258,6 +258,9 @@ public static partial class SceneBuilder
 		bm.snapshotPaused = new AudioMixerSnapshot { audioMixer = bm.mainMixer };
 		bm.snapshotLoading = new AudioMixerSnapshot { audioMixer = bm.mainMixer };
 
+		// the balance table the battle slots are handed (nothing reads a cell of it yet): blank
+		Resources.Register("balance", ScriptableObject.CreateInstance<BalanceAsset>());
+
 		var version = ScriptableObject.CreateInstance<VersionAsset>();
 		version.MajorVersion = 1;
 		version.MinorVersion = 0;
