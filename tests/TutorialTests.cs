@@ -101,5 +101,11 @@ public class TutorialTests
 		var tutorial = Object.FindObjectsOfType<ScriptedBattleTutorial>().Single(t => t.enabled);
 		Assert.False(tutorial.buttonInventory.interactable);
 		Assert.True(tutorial.GetComponent<BattleTutorial>().getValue("tutorial_player_turn"));
+		Assert.Equal(TutorialStep.State_02_001, tutorial.ActiveTutorialId);
+
+		// the forced unit, then the forced target: the squire's strike hits the front wolf
+		var wolf = GameObject.Find("Hero-Hostile-Front").GetComponent<BattleSlotBase>();
+		HostPlay.Do("tap Hero-Allies-Front", "tap Hero-Hostile-Front", "sec 5");
+		Assert.Equal(10f, wolf.ActiveHealth);
 	}
 }
