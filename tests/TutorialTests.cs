@@ -103,9 +103,11 @@ public class TutorialTests
 		Assert.True(tutorial.GetComponent<BattleTutorial>().getValue("tutorial_player_turn"));
 		Assert.Equal(TutorialStep.State_02_001, tutorial.ActiveTutorialId);
 
-		// the forced unit, then the forced target: the squire's strike hits the front wolf
+		// the forced unit, then the forced target (the skeleton takes no touch): the squire's strike hits the front wolf
 		var wolf = GameObject.Find("Hero-Hostile-Front").GetComponent<BattleSlotBase>();
-		HostPlay.Do("tap Hero-Allies-Front", "tap Hero-Hostile-Front", "sec 5");
+		var other = GameObject.Find("Hero-Hostile-LeftEnd").GetComponent<BattleSlotBase>();
+		HostPlay.Do("tap Hero-Allies-Front", "tap Hero-Hostile-LeftEnd", "sec 2", "tap Hero-Hostile-Front", "sec 5");
+		Assert.Equal(60f, other.ActiveHealth);
 		Assert.Equal(10f, wolf.ActiveHealth);
 	}
 }
