@@ -191,7 +191,11 @@ public static partial class SceneBuilder
 		GLink(fWave, "OnWaveRunning", select);
 		GChain(fCooldown, GNode<SendTurnEnded>(g), advance);
 		GLink(turn, "OnFriendly", fStarted);
-		GLink(advance, "OnFriendly", fStarted);
+		// a turn passed on is told to the battle's listeners (the tutorials, the debugger)
+		var fChanged = GNode<SendTurnChanged>(g);
+		fChanged.relation = Relation.Friendly;
+		GLink(advance, "OnFriendly", fChanged);
+		GChain(fChanged, fStarted);
 
 		// the monsters' turn: each monster that can move casts on the target it finds
 		var hStarted = GNode<SendTurnStarted>(g);
@@ -227,7 +231,10 @@ public static partial class SceneBuilder
 		GLink(findTarget, "OnNotFound", hCooldown);
 		GChain(hCooldown, GNode<SendTurnEnded>(g), advance);
 		GLink(turn, "OnHostile", hStarted);
-		GLink(advance, "OnHostile", hStarted);
+		var hChanged = GNode<SendTurnChanged>(g);
+		hChanged.relation = Relation.Hostile;
+		GLink(advance, "OnHostile", hChanged);
+		GChain(hChanged, hStarted);
 
 		// a wave won: the next one from the server, or the battle won
 		var waveEnded = GNode<SendWaveEnded>(g);
