@@ -14,11 +14,7 @@ public class AdventureTests
 		PlayerInfo.sharedInstance.Reset();	// no settings (auto fight...) left by an earlier test
 		HostPlay.Start("Map");
 		if (server != null) server();
-		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");
-		PlayerInfo.sharedInstance.playerId = "p1";
-		PlayerInfo.sharedInstance.userId = "u1";
-		PlayerInfo.sharedInstance.Save();
-		TutorialManager.Instance.SkipToStep(TutorialStep.State_Finished);
+		HostPlay.LogIn();
 		for (int i = 0; i < 300 && Chamber.CurrentChamberID != "Map"; i++) Host.Frame();
 		HostPlay.Do("sec 1");
 		if (quest != null)

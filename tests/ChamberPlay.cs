@@ -11,9 +11,7 @@ public static class ChamberPlay
 		tk2dUIManager.Instance.InputEnabled = true;
 		// what the boot scene leaves behind (kept on load): the load panel, the cloud, the player
 		if (UILoadPanel.Current == null || !UILoadPanel.Current) new GameObject("UILoadPanel").AddComponent<UILoadPanel>();
-		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");
-		PlayerInfo.sharedInstance.playerId = "p1";
-		TutorialManager.Instance.SkipToStep(TutorialStep.State_Finished);
+		HostPlay.LogIn();
 		Until("Map");
 		HostPlay.Do("sec 1", "tap bt_heal_ok", "sec 1"); // the Map's own start runs (its heal popup, dismissed) before the player leaves it
 		Chamber.EnterChamber(chamber);

@@ -20,6 +20,18 @@ public static class HostPlay
 		HostCommands.Start(scene);
 	}
 
+	// What a logged-in session of the stand-in server's player p1 holds: the cloud set up, the ids and
+	// name saved, the tutorial behind.
+	public static void LogIn()
+	{
+		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");
+		PlayerInfo.sharedInstance.playerId = "p1";
+		PlayerInfo.sharedInstance.userId = "u1";
+		PlayerInfo.sharedInstance.userName = "hero";
+		PlayerInfo.sharedInstance.Save();
+		TutorialManager.Instance.SkipToStep(TutorialStep.State_Finished);
+	}
+
 	public static string Do(params string[] commands)
 	{
 		var output = new StringWriter();

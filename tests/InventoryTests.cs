@@ -13,12 +13,7 @@ public class InventoryTests
 	{
 		HostPlay.Start("Map");
 		SagaRequestHandler.Instance.reset(); // no request left pending by an earlier test
-		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");
-		PlayerInfo.sharedInstance.playerId = "p1";
-		PlayerInfo.sharedInstance.userId = "u1";
-		PlayerInfo.sharedInstance.userName = "hero";
-		PlayerInfo.sharedInstance.Save();
-		TutorialManager.Instance.SkipToStep(TutorialStep.State_Finished);
+		HostPlay.LogIn();
 		return HostPlay.Do("sec 3", "tap " + button, "sec 2", "screen");
 	}
 

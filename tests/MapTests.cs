@@ -10,13 +10,8 @@ public class MapTests
 	// player loaded (it reads the saved settings), the tutorial behind.
 	static void LogIn()
 	{
-		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");
-		PlayerInfo.sharedInstance.playerId = "p1";
-		PlayerInfo.sharedInstance.userId = "u1";
-		PlayerInfo.sharedInstance.userName = "hero";
-		PlayerInfo.sharedInstance.Save();
+		HostPlay.LogIn();
 		BackgroundMusic.CheckLoaded();
-		TutorialManager.Instance.SkipToStep(TutorialStep.State_Finished);
 	}
 
 	// The map after its request, the heal popup dismissed and the camera's focus moves done.

@@ -15,12 +15,7 @@ public class PvPTests
 		PanelManager.managers.Clear();
 		SceneManager.sharedManager.userData = null;
 		HostPlay.Start("Map");
-		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");
-		PlayerInfo.sharedInstance.playerId = "p1";
-		PlayerInfo.sharedInstance.userId = "u1";
-		PlayerInfo.sharedInstance.userName = "hero";
-		PlayerInfo.sharedInstance.Save();
-		TutorialManager.Instance.SkipToStep(TutorialStep.State_Finished);
+		HostPlay.LogIn();
 		return HostPlay.Do("wait 60", "console", "tap pvp", "wait 5", "opponent join u2", "wait 10", "screen");
 	}
 
