@@ -19,9 +19,7 @@ public class CityScenesTests
 
 	static void Start(string scene)
 	{
-		if (TweenEngine.Instance != null) UnityEngine.Object.DestroyImmediate(TweenEngine.Instance.gameObject);	// nothing delayed from a former world
 		Utils.sceneBackStack.Clear();
-		SceneManager.sharedManager.userData = null;
 		HostPlay.Start(scene);
 		LogIn();
 		BackgroundMusic.CheckLoaded();

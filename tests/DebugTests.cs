@@ -8,7 +8,6 @@ public class DebugTests
 {
 	public DebugTests()
 	{
-		PanelManager.managers.Clear();
 		HostPlay.Start("TestJSONUseage");
 		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");
 	}
@@ -39,7 +38,6 @@ public class DebugTests
 	[Fact]
 	public void TheConsoleOpensInABattleAndWinReportsTheBattleWonThenReturnsToTheMap()
 	{
-		SceneManager.sharedManager.userData = null;
 		PlayerInfo.sharedInstance.Reset();
 		HostPlay.Start("scene_pve");
 		HostPlay.Do("wait 60", "console", "wait 10", "tap Close", "wait 10");

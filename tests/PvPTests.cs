@@ -12,8 +12,6 @@ public class PvPTests
 
 	static string Lobby()
 	{
-		PanelManager.managers.Clear();
-		SceneManager.sharedManager.userData = null;
 		HostPlay.Start("Map");
 		HostPlay.LogIn();
 		return HostPlay.Do("wait 60", "console", "tap pvp", "wait 5", "opponent join u2", "wait 10", "screen");

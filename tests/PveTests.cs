@@ -12,9 +12,6 @@ public class PveTests
 
 	static string Start()
 	{
-		// a fresh world: no popup managers, scene data or saved settings left by an earlier test
-		PanelManager.managers.Clear();
-		SceneManager.sharedManager.userData = null;
 		PlayerInfo.sharedInstance.Reset();
 		HostPlay.Start("scene_pve");
 		return HostPlay.Do("wait 300", "screen");
