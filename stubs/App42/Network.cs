@@ -11,9 +11,6 @@ namespace App42
 		static List<System.Action> pending = new List<System.Action>();
 		static bool hooked;
 
-		/// <summary>Calls made and not yet answered.</summary>
-		public static int Pending { get { return pending.Count; } }
-
 		/// <summary>Queues a call: on the next frame <paramref name="answer"/> runs and its result or
 		/// App42Exception goes to the callback.</summary>
 		public static void Send(Func<object> answer, App42CallBack callBack)

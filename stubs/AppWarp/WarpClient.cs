@@ -91,7 +91,7 @@ namespace com.shephertz.app42.gaming.multiplayer.client
 		public void SubscribeLobby()
 		{
 			LobbySubscribed = true;
-			var e = new LobbyEvent(new LobbyData("lobby", "", "lobby"), WarpResponseResultCode.SUCCESS);
+			var e = new LobbyEvent(WarpResponseResultCode.SUCCESS);
 			Later(() => { foreach (var l in lobby.ToArray()) l.onSubscribeLobbyDone(e); });
 		}
 
@@ -168,7 +168,7 @@ namespace com.shephertz.app42.gaming.multiplayer.client
 		void Chat(string roomId, string sender, string message)
 		{
 			if (Find(roomId) == null) return;
-			var e = new ChatEvent(sender, message, roomId, WarpResponseResultCode.SUCCESS);
+			var e = new ChatEvent(sender, message, WarpResponseResultCode.SUCCESS);
 			Notify(roomId, l => l.onChatReceived(e));
 		}
 
@@ -244,9 +244,8 @@ namespace com.shephertz.app42.gaming.multiplayer.client.events
 
 	public class LobbyEvent
 	{
-		readonly LobbyData info; readonly byte result;
-		public LobbyEvent(LobbyData info, byte result) { this.info = info; this.result = result; }
-		public LobbyData getInfo() { return info; }
+		readonly byte result;
+		public LobbyEvent(byte result) { this.result = result; }
 		public byte getResult() { return result; }
 	}
 
@@ -271,11 +270,10 @@ namespace com.shephertz.app42.gaming.multiplayer.client.events
 
 	public class ChatEvent
 	{
-		readonly string sender, message, locationId; readonly byte result;
-		public ChatEvent(string sender, string message, string locationId, byte result) { this.sender = sender; this.message = message; this.locationId = locationId; this.result = result; }
+		readonly string sender, message; readonly byte result;
+		public ChatEvent(string sender, string message, byte result) { this.sender = sender; this.message = message; this.result = result; }
 		public string getSender() { return sender; }
 		public string getMessage() { return message; }
-		public string getLocationId() { return locationId; }
 		public byte getResult() { return result; }
 	}
 

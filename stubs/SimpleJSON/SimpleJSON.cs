@@ -25,8 +25,6 @@ namespace SimpleJSON
 		public JSONClass AsObject { get { return this as JSONClass; } }
 		public JArray AsArray { get { return this as JArray; } }
 		public int AsInt { get { int v; int.TryParse(Value, NumberStyles.Any, CultureInfo.InvariantCulture, out v); return v; } }
-		public float AsFloat { get { float v; float.TryParse(Value, NumberStyles.Any, CultureInfo.InvariantCulture, out v); return v; } }
-		public bool AsBool { get { bool v; return bool.TryParse(Value, out v) ? v : AsInt != 0; } }
 
 		public static implicit operator JObject(string s) { return new JSONData(s); }
 		public static implicit operator string(JObject d) { return d == null ? null : d.Value; }

@@ -32,9 +32,7 @@ namespace UnityEngine
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		public readonly HashSet<string> triggers = new HashSet<string>();
 		public void SetBool(string name, bool v) { parameters[name] = v; }
-		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
 		public void SetInteger(string name, int v) { parameters[name] = v; }
-		public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) ? (int)v : 0; }
 		/// <summary>The controller's clip events: a trigger's clip calls the named method of the object's scripts on the next frame.</summary>
 		public readonly Dictionary<string, string> clipEvents = new Dictionary<string, string>();
 		public void SetTrigger(string name)

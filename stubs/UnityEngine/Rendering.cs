@@ -40,7 +40,6 @@ namespace UnityEngine
 			props[name] = v;
 		}
 		public void SetTexture(string name, Texture t) { if (name == "_MainTex") mainTexture = t; else Set(name, t); }
-		public Texture GetTexture(string name) { object v; return name == "_MainTex" ? mainTexture : props.TryGetValue(name, out v) ? v as Texture : null; }
 		public void SetFloat(string name, float f) { Set(name, f); }
 	}
 

@@ -13,7 +13,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction a) { listeners.Add(a); }
-		public void RemoveListener(UnityAction a) { listeners.Remove(a); }
 		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke() { foreach (var a in listeners.ToArray()) a(); }
 	}
