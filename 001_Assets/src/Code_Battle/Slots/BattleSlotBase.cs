@@ -70,7 +70,6 @@ public abstract class BattleSlotBase : MonoBehaviour
     public bool Alive { get { return _alive && !IsEmpty; } set { _alive = value; } }
     public bool Moved { get { return _moved; } }
     public bool IsRooted { get { return _isRooted; } }
-    public bool IsImmune { get { return _isImmune; } }
     public float ActiveHealth { get { return _activeHealth; } }
     public float TotalHealth { get { return _totalHealth; } }
     public float exp { get { return _entity != null ? _entity.ExperienceToKill : 0; } }
