@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 public static class HostCommands
 {
@@ -129,11 +130,21 @@ public static class HostCommands
 	}
 
 	// A finger rests on A a moment, slides onto B (leaving A: OnUp) and lifts there (OnRelease, no click on A).
+	// On a uGUI object: pointer down on A, a drag by the way from A to B, pointer up a moment later.
 	static void Drag(GameObject from, GameObject to)
 	{
 		if (from == null || to == null) return;
 		var item = from.GetComponent<tk2dUIItem>();
-		if (item == null) return;
+		if (item == null)
+		{
+			var e = new PointerEventData(null) { position = ScreenPoint(from), delta = ScreenPoint(to) - ScreenPoint(from) };
+			ExecuteEvents.Execute<IPointerDownHandler>(from, e, (h, d) => h.OnPointerDown(e));
+			ExecuteEvents.Execute<IDragHandler>(from, e, (h, d) => h.OnDrag(e));
+			Host.Run(Frames(0.2f));
+			ExecuteEvents.Execute<IPointerUpHandler>(from, e, (h, d) => h.OnPointerUp(e));
+			Host.Frame();
+			return;
+		}
 		item.Press(ScreenPoint(from));
 		Host.Run(Frames(0.2f));
 		item.Move(ScreenPoint(to));

@@ -14,10 +14,17 @@ public static class HostPlay
 		PlayerInfo.sharedInstance.settings = new PlayerInfo.Settings();
 		LanguageAsset.Instance.keys.Clear();
 		LanguageAsset.Instance.values.Clear();
+		ForgetTutorial();
 		App42.DocumentStore.Reset();
 		GameServer.Server.Reset();
 		com.shephertz.app42.gaming.multiplayer.client.WarpClient.Reset();
 		HostCommands.Start(scene);
+	}
+
+	// the tutorial's step is read from the prefs again
+	public static void ForgetTutorial()
+	{
+		typeof(TutorialManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 	}
 
 	// What a logged-in session of the stand-in server's player p1 holds: the cloud set up, the ids and

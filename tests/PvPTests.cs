@@ -54,8 +54,7 @@ public class PvPTests
 		Assert.Equal(Relation.Hostile, BattleController.Instance.Turn);	// the room's host moves first
 		HostPlay.Do("opponent chat {\"op\":\"cs\",\"slot\":\"Front\"}", "wait 5", "opponent chat {\"op\":\"ts\",\"slot\":\"Front\",\"relation\":\"Enemy\"}", "wait 60");
 		Assert.True(Health("txt_unit_knight") < 120);
-		HostPlay.Do("opponent chat {\"op\":\"sk\"}", "wait 30");
-		Assert.Equal(Relation.Friendly, BattleController.Instance.Turn);
+		Assert.Equal(Relation.Friendly, BattleController.Instance.Turn);	// its cast ended its turn
 	}
 
 	[Fact]

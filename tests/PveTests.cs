@@ -55,13 +55,15 @@ public class PveTests
 		Assert.False(Shown("popUpMonsterInfo"));
 		HostPlay.Do("tap Hero-Allies-Front", "tap Hero-Hostile-Front", "wait 60");
 		Assert.Equal(10f, wolf.ActiveHealth);
+		// a cast ends the player's turn: the monsters' turn comes before the next cast
 		HostPlay.Do("tap Hero-Allies-LeftEnd", "tap Hero-Hostile-Front", "wait 60");
 		Assert.False(wolf.Alive);
-
-		HostPlay.Do("tap bt_skip", "wait 200", "tap bt_skip", "wait 200");
 		Assert.Equal(112f, knight.ActiveHealth);
-		HostPlay.Do("tap bt_inventory", "wait 5", "tap it_potion", "wait 30", "tap Hero-Allies-Front", "wait 60");
-		Assert.Equal(120f, knight.ActiveHealth);
+
+		HostPlay.Do("tap bt_skip", "wait 200");
+		Assert.Equal(104f, knight.ActiveHealth);
+		HostPlay.Do("tap bt_inventory", "wait 5", "tap it_potion", "wait 30", "tap Hero-Allies-Front", "wait 200");
+		Assert.Equal(112f, knight.ActiveHealth);
 
 		// the knight's second cast charges its super skill; it fires once the turn that charged it has ended
 		HostPlay.Do("tap Hero-Allies-Front", "tap Hero-Hostile-FrontLeft", "wait 60");
@@ -70,7 +72,7 @@ public class PveTests
 		BattleSlotBase skeleton = Slot("Hero-Hostile-Front");
 		string cast = null;
 		BattleHandler.Instance.OnSkillPerformed += (c, t, s) => { if (c == knight) cast = s.Name; };
-		HostPlay.Do("tap bt_skip", "wait 300", "tap Hero-Allies-Front", "tap Hero-Hostile-Front", "wait 60");
+		HostPlay.Do("tap Hero-Allies-Front", "tap Hero-Hostile-Front", "wait 60");
 		Assert.Equal("txt_skill_cleave", cast);
 		Assert.Equal(20f, skeleton.ActiveHealth);
 		Assert.False(knight.IsCharged);

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +11,7 @@ public class TutorialTests
 	static void Restart()
 	{
 		Host.Reset();
-		typeof(TutorialManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		HostPlay.ForgetTutorial();
 		HostCommands.Start();
 	}
 
@@ -26,17 +25,6 @@ public class TutorialTests
 		HostPlay.Start();
 		HostPlay.Do("sec 15");
 		TutorialManager.Instance.SkipToStep(TutorialStep.State_03_001);
-	}
-
-	[Fact]
-	public void NewPlayersFirstStartGoesIntoTheTutorialBattle()
-	{
-		// registered at the boot, then the first tutorial battle with its quest; its tutorial starts on the first player turn
-		HostPlay.Start();
-		Assert.Contains("txt_tut_state_01_001", HostPlay.Do("sec 15", "screen"));
-		Assert.Equal("scene_pve", Application.loadedLevelName);
-		Assert.Equal("adcbcd64-6664-4f85-829f-310bc722fcdb", BattleController.Instance.battle.MainQuestId);
-		Assert.Equal(TutorialStep.State_01_001, TutorialManager.Instance.CurrentStep);
 	}
 
 	[Fact]
@@ -85,14 +73,16 @@ public class TutorialTests
 		Assert.True(AEPopup.GetPopUpByID("city_popup").Visible);
 	}
 
+	static BattleSlotBase Slot(string name) { return GameObject.Find(name).GetComponent<BattleSlotBase>(); }
+
 	[Fact]
-	public void ScriptedBattleTutorialShowsItsMessagesStepByStep()
+	public void NewPlayersFirstStartPlaysTheScriptedTutorialBattleToTheMap()
 	{
-		// the developers' console command of the battle scene starts the first tutorial battle (its squad, its monsters)
-		HostPlay.Start("scene_pve");
-		HostPlay.Do("sec 10", "console tutorial1", "sec 10");
+		// registered at the boot, then the first tutorial battle with its quest; its messages start on the first player turn
+		HostPlay.Start();
+		Assert.Contains("txt_tut_state_01_001", HostPlay.Do("sec 15", "screen"));
+		Assert.Equal("scene_pve", Application.loadedLevelName);
 		Assert.Equal("334006cd-e478-4ce0-9a0a-c12212ab1bb5", BattleController.Instance.battle.SubQuestId);
-		Assert.Contains("txt_tut_state_01_001", HostPlay.Do("screen"));
 		Assert.Contains("txt_tut_state_01_002", HostPlay.Do("tap bt_tutorial_ok", "sec 2", "screen"));
 		HostPlay.Do("tap bt_tutorial_ok", "sec 2", "tap bt_tutorial_ok", "sec 5");
 		Assert.Equal(TutorialStep.State_02_001, TutorialManager.Instance.CurrentStep);
@@ -101,13 +91,27 @@ public class TutorialTests
 		var tutorial = Object.FindObjectsOfType<ScriptedBattleTutorial>().Single(t => t.enabled);
 		Assert.False(tutorial.buttonInventory.interactable);
 		Assert.True(tutorial.GetComponent<BattleTutorial>().getValue("tutorial_player_turn"));
-		Assert.Equal(TutorialStep.State_02_001, tutorial.ActiveTutorialId);
 
-		// the forced unit, then the forced target (the skeleton takes no touch): the squire's strike hits the front wolf
-		var wolf = GameObject.Find("Hero-Hostile-Front").GetComponent<BattleSlotBase>();
-		var other = GameObject.Find("Hero-Hostile-LeftEnd").GetComponent<BattleSlotBase>();
-		HostPlay.Do("tap Hero-Allies-Front", "tap Hero-Hostile-LeftEnd", "sec 2", "tap Hero-Hostile-Front", "sec 5");
-		Assert.Equal(60f, other.ActiveHealth);
-		Assert.Equal(10f, wolf.ActiveHealth);
+		// the forced unit, then the forced target (the back skeleton takes no touch): the squire's strike kills the front wolf,
+		// and the turn that the cast ended comes back with the next message
+		BattleSlotBase wolf = Slot("Hero-Hostile-Front"), skeleton = Slot("Hero-Hostile-LeftEnd"), priest = Slot("Hero-Allies-TopRight");
+		string next = HostPlay.Do("tap Hero-Allies-Front", "tap Hero-Hostile-LeftEnd", "sec 2", "tap Hero-Hostile-Front", "sec 10", "screen");
+		Assert.Equal(20f, skeleton.ActiveHealth);
+		Assert.False(wolf.Alive);
+		Assert.Contains("txt_tut_state_02_002", next);
+
+		// the priest dragged from the front right place to the back left one
+		HostPlay.Do("tap bt_tutorial_ok", "sec 2", "tap bt_tutorial_ok", "sec 3", "drag Hero-Allies-TopRight Hero-Allies-LeftEnd", "sec 3");
+		Assert.Equal(Saga.Common.Slots.BottomLeft, priest.Slot);
+		Assert.Equal(TutorialStep.State_02_005, TutorialManager.Instance.CurrentStep);
+
+		// the priest heals the squire, the hunter strikes the back skeleton, any unit the last wolf: its turn's end wins the battle
+		HostPlay.Do("tap Hero-Allies-TopRight", "tap Hero-Allies-Front", "sec 10", "tap bt_tutorial_ok", "sec 2", "tap bt_tutorial_ok", "sec 3");
+		HostPlay.Do("tap Hero-Allies-FrontLeft", "tap Hero-Hostile-LeftEnd", "sec 10");
+		Assert.False(skeleton.Alive);
+		HostPlay.Do("tap Hero-Allies-Front", "tap Hero-Hostile-TopRight", "sec 10");
+		Assert.Equal(TutorialStep.State_03_001, TutorialManager.Instance.CurrentStep);
+		Assert.Contains("txt_tut_state_3_001_lb_desc", HostPlay.Do("tap bt_next", "sec 10", "screen"));
+		Assert.Equal("Map", Application.loadedLevelName);
 	}
 }

@@ -152,7 +152,7 @@ public static partial class SceneBuilder
 		GLink(cast, "OnSkipped", cooldown);
 		GLink(aim, "OnSkipped", cooldown);
 		GLink(perform, "OnSkillPerformed", wave);
-		GLink(wave, "OnWaveRunning", cast);
+		GLink(wave, "OnWaveRunning", cooldown);
 		GLink(wave, "OnWaveWon", g.nodes.OfType<SendWaveEnded>().First());
 		GLink(wave, "OnWaveLost", g.nodes.OfType<Dialog>().First(n => n.popUpId == "popUpRevive"));
 

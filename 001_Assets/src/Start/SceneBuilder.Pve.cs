@@ -33,6 +33,9 @@ public static partial class SceneBuilder
 		controller.slotPrefab = Resources.Load<GameObject>("battle/slot_unit");
 		controller.slotMonster = Resources.Load<GameObject>("battle/slot_monster");
 		controller.friendlyUnitsSlots = PvePlaces(root, "friendly", 4);
+		// the party's places: the front one in the middle, the front left and right above it, the back left below (the tutorial's Center, TopLeft, TopRight, BottomLeft)
+		Vector3[] party = { new Vector3(-3, 0), new Vector3(-4, 1), new Vector3(-2, 1), new Vector3(-4, -1) };
+		for (int i = 0; i < party.Length; i++) controller.friendlyUnitsSlots[i].transform.position = party[i];
 		controller.hostileUnitsSlots = PvePlaces(root, "hostile", 4);
 		controller.hostileMonstersSlots = PvePlaces(root, "monster", 5);
 		controller.hostileMonstersSlots2 = PvePlaces(root, "monster2", 5);
@@ -187,9 +190,10 @@ public static partial class SceneBuilder
 		GLink(select, "OnSkipped", fCooldown);
 		GLink(perform, "OnSkillPerformed", chargeDown);
 		GLink(select, "caster", chargeDown, "unit");
-		GChain(chargeDown, fWave);
-		GLink(fWave, "OnWaveRunning", select);
-		GChain(fCooldown, GNode<SendTurnEnded>(g), advance);
+		// a cast ends the player's turn, and the turn's end is told before the wave is checked (the scripted tutorial
+		// waits for the turn to change after each forced cast, and for the turn's end after the cast that wins its battle)
+		GChain(chargeDown, fCooldown, GNode<SendTurnEnded>(g), fWave);
+		GLink(fWave, "OnWaveRunning", advance);
 		GLink(turn, "OnFriendly", fStarted);
 		// a turn passed on is told to the battle's listeners (the tutorials, the debugger)
 		var fChanged = GNode<SendTurnChanged>(g);
@@ -462,6 +466,7 @@ public static partial class SceneBuilder
 		var unit = PvePrefab("battle/slot_unit");
 		unit.AddComponent<RectTransform>();
 		var slot = unit.AddComponent<BattleSlotUnit>();
+		unit.AddComponent<DragHelper>();
 		var h = unit.AddComponent<SlotHelper>();
 		slot.helper = h;
 		slot.center = unit.transform;

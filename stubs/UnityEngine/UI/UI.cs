@@ -23,7 +23,9 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		public enum Axis { Horizontal, Vertical }
-		public Vector2 anchoredPosition, sizeDelta, anchorMin, anchorMax = Vector2.one, pivot = new Vector2(0.5f, 0.5f);
+		/// <summary>The place against the anchors, taken as the local position (the anchors at the parent's pivot).</summary>
+		public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
+		public Vector2 sizeDelta, anchorMin, anchorMax = Vector2.one, pivot = new Vector2(0.5f, 0.5f);
 		public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
 		public Vector2 offsetMin
 		{

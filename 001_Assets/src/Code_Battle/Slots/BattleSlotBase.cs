@@ -141,9 +141,9 @@ public abstract class BattleSlotBase : MonoBehaviour
         return true;
     }
 
+    // the place shows no unit (a monster with no skin keeps its info: its place still counts among its side's)
     public virtual void setEmpty()
     {
-        _entity = null;
         Initialized = false;
         _alive = false;
         effects = new EffectList();

@@ -2,8 +2,9 @@ using Saga.Common;
 using Saga.Database.Entities;
 using UnityEngine;
 
-// The slot of one of the player's units; its SlotHelper shows health, cooldown, charge, effects and messages
-public class BattleSlotUnit : BattleSlotBase
+// The slot of one of the player's units; its SlotHelper shows health, cooldown, charge, effects and messages.
+// Dragged (its DragHelper) towards another place of the party, the unit trades places with the unit there.
+public class BattleSlotUnit : BattleSlotBase, IDragDirectionHandler
 {
     public SlotHelper helper;
     // the slots this unit may be dragged to
@@ -38,6 +39,42 @@ public class BattleSlotUnit : BattleSlotBase
         controller.SwapUnits(this, other, slot);
         transform.SetParent(otherParent, false);
         if (other != null) other.transform.SetParent(myParent, false);
+    }
+
+    public void OnDraggedInDirection(DragDirection direction)
+    {
+        if (!getInput()) return;
+        BattleHandler.Instance.callUnitDraggingStarted(this);
+        Slots to = slotInDirection(direction);
+        if (to != Slots.None) swapWithSlot(to);
+        BattleHandler.Instance.callUnitDraggingEnded(this);
+    }
+
+    // the way of each DragDirection, in its order
+    static readonly Vector2[] ways = { Vector2.zero, new Vector2(0, 1), new Vector2(0, -1), new Vector2(-1, 0), new Vector2(1, 0),
+        new Vector2(-1, 1), new Vector2(1, 1), new Vector2(-1, -1), new Vector2(1, -1) };
+
+    // the place the unit may move to that lies most nearly in the direction (within 45 degrees), the nearest of equals
+    Slots slotInDirection(DragDirection direction)
+    {
+        BattleController controller = BattleController.Instance;
+        Vector2 here = BattleController.getPositionForUnitAndSlot(this, Slot);
+        Slots best = Slots.None;
+        float bestCos = 0.7f, bestDistance = 0;
+        for (int i = 0; i < controller.friendlyUnitsSlots.Length; i++)
+        {
+            Slots slot = controller.listSlots[i];
+            if (slot == Slot || (allowedMoveSlots & slot) == 0) continue;
+            Vector2 way = (Vector2)BattleController.getPositionForUnitAndSlot(this, slot) - here;
+            float cos = Mathf.Round(Vector2.Dot(way.normalized, ways[(int)direction].normalized) * 100) / 100;
+            if (cos > bestCos || (cos == bestCos && best != Slots.None && way.magnitude < bestDistance))
+            {
+                best = slot;
+                bestCos = cos;
+                bestDistance = way.magnitude;
+            }
+        }
+        return best;
     }
 
     public override void setActualLife(float value)
