@@ -128,6 +128,7 @@ public static partial class SceneBuilder
 	{
 		var b = Tap<BlacksmithButton>(parent, name);
 		b.action = action;
+		b.glow = Tk(b.gameObject, "glow");
 		return b;
 	}
 
@@ -147,6 +148,7 @@ public static partial class SceneBuilder
 			item.rarity = Tk(item.gameObject, "rarity");
 			item.icon = IconRenderer(item.gameObject, "icon");
 			item.lb_count = Child<TextMeshPro>(item.gameObject, "lb_count");
+			item.glow = Tk(item.gameObject, "glow");
 		}
 		return scroll;
 	}

@@ -109,6 +109,7 @@ public class AEScrollViewHandler : MonoBehaviour
 			if (i >= rows.Count)
 			{
 				GameObject clone = (GameObject)Instantiate(rowSample);
+				clone.SetActive(true);	// wakes at the root, as a clone of an active row would, though the list's parent is off
 				clone.transform.parent = rowSample.transform.parent;
 				clone.transform.localScale = rowSample.transform.localScale;
 				rows.Add(clone);
