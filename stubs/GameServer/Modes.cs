@@ -74,7 +74,10 @@ namespace GameServer
 		{
 			string pid = S(i["pid"]);
 			var quests = new JArray();
-			foreach (JObject q in Data("quests")["quests"])
+			// a new player's map holds the tutorial quest it was given alone, until that quest is completed
+			var given = Progress(pid)["quests"];
+			var tutorial = Array(Data("quests")["tutorial"]).Where(q => q["x"] != null && given[S(q["qid"])] != null && S(given[S(q["qid"])]["status"]) != "Completed").ToList();
+			foreach (JObject q in tutorial.Any() ? tutorial : Data("quests")["quests"].ToList())
 			{
 				var copy = new JObject(q.Properties().Where(pr => pr.Name != "waves" && pr.Name != "rewards"));
 				copy["status"] = QuestProgress(pid, S(q["qid"]))["status"];
@@ -166,7 +169,7 @@ namespace GameServer
 				for (int x = 0; x < rows[y].Length; x++)
 				{
 					char c = rows[y][x];
-					string id = S(q["qid"]) + "_" + qp["floor"] + "_" + x + "_" + y;
+					string id = S(q["ids"]?[x + "_" + y]) ?? S(q["qid"]) + "_" + qp["floor"] + "_" + x + "_" + y;
 					cells.Add(new JObject { { "id", id }, { "x", x }, { "y", y }, { "mandatory", c == 'B' },
 						{ "type", c == 'C' ? "Chest" : c == 'T' ? "Trap" : c == 'M' || c == 'B' ? "Special" : "Wall" },
 						{ "status", QuestStatus[enc[id] != null ? I(enc[id]) : c == 'S' ? 9 : 1] } });
@@ -549,6 +552,7 @@ namespace GameServer
 			Units(doc.GetDocId())["units"] = UnitList("p1").DeepClone();
 			SaveBag(p, (JObject)Bag(first).DeepClone());
 			p["gems"] = first["gems"]; p["coins"] = first["coins"];
+			foreach (var q in Array(Data("quests")["tutorial"]).Where(q => q["x"] != null)) QuestProgress(doc.GetDocId(), S(q["qid"]));	// and is given the tutorial quest of the map
 			SavePlayer(doc.GetDocId(), p);
 			return new JObject { { "userName", name }, { "uid", uid }, { "pid", doc.GetDocId() }, { "err", "" } };
 		}

@@ -138,6 +138,9 @@ public static partial class SceneBuilder
 		enc.gameObject.SetActive(false);
 		GameObject icon = Child(enc.gameObject, "icon", typeof(MeshRenderer), typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
 		enc.icon = icon.GetComponent<tk2dSpriteAnimator>();
+		// a monster's and a boss's skull opening (the tutorial waits for their last frames)
+		enc.icon.ClipFrames["enc_open_monster"] = Frames("SkullV2_", 44);
+		enc.icon.ClipFrames["enc_open_boss"] = Frames("skull boss_", 24);
 		enc.glow = Child<tk2dSprite>(enc.gameObject, "glow");
 		enc.ps_open_chest_sample = Child<ParticleSystem>(enc.gameObject, "ps_open_chest");
 		enc.ps_trap_smoke_sample = Child<ParticleSystem>(enc.gameObject, "ps_trap_smoke");
@@ -160,11 +163,18 @@ public static partial class SceneBuilder
 		return enc;
 	}
 
+	static string[] Frames(string name, int count)
+	{
+		string[] frames = new string[count];
+		for (int i = 0; i < count; i++) frames[i] = name + i.ToString("00000");
+		return frames;
+	}
+
 	static AdventureSquadUnit SquadUnit(GameObject parent, int i)
 	{
 		GameObject go = Child(parent, "squad_unit_" + i);
 		AdventureSquadUnit unit = go.AddComponent<AdventureSquadUnit>();
-		unit.glow = Child(go, "glow");
+		unit.glow = Child(go, "glow", typeof(tk2dSprite));
 		unit.dead = Child(go, "dead");
 		unit.icon = Icon(go, "icon");
 		unit.lb_hp = Child<TextMeshPro>(go, "lb_hp");
@@ -250,8 +260,15 @@ public class EncounterCellName : MonoBehaviour
 	}
 }
 
-/// <summary>Start code: a list row keeps its sample's name ("reward", "potion"), so that a person can tap it.</summary>
+/// <summary>Start code: a list row keeps its sample's name ("reward", "potion"), the rows after the first with their place
+/// (potion_1, ...), so that a person can tap each.</summary>
 public class CloneName : MonoBehaviour
 {
 	void Awake() { name = name.Replace("(Clone)", ""); }
+	void Start()
+	{
+		int place = 0;
+		foreach (Transform t in transform.parent) if (t == transform) break; else if (t.gameObject.activeSelf && t.GetComponent<CloneName>() != null) place++;
+		if (place > 0) name += "_" + place;
+	}
 }
