@@ -1,4 +1,6 @@
 using System.Linq;
+using Newtonsoft.Json.Linq;
+using Saga.Common;
 using UnityEngine;
 using Xunit;
 
@@ -8,6 +10,8 @@ using Xunit;
 [Collection("Host")]
 public class TutorialChamberTests
 {
+	const string Quest = "bde39e64-6d27-45d9-9ea7-f637fc85f36e";
+
 	static void Restart()
 	{
 		Host.Reset();
@@ -33,8 +37,13 @@ public class TutorialChamberTests
 	[Fact]
 	public void TheLastChapterLeadsThroughTheBlacksmithTempleAndInventoryToTheEndAndResumesInEachChamber()
 	{
+		// a new player after the third tutorial battle: the server knows the tutorial quest's grid as it left it (its boss beaten)
 		HostPlay.Start();
 		HostPlay.Do("sec 15");
+		var cells = new JArray(new[] { Quest + "_0_2_3", Quest + "_0_2_2", "385ac73e-3646-47f5-8524-89eab88db199", "0e48a69c-524c-4520-aec0-52b1e32ca24e" }
+			.Select((id, n) => new JObject { { "id", id }, { "s", (int)(n < 3 ? QuestStatus.CellClaimed : QuestStatus.Cleared) } }));
+		GameServer.Server.Run("requestUnityV1", new JObject { { "input", new JObject { { "mode", new JArray(new JObject { { "val", "5" } }) },
+			{ "pid", PlayerInfo.sharedInstance.playerId.ToString() }, { "qid", Quest }, { "qInfo", cells } } } }.ToString());
 		TutorialManager.Instance.SkipToStep(TutorialStep.State_07_001);
 		Restart();
 		Step(TutorialStep.State_07_001, "Map", null, "txt_tut_state_7_001_lb_desc", "sec 15");
@@ -84,12 +93,11 @@ public class TutorialChamberTests
 		Step(TutorialStep.State_07_030, "Inventory", "bt_back", null, "tap tutorial_fade(Clone)", "sec 1");
 		Step(TutorialStep.State_07_031, "Map", null, "txt_tut_state_7_031_lb_desc", "tap bt_back", "sec 10");
 
-		// an adventure quest played to its boss (the stamina, lost at the restarts, refilled for gems): leaving it complete ends the tutorial
+		// the tutorial quest's glowing button (the Map's only quest): entered, it is complete, and leaving it ends the tutorial
 		Step(TutorialStep.State_07_033, "Map", null, null, "tap bt_tutorial_next", "sec 3");
-		Assert.DoesNotContain("quest_1", Allowed());
-		HostPlay.Do("tap quest_0", "sec 2", "tap bt_go_quest", "sec 6", "tap cover_2_4", "sec 1", "tap bt_stamina_restore", "sec 2");
-		HostPlay.Do("tap cover_2_4", "sec 8", "tap bt_trap_ok", "sec 1", "tap cover_2_3", "sec 2", "tap cover_2_2", "sec 2", "tap cover_2_1", "sec 2", "tap cover_2_0", "sec 2", "tap enc_2_0", "sec 3");
-		HostPlay.Do("tap bt_auto", "wait 1500", "tap bt_next", "wait 10", "tap bt_next", "sec 4");
+		Assert.True(MapQuestButton.items.Single(b => b.gameObject.activeSelf).glow_panel.gameObject.activeSelf);
+		HostPlay.Do("tap quest_0", "sec 2", "tap bt_go_quest", "sec 6");
+		Assert.True(SceneAdventures.self.QuestComplete);
 		Step(TutorialStep.State_07_034, "Map", null, "txt_tut_state_7_034_lb_desc", "tap bt_quest_complete_ok", "sec 2", "tap bt_leave_quest", "sec 10");
 		Step(TutorialStep.State_Finished, "Map", null, null, "tap bt_tutorial_next", "sec 2");
 		Assert.False(TutorialPopup.self.pop.Visible);
