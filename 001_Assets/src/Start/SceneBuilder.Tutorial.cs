@@ -3,7 +3,7 @@ using UnityEngine;
 
 // The first-play tutorial's parts in the Map (TutorialBehaviour comes with the top menu): the tutorial
 // popup with its Next/Skip buttons, the fade it lays over the screen, the level-up animation, and the
-// glows it lights on the buttons it leaves enabled.
+// glows it lights on the buttons it leaves enabled; for the chambers' steps, the temple effect popup's dismiss button.
 public static partial class SceneBuilder
 {
 	static void Register_Tutorial()
@@ -44,7 +44,7 @@ public static partial class SceneBuilder
 		// and the equipment-received popup's button glows (the step looks for the one with a glow)
 		foreach (GameObject r in roots)
 			foreach (AEItemReceivedPopup p in r.GetComponentsInChildren<AEItemReceivedPopup>(true))
-				if (p.equip) p.GetComponentInChildren<AEItemReceivedPopupButton>(true).glow = Spr(p.gameObject, "glow");
+				if (p.equip) { var b = p.GetComponentInChildren<AEItemReceivedPopupButton>(true); b.glow = Spr(b.gameObject, "glow"); }
 	}
 }
 
