@@ -59,7 +59,7 @@ namespace GameServer
 			};
 			f["requestWaveInfo"] = i =>
 			{
-				var waves = Quest(S(i["qid"]))["waves"];
+				var waves = Waves(Quest(S(i["qid"])), S(i["dqid"]));
 				int n = Math.Max(0, Math.Min(I(i["wind"]), waves.Count() - 1));
 				return Data("waves")[S(waves[n])];
 			};

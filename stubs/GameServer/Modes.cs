@@ -199,7 +199,13 @@ namespace GameServer
 				{ "stamina_cost", q["stamina_cost"] }, { "explores", Explores(floor, q) }, { "mlvl", q["mlvl"] }, { "adventureInfo", new JObject { { "floor", floor } } } } } };
 		}
 
-		static JObject Battle(string pid, JObject q, string enemyPid)
+		// a quest's waves: one list, or a list for each of its encounters (by the encounter's id)
+		static JToken Waves(JObject q, string dqid)
+		{
+			return q["waves"] is JObject byEncounter ? byEncounter[dqid ?? ""] : q["waves"];
+		}
+
+		static JObject Battle(string pid, JObject q, string enemyPid, string dqid = null)
 		{
 			var p = Player(pid);
 			var b = new JObject
@@ -210,7 +216,7 @@ namespace GameServer
 			if (q != null)
 			{
 				b["mainQuestId"] = q["qid"]; b["questName"] = q["title"]; b["questDescription"] = q["desc"]; b["locationSkin"] = q["skin"];
-				b["firstWave"] = Data("waves")[S(q["waves"][0])]; b["totalWaves"] = q["waves"].Count(); b["exp"] = q["earned_exp"];
+				b["firstWave"] = Data("waves")[S(Waves(q, dqid)[0])]; b["totalWaves"] = Waves(q, dqid).Count(); b["exp"] = q["earned_exp"];
 			}
 			else
 			{
@@ -231,7 +237,7 @@ namespace GameServer
 			SavePlayer(S(i["pid"]), p);
 			var qp = QuestProgress(S(i["pid"]), S(q["qid"]));
 			qp["encounters"][S(i["dqid"])] = 7;
-			var battle = Battle(S(i["pid"]), q, null);
+			var battle = Battle(S(i["pid"]), q, null, S(i["dqid"]));
 			battle["subQuestId"] = i["dqid"]; battle["floor"] = qp["floor"];
 			return new JObject { { "questId", q["qid"] }, { "stamina", p["stamina"] }, { "encounterType", "Special" }, { "battleInfo", battle }, { "loot", new JArray() } };
 		}

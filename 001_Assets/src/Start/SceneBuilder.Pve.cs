@@ -190,9 +190,11 @@ public static partial class SceneBuilder
 		GLink(select, "OnSkipped", fCooldown);
 		GLink(perform, "OnSkillPerformed", chargeDown);
 		GLink(select, "caster", chargeDown, "unit");
-		// a cast ends the player's turn, and the turn's end is told before the wave is checked (the scripted tutorial
-		// waits for the turn to change after each forced cast, and for the turn's end after the cast that wins its battle)
-		GChain(chargeDown, fCooldown, GNode<SendTurnEnded>(g), fWave);
+		// a cast ends the player's turn; the turn's end and its passing to the monsters are told before the wave is checked
+		// (the scripted tutorial waits for the turn's end, or for the monsters' turn, after the cast that wins its battle)
+		var hChanged = GNode<SendTurnChanged>(g);
+		hChanged.relation = Relation.Hostile;
+		GChain(chargeDown, fCooldown, GNode<SendTurnEnded>(g), hChanged, fWave);
 		GLink(fWave, "OnWaveRunning", advance);
 		GLink(turn, "OnFriendly", fStarted);
 		// a turn passed on is told to the battle's listeners (the tutorials, the debugger)
@@ -201,7 +203,7 @@ public static partial class SceneBuilder
 		GLink(advance, "OnFriendly", fChanged);
 		GChain(fChanged, fStarted);
 
-		// the monsters' turn: each monster that can move casts on the target it finds
+		// the monsters' turn: their cooldowns go down, then each monster that can move casts on the target it finds
 		var hStarted = GNode<SendTurnStarted>(g);
 		var hReset = GNode<ResetLocalEffects>(g);
 		hReset.relation = Relation.Hostile;
@@ -216,12 +218,13 @@ public static partial class SceneBuilder
 		var find = GNode<FindCaster>(g);
 		find.casterRelation = Relation.Hostile;
 		GLink(hState, "OnBattleRunning", hMode);
-		GChain(hMode, GNode<ChargeDecreaseCooldownForMonsters>(g), find);
+		var hCooldown = GNode<DecreaseCooldown>(g);
+		hCooldown.relation = Relation.Hostile;
+		GChain(hMode, GNode<ChargeDecreaseCooldownForMonsters>(g), hCooldown, find);
 		var findTarget = GNode<FindTarget>(g);
 		var hPerform = GNode<PerformSkill>(g);
 		var hWave = GNode<CheckWaveState>(g);
-		var hCooldown = GNode<DecreaseCooldown>(g);
-		hCooldown.relation = Relation.Hostile;
+		var hEnded = GNode<SendTurnEnded>(g);
 		GLink(find, "OnFound", findTarget);
 		GLink(find, "caster", findTarget, "Unit");
 		GLink(find, "skill", findTarget, "skill");
@@ -231,14 +234,11 @@ public static partial class SceneBuilder
 		GLink(findTarget, "skill", hPerform, "skill");
 		GLink(hPerform, "OnSkillPerformed", hWave);
 		GLink(hWave, "OnWaveRunning", find);
-		GLink(find, "OnNotFound", hCooldown);
-		GLink(findTarget, "OnNotFound", hCooldown);
-		GChain(hCooldown, GNode<SendTurnEnded>(g), advance);
+		GLink(find, "OnNotFound", hEnded);
+		GLink(findTarget, "OnNotFound", hEnded);
+		GChain(hEnded, advance);
 		GLink(turn, "OnHostile", hStarted);
-		var hChanged = GNode<SendTurnChanged>(g);
-		hChanged.relation = Relation.Hostile;
-		GLink(advance, "OnHostile", hChanged);
-		GChain(hChanged, hStarted);
+		GLink(advance, "OnHostile", hStarted);
 
 		// a wave won: the next one from the server, or the battle won
 		var waveEnded = GNode<SendWaveEnded>(g);
@@ -335,7 +335,7 @@ public static partial class SceneBuilder
 
 	static PanelManager PvePopups()
 	{
-		GameObject go = Root("PanelManager", typeof(PanelManager));
+		GameObject go = Root("PanelManager", typeof(PanelManager), typeof(Canvas));
 		var m = go.GetComponent<PanelManager>();
 		m.panels = new System.Collections.Generic.List<PanelPopUpHelper>();
 		m.scaleTo = 0.1f; // a popup slows the battle down as the project's TimeScaller does

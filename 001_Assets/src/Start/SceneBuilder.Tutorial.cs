@@ -91,6 +91,7 @@ public static partial class SceneBuilder
 		t.buttonAutofight = panel.buttonAutoFight;
 		t.buttonSkip = panel.buttonChangeTurn;
 		t.buttonInfo = panel.buttonInfo;
+		t.itemResurectId = "it_life"; // the data set's potion of life
 		GameObject overlay = Child(canvas, "tutorial_overlay", typeof(RectTransform), typeof(UnityEngine.UI.Image));
 		t.overlayImage = overlay.GetComponent<UnityEngine.UI.Image>();
 		overlay.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(t.OnOverlayClicked);
