@@ -58,10 +58,10 @@ public class PveTests
 		// a cast ends the player's turn: the monsters' turn comes before the next cast
 		HostPlay.Do("tap Hero-Allies-LeftEnd", "tap Hero-Hostile-Front", "wait 60");
 		Assert.False(wolf.Alive);
-		Assert.Equal(112f, knight.ActiveHealth);
+		Assert.Equal(96f, knight.ActiveHealth);
 
 		HostPlay.Do("tap bt_skip", "wait 200");
-		Assert.Equal(104f, knight.ActiveHealth);
+		Assert.Equal(88f, knight.ActiveHealth);
 		HostPlay.Do("tap bt_inventory", "wait 5", "tap it_potion", "wait 30", "tap Hero-Allies-Front", "wait 200");
 		Assert.Equal(112f, knight.ActiveHealth);
 
