@@ -77,10 +77,10 @@ public class TutorialAdventureTests
 		Assert.Contains("txt_tut_state_5_002_lb", HostPlay.Do("tap bt_tutorial_next", "sec 2", "screen"));
 		Assert.Equal(new[] { "bt_unit_1" }, Allowed());
 
-		// of the bag's potions only the one healing a share of the unit's health is allowed, then Drink
+		// of the bag's potions (the healing one, the potion of life, the chest's) only the one healing a share of the unit's health is allowed, then Drink
 		HostPlay.Do("tap bt_unit_1", "sec 2");
-		Assert.Equal(new[] { "potion_1" }, Allowed());
-		Assert.Contains("txt_tut_state_5_005_lb", HostPlay.Do("tap potion_1", "sec 2", "screen"));
+		Assert.Equal(new[] { "potion_2" }, Allowed());
+		Assert.Contains("txt_tut_state_5_005_lb", HostPlay.Do("tap potion_2", "sec 2", "screen"));
 		Assert.Equal(new[] { "bt_drink" }, Allowed());
 		Assert.Contains("txt_tut_state_5_007_lb_desc", HostPlay.Do("tap bt_drink", "sec 2", "screen"));
 		Assert.Equal(1, SquadUsePotionPopUp.self.usedItems["it_potion_medium"]);
