@@ -54,7 +54,7 @@ public class TutorialChamberTests
 
 		// the bag's items shown one by one, then the heal on the map
 		Step(TutorialStep.State_07_008, "Map", "bt_receive_equip_ok", "Sword", "tap bt_tutorial_next", "sec 3");
-		Step(TutorialStep.State_07_0081, "Map", "bt_temple_effect_ok", "txt_heal_done_nam", "tap bt_receive_equip_ok", "sec 2", "tap receive_ok", "sec 2", "tap receive_ok", "sec 4");
+		Step(TutorialStep.State_07_0081, "Map", "bt_temple_effect_ok", "txt_heal_done_nam", "tap bt_receive_equip_ok", "sec 2", "tap receive_ok", "sec 2", "tap receive_ok", "sec 2", "tap receive_ok", "sec 4");
 
 		// the Blacksmith through the city popup: learn the first unlearned schematic; a restart at its popup resumes at the Blacksmith's first step
 		Step(TutorialStep.State_07_009, "Map", "fm_City", "txt_tut_state_7_009_lb", "tap bt_temple_effect_ok", "sec 2");
