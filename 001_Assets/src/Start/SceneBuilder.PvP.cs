@@ -140,8 +140,13 @@ public static partial class SceneBuilder
 		var aim = GNode<PvPSelectTarget>(g);
 		var perform = GNode<PerformSkill>(g);
 		var wave = GNode<CheckWaveState>(g);
-		var cooldown = g.nodes.OfType<DecreaseCooldown>().First(n => n.relation == Relation.Hostile);
-		GLink(side, "OnPVP", cast);
+		// the opponent's cooldowns go down as its turn starts (as the monsters' do); a cast or a skip ends its turn
+		var cooldown = GNode<DecreaseCooldown>(g);
+		cooldown.relation = Relation.Hostile;
+		var ended = GNode<SendTurnEnded>(g);
+		GLink(ended, "Sync", g.nodes.OfType<AdvanceTurn>().First());
+		GLink(side, "OnPVP", cooldown);
+		GChain(cooldown, cast);
 		GLink(cast, "OnSelected", aim);
 		GLink(cast, "caster", aim, "Unit");
 		GLink(aim, "OnSelected", perform);
@@ -149,10 +154,10 @@ public static partial class SceneBuilder
 		GLink(aim, "target", perform, "target");
 		GLink(cast, "skill", perform, "skill");
 		GLink(aim, "OnDeselected", cast);
-		GLink(cast, "OnSkipped", cooldown);
-		GLink(aim, "OnSkipped", cooldown);
+		GLink(cast, "OnSkipped", ended);
+		GLink(aim, "OnSkipped", ended);
 		GLink(perform, "OnSkillPerformed", wave);
-		GLink(wave, "OnWaveRunning", cooldown);
+		GLink(wave, "OnWaveRunning", ended);
 		GLink(wave, "OnWaveWon", g.nodes.OfType<SendWaveEnded>().First());
 		GLink(wave, "OnWaveLost", g.nodes.OfType<Dialog>().First(n => n.popUpId == "popUpRevive"));
 
