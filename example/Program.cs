@@ -10,5 +10,6 @@ public static class Program
 		GameServer.Server.KeepState(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "saga-server.json"));
 		HostCommands.Start(args.Length > 0 ? args[0] : null);
 		HostCommands.Run(Console.In, Console.Out);
+		UnityEngine.PlayerPrefs.Save();	// as Unity's player writes the prefs when it quits
 	}
 }

@@ -152,7 +152,7 @@ public class MapTests
 	}
 
 	[Fact]
-	public void SettingsToggleMusicAndSfxKeptAfterARestart()
+	public void SettingsAndStaminaKeptAfterARestart()
 	{
 		StartMap();
 		Assert.Equal(2, HostPlay.Do("tap fm_Settings", "wait 20", "screen").Split('\n').Count(l => l.Trim() == "lb_on"));
@@ -161,6 +161,7 @@ public class MapTests
 		float vol;
 		BackgroundMusic.Current.mainMixer.GetFloat("musicVol", out vol);
 		Assert.Equal(-80, vol);
+		StaminaManager.Instance.Stamina = 4;
 
 		// a new run: fresh settings, the music player reads the saved ones as the boot does
 		Object.DestroyImmediate(BackgroundMusic.Current.gameObject);
@@ -171,6 +172,7 @@ public class MapTests
 		Enter();
 		Assert.Equal(2, HostPlay.Do("tap fm_Settings", "wait 20", "screen").Split('\n').Count(l => l.Trim() == "lb_off"));
 		Assert.False(PlayerInfo.sharedInstance.settings.musicOn);
+		Assert.Equal(4, (int)StaminaManager.Instance.Stamina);
 	}
 
 	[Fact]

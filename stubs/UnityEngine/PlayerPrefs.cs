@@ -18,7 +18,7 @@ namespace UnityEngine
 			{
 				if (!loaded && File.Exists(FilePath))
 					foreach (var p in JObject.Parse(File.ReadAllText(FilePath)).Properties())
-						prefs[p.Name] = p.Value.Type == JTokenType.Integer ? (object)(int)p.Value : (string)p.Value;
+						prefs[p.Name] = p.Value.Type == JTokenType.Integer ? (object)(int)p.Value : p.Value.Type == JTokenType.Float ? (object)(float)p.Value : (string)p.Value;
 				loaded = true;
 				return prefs;
 			}
@@ -29,6 +29,8 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { Prefs[key] = value; }
 		public static string GetString(string key, string defaultValue = "") { object v; return Prefs.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
 		public static int GetInt(string key, int defaultValue = 0) { object v; return Prefs.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
+		public static void SetFloat(string key, float value) { Prefs[key] = value; }
+		public static float GetFloat(string key, float defaultValue = 0) { object v; return Prefs.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static void Save() { File.WriteAllText(FilePath, JObject.FromObject(Prefs).ToString()); }
 		/// <summary>Stand-in only: forgets every key, without reading or writing the file (tests).</summary>
 		public static void Clear() { prefs.Clear(); loaded = true; }
