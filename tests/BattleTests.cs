@@ -74,6 +74,19 @@ public class BattleTests
     }
 
     [Fact]
+    public void AnAimedSkillHitsOnlyTheChosenSlotOfItsRowAndAnAreaSkillTheWholeRow()
+    {
+        var caster = Slot(Unit("knight", 100, Slots.Front), Relation.Friendly);
+        BattleSlotBase left = Slot(Unit("orc", 100, Slots.FrontLeft), Relation.Hostile), front = Slot(Unit("wolf", 100, Slots.Front), Relation.Hostile);
+        var all = new BattleSlots().Append(caster).Append(left).Append(front).Append(Slot(Unit("imp", 100, Slots.BackLeft), Relation.Hostile));
+        var action = Act(SkillEffects.Damage, SkillStats.HP, 30, Relation.Hostile);
+        action.Target = Targets.AnySelectedFront;
+        Assert.Equal(new[] { front }, all.FindAffectedTargets(caster, action, front, false).ToArray());
+        action.Target = Targets.AllFront;
+        Assert.Equal(new[] { left, front }, all.FindAffectedTargets(caster, action, front, false).ToArray());
+    }
+
+    [Fact]
     public void DamageIsEvadedBlockedCriticalResistedOrReducedByArmorAndKills()
     {
         var caster = Slot(Unit("knight", 100, Slots.Front), Relation.Friendly);

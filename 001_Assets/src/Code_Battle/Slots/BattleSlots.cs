@@ -87,7 +87,8 @@ public class BattleSlots : List<BattleSlotBase>
         if (caster != null && (target & ~Targets.Self) == 0 && (target & Targets.Self) != 0) return new BattleSlots().Append(caster);
         if ((target & Targets.Previous) != 0 && previous != null) result = result.Where(s => previous.Contains(s));
         if ((target & Targets.NotPrevious) != 0 && previous != null) result = result.Where(s => !previous.Contains(s));
-        if ((target & Targets.Selected) != 0 && (target & Targets.Random) == 0 && !front && !back)
+        // a selected target, chosen among its rows' slots (AnySelected...), is the only one reached
+        if ((target & Targets.Selected) != 0 && (target & Targets.Random) == 0 && (selected != null || (!front && !back)))
         {
             return result.Where(s => s == selected);
         }
