@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 // Starts the program the way the example does, on a fresh world, and plays typed commands.
@@ -21,8 +23,31 @@ public static class HostPlay
 		HostCommands.Start(scene);
 	}
 
+	// A new start of the program on the same saved world (prefs and server kept), as a second run of the example.
+	public static void Restart()
+	{
+		Host.Reset();
+		ForgetTutorial();
+		HostCommands.Start();
+	}
+
+	// the names of the buttons a tutorial step leaves enabled
+	public static string[] Allowed()
+	{
+		return Object.FindObjectsOfType<ALTEVEL.Button>().Where(b => b.gameObject.activeInHierarchy && b.uiItem.enabled).Select(b => b.name).ToArray();
+	}
+
+	// the server told a quest's cells (and the loot taken), as the client's SaveQuestProgress tells it
+	public static void QuestProgress(string qid, JArray cells, JArray loot = null)
+	{
+		var input = new JObject { { "mode", new JArray(new JObject { { "val", "5" } }) },
+			{ "pid", PlayerInfo.sharedInstance.playerId.ToString() }, { "qid", qid }, { "qInfo", cells } };
+		if (loot != null) input["lootItems"] = loot;
+		GameServer.Server.Run("requestUnityV1", new JObject { { "input", input } }.ToString());
+	}
+
 	// the tutorial's step is read from the prefs again
-	public static void ForgetTutorial()
+	static void ForgetTutorial()
 	{
 		typeof(TutorialManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 	}

@@ -12,25 +12,13 @@ public class TutorialChamberTests
 {
 	const string Quest = "bde39e64-6d27-45d9-9ea7-f637fc85f36e";
 
-	static void Restart()
-	{
-		Host.Reset();
-		HostPlay.ForgetTutorial();
-		HostCommands.Start();
-	}
-
-	static string[] Allowed()
-	{
-		return Object.FindObjectsOfType<ALTEVEL.Button>().Where(b => b.gameObject.activeInHierarchy && b.uiItem.enabled).Select(b => b.name).ToArray();
-	}
-
 	// plays the commands, then checks the step reached, its chamber, the one button it allows and the text it shows
 	static void Step(TutorialStep step, string chamber, string allowed, string text, params string[] commands)
 	{
 		string screen = HostPlay.Do(commands.Concat(new[] { "screen" }).ToArray());
 		Assert.Equal(step, TutorialManager.Instance.CurrentStep);
 		Assert.Equal(chamber, Chamber.CurrentChamberID);
-		if (allowed != null) Assert.Equal(new[] { allowed }, Allowed());
+		if (allowed != null) Assert.Equal(new[] { allowed }, HostPlay.Allowed());
 		if (text != null) Assert.Contains(text, screen);
 	}
 
@@ -42,10 +30,9 @@ public class TutorialChamberTests
 		HostPlay.Do("sec 15");
 		var cells = new JArray(new[] { Quest + "_0_2_3", Quest + "_0_2_2", "385ac73e-3646-47f5-8524-89eab88db199", "0e48a69c-524c-4520-aec0-52b1e32ca24e" }
 			.Select((id, n) => new JObject { { "id", id }, { "s", (int)(n < 3 ? QuestStatus.CellClaimed : QuestStatus.Cleared) } }));
-		GameServer.Server.Run("requestUnityV1", new JObject { { "input", new JObject { { "mode", new JArray(new JObject { { "val", "5" } }) },
-			{ "pid", PlayerInfo.sharedInstance.playerId.ToString() }, { "qid", Quest }, { "qInfo", cells } } } }.ToString());
+		HostPlay.QuestProgress(Quest, cells);
 		TutorialManager.Instance.SkipToStep(TutorialStep.State_07_001);
-		Restart();
+		HostPlay.Restart();
 		Step(TutorialStep.State_07_001, "Map", null, "txt_tut_state_7_001_lb_desc", "sec 15");
 		Step(TutorialStep.State_07_0031, "Map", null, null, "tap bt_tutorial_next", "sec 2");
 		Assert.True(AEPopupSavePlayerName.self.pop.Visible);
@@ -64,7 +51,7 @@ public class TutorialChamberTests
 		Step(TutorialStep.State_07_013, "Blacksmith", "schem_UL_0", "txt_tut_state_7_013_lb", "tap bt_go_schematics", "sec 2");
 		Step(TutorialStep.State_07_014, "Blacksmith", "bt_learn", "txt_tut_state_7_014_lb", "tap schem_UL_0", "sec 2");
 		Step(TutorialStep.State_07_015, "Blacksmith", "bt_learn_ok", null, "tap bt_learn", "sec 2");
-		Restart();
+		HostPlay.Restart();
 		Step(TutorialStep.State_07_012, "Blacksmith", "bt_go_schematics", null, "sec 15");
 		Step(TutorialStep.State_07_016, "Blacksmith", "bt_back", "txt_tut_state_7_016_lb", "tap bt_go_schematics", "sec 2", "tap schem_UL_0", "sec 2", "tap bt_learn", "sec 2", "tap bt_learn_ok", "sec 3");
 
@@ -77,7 +64,7 @@ public class TutorialChamberTests
 		Step(TutorialStep.State_07_0201, "Map", "bt_go", null, "tap Temple", "sec 2");
 		Step(TutorialStep.State_07_023, "Temple", "bt_buff_strong", "txt_tut_state_7_023_lb", "tap bt_go", "sec 4");
 		Step(TutorialStep.State_07_0231, "Temple", "bt_confirm", null, "tap bt_buff_strong", "sec 2");
-		Restart();
+		HostPlay.Restart();
 		Step(TutorialStep.State_07_023, "Temple", "bt_buff_strong", "txt_tut_state_7_023_lb", "sec 15");
 		Step(TutorialStep.State_07_024, "Temple", "bt_temple_effect_ok", "txt_skl_tmpl_strong_extra_vit", "tap bt_buff_strong", "sec 2", "tap bt_confirm", "sec 6");
 		Step(TutorialStep.State_07_025, "Temple", "bt_back", null, "tap bt_temple_effect_ok", "sec 2");
@@ -86,10 +73,10 @@ public class TutorialChamberTests
 		Step(TutorialStep.State_07_026, "Map", null, "txt_tut_state_7_026_lb_desc", "tap bt_back", "sec 10");
 		Step(TutorialStep.State_07_028, "Map", "fm_Inventory", "txt_tut_state_7_028_lb", "tap bt_tutorial_next", "sec 2");
 		Step(TutorialStep.State_07_029, "Inventory", "item_0", "tooltip_equip_item", "tap fm_Inventory", "sec 5");
-		Restart();
+		HostPlay.Restart();
 		Step(TutorialStep.State_07_029, "Inventory", "item_0", null, "sec 15");
 		Step(TutorialStep.State_07_0291, "Inventory", null, "txt_tut_state_7_030_lb", "tap item_0", "tap item_0", "sec 1");
-		Assert.Empty(Allowed());
+		Assert.Empty(HostPlay.Allowed());
 		Step(TutorialStep.State_07_030, "Inventory", "bt_back", null, "tap tutorial_fade(Clone)", "sec 1");
 		Step(TutorialStep.State_07_031, "Map", null, "txt_tut_state_7_031_lb_desc", "tap bt_back", "sec 10");
 

@@ -7,19 +7,6 @@ using Xunit;
 [Collection("Host")]
 public class TutorialTests
 {
-	// A new start of the program on the same saved world (prefs and server kept), as a second run of the example.
-	static void Restart()
-	{
-		Host.Reset();
-		HostPlay.ForgetTutorial();
-		HostCommands.Start();
-	}
-
-	static string[] Allowed()
-	{
-		return Object.FindObjectsOfType<ALTEVEL.Button>().Where(b => b.gameObject.activeInHierarchy && b.uiItem.enabled).Select(b => b.name).ToArray();
-	}
-
 	static void NewPlayerAfterTheFirstBattle()
 	{
 		HostPlay.Start();
@@ -31,7 +18,7 @@ public class TutorialTests
 	public void TutorialLeadsThroughTheMapStepsAndResumesAfterARestart()
 	{
 		NewPlayerAfterTheFirstBattle();
-		Restart();
+		HostPlay.Restart();
 		Assert.Contains("txt_tut_state_3_001_lb_desc", HostPlay.Do("sec 15", "screen"));
 
 		// level-up and rank-up animations, then the next popup, then the adventure quest alone is allowed
@@ -39,7 +26,7 @@ public class TutorialTests
 		string quests = HostPlay.Do("tap bt_tutorial_next", "sec 2", "tap fm_City", "sec 1", "screen");
 		Assert.Contains("txt_tut_state_3_007_lb_desc", quests);
 		Assert.Equal(TutorialStep.State_03_007, TutorialManager.Instance.CurrentStep);
-		Assert.Equal(new[] { "quest_0" }, Allowed());
+		Assert.Equal(new[] { "quest_0" }, HostPlay.Allowed());
 		Assert.False(AEPopup.GetPopUpByID("city_popup").Visible);
 
 		// the quest's popup: only Explore, glowing; its close button is off
@@ -51,13 +38,13 @@ public class TutorialTests
 		Assert.True(MapButton.FindByAction(MapButton.Action.GoQuest).glow.gameObject.activeSelf);
 
 		// a restart in the quest's popup resumes at the step that opens it
-		Restart();
+		HostPlay.Restart();
 		Assert.Contains("txt_tut_state_3_007_lb_desc", HostPlay.Do("sec 15", "screen"));
 		Assert.Equal(TutorialStep.State_03_007, TutorialManager.Instance.CurrentStep);
 		HostPlay.Do("tap quest_0", "sec 2", "tap bt_go_quest", "sec 6");
 		Assert.Equal(TutorialStep.State_03_009, TutorialManager.Instance.CurrentStep);
 		Assert.Equal("Adventures", Chamber.CurrentChamberID);
-		Assert.Equal(new[] { "cover_2_3" }, Allowed());
+		Assert.Equal(new[] { "cover_2_3" }, HostPlay.Allowed());
 	}
 
 	[Fact]
@@ -65,7 +52,7 @@ public class TutorialTests
 	{
 		NewPlayerAfterTheFirstBattle();
 		HostPlay.Do("console tutorial off");
-		Restart();
+		HostPlay.Restart();
 		string map = HostPlay.Do("sec 15", "screen");
 		Assert.Equal(TutorialStep.State_Finished, TutorialManager.Instance.CurrentStep);
 		Assert.DoesNotContain("txt_tut_", map);

@@ -110,7 +110,9 @@ public static partial class SceneBuilder
 		rp.rarity = Child<tk2dSprite>(p, "rarity");
 		rp.lb_title = Child<TextMeshPro>(p, "lb_title");
 		rp.lb_desc = Child<TextMeshPro>(p, "lb_desc");
-		Tappable<AEItemReceivedPopupButton>(p, "bt_receive_equip_ok").popup = rp;
+		var equipOk = Tappable<AEItemReceivedPopupButton>(p, "bt_receive_equip_ok");
+		equipOk.popup = rp;
+		equipOk.glow = Child<tk2dSprite>(equipOk.gameObject, "glow");	// the tutorial lights the one with a glow
 	}
 
 	/// <summary>A BattleStatsCalculator with one unit slot per squad place (calcStats fills them from the party).</summary>

@@ -356,6 +356,7 @@ public static partial class SceneBuilder
 		tpe.lb_desc = Lb(te, "lb_desc");
 		tpe.uicon = ChUniversal(te, "icon"); // the temple sets a tk2d name or a skill sprite on it
 		te.GetComponent<AEPopup>().voidItem = Child<tk2dUIItem>(te, "bt_heal_ok");
+		Btn<TemplePopupEffectAppliedButton>(te, "bt_temple_effect_ok", b => b.glow = Spr(b.gameObject, "glow").gameObject);
 	}
 }
 

@@ -3,7 +3,7 @@ using UnityEngine;
 
 // The first-play tutorial's parts in the Map (TutorialBehaviour comes with the top menu): the tutorial
 // popup with its Next/Skip buttons, the fade it lays over the screen, the level-up animation, and the
-// glows it lights on the buttons it leaves enabled; for the chambers' steps, the temple effect popup's dismiss button.
+// glows it lights on the buttons it leaves enabled.
 public static partial class SceneBuilder
 {
 	static void Register_Tutorial()
@@ -37,14 +37,6 @@ public static partial class SceneBuilder
 			if (b.glow == null) b.glow = Spr(b.gameObject, "glow");
 		foreach (Transform c in Resources.Load<GameObject>("map_quest_button").GetComponentsInChildren<Transform>(true))
 			if (c.name == "glow_circle" && c.GetComponent<tk2dBaseSprite>() == null) c.gameObject.AddComponent<tk2dSprite>();
-
-		// the chambers' steps: the temple's applied-effect popup has its own dismiss button
-		GameObject te = scene.GetComponentInChildren<TemplePopupEffectApplied>(true).gameObject;
-		Btn<TemplePopupEffectAppliedButton>(te, "bt_temple_effect_ok", b => b.glow = Spr(b.gameObject, "glow").gameObject);
-		// and the equipment-received popup's button glows (the step looks for the one with a glow)
-		foreach (GameObject r in roots)
-			foreach (AEItemReceivedPopup p in r.GetComponentsInChildren<AEItemReceivedPopup>(true))
-				if (p.equip) { var b = p.GetComponentInChildren<AEItemReceivedPopupButton>(true); b.glow = Spr(b.gameObject, "glow"); }
 	}
 }
 
