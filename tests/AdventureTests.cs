@@ -169,5 +169,6 @@ public class AdventureTests
 		Assert.Equal("Map", Chamber.CurrentChamberID);
 		Assert.False(UserPrefs.HasKey(UserPrefsKey.key_started_quest_id));
 		Assert.Equal("q1", SceneMap.self.data.LastQuestID.ToString());
+		Assert.Equal(0, SceneMap.self.data.TotalLotteryKeysCount);	// the loss is not counted as a win
 	}
 }

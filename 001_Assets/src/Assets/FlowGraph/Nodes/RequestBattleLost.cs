@@ -72,7 +72,7 @@ namespace flowgraph.nodes.saga.cloud
             }
             return new Saga.Database.Entities.NotifyBattleData(PlayerInfo.sharedInstance.playerId, BattleController.Instance.battle.MainQuestId, BattleController.Instance.battle.SubQuestId,
                 BattleController.Instance.battle.Floor, 0, BattleController.Instance.battle.GemsBought + BattleController.Instance.battle.GemsGained,
-                0.0f, arrData) { ItemsUsed = BattleController.Instance.battle.ItemsUsed};
+                0.0f, arrData) { ItemsUsed = BattleController.Instance.battle.ItemsUsed, Result = Saga.Database.Entities.NotifyBattleData.BattleResult.Lost};
         }
     }
 
