@@ -48,6 +48,14 @@ public class VaultLotteryTests
 	}
 
 	[Fact]
+	public void BreakingTheVaultsSwordTakesItOutOfTheVault()
+	{
+		Enter("Vault");
+		HostPlay.Do("tap inv_item_0", "tap bt_move", "wait 5", "tap vault_item_0", "tap bt_break", "wait 20", "tap break_ok", "wait 20", "tap receive_ok", "wait 20");
+		Assert.False(Cell(true, 0).icon.enabled);
+	}
+
+	[Fact]
 	public void VaultBuysFiveMoreSlotsForGems()
 	{
 		Enter("Vault");

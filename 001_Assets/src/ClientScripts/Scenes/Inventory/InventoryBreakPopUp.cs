@@ -48,7 +48,7 @@ public class InventoryBreakPopUp : MonoBehaviour
         }
         else if (Chamber.CurrentChamberID.Equals("Vault"))
         {
-            if (VaultItemUI.SelectedInventoryIndex != -1)
+            if (VaultItemUI.SelectedVaultIndex != -1)
             {
                 VaultItemsAssambler.self.RemoveItem(item, 1);
             }
