@@ -57,6 +57,14 @@ public class ChamberTests
 	}
 
 	[Fact]
+	public void TrainingDeclinedThenConfirmedLevelsTheUnitUpOnce()
+	{
+		ChamberPlay.Enter("Training");
+		HostPlay.Do("tap bt_upgrade", "wait 10", "tap bt_levelup_no", "wait 10", "tap bt_upgrade", "wait 10", "tap bt_levelup_yes", "sec 3");
+		Assert.Equal(3, SceneTraining.currentSelectedSlot.unit.Level);
+	}
+
+	[Fact]
 	public void TempleResurrectsAndBuffsTheSquadForConfirmedGemsAndSavesTheEffectsOnLeave()
 	{
 		Assert.Contains("15", ChamberPlay.Enter("Temple"));

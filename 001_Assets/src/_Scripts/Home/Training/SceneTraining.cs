@@ -174,6 +174,8 @@ public class SceneTraining : Chamber
 		switch (action)
 		{
 			case TrainingButton.Action.LevelUpNo:
+				currentSelectedSlot.xpBar.del_OnStartAnimProgress = null;
+				currentSelectedSlot.xpBar.del_OnEndAnimProgress = null;
 				AEPopup.GetPopUpByID("level_up").Hide();
 				break;
 			case TrainingButton.Action.LevelUpYes:
