@@ -68,8 +68,9 @@ public class BlacksmithTests
 	public void TheBlacksmithLevelsUpForCoinsUntilHeReachesThePlayersLevel()
 	{
 		Enter();
-		HostPlay.Do("tap bt_lvl_up", "wait 10");
+		string price = HostPlay.Do("tap bt_lvl_up", "wait 10", "screen");
 		Assert.True(Shown("up-blacksmith"));
+		Assert.Contains("500", price);
 		string screen = HostPlay.Do("tap bt_up_ok", "sec 1", "screen");
 		Assert.Contains("LVL</color> 2", screen);
 		Assert.Equal(700, AETopMenuGold.self.Gold);

@@ -77,6 +77,7 @@ public static partial class SceneBuilder
 		SmithButton(craft.gameObject, "bt_craft_cancel", BlacksmithButton.Action.CancelCraft);
 
 		GameObject up = PopupObject(chamber, "up-blacksmith");
+		up.GetComponent<AEPopup>().OnWillShow += (ALTEVEL.voidEmpty)Delegate.CreateDelegate(typeof(ALTEVEL.voidEmpty), bs, "pop_blacksmith_updt_on_will_show");
 		bs.lb_pop_bs_up_price = Child<TextMeshPro>(up, "lb_price");
 		SmithButton(up, "bt_up_ok", BlacksmithButton.Action.UpgradeBlacksmith);
 		SmithButton(up, "bt_up_cancel", BlacksmithButton.Action.CancelUpgradeBlacksmith);
