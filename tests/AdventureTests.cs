@@ -98,6 +98,15 @@ public class AdventureTests
 	}
 
 	[Fact]
+	public void ALongPressOnASquadUnitShowsItsInfo()
+	{
+		EnterChamber("Adventures", "q1");
+		HostPlay.Do("hold bt_unit_0 1", "sec 2");
+		Assert.False(Host.FindObject("use_potion").activeSelf);
+		Assert.True(AEUnitInfo.self.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void LeavingAQuestAsksAndTheServerForgetsTheFloor()
 	{
 		EnterChamber("Adventures", "q1");

@@ -190,6 +190,7 @@ public static partial class SceneBuilder
 		unit.bt_menu = Tappable<AdventureSquadUnitButton>(go, "bt_unit_" + i);
 		unit.bt_menu.sunit = unit;
 		unit.bt_menu.allowDoubleClick = true;
+		unit.bt_menu.allowLongClick = true;
 		return unit;
 	}
 
