@@ -81,6 +81,16 @@ public class CityScenesTests
 		Assert.Empty(Utils.sceneBackStack.Where(s => s == "City"));
 	}
 
+	[Fact]
+	public void TrainingAndMercenariesEnteredFromTheCityListTheirUnits()
+	{
+		StartCity();
+		Assert.Contains("txt_unit_archer", HostPlay.Do("tap GoTraining", "sec 3", "screen"));
+		StartCity();
+		HostPlay.Do("tap GoShopUnits", "sec 4");
+		Assert.Equal("ShopUnits", Chamber.CurrentChamberID);
+	}
+
 	[Theory]
 	[InlineData("Guilds")]
 	[InlineData("EventLog")]

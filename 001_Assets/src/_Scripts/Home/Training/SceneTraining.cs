@@ -119,9 +119,9 @@ public class SceneTraining : Chamber
 
 					base.Enter();
 
-					scrollView.ReloadData();
-
 					finilize();
+
+					scrollView.ReloadData();
 				});
 		});
 	}

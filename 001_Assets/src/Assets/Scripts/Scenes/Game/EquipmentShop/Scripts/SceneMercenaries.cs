@@ -116,13 +116,13 @@ public class SceneMercenaries : Chamber
 				this.units = data.Mercenaries.mercenaries;	
 				timeLeft = data.Mercenaries.timeLeft;	
 				ALTEVEL.Utils.print (" =========>>>> timeLeft : " + timeLeft);
+				finilize();
+				
 				refreshUI();
 		
 				base.Enter ();
 				
 				StartCoroutine ("coUpdateTimer");
-				
-				finilize();
 
 			});
 		});
