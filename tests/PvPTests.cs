@@ -45,6 +45,13 @@ public class PvPTests
 	}
 
 	[Fact]
+	public void InARoomThePlayersOwnLevelIsShown()
+	{
+		Lobby();
+		Assert.Contains("hero\n<size=15><color=white>Level 2", HostPlay.Do("tap bt_challenge", "wait 10", "screen").Replace("\r", ""));	// p1's level
+	}
+
+	[Fact]
 	public void BothReadyInARoomStartThePvPBattleWhereTheOpponentsChatMovesAreReplayed()
 	{
 		RoomToBattle();

@@ -48,6 +48,7 @@ public class UIPanelMatchMaking : PanelDialog {
         host.getProperties(item.properties, true);
         me.playerId = PlayerInfo.sharedInstance.playerId.ToString();
         me.playerName = PlayerInfo.sharedInstance.userName;
+        me.playerLevel = AETopMenu.self.Info.level;
         hideDialog();
         AppWarpConnection.Instance.JoinRoom(item.RoomId);
         PanelManager.showAllDialogs("popUpVersus");
