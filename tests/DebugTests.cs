@@ -68,6 +68,18 @@ public class DebugTests
 		Assert.NotEmpty(opened.PlayerUnits);
 	}
 
+	[Fact]
+	public void AStoredReplayIsRemovedFromItsRowAndThePanelCloses()
+	{
+		var battle = new GameObject("BattleController").AddComponent<BattleController>();
+		battle.battle = new BattleInfo { PlayerId = "p1", MainQuestId = "q1", SubQuestId = "w1", Floor = 0 };
+		HostPlay.Do("console", "wait 10", "tap replay", "wait 10", "tap Save", "wait 20", "tap remove", "wait 10");
+		Assert.Empty(App42.DocumentStore.All("game_db", "battles", 0, 0));
+		Assert.Empty(Host.FindObject("replays").GetComponentsInChildren<UIReplay>());
+		HostPlay.Do("tap Back", "wait 20");
+		Assert.False(Host.FindObject("popUpReplayConsole").activeSelf);
+	}
+
 	static flowgraph.nodes.analitics.LogEventOnce LogOnce(string label)
 	{
 		var node = ScriptableObject.CreateInstance<flowgraph.nodes.analitics.LogEventOnce>();

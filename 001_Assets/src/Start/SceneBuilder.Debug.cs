@@ -42,8 +42,11 @@ public static partial class SceneBuilder
 			replays.buttonSave = Child<Button>(replays.gameObject, "Save");
 			replays.buttonSave.onClick.AddListener(replays.saveCurrentReplay);
 			replays.spawner = Child<UISpawner>(replays.gameObject, "replays");
+			Child<Button>(replays.gameObject, "Back").onClick.AddListener(replays.hideDialog);
 			var item = new GameObject("replay");
 			item.AddComponent<UIReplay>().textTitle = Child<Text>(item, "title");
+			Child<Button>(item, "remove");
+			item.AddComponent<ReplayRemoveButton>();
 			Resources.Register("_replay-item", item);
 			replays.spawner.prefab = item;
 			console.SetActive(true);
@@ -61,4 +64,10 @@ public static partial class SceneBuilder
 		panel.gameObject.SetActive(false);
 		return panel;
 	}
+}
+
+/// <summary>Start code: a replay row's remove button calls the row's UIReplay.OnRemove, as the prefab's listener does in each clone.</summary>
+public class ReplayRemoveButton : MonoBehaviour
+{
+	void Awake() { transform.Find("remove").GetComponent<Button>().onClick.AddListener(GetComponent<UIReplay>().OnRemove); }
 }
