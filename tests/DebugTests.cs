@@ -36,6 +36,17 @@ public class DebugTests
 	}
 
 	[Fact]
+	public void TheConsoleTabsShowTheirPages()
+	{
+		HostPlay.Do("console", "wait 10", "tap tab1", "wait 2");
+		Assert.False(Host.FindObject("page0").activeSelf);
+		Assert.True(Host.FindObject("page1").activeSelf);
+		HostPlay.Do("tap tab0", "wait 2");
+		Assert.True(Host.FindObject("page0").activeSelf);
+		Assert.False(Host.FindObject("page1").activeSelf);
+	}
+
+	[Fact]
 	public void TheConsoleOpensInABattleAndWinReportsTheBattleWonThenReturnsToTheMap()
 	{
 		PlayerInfo.sharedInstance.Reset();

@@ -27,12 +27,26 @@ public static partial class SceneBuilder
 			manager.fader.image = Child<Image>(manager.fader.gameObject, "image");
 
 			var advanced = Panel<ConsolePanelAdvanced>(console, "popUpAdvanced");
-			Fill(advanced, Camera.main, 1);
+			// the commands on the first page, the debug flags' toggles on the second; a tab per page
 			advanced.pages = new[] { Child(advanced.gameObject, "page0"), Child(advanced.gameObject, "page1") };
+			advanced.toggleDebugTargets = Child<Toggle>(advanced.pages[1], "toggleDebugTargets");
+			advanced.toggleDebugConditions = Child<Toggle>(advanced.pages[1], "toggleDebugConditions");
+			advanced.toggleDebugEffects = Child<Toggle>(advanced.pages[1], "toggleDebugEffects");
+			advanced.toggleDebugOther = Child<Toggle>(advanced.pages[1], "toggleDebugOther");
+			advanced.tabs = new Toggle[advanced.pages.Length];
+			for (int i = 0; i < advanced.tabs.Length; i++)
+			{
+				int page = i;
+				advanced.tabs[i] = Child<Toggle>(advanced.gameObject, "tab" + i);
+				advanced.tabs[i].onValueChanged.AddListener(() => advanced.setPage(page));
+			}
+			advanced.tabs[0].isOn = true;
+			advanced.setPage(0);
+			Fill(advanced, Camera.main, 1);
 			foreach (string c in consoleCommands)
 			{
 				string command = c;
-				Child<Button>(advanced.gameObject, command).onClick.AddListener(() => advanced.ExecuteCommand(command));
+				Child<Button>(advanced.pages[0], command).onClick.AddListener(() => advanced.ExecuteCommand(command));
 			}
 			Child<Button>(advanced.gameObject, "Close").onClick.AddListener(advanced.Close);
 
