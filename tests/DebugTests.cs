@@ -36,6 +36,17 @@ public class DebugTests
 	}
 
 	[Fact]
+	public void TheConsoleTabsShowTheirPages()
+	{
+		HostPlay.Do("console", "wait 10", "tap tab1", "wait 2");
+		Assert.False(Host.FindObject("page0").activeSelf);
+		Assert.True(Host.FindObject("page1").activeSelf);
+		HostPlay.Do("tap tab0", "wait 2");
+		Assert.True(Host.FindObject("page0").activeSelf);
+		Assert.False(Host.FindObject("page1").activeSelf);
+	}
+
+	[Fact]
 	public void TheConsoleOpensInABattleAndWinReportsTheBattleWonThenReturnsToTheMap()
 	{
 		PlayerInfo.sharedInstance.Reset();
@@ -66,6 +77,18 @@ public class DebugTests
 		var opened = (BattleInfo)SceneManager.sharedManager.userData;
 		Assert.Equal("q1", opened.MainQuestId);
 		Assert.NotEmpty(opened.PlayerUnits);
+	}
+
+	[Fact]
+	public void AStoredReplayIsRemovedFromItsRowAndThePanelCloses()
+	{
+		var battle = new GameObject("BattleController").AddComponent<BattleController>();
+		battle.battle = new BattleInfo { PlayerId = "p1", MainQuestId = "q1", SubQuestId = "w1", Floor = 0 };
+		HostPlay.Do("console", "wait 10", "tap replay", "wait 10", "tap Save", "wait 20", "tap remove", "wait 10");
+		Assert.Empty(App42.DocumentStore.All("game_db", "battles", 0, 0));
+		Assert.Empty(Host.FindObject("replays").GetComponentsInChildren<UIReplay>());
+		HostPlay.Do("tap Back", "wait 20");
+		Assert.False(Host.FindObject("popUpReplayConsole").activeSelf);
 	}
 
 	static flowgraph.nodes.analitics.LogEventOnce LogOnce(string label)
