@@ -53,4 +53,13 @@ public class TestSceneTests
 		}
 		finally { Console.SetOut(console); }
 	}
+
+	// a press's down edge is seen by one frame: a quick click toggles the clouds once, and they come in
+	[Fact]
+	public void AQuickClickIsOneMouseButtonDown()
+	{
+		HostPlay.Start("BoomBeachClouds");
+		HostPlay.Do("wait 2", "mouse 640 360 down", "mouse 640 360 up", "sec 2");
+		Assert.Equal(0f, Host.FindObject("left0").transform.position.x, 2);
+	}
 }

@@ -33,9 +33,10 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int b) { return up[b]; }
 		public static bool GetKey(KeyCode k) { return keys.Contains(k); }
 
-		static void Hook() { fresh = true; if (!hooked) { hooked = true; Host.BeforeFrame += EndFrame; } }
+		// What the host sets after a frame ends that frame's edges first (a press then a lift are two edges, each seen by one frame).
+		static void Hook() { if (!fresh) EndFrame(); fresh = true; if (!hooked) { hooked = true; Host.BeforeFrame += EndFrame; } }
 
-		// What the host set between two frames is seen by the whole next frame; a touch that began or moved then rests.
+		// What the host set between two frames is seen by the whole next frame, and by that frame only; a touch that began or moved then rests.
 		static void EndFrame()
 		{
 			if (fresh) { fresh = false; return; }
