@@ -19,10 +19,14 @@ public static partial class SceneBuilder
 		{ "TestColorDodge", b => { b.GetComponent<MeshFilter>().sharedMesh = new Mesh(); b.GetComponent<Renderer>().material = new Material(); ((TestColorDodge)b).newMat = new Material(); } },
 		{ "EventTestButton", b => roots.First(r => r.name == "EventTest").AddComponent<Animation>() },
 		// the battle pack's url: the placeholder bundle shipped with the start code (nothing is fetched)
-		{ "TestAssetBundles", b => ((TestAssetBundles)b).url = "file://" + System.IO.Path.Combine(Resources.Folder, "dead_forest_swamp.unity3d") },
+		{ "TestAssetBundles", b => ((TestAssetBundles)b).url = PlaceholderBundle },
+		{ "CachingLoadExample", b => ((CachingLoadExample)b).BundleURL = PlaceholderBundle },
+		{ "NonCachingLoadExample", b => ((NonCachingLoadExample)b).BundleURL = PlaceholderBundle },
 		// the Map's top menu, in place of the bare AETopMenu singleton
 		{ "TestIAP", b => { GameObject bare = roots.First(r => r.name == "AETopMenu"); roots.Remove(bare); UnityEngine.Object.DestroyImmediate(bare); BuildTopMenu(Root("Top")); } },
 	};
+
+	static string PlaceholderBundle { get { return "file://" + System.IO.Path.Combine(Resources.Folder, "dead_forest_swamp.unity3d"); } }
 
 	/// <summary>The builder of the test scene of the behaviour of that name, or null when no MonoBehaviour has it.</summary>
 	static Action TestScene(string name)
