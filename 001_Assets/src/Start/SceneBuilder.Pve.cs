@@ -74,8 +74,21 @@ public static partial class SceneBuilder
 			EnterWithConsoleBattle();
 	}
 
-	// Started with no battle (and maybe no boot: the cloud as the boot graph sets it up): the console's `battle` command of BattleScene fetches one (Explore, inventory, party) and enters it.
+	// Started with no battle (and maybe no boot): the console's `battle` command of BattleScene fetches one (Explore, inventory, party) and enters it.
 	static void EnterWithConsoleBattle()
+	{
+		LogInSaved();
+		Action once = null;
+		once = () =>
+		{
+			Host.BeforeFrame -= once;
+			GameConsole.Instance.execute("battle " + PveQuest + "  " + PlayerPrefs.GetString("playerId", PvePlayer));
+		};
+		Host.BeforeFrame += once;
+	}
+
+	// A scene started with maybe no boot: the cloud as the boot graph sets it up, the saved player (the data set's when nothing is saved) logged in.
+	static void LogInSaved()
 	{
 		if (!Saga.Cloud.IsInitialized())
 			Saga.Cloud.initialize("game_db", App42ApiKey, App42SecretKey);
@@ -84,13 +97,6 @@ public static partial class SceneBuilder
 			PlayerInfo.sharedInstance.playerId = PvePlayer;
 			PlayerInfo.sharedInstance.Save();
 		}
-		Action once = null;
-		once = () =>
-		{
-			Host.BeforeFrame -= once;
-			GameConsole.Instance.execute("battle " + PveQuest + "  " + PlayerPrefs.GetString("playerId", PvePlayer));
-		};
-		Host.BeforeFrame += once;
 	}
 
 	static T GNode<T>(Graph g) where T : Node

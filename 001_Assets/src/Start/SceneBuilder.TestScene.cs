@@ -22,8 +22,8 @@ public static partial class SceneBuilder
 		{ "TestAssetBundles", b => ((TestAssetBundles)b).url = PlaceholderBundle },
 		{ "CachingLoadExample", b => ((CachingLoadExample)b).BundleURL = PlaceholderBundle },
 		{ "NonCachingLoadExample", b => ((NonCachingLoadExample)b).BundleURL = PlaceholderBundle },
-		// the Map's top menu, in place of the bare AETopMenu singleton
-		{ "TestIAP", b => { GameObject bare = roots.First(r => r.name == "AETopMenu"); roots.Remove(bare); UnityEngine.Object.DestroyImmediate(bare); BuildTopMenu(Root("Top")); } },
+		// the Map's top menu, in place of the bare AETopMenu singleton, for a logged-in player
+		{ "TestIAP", b => { GameObject bare = roots.First(r => r.name == "AETopMenu"); roots.Remove(bare); UnityEngine.Object.DestroyImmediate(bare); BuildTopMenu(Root("Top")); LogInSaved(); PlayerInfo.sharedInstance.Load(); } },
 	};
 
 	static string PlaceholderBundle { get { return "file://" + System.IO.Path.Combine(Resources.Folder, "dead_forest_swamp.unity3d"); } }
