@@ -97,6 +97,7 @@ public static partial class SceneBuilder
 			PlayerInfo.sharedInstance.playerId = PvePlayer;
 			PlayerInfo.sharedInstance.Save();
 		}
+		PlayerInfo.sharedInstance.Load();
 	}
 
 	static T GNode<T>(Graph g) where T : Node

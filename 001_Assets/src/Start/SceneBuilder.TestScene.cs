@@ -23,8 +23,23 @@ public static partial class SceneBuilder
 		{ "CachingLoadExample", b => ((CachingLoadExample)b).BundleURL = PlaceholderBundle },
 		{ "NonCachingLoadExample", b => ((NonCachingLoadExample)b).BundleURL = PlaceholderBundle },
 		// the Map's top menu, in place of the bare AETopMenu singleton, for a logged-in player
-		{ "TestIAP", b => { GameObject bare = roots.First(r => r.name == "AETopMenu"); roots.Remove(bare); UnityEngine.Object.DestroyImmediate(bare); BuildTopMenu(Root("Top")); LogInSaved(); PlayerInfo.sharedInstance.Load(); } },
+		{ "TestIAP", b => { GameObject bare = roots.First(r => r.name == "AETopMenu"); roots.Remove(bare); UnityEngine.Object.DestroyImmediate(bare); BuildTopMenu(Root("Top")); LogInSaved(); } },
 	};
+
+	// Behaviours tested where the game holds them, rather than in a scene of their own.
+	static readonly Dictionary<string, Action<Type>> testHosts = new Dictionary<string, Action<Type>>
+	{
+		// the Vault chamber entered by a logged-in player (the Map loaded for it), and the viewer's TestStart there
+		{ "ItemsDropViewer", t => { LogInSaved(); SceneManager.sharedManager.userData = "Vault"; Build_Map(); When(() => SceneVault.self.Active, ItemsDropViewer.TestStart); } },
+	};
+
+	// Does what a tester does while playing, at the start of the first frame at which the condition holds.
+	static void When(Func<bool> condition, Action action)
+	{
+		Action check = null;
+		check = () => { if (!condition()) return; Host.BeforeFrame -= check; action(); };
+		Host.BeforeFrame += check;
+	}
 
 	static string PlaceholderBundle { get { return "file://" + System.IO.Path.Combine(Resources.Folder, "dead_forest_swamp.unity3d"); } }
 
@@ -33,6 +48,8 @@ public static partial class SceneBuilder
 	{
 		Type type = typeof(SceneBuilder).Assembly.GetTypes().FirstOrDefault(t => t.Name == name && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition);
 		if (type == null) return null;
+		Action<Type> host;
+		if (testHosts.TryGetValue(name, out host)) return () => host(type);
 		return () =>
 		{
 			GameObject cam = Root("Main Camera", typeof(Camera));
