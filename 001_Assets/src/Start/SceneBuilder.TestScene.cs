@@ -31,7 +31,15 @@ public static partial class SceneBuilder
 	{
 		// the Vault chamber entered by a logged-in player (the Map loaded for it), and the viewer's TestStart there
 		{ "ItemsDropViewer", t => { LogInSaved(); SceneManager.sharedManager.userData = "Vault"; Build_Map(); When(() => SceneVault.self.Active, ItemsDropViewer.TestStart); } },
+		// the debuggers that listen to a battle: the battle scene started alone (its console battle), they in the battle it loads
+		{ "BattleDebugger", InBattle }, { "BattleActionsDebugger", InBattle }, { "LocationController", InBattle },
 	};
+
+	static void InBattle(Type type)
+	{
+		Build_scene_pve();
+		When(() => Application.loadedLevelName == SceneIDs.PVE, () => new GameObject(type.Name).AddComponent(type));
+	}
 
 	// Does what a tester does while playing, at the start of the first frame at which the condition holds.
 	static void When(Func<bool> condition, Action action)
