@@ -22,6 +22,8 @@ public static partial class SceneBuilder
 		{ "TestAssetBundles", b => ((TestAssetBundles)b).url = PlaceholderBundle },
 		{ "CachingLoadExample", b => ((CachingLoadExample)b).BundleURL = PlaceholderBundle },
 		{ "NonCachingLoadExample", b => ((NonCachingLoadExample)b).BundleURL = PlaceholderBundle },
+		// the two lists load at start, five rows in view, the horizontal one's rows with their label; the vertical one's count
+		{ "TestReusableScrollView", b => { var t = (TestReusableScrollView)b; t.count = 10; t.scrollViewH.horizontal = true; Child<tk2dTextMesh>(t.scrollViewH.rowSample, "label"); foreach (AEScrollViewHandler h in new[] { t.scrollView, t.scrollViewH }) { h.loadAtStart = true; h.ScrollView.VisibleAreaLength = 5; } } },
 		// the Map's top menu, in place of the bare AETopMenu singleton, for a logged-in player
 		{ "TestIAP", b => { GameObject bare = roots.First(r => r.name == "AETopMenu"); roots.Remove(bare); UnityEngine.Object.DestroyImmediate(bare); BuildTopMenu(Root("Top")); LogInSaved(); } },
 	};
