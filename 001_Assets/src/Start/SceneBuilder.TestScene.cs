@@ -24,6 +24,10 @@ public static partial class SceneBuilder
 		{ "NonCachingLoadExample", b => ((NonCachingLoadExample)b).BundleURL = PlaceholderBundle },
 		// the two lists load at start, five rows in view, the horizontal one's rows with their label; the vertical one's count
 		{ "TestReusableScrollView", b => { var t = (TestReusableScrollView)b; t.count = 10; t.scrollViewH.horizontal = true; Child<tk2dTextMesh>(t.scrollViewH.rowSample, "label"); foreach (AEScrollViewHandler h in new[] { t.scrollView, t.scrollViewH }) { h.loadAtStart = true; h.ScrollView.VisibleAreaLength = 5; } } },
+		// the bools a tester ticks while playing (the shake's extent and rounds, the boot scene to load)
+		{ "TestFont", b => Tick(() => ((TestFont)b).test = true) },
+		{ "TestShaking", b => { var t = (TestShaking)b; t.ext = new Vector3(0.5f, 0.5f, 0); t.time = 1; t.rounds = 3; Tick(() => t.shake = true); } },
+		{ "TesSceneLoad", b => { var t = (TesSceneLoad)b; t.loadScene = SceneIDs.Login; Tick(() => t.load = true); } },
 		// the Map's top menu, in place of the bare AETopMenu singleton, for a logged-in player
 		{ "TestIAP", b => { GameObject bare = roots.First(r => r.name == "AETopMenu"); roots.Remove(bare); UnityEngine.Object.DestroyImmediate(bare); BuildTopMenu(Root("Top")); LogInSaved(); } },
 	};
@@ -49,6 +53,12 @@ public static partial class SceneBuilder
 		Action check = null;
 		check = () => { if (!condition()) return; Host.BeforeFrame -= check; action(); };
 		Host.BeforeFrame += check;
+	}
+
+	// A tester's tick of an inspector bool, after the first second of play.
+	static void Tick(Action tick)
+	{
+		When(() => Time.timeSinceLevelLoad >= 1, tick);
 	}
 
 	static string PlaceholderBundle { get { return "file://" + System.IO.Path.Combine(Resources.Folder, "dead_forest_swamp.unity3d"); } }
