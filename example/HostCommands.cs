@@ -1,7 +1,7 @@
 // The host's typed commands: a person plays the program through them (and the tests do the same).
 //   wait [N]         run N frames (1)            sec S        run S seconds of frames
 //   tap NAME         tap the active object of that name (its tk2dUIItem click, its uGUI button/toggle, its pointer-click handler, or a touch on its 2D collider)
-//   drag A B         press on A, hold, move onto B, lift   type NAME TEXT   type into an input field
+//   drag A B         press on A, hold, move onto B, lift   type NAME TEXT   type into an input field (or the OnGUI text field NAME draws)
 //   hold NAME S      press on NAME, hold S seconds, lift
 //   screen           print the active objects' texts and OnGUI's       scene            print the loaded scene
 //   key K            hold key K for one frame    mouse X Y [down|up]   move, press or lift the mouse at a screen point
@@ -191,6 +191,7 @@ public static class HostCommands
 		var field = go == null ? null : go.GetComponent<UnityEngine.UI.InputField>();
 		if (field != null) field.Type(text);
 		var ae = go == null ? null : go.GetComponent<AEInputField>();
+		if (go != null && field == null && ae == null) Host.GuiTyped = text;
 		if (ae == null) return;
 		Tap(go);
 		Input.SetKey(KeyCode.Backspace, true, null);

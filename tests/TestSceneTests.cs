@@ -50,6 +50,11 @@ public class TestSceneTests
 			Assert.Contains("custom interpolation", HostPlay.Do("wait 2", "screen"));
 			HostPlay.Do("gui custom interpolation", "sec 3.5");
 			Assert.Equal(3f, Host.FindObject("transInterpolation").transform.localPosition.x, 2);
+
+			// text typed to the object reaches the OnGUI text field it draws
+			HostPlay.Start("TextMeshProGUIInput");
+			HostPlay.Do("wait 2", "type TextMeshProGUIInput hello world");
+			Assert.Equal("hello world", Host.FindObject("lb").GetComponent<TMPro.TextMeshPro>().text);
 		}
 		finally { Console.SetOut(console); }
 	}

@@ -27,6 +27,9 @@ namespace UnityEngine
 		/// <summary>The label of the GUI button the host clicks: the next GUI.Button drawn with it (spaces and line breaks as one space) returns true.</summary>
 		public static string GuiClick;
 
+		/// <summary>The text the host types into an OnGUI text field: the next GUI.TextField drawn returns it.</summary>
+		public static string GuiTyped;
+
 		/// <summary>The texts the OnGUI calls of the last frame drew.</summary>
 		public static readonly List<string> GuiTexts = new List<string>();
 
@@ -94,7 +97,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in SceneObjects().Where(g => g.transform.parent == null)) DestroyNow(g);
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear();
-			pendingLevel = null; pendingOp = null; GuiClick = null; GuiTexts.Clear();
+			pendingLevel = null; pendingOp = null; GuiClick = GuiTyped = null; GuiTexts.Clear();
 			Application.loadedLevelName = ""; Application.loadedLevel = -1;
 			Time.Reset();
 			Random.InitState(0);

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine platform services: SystemInfo from this machine, WWW reading local
 // files only (anything else answers an error: nothing leaves the process; a file read opens as a blank
 // AssetBundle whose main asset is an empty prefab named after it), Caching, and the immediate-mode
-// GUI/Gizmos, which draw nothing: GUI keeps the frame's texts and clicks the button the host names.
+// GUI/Gizmos, which draw nothing: GUI keeps the frame's texts, clicks the button the host names and hands its text field what the host types.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -81,7 +81,12 @@ namespace UnityEngine
 		}
 		public static void Label(Rect r, string text) { Host.GuiTexts.Add(text); }
 		public static void Box(Rect r, string text) { Host.GuiTexts.Add(text); }
-		public static string TextField(Rect r, string text) { Host.GuiTexts.Add(text); return text; }
+		public static string TextField(Rect r, string text)
+		{
+			if (Host.GuiTyped != null) { text = Host.GuiTyped; Host.GuiTyped = null; }
+			Host.GuiTexts.Add(text);
+			return text;
+		}
 		public static void DrawTexture(Rect r, Texture t) { }
 	}
 
