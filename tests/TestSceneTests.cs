@@ -59,6 +59,28 @@ public class TestSceneTests
 		finally { Console.SetOut(console); }
 	}
 
+	// each starts where the game would hold it: a logged-in player's top menu, the Vault entered, a battle; an inspector bool ticked while playing
+	[Fact]
+	public void TestScenesHoldWhatTheirBehavioursRead()
+	{
+		HostPlay.Start("TestIAP");
+		Assert.Contains("1200", HostPlay.Do("sec 2", "screen"));
+
+		HostPlay.Start("ItemsDropViewer");
+		HostPlay.Do("sec 3");
+		Assert.Equal("Vault", Chamber.CurrentChamberID);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<ItemsDropViewer>().GetComponent<tk2dUIItem>());
+
+		HostPlay.Start("BattleActionsDebugger");
+		HostPlay.Do("sec 6", "tap Hero-Allies-Front", "tap Hero-Hostile-Front");
+		Assert.Contains("txt_unit_knight txt_skill_slashtxt_unit_wolf ", HostPlay.Do("wait 10", "screen"));
+
+		HostPlay.Start("TestShaking");
+		Transform shaken = Host.FindObject("t").transform;
+		HostPlay.Do("sec 1.2");
+		Assert.NotEqual(Vector3.zero, shaken.localPosition);
+	}
+
 	// a press's down edge is seen by one frame: a quick click toggles the clouds once, and they come in
 	[Fact]
 	public void AQuickClickIsOneMouseButtonDown()
