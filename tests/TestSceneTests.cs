@@ -50,7 +50,43 @@ public class TestSceneTests
 			Assert.Contains("custom interpolation", HostPlay.Do("wait 2", "screen"));
 			HostPlay.Do("gui custom interpolation", "sec 3.5");
 			Assert.Equal(3f, Host.FindObject("transInterpolation").transform.localPosition.x, 2);
+
+			// text typed to the object reaches the OnGUI text field it draws
+			HostPlay.Start("TextMeshProGUIInput");
+			HostPlay.Do("wait 2", "type TextMeshProGUIInput hello world");
+			Assert.Equal("hello world", Host.FindObject("lb").GetComponent<TMPro.TextMeshPro>().text);
 		}
 		finally { Console.SetOut(console); }
+	}
+
+	// each starts where the game would hold it: a logged-in player's top menu, the Vault entered, a battle; an inspector bool ticked while playing
+	[Fact]
+	public void TestScenesHoldWhatTheirBehavioursRead()
+	{
+		HostPlay.Start("TestIAP");
+		Assert.Contains("1200", HostPlay.Do("sec 2", "screen"));
+
+		HostPlay.Start("ItemsDropViewer");
+		HostPlay.Do("sec 3");
+		Assert.Equal("Vault", Chamber.CurrentChamberID);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<ItemsDropViewer>().GetComponent<tk2dUIItem>());
+
+		HostPlay.Start("BattleActionsDebugger");
+		HostPlay.Do("sec 6", "tap Hero-Allies-Front", "tap Hero-Hostile-Front");
+		Assert.Contains("txt_unit_knight txt_skill_slashtxt_unit_wolf ", HostPlay.Do("wait 10", "screen"));
+
+		HostPlay.Start("TestShaking");
+		Transform shaken = Host.FindObject("t").transform;
+		HostPlay.Do("sec 1.2");
+		Assert.NotEqual(Vector3.zero, shaken.localPosition);
+	}
+
+	// a press's down edge is seen by one frame: a quick click toggles the clouds once, and they come in
+	[Fact]
+	public void AQuickClickIsOneMouseButtonDown()
+	{
+		HostPlay.Start("BoomBeachClouds");
+		HostPlay.Do("wait 2", "mouse 640 360 down", "mouse 640 360 up", "sec 2");
+		Assert.Equal(0f, Host.FindObject("left0").transform.position.x, 2);
 	}
 }

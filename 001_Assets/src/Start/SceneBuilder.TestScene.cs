@@ -19,16 +19,57 @@ public static partial class SceneBuilder
 		{ "TestColorDodge", b => { b.GetComponent<MeshFilter>().sharedMesh = new Mesh(); b.GetComponent<Renderer>().material = new Material(); ((TestColorDodge)b).newMat = new Material(); } },
 		{ "EventTestButton", b => roots.First(r => r.name == "EventTest").AddComponent<Animation>() },
 		// the battle pack's url: the placeholder bundle shipped with the start code (nothing is fetched)
-		{ "TestAssetBundles", b => ((TestAssetBundles)b).url = "file://" + System.IO.Path.Combine(Resources.Folder, "dead_forest_swamp.unity3d") },
-		// the Map's top menu, in place of the bare AETopMenu singleton
-		{ "TestIAP", b => { GameObject bare = roots.First(r => r.name == "AETopMenu"); roots.Remove(bare); UnityEngine.Object.DestroyImmediate(bare); BuildTopMenu(Root("Top")); } },
+		{ "TestAssetBundles", b => ((TestAssetBundles)b).url = PlaceholderBundle },
+		{ "CachingLoadExample", b => ((CachingLoadExample)b).BundleURL = PlaceholderBundle },
+		{ "NonCachingLoadExample", b => ((NonCachingLoadExample)b).BundleURL = PlaceholderBundle },
+		// the two lists load at start, five rows in view, the horizontal one's rows with their label; the vertical one's count
+		{ "TestReusableScrollView", b => { var t = (TestReusableScrollView)b; t.count = 10; t.scrollViewH.horizontal = true; Child<tk2dTextMesh>(t.scrollViewH.rowSample, "label"); foreach (AEScrollViewHandler h in new[] { t.scrollView, t.scrollViewH }) { h.loadAtStart = true; h.ScrollView.VisibleAreaLength = 5; } } },
+		// the bools a tester ticks while playing (the shake's extent and rounds, the boot scene to load)
+		{ "TestFont", b => Tick(() => ((TestFont)b).test = true) },
+		{ "TestShaking", b => { var t = (TestShaking)b; t.ext = new Vector3(0.5f, 0.5f, 0); t.time = 1; t.rounds = 3; Tick(() => t.shake = true); } },
+		{ "TesSceneLoad", b => { var t = (TesSceneLoad)b; t.loadScene = SceneIDs.Login; Tick(() => t.load = true); } },
+		// the Map's top menu, in place of the bare AETopMenu singleton, for a logged-in player
+		{ "TestIAP", b => { GameObject bare = roots.First(r => r.name == "AETopMenu"); roots.Remove(bare); UnityEngine.Object.DestroyImmediate(bare); BuildTopMenu(Root("Top")); LogInSaved(); } },
 	};
+
+	// Behaviours tested where the game holds them, rather than in a scene of their own.
+	static readonly Dictionary<string, Action<Type>> testHosts = new Dictionary<string, Action<Type>>
+	{
+		// the Vault chamber entered by a logged-in player (the Map loaded for it), and the viewer's TestStart there
+		{ "ItemsDropViewer", t => { LogInSaved(); SceneManager.sharedManager.userData = "Vault"; Build_Map(); When(() => SceneVault.self.Active, ItemsDropViewer.TestStart); } },
+		// the debuggers that listen to a battle: the battle scene started alone (its console battle), they in the battle it loads
+		{ "BattleDebugger", InBattle }, { "BattleActionsDebugger", InBattle }, { "LocationController", InBattle },
+	};
+
+	static void InBattle(Type type)
+	{
+		Build_scene_pve();
+		When(() => Application.loadedLevelName == SceneIDs.PVE, () => new GameObject(type.Name).AddComponent(type));
+	}
+
+	// Does what a tester does while playing, at the start of the first frame at which the condition holds.
+	static void When(Func<bool> condition, Action action)
+	{
+		Action check = null;
+		check = () => { if (!condition()) return; Host.BeforeFrame -= check; action(); };
+		Host.BeforeFrame += check;
+	}
+
+	// A tester's tick of an inspector bool, after the first second of play.
+	static void Tick(Action tick)
+	{
+		When(() => Time.timeSinceLevelLoad >= 1, tick);
+	}
+
+	static string PlaceholderBundle { get { return "file://" + System.IO.Path.Combine(Resources.Folder, "dead_forest_swamp.unity3d"); } }
 
 	/// <summary>The builder of the test scene of the behaviour of that name, or null when no MonoBehaviour has it.</summary>
 	static Action TestScene(string name)
 	{
 		Type type = typeof(SceneBuilder).Assembly.GetTypes().FirstOrDefault(t => t.Name == name && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition);
 		if (type == null) return null;
+		Action<Type> host;
+		if (testHosts.TryGetValue(name, out host)) return () => host(type);
 		return () =>
 		{
 			GameObject cam = Root("Main Camera", typeof(Camera));
