@@ -480,6 +480,9 @@ namespace GameServer
 				if (m == null) continue;
 				var unit = (JObject)m.DeepClone();
 				unit["uid"] = "un" + Guid.NewGuid().ToString("N").Substring(0, 8);
+				bool max = S(b["vlt"]) != null && S(b["vlt"]).ToLower() == "true";	// hired at the units' highest level
+				if (max) unit["lvl"] = Data("balance")["level_max"];
+				SpendGems(pid, I(m[max ? "price_max" : "price"]));
 				UnitList(pid).Add(unit);
 			}
 			return new JObject();
