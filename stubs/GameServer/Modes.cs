@@ -34,7 +34,7 @@ namespace GameServer
 			{ 34, MercenariesSave }, { 35, i => new JObject() }, { 36, RefillStamina }, { 37, UpdateProfile }, { 38, UseItems },
 			{ 39, i => new JObject { { "packs", Data("shop")["gemPacks"] } } },
 			{ 40, ValidatePurchase },
-			{ 41, i => new JObject() }, { 42, Language }, { 43, Register }, { 44, ServerInfo },
+			{ 41, TrapImmune }, { 42, Language }, { 43, Register }, { 44, ServerInfo },
 			{ 45, i => Data("balance")["stats"] }, { 46, Revive }, { 47, BattleRevive }, { 48, ClaimKeys },
 			{ 49, i => new JObject { { "items", new JArray(Data("shop")["lottery"].Select(id => ItemInfo(S(id), 1))) }, { "userKeys", UserKeys(S(i["pid"])) } } },
 			{ 50, LotteryOpen },
@@ -393,6 +393,15 @@ namespace GameServer
 			}
 			if (i["plpal"] != null) Units(pid)["actions"] = i["plpal"];
 			Spend(i);
+			return new JObject();
+		}
+
+		// the temple's cleansing makes the squad immune to traps (the status bar's trap_immune)
+		static JToken TrapImmune(JObject i)
+		{
+			var p = Player(S(i["pid"]));
+			p["trap_immune"] = true;
+			SavePlayer(S(i["pid"]), p);
 			return new JObject();
 		}
 
