@@ -28,7 +28,7 @@ namespace GameServer
 			{ 22, i => Data("balance")["temple"] }, { 23, TempleUpdate }, { 24, VaultItems }, { 25, VaultAddSlots },
 			{ 26, SellItems },
 			{ 27, ToggleEquip },
-			{ 28, i => { AddItems(Player(S(i["pid"])), Array(i["breakItems"]), -1); return new JObject(); } },
+			{ 28, BreakItems },
 			{ 29, i => new JObject { { "items", new JArray(Data("shop")["items"].Select(id => ItemInfo(S(id), 1))) } } },
 			{ 30, ShopSave }, { 31, i => Data("balance")["training"] }, { 32, TrainingSave }, { 33, Mercenaries },
 			{ 34, MercenariesSave }, { 35, i => new JObject() }, { 36, RefillStamina }, { 37, UpdateProfile }, { 38, UseItems },
@@ -454,6 +454,23 @@ namespace GameServer
 			return new JObject();
 		}
 
+		// items sold or broken leave the vault when sent with vlt, the bag otherwise
+		static void TakeItems(string pid, JArray items)
+		{
+			AddItems((JArray)Vault(pid)["items"], items.Where(it => B(it["vlt"])), -1);
+			AddItems(Player(pid), items.Where(it => !B(it["vlt"])), -1);
+		}
+
+		// a broken item gives the player its materials (the item's items)
+		static JToken BreakItems(JObject i)
+		{
+			string pid = S(i["pid"]);
+			TakeItems(pid, Array(i["breakItems"]));
+			foreach (var it in Array(i["breakItems"]))
+				AddItems(Player(pid), Array(ItemInfo(S(it["id"]), 1)["items"]).Select(m => new JObject { { "iid", m["iid"] }, { "cnt", I(m["cnt"]) * (it["cnt"] != null ? I(it["cnt"]) : 1) } }), 1);
+			return new JObject();
+		}
+
 		static JToken ShopSave(JObject i)
 		{
 			var p = Player(S(i["pid"]));
@@ -489,7 +506,7 @@ namespace GameServer
 				if (m == null) continue;
 				var unit = (JObject)m.DeepClone();
 				unit["uid"] = "un" + Guid.NewGuid().ToString("N").Substring(0, 8);
-				bool max = S(b["vlt"]) != null && S(b["vlt"]).ToLower() == "true";	// hired at the units' highest level
+				bool max = B(b["vlt"]);	// hired at the units' highest level
 				if (max) unit["lvl"] = Data("balance")["level_max"];
 				SpendGems(pid, I(m[max ? "price_max" : "price"]));
 				UnitList(pid).Add(unit);

@@ -80,6 +80,7 @@ namespace GameServer
 
 		static string S(JToken t) { return t == null || t.Type == JTokenType.Null ? null : t.ToString(); }
 		static int I(JToken t) { int v; return t != null && int.TryParse(t.ToString(), out v) ? v : 0; }
+		static bool B(JToken t) { return S(t) != null && S(t).ToLower() == "true"; }
 
 		static readonly string[] StoredKeys = { "id", "uid", "name", "gems", "invId" };
 
@@ -106,7 +107,13 @@ namespace GameServer
 		static void AddItems(JObject player, IEnumerable<JToken> items, int sign)
 		{
 			var bag = Bag(player);
-			var list = (JArray)bag["items"];
+			AddItems((JArray)bag["items"], items, sign);
+			SaveBag(player, bag);
+		}
+
+		/// <summary>Items (iid or id, and a count) added to a list of items (the bag's, the vault's), or taken off it.</summary>
+		static void AddItems(JArray list, IEnumerable<JToken> items, int sign)
+		{
 			foreach (var it in items)
 			{
 				string id = S(it["iid"]) ?? S(it["id"]) ?? S(it["itemID"]);
@@ -116,7 +123,6 @@ namespace GameServer
 				have["cnt"] = Math.Max(0, I(have["cnt"]) + sign * cnt);
 				if (I(have["cnt"]) == 0) have.Remove();
 			}
-			SaveBag(player, bag);
 		}
 
 		/// <summary>The item's definition from the storage collection "items", with a count.</summary>
