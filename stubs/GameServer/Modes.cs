@@ -439,7 +439,7 @@ namespace GameServer
 			return new JObject();
 		}
 
-		// sold items leave the bag; the player gets their coins (or gems when they cost no coins)
+		// sold items leave the bag or the vault; the player gets their coins (or gems when they cost no coins)
 		static JToken SellItems(JObject i)
 		{
 			var p = Player(S(i["pid"]));
@@ -450,7 +450,7 @@ namespace GameServer
 				if (I(info["coins"]) != 0) p["coins"] = I(p["coins"]) + n * I(info["coins"]); else p["gems"] = I(p["gems"]) + n * I(info["gems"]);
 			}
 			SavePlayer(S(i["pid"]), p);
-			AddItems(p, Array(i["sitems"]), -1);
+			TakeItems(S(i["pid"]), Array(i["sitems"]));
 			return new JObject();
 		}
 
