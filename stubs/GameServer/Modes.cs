@@ -421,6 +421,7 @@ namespace GameServer
 		static JToken VaultAddSlots(JObject i)
 		{
 			var v = Vault(S(i["pid"]));
+			SpendGems(S(i["pid"]), I(Data("balance")["vault"]["vcost"]));
 			v["vsize"] = I(v["vsize"]) + I(Data("balance")["vault"]["sc"]);
 			return new JObject { { "sc", v["vsize"] } };
 		}
