@@ -150,8 +150,7 @@ namespace GameServer
 		{
 			var p = Player(S(i["pid"]));
 			p["gems"] = I(p["gems"]) - I(Quest(S(i["qid"]))["teleportPrice"]);
-			SavePlayer(S(i["pid"]), p);
-			QuestProgress(S(i["pid"]), S(i["qid"]))["floor"] = I(i["floorIndex"]);
+			SavePlayer(S(i["pid"]), p);	// the quest keeps its floor for the way back
 			return new JObject();
 		}
 
