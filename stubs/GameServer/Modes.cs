@@ -286,6 +286,7 @@ namespace GameServer
 		static JToken ClaimRewards(JObject i)
 		{
 			var q = Quest(S(i["qid"]));
+			QuestProgress(S(i["pid"]), S(i["qid"]))["status"] = "Cleared";	// its rewards are claimed once
 			var p = Player(S(i["pid"]));
 			AddItems(p, Array(q["rewards"]), 1);
 			p = Player(S(i["pid"]));
