@@ -263,7 +263,7 @@ namespace GameServer
 				leveling.Add(new JObject { { "uid", unit["uid"] }, { "lvl", unit["lvl"] }, { "exp", unit["exp"] }, { "expmin", unit["exp0"] }, { "expmax", unit["exp1"] } });
 			}
 			var p = Player(pid);
-			p["exp"] = I(p["exp"]) + I(nb["experience"]);
+			AddExp(p, I(nb["experience"]));
 			p["gems"] = I(p["gems"]) + I(nb["gems"]);
 			SavePlayer(pid, p);
 			AddItems(p, Array(nb["itemsGained"]).Select(it => new JObject { { "iid", S(it["iid"]) ?? S(it["id"]) }, { "cnt", it["cnt"] ?? it["ccount"] ?? 1 } }), 1);
@@ -271,6 +271,19 @@ namespace GameServer
 			if (S(nb["res"]) == "Won" && quest) Progress(pid)["kc"] = I(Progress(pid)["kc"]) + 1;
 			if (S(nb["subqId"]) != null && quest) WonEncounter(pid, Quest(S(nb["qid"])), S(nb["subqId"]));
 			return new JObject { { "leveling", leveling } };
+		}
+
+		/// <summary>The player's experience, counted within its level as the client does: each level's exp_max reached
+		/// (while the balance has a next level) raises the level and starts the count anew.</summary>
+		static void AddExp(JObject p, int exp)
+		{
+			p["exp"] = I(p["exp"]) + exp;
+			var levels = Data("balance")["levels"];
+			for (JToken row; (row = levels.FirstOrDefault(l => I(l["lvl"]) == I(p["level"]))) != null && I(p["exp"]) >= I(row["exp_max"]) && levels.Any(l => I(l["lvl"]) == I(p["level"]) + 1); )
+			{
+				p["exp"] = I(p["exp"]) - I(row["exp_max"]);
+				p["level"] = I(p["level"]) + 1;
+			}
 		}
 
 		/// <summary>A won encounter is claimed; a boss is cleared where it ends the quest (a quest, a dungeon's last floor).</summary>
@@ -290,7 +303,7 @@ namespace GameServer
 			var p = Player(S(i["pid"]));
 			AddItems(p, Array(q["rewards"]), 1);
 			p = Player(S(i["pid"]));
-			p["exp"] = I(p["exp"]) + I(q["earned_exp"]);
+			AddExp(p, I(q["earned_exp"]));
 			SavePlayer(S(i["pid"]), p);
 			var reply = new JObject { { "rewards", ItemInfos(Array(q["rewards"])) }, { "unit", new JArray() }, { "earned_exp", q["earned_exp"] } };
 			if (S(i["giveUnit"]) != null && S(i["giveUnit"]).ToLower() == "true" && Data("units")["mercenaries"].Any())
