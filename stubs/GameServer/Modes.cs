@@ -256,7 +256,8 @@ namespace GameServer
 			var leveling = new JArray();
 			foreach (var u in Array(nb["units"]))
 			{
-				var unit = Unit(pid, S(u["uid"]));
+				// a unit of a quest's own squad (the tutorial's battles) is answered from a copy: the squad stays as the data set has it
+				var unit = Unit(pid, S(u["uid"])) ?? (JObject)Array(Data("quests")["tutorial"]).SelectMany(q => Array(q["squad"])).FirstOrDefault(x => S(x["uid"]) == S(u["uid"]))?.DeepClone();
 				if (unit == null) continue;
 				unit["exp"] = I(unit["exp"]) + I(u["exp"]);
 				if (u["alive"] != null) unit["alive"] = S(u["alive"]).ToLower() == "true";
