@@ -124,6 +124,7 @@ namespace GameServer
 
 		static JToken LeaveQuest(JObject i)
 		{
+			if (string.IsNullOrEmpty(S(i["qid"]))) return new JObject();	// a lost PvA battle or a PvP surrender: no quest to leave
 			Quest(S(i["qid"]));
 			var p = Progress(S(i["pid"]));
 			p["lqid"] = S(i["qid"]);
