@@ -566,7 +566,13 @@ namespace GameServer
 		static JToken UseItems(JObject i)
 		{
 			var nb = (JObject)i["notifyBattle"] ?? new JObject();
-			AddItems(Player(S(nb["pid"]) ?? S(i["pid"])), Array(nb["itemsUsed"]), -1);
+			string pid = S(nb["pid"]) ?? S(i["pid"]);
+			AddItems(Player(pid), Array(nb["itemsUsed"]), -1);
+			foreach (var t in Array(nb["units"]))	// their health (stats: CurrentHP, below the full health) after a trap or a potion
+			{
+				var u = Unit(pid, S(t["uid"]));
+				if (u != null && t["stats"] != null) u["stats"] = t["stats"];
+			}
 			return new JObject();
 		}
 
@@ -621,8 +627,10 @@ namespace GameServer
 			bool damaged = false;
 			foreach (JObject u in Units(S(i["pid"]))["units"])
 			{
-				damaged |= I(u["cAHp"]) < I(u["hp"]) || (u["alive"] != null && !(bool)u["alive"]);
+				var lost = Array(u["stats"]).FirstOrDefault(st => S(st["s"]) == "CurrentHP");	// the health lost, kept in the unit's stats
+				damaged |= I(u["cAHp"]) < I(u["hp"]) || (u["alive"] != null && !(bool)u["alive"]) || (lost != null && (float)lost["v"] < 0);
 				u["cAHp"] = u["hp"]; u["alive"] = true;
+				lost?.Remove();
 			}
 			return new JObject { { "SquadUnitsWereDamaged", damaged } };
 		}
