@@ -82,7 +82,7 @@ namespace GameServer
 		static int I(JToken t) { int v; return t != null && int.TryParse(t.ToString(), out v) ? v : 0; }
 		static bool B(JToken t) { return S(t) != null && S(t).ToLower() == "true"; }
 
-		static readonly string[] StoredKeys = { "id", "uid", "name", "gems", "invId" };
+		static readonly string[] StoredKeys = { "id", "uid", "name", "gems", "invId", "lvl" };
 
 		/// <summary>The player: its storage document (players) joined with the server's own account row.</summary>
 		static JObject Player(string pid)
@@ -96,6 +96,7 @@ namespace GameServer
 
 		static void SavePlayer(string pid, JObject p)
 		{
+			p["lvl"] = p["level"];	// the storage document shows the level too (the PvP lobby reads it there)
 			DocumentStore.Put(Db, "players", pid, new JObject(p.Properties().Where(pr => StoredKeys.Contains(pr.Name)).Select(pr => new JProperty(pr.Name, pr.Value))));
 			Data("accounts")[pid] = new JObject(p.Properties().Where(pr => !StoredKeys.Contains(pr.Name)).Select(pr => new JProperty(pr.Name, pr.Value)));
 		}
