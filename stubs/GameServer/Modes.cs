@@ -28,13 +28,13 @@ namespace GameServer
 			{ 22, i => Data("balance")["temple"] }, { 23, TempleUpdate }, { 24, VaultItems }, { 25, VaultAddSlots },
 			{ 26, SellItems },
 			{ 27, ToggleEquip },
-			{ 28, i => { AddItems(Player(S(i["pid"])), Array(i["breakItems"]), -1); return new JObject(); } },
+			{ 28, BreakItems },
 			{ 29, i => new JObject { { "items", new JArray(Data("shop")["items"].Select(id => ItemInfo(S(id), 1))) } } },
 			{ 30, ShopSave }, { 31, i => Data("balance")["training"] }, { 32, TrainingSave }, { 33, Mercenaries },
 			{ 34, MercenariesSave }, { 35, i => new JObject() }, { 36, RefillStamina }, { 37, UpdateProfile }, { 38, UseItems },
 			{ 39, i => new JObject { { "packs", Data("shop")["gemPacks"] } } },
 			{ 40, ValidatePurchase },
-			{ 41, i => new JObject() }, { 42, Language }, { 43, Register }, { 44, ServerInfo },
+			{ 41, TrapImmune }, { 42, Language }, { 43, Register }, { 44, ServerInfo },
 			{ 45, i => Data("balance")["stats"] }, { 46, Revive }, { 47, BattleRevive }, { 48, ClaimKeys },
 			{ 49, i => new JObject { { "items", new JArray(Data("shop")["lottery"].Select(id => ItemInfo(S(id), 1))) }, { "userKeys", UserKeys(S(i["pid"])) } } },
 			{ 50, LotteryOpen },
@@ -124,6 +124,7 @@ namespace GameServer
 
 		static JToken LeaveQuest(JObject i)
 		{
+			if (string.IsNullOrEmpty(S(i["qid"]))) return new JObject();	// a lost PvA battle or a PvP surrender: no quest to leave
 			Quest(S(i["qid"]));
 			var p = Progress(S(i["pid"]));
 			p["lqid"] = S(i["qid"]);
@@ -150,8 +151,7 @@ namespace GameServer
 		{
 			var p = Player(S(i["pid"]));
 			p["gems"] = I(p["gems"]) - I(Quest(S(i["qid"]))["teleportPrice"]);
-			SavePlayer(S(i["pid"]), p);
-			QuestProgress(S(i["pid"]), S(i["qid"]))["floor"] = I(i["floorIndex"]);
+			SavePlayer(S(i["pid"]), p);	// the quest keeps its floor for the way back
 			return new JObject();
 		}
 
@@ -257,14 +257,15 @@ namespace GameServer
 			var leveling = new JArray();
 			foreach (var u in Array(nb["units"]))
 			{
-				var unit = Unit(pid, S(u["uid"]));
+				// a unit of a quest's own squad (the tutorial's battles) is answered from a copy: the squad stays as the data set has it
+				var unit = Unit(pid, S(u["uid"])) ?? (JObject)Array(Data("quests")["tutorial"]).SelectMany(q => Array(q["squad"])).FirstOrDefault(x => S(x["uid"]) == S(u["uid"]))?.DeepClone();
 				if (unit == null) continue;
 				unit["exp"] = I(unit["exp"]) + I(u["exp"]);
 				if (u["alive"] != null) unit["alive"] = S(u["alive"]).ToLower() == "true";
 				leveling.Add(new JObject { { "uid", unit["uid"] }, { "lvl", unit["lvl"] }, { "exp", unit["exp"] }, { "expmin", unit["exp0"] }, { "expmax", unit["exp1"] } });
 			}
 			var p = Player(pid);
-			p["exp"] = I(p["exp"]) + I(nb["experience"]);
+			AddExp(p, I(nb["experience"]));
 			p["gems"] = I(p["gems"]) + I(nb["gems"]);
 			SavePlayer(pid, p);
 			AddItems(p, Array(nb["itemsGained"]).Select(it => new JObject { { "iid", S(it["iid"]) ?? S(it["id"]) }, { "cnt", it["cnt"] ?? it["ccount"] ?? 1 } }), 1);
@@ -272,6 +273,19 @@ namespace GameServer
 			if (S(nb["res"]) == "Won" && quest) Progress(pid)["kc"] = I(Progress(pid)["kc"]) + 1;
 			if (S(nb["subqId"]) != null && quest) WonEncounter(pid, Quest(S(nb["qid"])), S(nb["subqId"]));
 			return new JObject { { "leveling", leveling } };
+		}
+
+		/// <summary>The player's experience, counted within its level as the client does: each level's exp_max reached
+		/// (while the balance has a next level) raises the level and starts the count anew.</summary>
+		static void AddExp(JObject p, int exp)
+		{
+			p["exp"] = I(p["exp"]) + exp;
+			var levels = Data("balance")["levels"];
+			for (JToken row; (row = levels.FirstOrDefault(l => I(l["lvl"]) == I(p["level"]))) != null && I(p["exp"]) >= I(row["exp_max"]) && levels.Any(l => I(l["lvl"]) == I(p["level"]) + 1); )
+			{
+				p["exp"] = I(p["exp"]) - I(row["exp_max"]);
+				p["level"] = I(p["level"]) + 1;
+			}
 		}
 
 		/// <summary>A won encounter is claimed; a boss is cleared where it ends the quest (a quest, a dungeon's last floor).</summary>
@@ -287,10 +301,11 @@ namespace GameServer
 		static JToken ClaimRewards(JObject i)
 		{
 			var q = Quest(S(i["qid"]));
+			QuestProgress(S(i["pid"]), S(i["qid"]))["status"] = "Cleared";	// its rewards are claimed once
 			var p = Player(S(i["pid"]));
 			AddItems(p, Array(q["rewards"]), 1);
 			p = Player(S(i["pid"]));
-			p["exp"] = I(p["exp"]) + I(q["earned_exp"]);
+			AddExp(p, I(q["earned_exp"]));
 			SavePlayer(S(i["pid"]), p);
 			var reply = new JObject { { "rewards", ItemInfos(Array(q["rewards"])) }, { "unit", new JArray() }, { "earned_exp", q["earned_exp"] } };
 			if (S(i["giveUnit"]) != null && S(i["giveUnit"]).ToLower() == "true" && Data("units")["mercenaries"].Any())
@@ -396,6 +411,15 @@ namespace GameServer
 			return new JObject();
 		}
 
+		// the temple's cleansing makes the squad immune to traps (the status bar's trap_immune)
+		static JToken TrapImmune(JObject i)
+		{
+			var p = Player(S(i["pid"]));
+			p["trap_immune"] = true;
+			SavePlayer(S(i["pid"]), p);
+			return new JObject();
+		}
+
 		static JObject Vault(string pid)
 		{
 			var u = Units(pid);
@@ -412,6 +436,7 @@ namespace GameServer
 		static JToken VaultAddSlots(JObject i)
 		{
 			var v = Vault(S(i["pid"]));
+			SpendGems(S(i["pid"]), I(Data("balance")["vault"]["vcost"]));
 			v["vsize"] = I(v["vsize"]) + I(Data("balance")["vault"]["sc"]);
 			return new JObject { { "sc", v["vsize"] } };
 		}
@@ -430,7 +455,7 @@ namespace GameServer
 			return new JObject();
 		}
 
-		// sold items leave the bag; the player gets their coins (or gems when they cost no coins)
+		// sold items leave the bag or the vault; the player gets their coins (or gems when they cost no coins)
 		static JToken SellItems(JObject i)
 		{
 			var p = Player(S(i["pid"]));
@@ -441,7 +466,24 @@ namespace GameServer
 				if (I(info["coins"]) != 0) p["coins"] = I(p["coins"]) + n * I(info["coins"]); else p["gems"] = I(p["gems"]) + n * I(info["gems"]);
 			}
 			SavePlayer(S(i["pid"]), p);
-			AddItems(p, Array(i["sitems"]), -1);
+			TakeItems(S(i["pid"]), Array(i["sitems"]));
+			return new JObject();
+		}
+
+		// items sold or broken leave the vault when sent with vlt, the bag otherwise
+		static void TakeItems(string pid, JArray items)
+		{
+			AddItems((JArray)Vault(pid)["items"], items.Where(it => B(it["vlt"])), -1);
+			AddItems(Player(pid), items.Where(it => !B(it["vlt"])), -1);
+		}
+
+		// a broken item gives the player its materials (the item's items)
+		static JToken BreakItems(JObject i)
+		{
+			string pid = S(i["pid"]);
+			TakeItems(pid, Array(i["breakItems"]));
+			foreach (var it in Array(i["breakItems"]))
+				AddItems(Player(pid), Array(ItemInfo(S(it["id"]), 1)["items"]).Select(m => new JObject { { "iid", m["iid"] }, { "cnt", I(m["cnt"]) * (it["cnt"] != null ? I(it["cnt"]) : 1) } }), 1);
 			return new JObject();
 		}
 
@@ -480,6 +522,9 @@ namespace GameServer
 				if (m == null) continue;
 				var unit = (JObject)m.DeepClone();
 				unit["uid"] = "un" + Guid.NewGuid().ToString("N").Substring(0, 8);
+				bool max = B(b["vlt"]);	// hired at the units' highest level
+				if (max) unit["lvl"] = Data("balance")["level_max"];
+				SpendGems(pid, I(m[max ? "price_max" : "price"]));
 				UnitList(pid).Add(unit);
 			}
 			return new JObject();
@@ -521,7 +566,13 @@ namespace GameServer
 		static JToken UseItems(JObject i)
 		{
 			var nb = (JObject)i["notifyBattle"] ?? new JObject();
-			AddItems(Player(S(nb["pid"]) ?? S(i["pid"])), Array(nb["itemsUsed"]), -1);
+			string pid = S(nb["pid"]) ?? S(i["pid"]);
+			AddItems(Player(pid), Array(nb["itemsUsed"]), -1);
+			foreach (var t in Array(nb["units"]))	// their health (stats: CurrentHP, below the full health) after a trap or a potion
+			{
+				var u = Unit(pid, S(t["uid"]));
+				if (u != null && t["stats"] != null) u["stats"] = t["stats"];
+			}
 			return new JObject();
 		}
 
@@ -576,8 +627,10 @@ namespace GameServer
 			bool damaged = false;
 			foreach (JObject u in Units(S(i["pid"]))["units"])
 			{
-				damaged |= I(u["cAHp"]) < I(u["hp"]) || (u["alive"] != null && !(bool)u["alive"]);
+				var lost = Array(u["stats"]).FirstOrDefault(st => S(st["s"]) == "CurrentHP");	// the health lost, kept in the unit's stats
+				damaged |= I(u["cAHp"]) < I(u["hp"]) || (u["alive"] != null && !(bool)u["alive"]) || (lost != null && (float)lost["v"] < 0);
 				u["cAHp"] = u["hp"]; u["alive"] = true;
+				lost?.Remove();
 			}
 			return new JObject { { "SquadUnitsWereDamaged", damaged } };
 		}

@@ -80,8 +80,9 @@ namespace GameServer
 
 		static string S(JToken t) { return t == null || t.Type == JTokenType.Null ? null : t.ToString(); }
 		static int I(JToken t) { int v; return t != null && int.TryParse(t.ToString(), out v) ? v : 0; }
+		static bool B(JToken t) { return S(t) != null && S(t).ToLower() == "true"; }
 
-		static readonly string[] StoredKeys = { "id", "uid", "name", "gems", "invId" };
+		static readonly string[] StoredKeys = { "id", "uid", "name", "gems", "invId", "lvl" };
 
 		/// <summary>The player: its storage document (players) joined with the server's own account row.</summary>
 		static JObject Player(string pid)
@@ -95,6 +96,7 @@ namespace GameServer
 
 		static void SavePlayer(string pid, JObject p)
 		{
+			p["lvl"] = p["level"];	// the storage document shows the level too (the PvP lobby reads it there)
 			DocumentStore.Put(Db, "players", pid, new JObject(p.Properties().Where(pr => StoredKeys.Contains(pr.Name)).Select(pr => new JProperty(pr.Name, pr.Value))));
 			Data("accounts")[pid] = new JObject(p.Properties().Where(pr => !StoredKeys.Contains(pr.Name)).Select(pr => new JProperty(pr.Name, pr.Value)));
 		}
@@ -106,7 +108,13 @@ namespace GameServer
 		static void AddItems(JObject player, IEnumerable<JToken> items, int sign)
 		{
 			var bag = Bag(player);
-			var list = (JArray)bag["items"];
+			AddItems((JArray)bag["items"], items, sign);
+			SaveBag(player, bag);
+		}
+
+		/// <summary>Items (iid or id, and a count) added to a list of items (the bag's, the vault's), or taken off it.</summary>
+		static void AddItems(JArray list, IEnumerable<JToken> items, int sign)
+		{
 			foreach (var it in items)
 			{
 				string id = S(it["iid"]) ?? S(it["id"]) ?? S(it["itemID"]);
@@ -116,7 +124,6 @@ namespace GameServer
 				have["cnt"] = Math.Max(0, I(have["cnt"]) + sign * cnt);
 				if (I(have["cnt"]) == 0) have.Remove();
 			}
-			SaveBag(player, bag);
 		}
 
 		/// <summary>The item's definition from the storage collection "items", with a count.</summary>
