@@ -78,6 +78,24 @@ public class PveTests
 		Assert.False(knight.IsCharged);
 	}
 
+	[Fact]
+	public void AnAllysTwoTurnStrengthBuffRaisesTheKnightsNextStrikeAndEndsAfterItsTurns()
+	{
+		Start();
+		BattleSlotBase knight = Slot("Hero-Allies-Front"), archer = Slot("Hero-Allies-LeftEnd"), wolf = Slot("Hero-Hostile-Front");
+		var buff = new Saga.Database.Entities.Action { Effect = Saga.Common.SkillEffects.Increase, Stats = Saga.Common.SkillStats.STR, Target = Saga.Common.Targets.Selected,
+			Relation = Saga.Common.Relation.Friendly, Duration = Saga.Common.Duration.Next, Turns = 2 };
+		buff.Power.fixedValue = 6;
+		archer.ActiveSkill.Actions[0] = buff;
+		knight.ActiveSkill.Actions[0].Power = new Saga.Database.Entities.SkillPower { fixedValue = 5, isRatio = true };
+		HostPlay.Do("tap Hero-Allies-LeftEnd", "tap Hero-Allies-Front", "wait 200");
+		Assert.Equal(6f, knight.statsActual.ActualSTR);
+		HostPlay.Do("tap Hero-Allies-Front", "tap Hero-Hostile-Front", "wait 200");
+		Assert.Equal(10f, wolf.ActiveHealth);
+		Assert.Equal(0f, knight.statsActual.ActualSTR);
+		Assert.Empty(knight.effects);
+	}
+
 	static void SkipUntilAllDown()
 	{
 		for (int i = 0; i < 40 && !Shown("popUpRevive"); i++)

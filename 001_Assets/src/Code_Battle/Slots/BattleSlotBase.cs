@@ -252,9 +252,13 @@ public abstract class BattleSlotBase : MonoBehaviour
         updateStats(effect.action.Stats, effect.action.Effect);
     }
 
+    // a turn starts: the passive effects' share is dropped, the turn's passive effects apply it again; an effect ends after its own turns (EffectList)
     public void resetLocalEffects()
     {
-        effects.clearNotPermanent();
+        foreach (var a in new List<Action>(_effectStats.Keys))
+        {
+            if (a.IsPassive) _effectStats.Remove(a);
+        }
         updateStats(SkillStats.None, SkillEffects.None);
         if (BattleHandler.Instance != null) BattleHandler.Instance.callLocalEffectsReset();
     }
