@@ -52,6 +52,17 @@ public class InventoryTests
 	}
 
 	[Fact]
+	public void AnEquippedSwordRaisesTheKnightsStrengthInThePreviewAndInTheNextBattle()
+	{
+		Enter("fm_Inventory");
+		HostPlay.Do("drag item_0 slot_6", "sec 0.5");
+		Assert.Equal(5f, SceneInventory.self.battleStatCalc.Slots.Find(s => s.Entity.UnitID == "un1").statsActual.ActualSTR);
+
+		HostPlay.Do("tap bt_back", "sec 3", "tap bt_heal_ok", "sec 5", "tap quest_0", "sec 1", "tap bt_go_quest", "sec 3", "tap cover_1_3", "sec 2", "tap enc_1_3", "sec 10");
+		Assert.Equal(5f, BattleController.Instance.GetUnit(Saga.Common.Relation.Friendly, Saga.Common.Slots.Front).statsActual.ActualSTR);
+	}
+
+	[Fact]
 	public void ASoldSwordPaysItsCoinsAndLeavesTheBagOnLeave()
 	{
 		Enter("fm_Inventory");

@@ -103,6 +103,11 @@ public class InventoryUnitAssambler : MonoBehaviour
 
 
 	public void RecalcStats() {
+		foreach (UnitInfo unit in party.units) {
+			foreach (EquippmentInfo e in unit.EquippedItems) {
+				e._userData = InventoryItemAssambler.self.FindItemByID(e.ItemID);
+			}
+		}
 		battleStats.calcStats(party.units, party.Actions);
 	}
 

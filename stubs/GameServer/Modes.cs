@@ -416,7 +416,7 @@ namespace GameServer
 			return new JObject { { "sc", v["vsize"] } };
 		}
 
-		// a unit's equipment slot (eq_items: slot, etype, iid) gets the item sent for it, or none
+		// a unit's equipment slot (eq_items: slot, etype, iid; id: the bag item's, as the battle finds it) gets the item sent for it, or none
 		static JToken ToggleEquip(JObject i)
 		{
 			string pid = S(i["pid"]);
@@ -425,7 +425,7 @@ namespace GameServer
 				var u = UnitList(pid).FirstOrDefault(x => S(x["slot"]) == S(e["uslot"]));
 				if (u != null && !Array(u["eq_items"]).Any()) u["eq_items"] = EquipmentSlots();
 				var eq = u == null ? null : Array(u["eq_items"]).FirstOrDefault(x => S(x["slot"]) == S(e["eslot"]));
-				if (eq != null) eq["iid"] = S(e["itemID"]) ?? "";
+				if (eq != null) eq["iid"] = eq["id"] = S(e["itemID"]) ?? "";
 			}
 			return new JObject();
 		}

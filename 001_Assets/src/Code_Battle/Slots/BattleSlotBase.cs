@@ -150,7 +150,7 @@ public abstract class BattleSlotBase : MonoBehaviour
         initializedSlots.Remove(this);
     }
 
-    // perks and equipped items become effects of this slot
+    // perks and equipped items (the effects of the bag item each one holds) become effects of this slot
     public void inintializePerksAndEquippment(BattleSlots slots)
     {
         if (IsEmpty) return;
@@ -164,8 +164,9 @@ public abstract class BattleSlotBase : MonoBehaviour
         }
         foreach (EquippmentInfo item in _entity.EquippedItems)
         {
-            if (!item.IsEquipped || item.Actions == null) continue;
-            foreach (Action action in item.Actions)
+            InventoryItemInfo data = item._userData as InventoryItemInfo;
+            if (!item.IsEquipped || data == null) continue;
+            foreach (Action action in data.equippmentInfo.Actions)
             {
                 addOwnEffect(action, Relation, Fraction, ActionType.Perk).caster = this;
             }
