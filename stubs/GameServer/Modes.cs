@@ -381,6 +381,7 @@ namespace GameServer
 			SavePlayer(S(i["pid"]), p);
 		}
 
+		// the units' stats and actions; the player's actions (plpal), which reach every unit, are kept once, as the player's
 		static JToken TempleUpdate(JObject i)
 		{
 			string pid = S(i["pid"]);
@@ -389,7 +390,7 @@ namespace GameServer
 				var u = Unit(pid, S(t["uid"]));
 				if (u == null) continue;
 				if (t["stats"] != null) u["stats"] = t["stats"];
-				if (t["actions"] != null) u["actions"] = t["actions"];
+				if (t["actions"] != null) u["actions"] = new JArray(t["actions"].Where(a => !Array(i["plpal"]).Any(pa => JToken.DeepEquals(pa, a))));
 			}
 			if (i["plpal"] != null) Units(pid)["actions"] = i["plpal"];
 			Spend(i);

@@ -174,7 +174,7 @@ public abstract class BattleSlotBase : MonoBehaviour
         if (BattleHandler.Instance != null) BattleHandler.Instance.callPerksApplied();
     }
 
-    // the unit's own persistent actions (potions, blessings) and the player's that reach it become effects of this slot
+    // the unit's own persistent actions (potions, blessings) and the player's that reach it (cast from the unit's side) become effects of this slot
     public void applyGlobalEffects(BattleSlots slots, PersistentActionList actions)
     {
         if (IsEmpty) return;
@@ -189,9 +189,9 @@ public abstract class BattleSlotBase : MonoBehaviour
         foreach (PersistentAction action in actions)
         {
             if (action.Target == SkillTargets.Special || PATimerHanlder.TimeIsUpForPersistentAction(action)) continue;
-            if (slots.WithTarget(action.Target, Relation.Enemy, action.Relation, Fractions.Monster).Contains(this))
+            if (slots.WithTarget(action.Target, Relation, action.Relation, Fraction).Contains(this))
             {
-                addOwnEffect(action, Relation.Enemy, Fractions.Monster, ActionType.Persistent);
+                addOwnEffect(action, Relation, Fraction, ActionType.Persistent);
             }
         }
     }
