@@ -396,6 +396,7 @@ namespace GameServer
 			SavePlayer(S(i["pid"]), p);
 		}
 
+		// the units' stats and actions; the player's actions (plpal), which reach every unit, are kept once, as the player's
 		static JToken TempleUpdate(JObject i)
 		{
 			string pid = S(i["pid"]);
@@ -404,7 +405,7 @@ namespace GameServer
 				var u = Unit(pid, S(t["uid"]));
 				if (u == null) continue;
 				if (t["stats"] != null) u["stats"] = t["stats"];
-				if (t["actions"] != null) u["actions"] = t["actions"];
+				if (t["actions"] != null) u["actions"] = new JArray(t["actions"].Where(a => !Array(i["plpal"]).Any(pa => JToken.DeepEquals(pa, a))));
 			}
 			if (i["plpal"] != null) Units(pid)["actions"] = i["plpal"];
 			Spend(i);
@@ -441,7 +442,7 @@ namespace GameServer
 			return new JObject { { "sc", v["vsize"] } };
 		}
 
-		// a unit's equipment slot (eq_items: slot, etype, iid) gets the item sent for it, or none
+		// a unit's equipment slot (eq_items: slot, etype, iid; id: the bag item's, as the battle finds it) gets the item sent for it, or none
 		static JToken ToggleEquip(JObject i)
 		{
 			string pid = S(i["pid"]);
@@ -450,7 +451,7 @@ namespace GameServer
 				var u = UnitList(pid).FirstOrDefault(x => S(x["slot"]) == S(e["uslot"]));
 				if (u != null && !Array(u["eq_items"]).Any()) u["eq_items"] = EquipmentSlots();
 				var eq = u == null ? null : Array(u["eq_items"]).FirstOrDefault(x => S(x["slot"]) == S(e["eslot"]));
-				if (eq != null) eq["iid"] = S(e["itemID"]) ?? "";
+				if (eq != null) eq["iid"] = eq["id"] = S(e["itemID"]) ?? "";
 			}
 			return new JObject();
 		}

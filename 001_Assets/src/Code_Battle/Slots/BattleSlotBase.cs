@@ -150,7 +150,7 @@ public abstract class BattleSlotBase : MonoBehaviour
         initializedSlots.Remove(this);
     }
 
-    // perks and equipped items become effects of this slot
+    // perks and equipped items (the effects of the bag item each one holds) become effects of this slot
     public void inintializePerksAndEquippment(BattleSlots slots)
     {
         if (IsEmpty) return;
@@ -164,8 +164,9 @@ public abstract class BattleSlotBase : MonoBehaviour
         }
         foreach (EquippmentInfo item in _entity.EquippedItems)
         {
-            if (!item.IsEquipped || item.Actions == null) continue;
-            foreach (Action action in item.Actions)
+            InventoryItemInfo data = item._userData as InventoryItemInfo;
+            if (!item.IsEquipped || data == null) continue;
+            foreach (Action action in data.equippmentInfo.Actions)
             {
                 addOwnEffect(action, Relation, Fraction, ActionType.Perk).caster = this;
             }
@@ -173,7 +174,7 @@ public abstract class BattleSlotBase : MonoBehaviour
         if (BattleHandler.Instance != null) BattleHandler.Instance.callPerksApplied();
     }
 
-    // the unit's own persistent actions (potions, blessings) and the player's that reach it become effects of this slot
+    // the unit's own persistent actions (potions, blessings) and the player's that reach it (cast from the unit's side) become effects of this slot
     public void applyGlobalEffects(BattleSlots slots, PersistentActionList actions)
     {
         if (IsEmpty) return;
@@ -188,9 +189,9 @@ public abstract class BattleSlotBase : MonoBehaviour
         foreach (PersistentAction action in actions)
         {
             if (action.Target == SkillTargets.Special || PATimerHanlder.TimeIsUpForPersistentAction(action)) continue;
-            if (slots.WithTarget(action.Target, Relation.Enemy, action.Relation, Fractions.Monster).Contains(this))
+            if (slots.WithTarget(action.Target, Relation, action.Relation, Fraction).Contains(this))
             {
-                addOwnEffect(action, Relation.Enemy, Fractions.Monster, ActionType.Persistent);
+                addOwnEffect(action, Relation, Fraction, ActionType.Persistent);
             }
         }
     }
@@ -252,9 +253,13 @@ public abstract class BattleSlotBase : MonoBehaviour
         updateStats(effect.action.Stats, effect.action.Effect);
     }
 
+    // a turn starts: the passive effects' share is dropped, the turn's passive effects apply it again; an effect ends after its own turns (EffectList)
     public void resetLocalEffects()
     {
-        effects.clearNotPermanent();
+        foreach (var a in new List<Action>(_effectStats.Keys))
+        {
+            if (a.IsPassive) _effectStats.Remove(a);
+        }
         updateStats(SkillStats.None, SkillEffects.None);
         if (BattleHandler.Instance != null) BattleHandler.Instance.callLocalEffectsReset();
     }
