@@ -52,6 +52,14 @@ public class InventoryTests
 	}
 
 	[Fact]
+	public void ASwordDraggedOntoTheArchersWeaponSlotIsSentUnderTheSlotNameTheServerGaveHim()
+	{
+		Enter("fm_Inventory");
+		HostPlay.Do("tap UnitNext", "sec 0.5", "drag item_0 slot_6", "sec 0.5", "tap bt_back", "sec 2");
+		Assert.Equal("it_sword", Weapon("un2"));
+	}
+
+	[Fact]
 	public void ASoldSwordPaysItsCoinsAndLeavesTheBagOnLeave()
 	{
 		Enter("fm_Inventory");

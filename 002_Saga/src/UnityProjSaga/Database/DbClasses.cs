@@ -315,6 +315,12 @@ namespace Saga.Database
             {
                 return Convert.toString((TimeSpan)propertyValue);
             }
+            if (propertyType.IsEnum)
+            {
+                foreach (FieldInfo field in propertyType.GetFields(BindingFlags.Public | BindingFlags.Static))
+                    if (field.GetValue(null).Equals(propertyValue))
+                        return field.Name;
+            }
 
             TypeConverter tc = null;
             try
