@@ -139,6 +139,14 @@ public class MapTests
 	}
 
 	[Fact]
+	public void RestoreAtFullStaminaIsOffAndTakesNoGems()
+	{
+		StartMap();
+		HostPlay.Do("tap bt_stamina", "wait 20", "tap bt_stamina_restore", "wait 60");
+		Assert.Equal(50, (int)InventoryTests.Ask("requestStatusBarInfo")["gems"]);
+	}
+
+	[Fact]
 	public void RefillWithoutEnoughGemsOffersThePremiumShop()
 	{
 		StartMap();

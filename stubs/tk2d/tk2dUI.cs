@@ -32,6 +32,9 @@ public class tk2dUIItem : MonoBehaviour
 	public void Press(Vector2 screenPosition)
 	{
 		if (!enabled || !gameObject.activeInHierarchy || !tk2dUIManager.Instance.InputEnabled) return;
+		Collider c = GetComponent<Collider>();
+		Collider2D c2 = GetComponent<Collider2D>();
+		if ((c != null && !c.enabled) || (c2 != null && !c2.enabled)) return;	// a disabled collider takes no raycast
 		Touch.position = screenPosition;
 		pressed = true;
 		Raise(h.Get(this).down);
