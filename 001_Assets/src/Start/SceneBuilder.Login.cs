@@ -199,10 +199,9 @@ public static partial class SceneBuilder
 	/// with its error and update panels, the load panel, the music player and the client's version.</summary>
 	static void Register_Boot()
 	{
-		GameObject ga = new GameObject("_google-analitics");
+		GameObject ga = Prefab("_google-analitics");
 		ga.AddComponent<GoogleAnalyticsV3>();
 		ga.AddComponent<GoogleAnaliticsComponent>();
-		Resources.Register(ga.name, ga);
 
 		GameObject req = new GameObject("_SagaRequestComponent");
 		req.AddComponent<SagaRequestComponent>();
