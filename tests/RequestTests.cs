@@ -119,6 +119,17 @@ public class RequestTests
 	}
 
 	[Fact]
+	public void AFailingModeFailsItsCallAndShowsTheErrorPanel()
+	{
+		GameServer.Server.FailingModes.Add(44);
+		UnifiedRequest.Output output = null;
+		UnifiedRequest.Instance.AppendRequest(RequestMode.ServerInfo).Send(data => output = data);
+		Host.Run(3);
+		Assert.True(ErrorPanel.activeSelf);
+		Assert.Null(output);
+	}
+
+	[Fact]
 	public void DeveloperToolsGiveGemsAndItemsAndChangePlayerInTheStore()
 	{
 		DbUtils.giveGemsTo("p1", 5);

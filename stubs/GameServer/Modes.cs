@@ -50,7 +50,9 @@ namespace GameServer
 				Func<JObject, JToken> answer;
 				if (!Modes.TryGetValue(mode, out answer))
 					throw new App42Exception("Unknown request mode " + mode, 400, 4000);
-				reply[mode.ToString()] = FailingModes.Contains(mode) ? JValue.CreateNull() : answer(input);
+				if (FailingModes.Contains(mode))
+					throw new App42Exception("Request mode " + mode + " failed", 500, 4008);
+				reply[mode.ToString()] = answer(input);
 			}
 			return reply;
 		}

@@ -27,7 +27,7 @@ namespace GameServer
 		}
 
 		/// <summary>Stand-in only: the least client version the server asks for ("major.minor.revision"; null: its data's),
-		/// and the request modes whose table it fails to read (answered empty). Reset takes them from the
+		/// and the request modes whose table it fails to read (the call fails). Reset takes them from the
 		/// environment (SAGA_SERVER_VERSION, SAGA_SERVER_FAILING: mode numbers); tests set them.</summary>
 		public static string MinVersion;
 		public static readonly HashSet<int> FailingModes = new HashSet<int>();

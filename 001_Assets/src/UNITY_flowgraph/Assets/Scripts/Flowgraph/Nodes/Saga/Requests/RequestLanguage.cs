@@ -41,7 +41,7 @@ namespace flowgraph.nodes.saga.cloud
             {
                 end();
                 var output = data.LanguageOutput;
-                if (output != null)
+                if (output.lang_en != null)
                 {
                     var stringIDList = output.lang_en;
                     LanguageAsset.Instance.set(stringIDList);
