@@ -12,8 +12,6 @@ using Xunit;
 [Collection("Host")]
 public class RequestTests
 {
-	static bool registered;
-
 	public RequestTests()
 	{
 		Host.Reset();
@@ -23,41 +21,10 @@ public class RequestTests
 		GameServer.Server.Reset();
 		R.InputEnabled = true;
 		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");
-		RegisterPrefabs();
+		SceneBuilder.Install(); // the start code's prefabs: the request overlay with its error panel, analytics
 		new GameObject("_load-panel").AddComponent<UILoadPanel>();
 		new GameObject("scene").AddComponent<IScene>();
 		SagaRequestHandler.Instance.reset();
-	}
-
-	// What the start code makes for Resources.Load: the request overlay/error panel and analytics.
-	static void RegisterPrefabs()
-	{
-		if (registered) return;
-		registered = true;
-		var ga = new GameObject("_google-analitics");
-		ga.AddComponent<GoogleAnaliticsComponent>();
-		Resources.Register("_google-analitics", ga);
-		var root = new GameObject("_SagaRequestComponent");
-		root.AddComponent<SagaRequestComponent>();
-		var panel = root.AddComponent<UIErrorPanel>();
-		panel.canvasGroup = Child<CanvasGroup>(root, "canvas");
-		panel.overlay = Child<Image>(root, "overlay");
-		panel.textTooltip = Child<Text>(root, "tooltip");
-		panel.panelConnecting = Child<CanvasGroup>(root, "connecting");
-		panel.panelNetworkError = Child<UIPanelRequestError>(root, "error");
-		panel.panelNetworkError.textDescription = Child<Text>(panel.panelNetworkError.gameObject, "description");
-		panel.panelNetworkError.buttonRetry = Child<UnityEngine.UI.Button>(panel.panelNetworkError.gameObject, "retry");
-		panel.panelNetworkError.buttonRestart = Child<UnityEngine.UI.Button>(panel.panelNetworkError.gameObject, "restart");
-		panel.panelNetworkUpdate = Child<UIPanelRequestUpdate>(root, "update");
-		panel.panelNetworkUpdate.textDescription = Child<Text>(panel.panelNetworkUpdate.gameObject, "description");
-		Resources.Register("_SagaRequestComponent", root);
-	}
-
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go.AddComponent<T>();
 	}
 
 	static GameObject ErrorPanel { get { return UIErrorPanel.Current.panelNetworkError.gameObject; } }
@@ -104,7 +71,7 @@ public class RequestTests
 		Assert.True(ErrorPanel.activeSelf);
 		Assert.True(UIErrorPanel.Current.panelNetworkError.buttonRetry.gameObject.activeSelf);
 
-		UIErrorPanel.Current.OnErrorPanelRetry();
+		UIErrorPanel.Current.panelNetworkError.buttonRetry.Press();
 		Assert.False(ErrorPanel.activeSelf);
 		Host.Run(1);
 		Assert.Equal(4, GameServer.Server.Calls.Count);

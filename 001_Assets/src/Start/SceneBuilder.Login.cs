@@ -214,16 +214,14 @@ public static partial class SceneBuilder
 		error.panelNetworkError = Child<UIPanelRequestError>(req, "popUpError");
 		error.panelNetworkError.textDescription = Child<Text>(error.panelNetworkError.gameObject, "description");
 		error.panelNetworkError.buttonRetry = Child<Button>(error.panelNetworkError.gameObject, "bt_request_retry");
-		error.panelNetworkError.buttonRetry.onClick.AddListener(() => UIErrorPanel.Current.OnErrorPanelRetry());
 		error.panelNetworkError.buttonRestart = Child<Button>(error.panelNetworkError.gameObject, "bt_request_restart");
-		error.panelNetworkError.buttonRestart.onClick.AddListener(() => UIErrorPanel.Current.OnErrorPanelRestart());
 		error.panelNetworkError.gameObject.SetActive(false);
 		error.panelNetworkUpdate = Child<UIPanelRequestUpdate>(req, "popUpError-Update");
 		error.panelNetworkUpdate.textDescription = Child<Text>(error.panelNetworkUpdate.gameObject, "description");
 		error.panelNetworkUpdate.buttonUpdate = Child<Button>(error.panelNetworkUpdate.gameObject, "bt_update");
-		error.panelNetworkUpdate.buttonUpdate.onClick.AddListener(() => UIErrorPanel.Current.OnUpdate());
 		error.panelNetworkUpdate.gameObject.SetActive(false);
 		Resources.Register(req.name, req);
+		req.AddComponent<UIErrorPanelButtons>();
 
 		GameObject load = new GameObject("_load-panel");
 		var lp = load.AddComponent<UILoadPanel>();
@@ -265,5 +263,18 @@ public static partial class SceneBuilder
 		version.MinorVersion = 0;
 		version.Build = 0;
 		Resources.Register("version", version);
+	}
+}
+
+/// <summary>Start code: the error panel's Retry, Restart and Update buttons call the panel they belong to, as the prefab's
+/// persistent listeners did (the panel shown is a clone, and a clone gets no runtime listeners).</summary>
+public class UIErrorPanelButtons : MonoBehaviour
+{
+	void Awake()
+	{
+		var error = GetComponent<UIErrorPanel>();
+		error.panelNetworkError.buttonRetry.onClick.AddListener(error.OnErrorPanelRetry);
+		error.panelNetworkError.buttonRestart.onClick.AddListener(error.OnErrorPanelRestart);
+		error.panelNetworkUpdate.buttonUpdate.onClick.AddListener(error.OnUpdate);
 	}
 }
