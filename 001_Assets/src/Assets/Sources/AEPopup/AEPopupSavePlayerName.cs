@@ -29,7 +29,7 @@ public class AEPopupSavePlayerName : MonoBehaviour
 	public void Save()
 	{
 		string name = input_name.text;
-		if (string.IsNullOrEmpty(name)) return;
+		if (string.IsNullOrEmpty(name) || name == input_name.place_holder) return;	// an untouched field shows its placeholder: no name given
 		UnifiedRequest.Instance.AppendRequest(RequestMode.UpdatePlayerProfile)
 			.AppendInputField(InputParam.PlayerID, PlayerInfo.sharedInstance.playerId.ToString())
 			.AppendInputField(InputParam.PlayerName, name)
