@@ -82,7 +82,7 @@ public class DebugTests
 	[Fact]
 	public void LogEventOnceReachesTheAnalyticsOncePerKey()
 	{
-		var ga = new GameObject("GAv3").AddComponent<GoogleAnalyticsV3>();
+		var ga = GoogleAnaliticsComponent.Instance.GetComponent<GoogleAnalyticsV3>();	// the scene's analytics object, made from its prefab
 		var node = LogOnce("first");
 		node.Sync();
 		node.Sync();
