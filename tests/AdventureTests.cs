@@ -104,6 +104,7 @@ public class AdventureTests
 		HostPlay.Do("hold bt_unit_0 1", "sec 2");
 		Assert.False(Host.FindObject("use_potion").activeSelf);
 		Assert.True(AEUnitInfo.self.gameObject.activeSelf);
+		Assert.Contains(Object.FindObjectsOfType<AEUnitInfoListUnitUI>(), p => p.gameObject.activeInHierarchy && p.UnitInfo != null && p.UnitInfo.UnitID == "un1");
 	}
 
 	[Fact]

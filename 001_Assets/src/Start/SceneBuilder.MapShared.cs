@@ -101,7 +101,15 @@ public static partial class SceneBuilder
 		BuildFastMenu(scene);
 
 		var unitInfo = Child<AEUnitInfo>(scene, "AEUnitInfo");
-		unitInfo.scrollView = Scroll(unitInfo.gameObject, "units", null, 1, 1);
+		// a page a unit: its picture, the way to the previous and next unit, its six equipment slots
+		var page = Child<AEUnitInfoListUnitUI>(unitInfo.gameObject, "unit_page");
+		page.icon = Child<SpriteRenderer>(page.gameObject, "icon");
+		page.bt_prev = Child(page.gameObject, "bt_prev");
+		page.bt_next = Child(page.gameObject, "bt_next");
+		Func<string, AEUnitInfoListSlotUI> slot = name => { var s = Child<AEUnitInfoListSlotUI>(page.gameObject, name); s.icon = Child<SpriteRenderer>(s.gameObject, "icon"); return s; };
+		page.slotLeft0 = slot("slotLeft0"); page.slotLeft1 = slot("slotLeft1"); page.slotLeft2 = slot("slotLeft2");
+		page.slotRight0 = slot("slotRight0"); page.slotRight1 = slot("slotRight1"); page.slotRight2 = slot("slotRight2");
+		unitInfo.scrollView = Scroll(unitInfo.gameObject, "units", page.gameObject, 1, 1);
 
 		var bg = Child<SceneBackgroundController>(scene, "SceneBackground");
 		bg.bg_map = Spr(bg.gameObject, "bg_map").gameObject;
