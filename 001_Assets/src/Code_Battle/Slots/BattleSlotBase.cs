@@ -68,7 +68,6 @@ public abstract class BattleSlotBase : MonoBehaviour
     public bool Initialized { get; private set; }
     public bool IsEmpty { get { return _entity == null || !Initialized; } }
     public bool Alive { get { return _alive && !IsEmpty; } set { _alive = value; } }
-    public bool Moved { get { return _moved; } }
     public bool IsRooted { get { return _isRooted; } }
     public float ActiveHealth { get { return _activeHealth; } }
     public float TotalHealth { get { return _totalHealth; } }
