@@ -270,7 +270,7 @@ public abstract class BattleSlotBase : MonoBehaviour
 
     public void updateVisualStates()
     {
-        bool rooted = effects.hasEffect(SkillEffects.Root, SkillStats.None) || effects.findEffects(SkillEffects.Root, SkillStats.None).Count > 0;
+        bool rooted = effects.findEffects(SkillEffects.Root, SkillStats.None).Count > 0;
         if (rooted != _isRooted)
         {
             _isRooted = rooted;
@@ -534,7 +534,7 @@ public abstract class BattleSlotBase : MonoBehaviour
     public bool canMove()
     {
         return Alive && !_moved && Cooldown <= 0 && ActiveSkill != null
-            && !effects.hasEffect(SkillEffects.Stun, SkillStats.None) && effects.findEffects(SkillEffects.Stun, SkillStats.None).Count == 0;
+            && effects.findEffects(SkillEffects.Stun, SkillStats.None).Count == 0;
     }
 
     public void decreaseCooldown()
