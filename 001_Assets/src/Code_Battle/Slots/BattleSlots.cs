@@ -118,8 +118,7 @@ public class BattleSlots : List<BattleSlotBase>
     // the first slot of the relation whose unit can act
     public BattleSlotBase FindCaster(Relation relation, bool anyIfNone)
     {
-        BattleSlots own = WithRelation(relation).Alive();
-        foreach (var s in own) if (s.canMove()) return s;
+        foreach (var s in WithRelation(relation)) if (s.canMove()) return s;
         return null;
     }
 
@@ -142,7 +141,8 @@ public class BattleSlots : List<BattleSlotBase>
         BattleSlots possible = FindPossibleTargets(caster, anyIfNone);
         BattleSlotBase preferred = possible.AtSlot(FindSelectedTargetWillSelectSpecificSlot);
         if (preferred != null) return preferred;
-        return possible.Weakest().Count > 0 ? possible.Weakest()[0] : null;
+        BattleSlots weakest = possible.Weakest();
+        return weakest.Count > 0 ? weakest[0] : null;
     }
 
     public BattleSlots FindAffectedTargets(BattleSlotBase caster, BattleSlotBase target, bool anyIfNone)
