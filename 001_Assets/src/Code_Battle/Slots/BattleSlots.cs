@@ -194,7 +194,7 @@ public class BattleSlots : List<BattleSlotBase>
         return result;
     }
 
-    // the debug console's switch: log the targets each action finds
+    // the debug console's switch (its toggle shows and flips it; the targeting here logs nothing)
     public static bool DebugTargets;
 
     public override string ToString()
