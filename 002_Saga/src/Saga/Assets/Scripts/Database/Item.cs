@@ -4,23 +4,11 @@ using Saga.Common;
 namespace Saga.Database.Entities
 {
     /// <summary>
-    /// An entry of the items table
+    /// An entry of the items table (the client reads its id; its currency and misc parts are the bag item's, InventoryItemInfo)
     /// </summary>
     [TypeConverter(typeof(JSONClassConverter<Item>))]
     public class Item : DbEntity
     {
-        [Db("tid")]
-        public string TitleId { get; set; }
-
-        [Db("type")]
-        public RewardItemType Type { get; set; }
-
-        [Db("currency")]
-        public CurrencyItemInfo Currency { get; set; }
-
-        [Db("misc")]
-        public MiscItemInfo Misc { get; set; }
-
         /// <summary>
         /// An amount of a currency that an item gives
         /// </summary>
