@@ -14,7 +14,7 @@ namespace flowgraph.nodes.analitics
 
     public void Sync()
     {
-      GoogleAnaliticsComponent.Instance.LogEvent( "version", "game_version", PlayerInfo.sharedInstance.BuildVersion, 0 );
+      GoogleAnaliticsComponent.Instance.LogEvent( "version", "game_version", PlayerInfo.sharedInstance.BuildVersion );
 
       this.SyncVia( "Sync" );
     }

@@ -15,14 +15,14 @@ namespace flowgraph.nodes.analitics
 
     public void Sync()
     {
-      GoogleAnaliticsComponent.Instance.LogEvent( "tech_stats", "os_info", SystemInfo.operatingSystem, 0 );
-      GoogleAnaliticsComponent.Instance.LogEvent( "tech_stats", "device_model", SystemInfo.deviceModel, 0 );
-      GoogleAnaliticsComponent.Instance.LogEvent( "tech_stats", "graphics_device_name", SystemInfo.graphicsDeviceName, 0 );
-      GoogleAnaliticsComponent.Instance.LogEvent( "tech_stats", "graphics_device_vendor", SystemInfo.graphicsDeviceVendor, 0 );
-      GoogleAnaliticsComponent.Instance.LogEvent( "tech_stats", "graphics_device_shader_level", SystemInfo.graphicsShaderLevel.ToString(), 0 );
-      GoogleAnaliticsComponent.Instance.LogEvent( "tech_stats", "graphics_device_version", SystemInfo.graphicsDeviceVersion, 0 );
-      GoogleAnaliticsComponent.Instance.LogEvent( "tech_stats", "device_cpu", SystemInfo.processorType, 0 );
-      GoogleAnaliticsComponent.Instance.LogEvent( "tech_stats", "ram_amount", SystemInfo.systemMemorySize.ToString(), 0 );
+      GoogleAnaliticsComponent.Instance.LogEvent( "tech_stats", "os_info", SystemInfo.operatingSystem );
+      GoogleAnaliticsComponent.Instance.LogEvent( "tech_stats", "device_model", SystemInfo.deviceModel );
+      GoogleAnaliticsComponent.Instance.LogEvent( "tech_stats", "graphics_device_name", SystemInfo.graphicsDeviceName );
+      GoogleAnaliticsComponent.Instance.LogEvent( "tech_stats", "graphics_device_vendor", SystemInfo.graphicsDeviceVendor );
+      GoogleAnaliticsComponent.Instance.LogEvent( "tech_stats", "graphics_device_shader_level", SystemInfo.graphicsShaderLevel.ToString() );
+      GoogleAnaliticsComponent.Instance.LogEvent( "tech_stats", "graphics_device_version", SystemInfo.graphicsDeviceVersion );
+      GoogleAnaliticsComponent.Instance.LogEvent( "tech_stats", "device_cpu", SystemInfo.processorType );
+      GoogleAnaliticsComponent.Instance.LogEvent( "tech_stats", "ram_amount", SystemInfo.systemMemorySize.ToString() );
 
       this.SyncVia( "Sync" );
     }
