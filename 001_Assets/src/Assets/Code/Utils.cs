@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Saga.Database.Entities;
-using TTT = Tooltip.TooltipTargetText;
 using Transformation = Saga.Common.Transformation;
 using TimingType = Saga.Common.TimingType;
 using System.Text;

@@ -8,11 +8,6 @@ public class Tooltip : MonoBehaviour
 	public enum Mode { Info, Tap }
 	public enum Pivot { Top, Bottom, Left }
 
-	/// <summary>Marks the child whose text the tooltip shows.</summary>
-	public class TooltipTargetText : MonoBehaviour
-	{
-	}
-
 	static readonly List<Tooltip> all = new List<Tooltip>();
 
 	public string id;
@@ -46,7 +41,6 @@ public class Tooltip : MonoBehaviour
 		tt.uiItem = go.AddComponent<tk2dUIItem>();
 		var text = new GameObject("text");
 		text.transform.parent = go.transform;
-		text.AddComponent<TooltipTargetText>();
 		tt.label = text.AddComponent<TMPro.TextMeshPro>();
 		tt.uiItem.OnClick += tt.OnClick;
 		go.SetActive(false);
