@@ -18,11 +18,9 @@ public class RankUpAnimHandler : MonoBehaviour
 	public TMPro.TextMeshPro lb_rank;
 	public float showTime = 2f;
 	public voidEmpty del_OnFinished;
-	public Ranking.Rank shownRank;
 
 	public void Show(Ranking.Rank rank)
 	{
-		shownRank = rank;
 		if (lb_rank != null)
 			lb_rank.text = Utils.ReplaceStrings("{0} {1}", LocalLang.findTextWithStringId("rank"), rank.rank);
 		gameObject.SetActive(true);

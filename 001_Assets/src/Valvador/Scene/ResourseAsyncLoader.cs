@@ -6,7 +6,6 @@ public class ResourseAsyncLoader : MonoBehaviour
     public delegate void LoadedHandler(Object obj, GameObject spawnedObject);
 
     public string path;
-    public bool showOverlay;
     private LoadedHandler loaded;
 
     public static ResourseAsyncLoader NewLoader(string path, LoadedHandler loaded, bool showOverlay = true)
@@ -15,7 +14,6 @@ public class ResourseAsyncLoader : MonoBehaviour
         ResourseAsyncLoader loader = go.AddComponent<ResourseAsyncLoader>();
         loader.path = path;
         loader.loaded = loaded;
-        loader.showOverlay = showOverlay;
         return loader;
     }
 

@@ -6,7 +6,6 @@ using UnityEngine;
 public class ResourseAsyncLoaderController : MonoBehaviour
 {
 	public string[] resources = new string[0];
-	public List<Object> loaded = new List<Object>();
 	readonly List<IResourceAsyncLoaderListener> listeners = new List<IResourceAsyncLoaderListener>();
 
 	public void registerListener(IResourceAsyncLoaderListener listener)
@@ -25,8 +24,7 @@ public class ResourseAsyncLoaderController : MonoBehaviour
 		for (int i = 0; i < resources.Length; i++)
 		{
 			yield return null;
-			Object o = Resources.Load(resources[i]);
-			if (o != null) loaded.Add(o);
+			Resources.Load(resources[i]);
 			foreach (var l in listeners.ToArray()) l.OnProgressChanged((i + 1f) / resources.Length);
 		}
 		foreach (var l in listeners.ToArray()) l.OnFinished();

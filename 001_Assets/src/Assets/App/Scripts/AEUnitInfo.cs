@@ -8,7 +8,6 @@ public class AEUnitInfo : MonoBehaviour
     public AEScrollViewHandler scrollView;
 
     BattleSlots units;
-    InventoryItemInfoList equipItems;
 
     void Awake()
     {
@@ -41,9 +40,9 @@ public class AEUnitInfo : MonoBehaviour
         if (ch != null) transform.position = ch.transform.position - Vector3.forward * 5;
     }
 
+    // the pages show the items each unit has equipped (AEUnitInfoListUnitUI); the bag is not needed
     public void SetEquipItems(InventoryItemInfoList items)
     {
-        equipItems = items;
     }
 
     public void SetUnitsInfo(BattleSlots units, int index = 0)
