@@ -48,6 +48,7 @@ public class BattlePanel : MonoBehaviour {
 
 	void Start ()
 	{
+		PlayerInfo.sharedInstance.settings.autoFight = false;
 		updateAutoFightValue();
 		updateBattleSpeedValue();
 
