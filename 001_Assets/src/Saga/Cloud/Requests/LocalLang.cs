@@ -27,6 +27,6 @@ public static class LocalLang
 		string text = findTextWithStringId(stringId);
 		if (action == null || action.Power == null || text == null) return text;
 		string power = action.Power.isRatio ? UnityEngine.Mathf.RoundToInt(action.Power.fixedValue * 100) + "%" : action.Power.fixedValue.ToString();
-		return text.Replace("{0}", power).Replace("{1}", action.Turns.ToString());
+		return ALTEVEL.Utils.ReplaceStrings(text, power, action.Turns);
 	}
 }
