@@ -39,11 +39,6 @@ public class FlowgraphScene : IScene
         }
     }
 
-    void OnApplicationPause(bool pause)
-    {
-        onPause(pause);
-    }
-
     void OnDestroy()
     {
         dealloc();
