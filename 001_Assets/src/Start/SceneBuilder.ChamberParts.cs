@@ -67,12 +67,11 @@ public static partial class SceneBuilder
 		return scroll;
 	}
 
-	/// <summary>The sprite managers that the code loads by name, with blank art (no sprites), unless another part made them.</summary>
+	/// <summary>The sprite managers that the code loads by name, with blank art (no sprites).</summary>
 	static void Register_ChamberSpriteManagers()
 	{
 		foreach (string name in new[] { "blueprints", "characters", "consumables", "effects", "eq_slots", "equippment", "essences", "inventory", "npcs", "persistent_actions_icons", "skills", "thumbnails", "tiers" })
 		{
-			if (Resources.Load<GameObject>(name) != null) continue;
 			var go = new GameObject(name);
 			go.SetActive(false);
 			go.AddComponent<SpriteManager>().clear();

@@ -14,39 +14,6 @@ public static partial class SceneBuilder
 		return go;
 	}
 
-	static void Register_MapShared()
-	{
-		// The music player (two sources cross-faded, the mixer's music/sfx volumes), when no other part made it.
-		if (Resources.Load<GameObject>("_BackgroundMusic") == null)
-		{
-			GameObject music = Prefab("_BackgroundMusic");
-			var bm = music.AddComponent<BackgroundMusic>();
-			bm.audioSources = new[] { Child<AudioSource>(music, "music0"), Child<AudioSource>(music, "music1") };
-			bm.animator = music.AddComponent<Animator>();
-			bm.mainMixer = new UnityEngine.Audio.AudioMixer();
-			bm.snapshotDefault = new UnityEngine.Audio.AudioMixerSnapshot { audioMixer = bm.mainMixer };
-			bm.snapshotPaused = new UnityEngine.Audio.AudioMixerSnapshot { audioMixer = bm.mainMixer };
-			bm.snapshotLoading = new UnityEngine.Audio.AudioMixerSnapshot { audioMixer = bm.mainMixer };
-		}
-
-		// Analytics and the request overlay/error panel (UIErrorPanel.CheckSelf), when no other part made them.
-		if (Resources.Load<GameObject>("_google-analitics") == null) Prefab("_google-analitics").AddComponent<GoogleAnaliticsComponent>();
-		if (Resources.Load<GameObject>("_SagaRequestComponent") != null) return;
-		GameObject root = Prefab("_SagaRequestComponent");
-		root.AddComponent<SagaRequestComponent>();
-		var panel = root.AddComponent<UIErrorPanel>();
-		panel.canvasGroup = Child<CanvasGroup>(root, "canvas");
-		panel.overlay = Child<UnityEngine.UI.Image>(root, "overlay");
-		panel.textTooltip = Child<UnityEngine.UI.Text>(root, "tooltip");
-		panel.panelConnecting = Child<CanvasGroup>(root, "connecting");
-		panel.panelNetworkError = Child<UIPanelRequestError>(root, "error");
-		panel.panelNetworkError.textDescription = Child<UnityEngine.UI.Text>(panel.panelNetworkError.gameObject, "description");
-		panel.panelNetworkError.buttonRetry = Child<UnityEngine.UI.Button>(panel.panelNetworkError.gameObject, "retry");
-		panel.panelNetworkError.buttonRestart = Child<UnityEngine.UI.Button>(panel.panelNetworkError.gameObject, "restart");
-		panel.panelNetworkUpdate = Child<UIPanelRequestUpdate>(root, "update");
-		panel.panelNetworkUpdate.textDescription = Child<UnityEngine.UI.Text>(panel.panelNetworkUpdate.gameObject, "description");
-	}
-
 	/// <summary>A tappable button of the given class: tk2dUIItem, collider, sprite; inspector arrays set.</summary>
 	static T Btn<T>(GameObject parent, string name, Action<T> set = null) where T : ALTEVEL.Button
 	{

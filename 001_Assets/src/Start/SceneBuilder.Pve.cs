@@ -466,7 +466,6 @@ public static partial class SceneBuilder
 	// The prefabs the battle instantiates: unit and monster slots, the monsters' skins, the victory and inventory list items.
 	static void Register_Pve()
 	{
-		PvePrefab("_DebugTimer").AddComponent<DebugTimer>();
 		var message = PvePrefab("battle/message");
 		message.AddComponent<UIMessageItem>().textTitle = PveText<Text>(message, "text");
 

@@ -14,7 +14,6 @@ public static partial class SceneBuilder
 		fade.AddComponent<tk2dSlicedSprite>().dimensions = new Vector2(20, 20);
 		fade.AddComponent<TutorialFade>();
 
-		if (Resources.Load<GameObject>("level_up_anim") != null) return;
 		GameObject level = Prefab("level_up_anim");
 		level.AddComponent<BoxCollider2D>();
 		var anim = level.AddComponent<LevelUpAnimHandler>();
