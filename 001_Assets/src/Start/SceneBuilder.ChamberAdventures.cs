@@ -182,7 +182,6 @@ public static partial class SceneBuilder
 		unit.lb_hp = Child<TextMeshPro>(go, "lb_hp");
 		unit.hpBar = Child<HPBarHandler>(go, "hp_bar");
 		unit.hpBar.mask = Child<UnityEngine.UI.Image>(unit.hpBar.gameObject, "mask");
-		unit.trails = new GameObject[0];
 		unit.scrollEffects = Child(go, "effects", typeof(tk2dUIScrollableArea), typeof(AEScrollViewHandler)).GetComponent<AEScrollViewHandler>();
 		unit.scrollEffects.ScrollView = unit.scrollEffects.GetComponent<tk2dUIScrollableArea>();
 		unit.scrollEffects.ScrollView.VisibleAreaLength = 4;

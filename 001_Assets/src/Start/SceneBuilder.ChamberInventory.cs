@@ -258,7 +258,6 @@ public static partial class SceneBuilder
 		slot.fg_selected = Child(go, "fg_selected");
 		var dnd = go.AddComponent<InventoryItemDragnDrop>();
 		dnd.dragItem = IconRenderer(go, "drag").transform;
-		dnd.targets = new System.Collections.Generic.List<AEDragnDropItem>();
 		return slot;
 	}
 
@@ -269,7 +268,6 @@ public static partial class SceneBuilder
 		var dnd = go.AddComponent<InventoryItemDragnDrop>();
 		dnd.isInventoryItem = true;
 		dnd.dragItem = IconRenderer(go, "drag").transform;
-		dnd.targets = new System.Collections.Generic.List<AEDragnDropItem>();
 		var ui = go.AddComponent<InventoryItemUI>();
 		ui.icon = IconRenderer(go, "icon");
 		ui.bg = Child<tk2dSlicedSprite>(go, "bg");

@@ -83,7 +83,6 @@ public static partial class SceneBuilder
 		go.AddComponent<BoxCollider2D>();
 		go.AddComponent<tk2dUIItem>();
 		LotteryChestAnimHandler anims = go.AddComponent<LotteryChestAnimHandler>();
-		anims.fadeChildren = new GameObject[0];
 		anims.background = Child(go, "background");
 		anims.anim_root = Child(go, "anim_root").transform;
 		anims.lb_tap = Child<TextMeshPro>(go, "lb_tap");

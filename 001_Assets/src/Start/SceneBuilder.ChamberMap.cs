@@ -16,7 +16,6 @@ public static partial class SceneBuilder
 		go.name = "quest";
 		foreach (System.Type t in new[] { typeof(tk2dUIItem), typeof(BoxCollider2D), typeof(tk2dSprite) }) go.AddComponent(t);
 		var qb = go.AddComponent<MapQuestButton>();
-		qb.fadeChildren = new GameObject[0];
 		qb.title = Lb(go, "title");
 		qb.title.gameObject.AddComponent<MeshRenderer>();
 		qb.icon = Spr(go, "icon");

@@ -6,13 +6,12 @@ using UnityEngine;
 // the chambers' scripts dereference them.
 public static partial class SceneBuilder
 {
-	/// <summary>A button of type T (tk2dUIItem, a collider so that Active holds, no fading children).</summary>
+	/// <summary>A button of type T (tk2dUIItem, a collider so that Active holds).</summary>
 	static T ChBt<T>(GameObject parent, string name, params Type[] more) where T : ALTEVEL.Button
 	{
 		GameObject go = Child(parent, name, typeof(BoxCollider2D), typeof(tk2dUIItem));
 		foreach (Type t in more) go.AddComponent(t);
 		T bt = go.AddComponent<T>();
-		bt.fadeChildren = new GameObject[0];
 		return bt;
 	}
 

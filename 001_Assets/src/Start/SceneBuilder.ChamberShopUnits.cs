@@ -51,7 +51,6 @@ public static partial class SceneBuilder
 		go.AddComponent<BoxCollider2D>();
 		go.AddComponent<tk2dUIItem>();
 		var anim = go.AddComponent<ReceiveUnitAnimationControler>();
-		anim.fadeChildren = new GameObject[0];
 		anim.spine_anim = Child<SkeletonAnimation>(go, "spine_anim");
 		anim.lb_name = ChLabel(go, "lb_name");
 		Resources.Register("receive_unit_anim", go);

@@ -55,7 +55,6 @@ public static partial class SceneBuilder
 		slot.target = Child(slot.gameObject, "target");
 		slot.dead_icon = Child(slot.gameObject, "dead_icon");
 		var dnd = slot.GetComponent<TavernUnitUIDnD>();
-		dnd.targets = new System.Collections.Generic.List<AEDragnDropItem>();
 		dnd.dragItem = ChRenderer(slot.gameObject, "drag").transform;
 		return slot;
 	}

@@ -58,7 +58,6 @@ public static partial class SceneBuilder
 	public static T Tappable<T>(GameObject parent, string name) where T : ALTEVEL.Button
 	{
 		T bt = Child(parent, name, typeof(BoxCollider2D), typeof(tk2dUIItem), typeof(T)).GetComponent<T>();
-		bt.fadeChildren = new GameObject[0];
 		return bt;
 	}
 }

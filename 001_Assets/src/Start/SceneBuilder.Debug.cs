@@ -22,7 +22,6 @@ public static partial class SceneBuilder
 			Object.DontDestroyOnLoad(console);
 			var manager = console.GetComponent<PanelManager>();
 			manager.isMain = false;
-			manager.panels = new System.Collections.Generic.List<PanelPopUpHelper>();
 			manager.fader = Child<FadeScreenAnimation>(console, "fader");
 			manager.fader.image = Child<Image>(manager.fader.gameObject, "image");
 

@@ -29,7 +29,6 @@ public static partial class SceneBuilder
 		overlay.baseColor = new Color(0, 0, 0, 0);
 
 		var popups = Root("Canvas-Popups", typeof(Canvas), typeof(PanelManager)).GetComponent<PanelManager>();
-		popups.panels = new System.Collections.Generic.List<PanelPopUpHelper>();
 		popups.fader = Child<FadeScreenAnimation>(popups.gameObject, "Image-Overlay-Popups");
 		popups.fader.image = popups.fader.gameObject.AddComponent<Image>();
 		GameObject dialog = Child(popups.gameObject, "popUpConnectionError", typeof(CanvasGroup), typeof(Animator), typeof(PanelDialog));
@@ -233,7 +232,6 @@ public static partial class SceneBuilder
 		lp.itemInfo.animator = lp.itemInfo.gameObject.AddComponent<Animator>();
 		lp.itemInfo.textDescription = Child<Text>(lp.itemInfo.gameObject, "description");
 		lp.itemInfo.imageIcon = Child<Image>(lp.itemInfo.gameObject, "icon");
-		lp.itemInfo.hints = new string[0];
 		lp.progressBar = Child<UILoadPanelProgressBar>(load, "progressBar");
 		lp.progressBar.gameObject.AddComponent<Animator>();
 		lp.progressBar.imageSlider = Child<Image>(lp.progressBar.gameObject, "slider");

@@ -14,12 +14,11 @@ public static partial class SceneBuilder
 		return go;
 	}
 
-	/// <summary>A tappable button of the given class: tk2dUIItem, collider, sprite; inspector arrays set.</summary>
+	/// <summary>A tappable button of the given class: tk2dUIItem, collider, sprite.</summary>
 	static T Btn<T>(GameObject parent, string name, Action<T> set = null) where T : ALTEVEL.Button
 	{
 		GameObject go = Child(parent, name, typeof(tk2dUIItem), typeof(BoxCollider2D), typeof(tk2dSprite));
 		T b = go.AddComponent<T>();
-		b.fadeChildren = new GameObject[0];
 		if (set != null) set(b);
 		return b;
 	}
@@ -133,7 +132,6 @@ public static partial class SceneBuilder
 	static void BuildFastMenu(GameObject scene)
 	{
 		var fast = Child<FastMenu>(scene, "FastMenu");
-		fast.bts_action = new FastMenuButton.Action[0];
 		var row = Btn<FastMenuButton>(fast.gameObject, "fm_button", b => b.glow = Spr(b.gameObject, "glow"));
 		Spr(row.gameObject, "icon");
 		Lb(row.gameObject, "txt");

@@ -23,7 +23,6 @@ public static partial class SceneBuilder
 		Object.DontDestroyOnLoad(pvp);
 		var m = pvp.GetComponent<PanelManager>();
 		m.isMain = false;
-		m.panels = new System.Collections.Generic.List<PanelPopUpHelper>();
 		m.fader = Child<FadeScreenAnimation>(pvp, "fader");
 		m.fader.image = m.fader.gameObject.AddComponent<Image>();
 

@@ -344,7 +344,6 @@ public static partial class SceneBuilder
 	{
 		GameObject go = Root("PanelManager", typeof(PanelManager), typeof(Canvas));
 		var m = go.GetComponent<PanelManager>();
-		m.panels = new System.Collections.Generic.List<PanelPopUpHelper>();
 		m.scaleTo = 0.1f; // a popup slows the battle down as the project's TimeScaller does
 		m.fader = Child<FadeScreenAnimation>(go, "fader");
 		m.fader.image = m.fader.gameObject.AddComponent<Image>();

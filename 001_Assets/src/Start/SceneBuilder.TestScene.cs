@@ -100,10 +100,7 @@ public static partial class SceneBuilder
 				if (f.IsInitOnly || f.IsNotSerialized || f.IsDefined(typeof(HideInInspector), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(owner) != null) continue;
 				Type ft = f.FieldType;
 				object v = null;
-				if (ft == typeof(string)) v = "";
-				else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
-				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
-				else if (ft == typeof(Camera)) v = cam;
+				if (ft == typeof(Camera)) v = cam;
 				else if (ft == typeof(GameObject) || ft == typeof(Transform)) { GameObject c = Child(owner.gameObject, f.Name); v = ft == typeof(Transform) ? (object)c.transform : c; }
 				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && depth < 3)
 				{

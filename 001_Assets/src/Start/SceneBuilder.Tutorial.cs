@@ -17,7 +17,6 @@ public static partial class SceneBuilder
 		GameObject level = Prefab("level_up_anim");
 		level.AddComponent<BoxCollider2D>();
 		var anim = level.AddComponent<LevelUpAnimHandler>();
-		anim.fadeChildren = new GameObject[0];
 		anim.spine_anim = level.AddComponent<SkeletonAnimation>();
 		anim.lb_level = Lb(level, "lb_level_up");
 	}
