@@ -116,13 +116,10 @@ public static partial class SceneBuilder
 
 	static void Register_Blacksmith()
 	{
-		var anim = new GameObject("blacksmith_craft_anim");
-		anim.SetActive(false);
+		var anim = Prefab("blacksmith_craft_anim");
 		var spine = anim.AddComponent<SkeletonAnimation>();
 		spine.Durations["animation6"] = 1f;
 		anim.AddComponent<BlacksmithCraftAnimation>().spine_anim = spine;
-		Resources.Register("blacksmith_craft_anim", anim);
-		anim.SetActive(true);
 	}
 
 	static BlacksmithButton SmithButton(GameObject parent, string name, BlacksmithButton.Action action)

@@ -78,8 +78,7 @@ public static partial class SceneBuilder
 	// The chest opening animation over every chamber (LotteryChestAnimHandler.Instance loads it): a tap opens the chest.
 	static void Register_LotteryChestAnims()
 	{
-		var go = new GameObject("LotteryChestAnims");
-		Resources.Register("LotteryChestAnims", go);
+		var go = Prefab("LotteryChestAnims");
 		go.AddComponent<BoxCollider2D>();
 		go.AddComponent<tk2dUIItem>();
 		LotteryChestAnimHandler anims = go.AddComponent<LotteryChestAnimHandler>();

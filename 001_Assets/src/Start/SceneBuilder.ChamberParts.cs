@@ -70,12 +70,6 @@ public static partial class SceneBuilder
 	static void Register_ChamberSpriteManagers()
 	{
 		foreach (string name in new[] { "blueprints", "characters", "consumables", "effects", "eq_slots", "equippment", "essences", "inventory", "npcs", "persistent_actions_icons", "skills", "thumbnails", "tiers" })
-		{
-			var go = new GameObject(name);
-			go.SetActive(false);
-			go.AddComponent<SpriteManager>().clear();
-			Resources.Register(name, go);
-			go.SetActive(true);
-		}
+			Prefab(name).AddComponent<SpriteManager>().clear();
 	}
 }

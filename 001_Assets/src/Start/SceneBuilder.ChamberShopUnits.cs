@@ -46,14 +46,11 @@ public static partial class SceneBuilder
 
 	static void Register_ChamberShopUnits()
 	{
-		var go = new GameObject("receive_unit_anim");
-		go.SetActive(false);
+		var go = Prefab("receive_unit_anim");
 		go.AddComponent<BoxCollider2D>();
 		go.AddComponent<tk2dUIItem>();
 		var anim = go.AddComponent<ReceiveUnitAnimationControler>();
 		anim.spine_anim = Child<SkeletonAnimation>(go, "spine_anim");
 		anim.lb_name = ChLabel(go, "lb_name");
-		Resources.Register("receive_unit_anim", go);
-		go.SetActive(true);
 	}
 }

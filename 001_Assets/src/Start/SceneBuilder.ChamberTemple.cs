@@ -30,8 +30,7 @@ public static partial class SceneBuilder
 
 	static void Register_ChamberTemple()
 	{
-		var go = new GameObject("temple_animation");
-		go.SetActive(false);
+		var go = Prefab("temple_animation");
 		var anim = go.AddComponent<TempleAnimation>();
 		anim.anim = Child<SkeletonAnimation>(go, "anim");
 		anim.anim_heal = Child<SkeletonAnimation>(go, "anim_heal");
@@ -41,7 +40,5 @@ public static partial class SceneBuilder
 		anim.anim_dex = Child<SkeletonAnimation>(go, "anim_dex");
 		anim.anim_int = Child<SkeletonAnimation>(go, "anim_int");
 		anim.anim_stats_all = Child<SkeletonAnimation>(go, "anim_stats_all");
-		Resources.Register("temple_animation", go);
-		go.SetActive(true);
 	}
 }

@@ -9,7 +9,7 @@ public static partial class SceneBuilder
 
 	static void Register_Debug()
 	{
-		Resources.Register("_DebugTimer", new GameObject("_DebugTimer").AddComponent<DebugTimer>());
+		Prefab("_DebugTimer").AddComponent<DebugTimer>();
 	}
 
 	/// <summary>Opens the debug console (made on its first opening, kept across scenes) and shows its advanced panel.</summary>

@@ -6,10 +6,10 @@ using TMPro;
 // AEUnitInfo, SceneBackgroundController, SplashOverlay. Every chamber's Enter/Exit reaches them.
 public static partial class SceneBuilder
 {
-	/// <summary>A prefab: an object registered for Resources.Load before its components are added (they wake on Instantiate).</summary>
+	/// <summary>A prefab: an object (named as the path's last part) registered for Resources.Load before its components are added (they wake on Instantiate).</summary>
 	static GameObject Prefab(string path)
 	{
-		var go = new GameObject(path);
+		var go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
 		Resources.Register(path, go);
 		return go;
 	}

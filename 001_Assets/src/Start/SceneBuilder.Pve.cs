@@ -465,10 +465,10 @@ public static partial class SceneBuilder
 	// The prefabs the battle instantiates: unit and monster slots, the monsters' skins, the victory and inventory list items.
 	static void Register_Pve()
 	{
-		var message = PvePrefab("battle/message");
+		var message = Prefab("battle/message");
 		message.AddComponent<UIMessageItem>().textTitle = PveText<Text>(message, "text");
 
-		var unit = PvePrefab("battle/slot_unit");
+		var unit = Prefab("battle/slot_unit");
 		unit.AddComponent<RectTransform>();
 		var slot = unit.AddComponent<BattleSlotUnit>();
 		unit.AddComponent<DragHelper>();
@@ -494,7 +494,7 @@ public static partial class SceneBuilder
 		h.gameObjectRoot = unit;
 		h.shaker = unit.AddComponent<SlotShaker>();
 
-		var monster = PvePrefab("battle/slot_monster");
+		var monster = Prefab("battle/slot_monster");
 		var ms = monster.AddComponent<BattleSlotMonster>();
 		var mh = monster.AddComponent<MonsterSlotHelper>();
 		ms.helper = mh;
@@ -519,11 +519,11 @@ public static partial class SceneBuilder
 		mh.messages.prefab = message;
 
 		foreach (string location in new[] { "forest", "crypt" })
-			PvePrefab(string.Format("Packs/{0}/{0}", location)).AddComponent<UIPack>().music = new AudioClip { name = location, length = 60 };
+			Prefab(string.Format("Packs/{0}/{0}", location)).AddComponent<UIPack>().music = new AudioClip { name = location, length = 60 };
 
 		foreach (string skin in new[] { "wolf", "skeleton" })
 		{
-			var s = PvePrefab(string.Format("monsters/{0}/{0}", skin));
+			var s = Prefab(string.Format("monsters/{0}/{0}", skin));
 			s.AddComponent<MonsterSkinOptions>();
 			s.AddComponent<UnitAudioCollection>();
 			var spine = s.AddComponent<SkeletonAnimation>();
@@ -534,7 +534,7 @@ public static partial class SceneBuilder
 			s.AddComponent<ITouchable2D>();
 		}
 
-		var vu = PvePrefab("battle/victory_unit");
+		var vu = Prefab("battle/victory_unit");
 		var u = vu.AddComponent<UIPanelVictoryUnit>();
 		u.textTitle = PveText<Text>(vu, "title");
 		u.imageThumbnail = Child<Image>(vu, "thumbnail");
@@ -543,7 +543,7 @@ public static partial class SceneBuilder
 		u.textExpToNextLvLValue = PveText<Text>(vu, "exp_to_next");
 		u.imageExperienceSlider = Child<Image>(vu, "exp");
 
-		var vr = PvePrefab("battle/victory_reward");
+		var vr = Prefab("battle/victory_reward");
 		vr.AddComponent<CanvasGroup>();
 		var r = vr.AddComponent<UIPanelVictoryReward>();
 		r.helperItem = PveItemHelper(vr);
@@ -551,7 +551,7 @@ public static partial class SceneBuilder
 		r.textDescription = PveText<Text>(vr, "description");
 		r.textCount = PveText<Text>(vr, "count");
 
-		var si = PvePrefab("battle/skill_info").AddComponent<UISkillInfo>();
+		var si = Prefab("battle/skill_info").AddComponent<UISkillInfo>();
 		si.textSkillTitle = PveText<Text>(si.gameObject, "title");
 		si.textSkillDescription = PveText<Text>(si.gameObject, "description");
 		si.imageSkillIcon = Child(si.gameObject, "icon", typeof(Image), typeof(SpriteWithMask)).GetComponent<Image>();
@@ -562,17 +562,9 @@ public static partial class SceneBuilder
 		si.textTime = PveText<Text>(si.objectTime, "text");
 		si.spritesSkillMods = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
 
-		var ii = PvePrefab("battle/inventory_item");
+		var ii = Prefab("battle/inventory_item");
 		ii.AddComponent<PanelButton>();
 		ii.AddComponent<UIPanelInventoryItem>().helperItem = PveItemHelper(ii);
-	}
-
-	// an object registered as a prefab at the path (out of the scene) before its parts are added
-	static GameObject PvePrefab(string path)
-	{
-		var go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
-		Resources.Register(path, go);
-		return go;
 	}
 
 	static UIInventoryItemHelper PveItemHelper(GameObject parent)

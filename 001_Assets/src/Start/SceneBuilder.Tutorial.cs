@@ -44,7 +44,7 @@ public static partial class SceneBuilder
 {
 	static GameObject TutorialPrefab(string path, params System.Type[] components)
 	{
-		GameObject go = PvePrefab(path);
+		GameObject go = Prefab(path);
 		go.AddComponent<RectTransform>();
 		foreach (System.Type t in components) go.AddComponent(t);
 		return go;

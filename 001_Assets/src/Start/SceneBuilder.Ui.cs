@@ -5,10 +5,7 @@ public static partial class SceneBuilder
 {
 	static void Register_Ui()
 	{
-		var notifier = new GameObject("red_notifier");
-		notifier.SetActive(false);
+		GameObject notifier = Prefab("red_notifier");
 		notifier.AddComponent<RedNotifier>().lb_count = Child<TMPro.TextMeshPro>(notifier, "lb_count");
-		Resources.Register("red_notifier", notifier);
-		notifier.SetActive(true);
 	}
 }
