@@ -10,7 +10,7 @@ public static partial class SceneBuilder
 	{
 		SceneAdventures adv = chamber.GetComponent<SceneAdventures>();
 		adv.camMain = Child<Camera>(chamber, "cam_adv");
-		adv.bsc = SquadCalculator(chamber);
+		adv.bsc = ChCalc(chamber);
 
 		adv.top_adv = Child(chamber, "top_adv");
 		adv.quest_icon = Child<tk2dSprite>(adv.top_adv, "quest_icon");
@@ -34,67 +34,66 @@ public static partial class SceneBuilder
 		for (int i = 0; i < adv.squadUnits.Length; i++)
 			adv.squadUnits[i] = SquadUnit(adv.squad, i);
 
-		GameObject p = ChamberPopup(chamber, "alarm_start");
+		GameObject p = Popup(chamber, "alarm_start");
 		adv.lb_qpoptimer = Child<TextMeshPro>(p, "lb_qpoptimer");
 		AdvButton(p, "bt_alarm_start_ok", AdventuresButton.Action.DismissAlarmStart);
-		AdvButton(ChamberPopup(chamber, "alarm_end"), "bt_alarm_end_ok", AdventuresButton.Action.DismissAlarmEnd);
+		AdvButton(Popup(chamber, "alarm_end"), "bt_alarm_end_ok", AdventuresButton.Action.DismissAlarmEnd);
 
 		// the trap popup reads its AEPopup at Start: it comes before the AEPopup, which hides the popup at its own Start
-		p = Child(chamber, "trap", typeof(AdventureTrapPopUp), typeof(AEPopup));
-		p.GetComponent<AEPopup>().id = "trap";
+		p = Popup(chamber, "trap", typeof(AdventureTrapPopUp));
 		AdventureTrapPopUp trap = p.GetComponent<AdventureTrapPopUp>();
 		trap.lb_skill_name = Child<TextMeshPro>(p, "lb_skill_name");
 		trap.lb_skill_desc = Child<TextMeshPro>(p, "lb_skill_desc");
-		trap.skill_icon = Icon(p, "skill_icon");
-		trap.unit_icon = Icon(p, "unit_icon");
+		trap.skill_icon = IconRenderer(p, "skill_icon");
+		trap.unit_icon = IconRenderer(p, "unit_icon");
 		AdvButton(p, "bt_trap_ok", AdventuresButton.Action.DismissTrap);
 		AdvButton(p, "bt_trap_details", AdventuresButton.Action.ShowTrapDetails);
-		AdvButton(ChamberPopup(chamber, "trap_immune"), "bt_trap_immune_ok", AdventuresButton.Action.TrapImmuneDismiss);
+		AdvButton(Popup(chamber, "trap_immune"), "bt_trap_immune_ok", AdventuresButton.Action.TrapImmuneDismiss);
 
-		p = ChamberPopup(chamber, "leave");
+		p = Popup(chamber, "leave");
 		Child<TextMeshPro>(p, "lb_leave").text = "adv_pop_leave_desc";
 		AdvButton(p, "bt_leave_yes", AdventuresButton.Action.DismissLeave_Leave);
 		AdvButton(p, "bt_leave_no", AdventuresButton.Action.DismissLeave);
 
-		p = ChamberPopup(chamber, "defeat");
+		p = Popup(chamber, "defeat");
 		Child<TextMeshPro>(p, "lb_defeat").text = "adv_pop_defeat_desc";
 		AdvButton(p, "bt_defeat_ok", AdventuresButton.Action.DismissDefeat_Leave);
 
-		p = ChamberPopup(chamber, "descend");
-		adv.icon_key_descend = Icon(p, "icon_key");
+		p = Popup(chamber, "descend");
+		adv.icon_key_descend = IconRenderer(p, "icon_key");
 		AdvButton(p, "bt_descend", AdventuresButton.Action.Descend);
 		AdvButton(p, "bt_descend_no", AdventuresButton.Action.DismissDescend);
 
-		p = ChamberPopup(chamber, "floor_cleared");
+		p = Popup(chamber, "floor_cleared");
 		adv.lb_floor_clear_exp_earned = Child<TextMeshPro>(p, "lb_exp_earned");
 		adv.lb_floor_clear_exp_to_next_lvl = Child<TextMeshPro>(p, "lb_exp_to_next_lvl");
 		AdvButton(p, "bt_floor_cleared_ok", AdventuresButton.Action.FloorClearedDismiss);
 
-		p = ChamberPopup(chamber, "received_unit");
-		adv.received_unit_icon = Icon(p, "icon_unit");
+		p = Popup(chamber, "received_unit");
+		adv.received_unit_icon = IconRenderer(p, "icon_unit");
 
-		p = ChamberPopup(chamber, "quest_complete_not_clear");
+		p = Popup(chamber, "quest_complete_not_clear");
 		adv.lb_qst_complete_not_clear_ttl = Child<TextMeshPro>(p, "lb_title");
-		adv.icon_key_qst_complete_not_clear = Icon(p, "icon_key");
+		adv.icon_key_qst_complete_not_clear = IconRenderer(p, "icon_key");
 		AdvButton(p, "bt_stay", AdventuresButton.Action.QuestCompleteNotClear_Stay);
 		AdvButton(p, "bt_leave_quest", AdventuresButton.Action.QuestCompleteNotClear_Leave);
 
-		p = ChamberPopup(chamber, "ambush");
+		p = Popup(chamber, "ambush");
 		AdventuresButton fight = AdvButton(p, "bt_fight", AdventuresButton.Action.Fight);
 		Child(fight.gameObject, "label");
 		Child<tk2dSprite>(fight.gameObject, "glow");
 		AdvButton(p, "bt_ambush_no", AdventuresButton.Action.DismissAmbush);
-		AdvButton(ChamberPopup(chamber, "treasure"), "bt_treasure_ok", AdventuresButton.Action.DismissTreasure);
-		AdvButton(ChamberPopup(chamber, "explore"), "bt_explore_ok", AdventuresButton.Action.DismissExplore);
+		AdvButton(Popup(chamber, "treasure"), "bt_treasure_ok", AdventuresButton.Action.DismissTreasure);
+		AdvButton(Popup(chamber, "explore"), "bt_explore_ok", AdventuresButton.Action.DismissExplore);
 
-		p = ChamberPopup(chamber, "teleport");
+		p = Popup(chamber, "teleport");
 		AdventureTeleportPopup tp = p.AddComponent<AdventureTeleportPopup>();
 		tp.lb_price = Child<TextMeshPro>(p, "lb_price");
 		AdvButton(p, "bt_teleport_yes", AdventuresButton.Action.DoTeleport);
 		AdvButton(p, "bt_teleport_no", AdventuresButton.Action.DismissTeleport);
 
-		QuestCompletePopup(ChamberPopup(chamber, "quest_complete"));
-		PotionPopup(ChamberPopup(chamber, "use_potion"));
+		QuestCompletePopup(Popup(chamber, "quest_complete"));
+		PotionPopup(Popup(chamber, "use_potion"));
 
 		// outside every chamber: shown by the Adventures and the Vault
 		p = Root("inv_full", typeof(AEPopup));
@@ -106,27 +105,18 @@ public static partial class SceneBuilder
 		p.GetComponent<AEPopup>().id = "receive_equip_item";
 		AEItemReceivedPopup rp = p.AddComponent<AEItemReceivedPopup>();
 		rp.equip = true;
-		rp.icon = Icon(p, "icon");
+		rp.icon = IconRenderer(p, "icon");
 		rp.rarity = Child<tk2dSprite>(p, "rarity");
 		rp.lb_title = Child<TextMeshPro>(p, "lb_title");
 		rp.lb_desc = Child<TextMeshPro>(p, "lb_desc");
-		var equipOk = Tappable<AEItemReceivedPopupButton>(p, "bt_receive_equip_ok");
+		var equipOk = ChBt<AEItemReceivedPopupButton>(p, "bt_receive_equip_ok");
 		equipOk.popup = rp;
 		equipOk.glow = Child<tk2dSprite>(equipOk.gameObject, "glow");	// the tutorial lights the one with a glow
 	}
 
-	/// <summary>A BattleStatsCalculator with one unit slot per squad place (calcStats fills them from the party).</summary>
-	static BattleStatsCalculator SquadCalculator(GameObject parent)
-	{
-		BattleStatsCalculator bsc = Child<BattleStatsCalculator>(parent, "bsc");
-		Saga.Common.Slots[] slots = { Saga.Common.Slots.Front, Saga.Common.Slots.FrontLeft, Saga.Common.Slots.FrontRight, Saga.Common.Slots.BackLeft, Saga.Common.Slots.BackRight };
-		bsc.units = System.Array.ConvertAll(slots, s => { BattleSlotUnit u = Child<BattleSlotUnit>(bsc.gameObject, "slot_" + s); u.Slot = s; return (BattleSlotBase)u; });
-		return bsc;
-	}
-
 	static AdventuresButton AdvButton(GameObject parent, string name, AdventuresButton.Action action)
 	{
-		AdventuresButton bt = Tappable<AdventuresButton>(parent, name);
+		AdventuresButton bt = ChBt<AdventuresButton>(parent, name);
 		bt.action = action;
 		return bt;
 	}
@@ -134,7 +124,7 @@ public static partial class SceneBuilder
 	// One cell of the grid: the encounter (tapped once uncovered) under its cover button.
 	static QuestEncounterUI EncounterSample(GameObject parent)
 	{
-		QuestEncounterUI enc = Tappable<QuestEncounterUI>(parent, "enc");
+		QuestEncounterUI enc = ChBt<QuestEncounterUI>(parent, "enc");
 		enc.gameObject.AddComponent<tk2dSprite>();
 		enc.gameObject.AddComponent<EncounterCellName>();
 		enc.gameObject.SetActive(false);
@@ -150,7 +140,7 @@ public static partial class SceneBuilder
 		string[] done = { "complete_chest", "complete_trap", "complete_boss", "complete_monster" };
 		enc.completeEncAtlas.spriteDefinitions = System.Array.ConvertAll(done, n => new tk2dSpriteDefinition { name = n });
 
-		QuestEncounterCoverButton cover = Tappable<QuestEncounterCoverButton>(enc.gameObject, "cover");
+		QuestEncounterCoverButton cover = ChBt<QuestEncounterCoverButton>(enc.gameObject, "cover");
 		cover.Active = false;
 		cover.gameObject.AddComponent<tk2dSprite>();
 		cover.icon_blocked = Child<tk2dSprite>(cover.gameObject, "icon_blocked").gameObject;
@@ -178,7 +168,7 @@ public static partial class SceneBuilder
 		AdventureSquadUnit unit = go.AddComponent<AdventureSquadUnit>();
 		unit.glow = Child(go, "glow", typeof(tk2dSprite));
 		unit.dead = Child(go, "dead");
-		unit.icon = Icon(go, "icon");
+		unit.icon = IconRenderer(go, "icon");
 		unit.lb_hp = Child<TextMeshPro>(go, "lb_hp");
 		unit.hpBar = Child<HPBarHandler>(go, "hp_bar");
 		unit.hpBar.mask = Child<UnityEngine.UI.Image>(unit.hpBar.gameObject, "mask");
@@ -186,7 +176,7 @@ public static partial class SceneBuilder
 		unit.scrollEffects.ScrollView = unit.scrollEffects.GetComponent<tk2dUIScrollableArea>();
 		unit.scrollEffects.ScrollView.VisibleAreaLength = 4;
 		unit.scrollEffects.rowSample = Child(unit.scrollEffects.gameObject, "effect", typeof(SpriteRenderer));
-		unit.bt_menu = Tappable<AdventureSquadUnitButton>(go, "bt_unit_" + i);
+		unit.bt_menu = ChBt<AdventureSquadUnitButton>(go, "bt_unit_" + i);
 		unit.bt_menu.sunit = unit;
 		unit.bt_menu.allowDoubleClick = true;
 		unit.bt_menu.allowLongClick = true;
@@ -209,9 +199,9 @@ public static partial class SceneBuilder
 
 	static AdventureQuestCompleteUIItem RewardItem(GameObject parent, string name, bool full)
 	{
-		AdventureQuestCompleteUIItem it = Tappable<AdventureQuestCompleteUIItem>(parent, name);
+		AdventureQuestCompleteUIItem it = ChBt<AdventureQuestCompleteUIItem>(parent, name);
 		it.isFull = full;
-		it.icon = Icon(it.gameObject, "icon");
+		it.icon = IconRenderer(it.gameObject, "icon");
 		it.rarity = Child<tk2dSprite>(it.gameObject, "rarity");
 		it.lb_title = Child<TextMeshPro>(it.gameObject, "lb_title");
 		it.lb_count = Child<TextMeshPro>(it.gameObject, "lb_count");
@@ -225,17 +215,17 @@ public static partial class SceneBuilder
 		sp.scrollView = Child(p, "potions", typeof(tk2dUIScrollableArea), typeof(AEScrollViewHandler)).GetComponent<AEScrollViewHandler>();
 		sp.scrollView.ScrollView = sp.scrollView.GetComponent<tk2dUIScrollableArea>();
 		sp.scrollView.ScrollView.VisibleAreaLength = 4;
-		SquadUsePotionPopupItemUI row = Tappable<SquadUsePotionPopupItemUI>(sp.scrollView.gameObject, "potion");
-		row.icon = Icon(row.gameObject, "icon");
+		SquadUsePotionPopupItemUI row = ChBt<SquadUsePotionPopupItemUI>(sp.scrollView.gameObject, "potion");
+		row.icon = IconRenderer(row.gameObject, "icon");
 		row.lb_title = Child<TextMeshPro>(row.gameObject, "lb_title");
 		row.lb_count = Child<TextMeshPro>(row.gameObject, "lb_count");
 		row.icon_selected = Child(row.gameObject, "icon_selected");
 		row.glow = Child<tk2dSprite>(row.gameObject, "glow");
 		sp.scrollView.rowSample = row.gameObject;
 		row.gameObject.AddComponent<CloneName>();
-		SquadUsePotionPopupButton drink = Tappable<SquadUsePotionPopupButton>(p, "bt_drink");
+		SquadUsePotionPopupButton drink = ChBt<SquadUsePotionPopupButton>(p, "bt_drink");
 		drink.glow = Child<tk2dSprite>(drink.gameObject, "glow");
-		SquadUsePotionPopupButton cancel = Tappable<SquadUsePotionPopupButton>(p, "bt_potion_cancel");
+		SquadUsePotionPopupButton cancel = ChBt<SquadUsePotionPopupButton>(p, "bt_potion_cancel");
 		cancel.action = SquadUsePotionPopupButton.Action.Cancel;
 		cancel.glow = Child<tk2dSprite>(cancel.gameObject, "glow");
 	}

@@ -36,7 +36,7 @@ public static partial class SceneBuilder
 		Func<int, TextMeshPro> count = n => Child<TextMeshPro>(normal.transform.Find("essence" + n).gameObject, "lb_count");
 		ui.i1_icon = essence(1); ui.i2_icon = essence(2); ui.i3_icon = essence(3); ui.i4_icon = essence(4); ui.i5_icon = essence(5);
 		ui.i1_count = count(1); ui.i2_count = count(2); ui.i3_count = count(3); ui.i4_count = count(4); ui.i5_count = count(5);
-		ui.bt_craft = Tap<BlacksmithCollectionUIButton>(normal, "bt_craft");
+		ui.bt_craft = ChBt<BlacksmithCollectionUIButton>(normal, "bt_craft");
 		ui.bt_craft.itemUI = ui;
 		ui.bt_craft.glow = Tk(ui.bt_craft.gameObject, "glow");
 
@@ -76,16 +76,16 @@ public static partial class SceneBuilder
 		SmithButton(craft.gameObject, "bt_craft_ok", BlacksmithButton.Action.Craft);
 		SmithButton(craft.gameObject, "bt_craft_cancel", BlacksmithButton.Action.CancelCraft);
 
-		GameObject up = PopupObject(chamber, "up-blacksmith");
+		GameObject up = Popup(chamber, "up-blacksmith");
 		up.GetComponent<AEPopup>().OnWillShow += (ALTEVEL.voidEmpty)Delegate.CreateDelegate(typeof(ALTEVEL.voidEmpty), bs, "pop_blacksmith_updt_on_will_show");
 		bs.lb_pop_bs_up_price = Child<TextMeshPro>(up, "lb_price");
 		SmithButton(up, "bt_up_ok", BlacksmithButton.Action.UpgradeBlacksmith);
 		SmithButton(up, "bt_up_cancel", BlacksmithButton.Action.CancelUpgradeBlacksmith);
 
-		GameObject low = PopupObject(chamber, "bs_low_level");
+		GameObject low = Popup(chamber, "bs_low_level");
 		bs.lb_player_lvl_to_bs_lvl_up = Child<TextMeshPro>(low, "lb_desc");
 		SmithButton(low, "bt_low_ok", BlacksmithButton.Action.DismissBSLowLevel);
-		SmithButton(PopupObject(chamber, "bs_max_level"), "bt_max_ok", BlacksmithButton.Action.DismissBSMaxLevel);
+		SmithButton(Popup(chamber, "bs_max_level"), "bt_max_ok", BlacksmithButton.Action.DismissBSMaxLevel);
 
 		var add = Popup<BlacksmithPopupAddSchematic>(chamber, "add_schematic");
 		add.lb_title = Child<TextMeshPro>(add.gameObject, "lb_title");
@@ -102,7 +102,7 @@ public static partial class SceneBuilder
 		SmithButton(remove.gameObject, "bt_scrap_ok", BlacksmithButton.Action.DoRemoveSchematic);
 		SmithButton(remove.gameObject, "bt_scrap_cancel", BlacksmithButton.Action.CancelRemoveSchematic);
 
-		GameObject slots = PopupObject(chamber, "add_schematic_slots");
+		GameObject slots = Popup(chamber, "add_schematic_slots");
 		bs.lb_add_schem_slot_cost = Child<TextMeshPro>(slots, "lb_cost");
 		SmithButton(slots, "bt_slots_ok", BlacksmithButton.Action.DoAddSlots);
 		SmithButton(slots, "bt_slots_cancel", BlacksmithButton.Action.CancelAddSlots);
@@ -110,8 +110,8 @@ public static partial class SceneBuilder
 		var none = Popup<BlacksmithPopupNoEssences>(chamber, "no_essences");
 		none.icons = new GameObject[5];
 		for (int i = 0; i < 5; i++) IconRenderer(none.icons[i] = Child(none.gameObject, "essence" + i), "icon");
-		Tap<BlacksmithPopupNoEssencesButton>(none.gameObject, "bt_no_essences_ok").action = BlacksmithPopupNoEssencesButton.Action.Dismiss;
-		Tap<BlacksmithPopupNoEssencesButton>(none.gameObject, "bt_go_shop").action = BlacksmithPopupNoEssencesButton.Action.GoShop;
+		ChBt<BlacksmithPopupNoEssencesButton>(none.gameObject, "bt_no_essences_ok").action = BlacksmithPopupNoEssencesButton.Action.Dismiss;
+		ChBt<BlacksmithPopupNoEssencesButton>(none.gameObject, "bt_go_shop").action = BlacksmithPopupNoEssencesButton.Action.GoShop;
 	}
 
 	static void Register_Blacksmith()
@@ -124,7 +124,7 @@ public static partial class SceneBuilder
 
 	static BlacksmithButton SmithButton(GameObject parent, string name, BlacksmithButton.Action action)
 	{
-		var b = Tap<BlacksmithButton>(parent, name);
+		var b = ChBt<BlacksmithButton>(parent, name);
 		b.action = action;
 		b.glow = Tk(b.gameObject, "glow");
 		return b;
@@ -137,7 +137,7 @@ public static partial class SceneBuilder
 		GameObject row = scroll.rowSample = Child(scroll.gameObject, "row");
 		for (int i = 0; i < 5; i++)
 		{
-			var item = Tap<BlacksmithSchematicsUIItem>(row, "schem_" + kind + "_" + i);
+			var item = ChBt<BlacksmithSchematicsUIItem>(row, "schem_" + kind + "_" + i);
 			item.transform.localPosition = new Vector3(i * 1.5f, 0, 0);
 			item.learnedSchematic = learned;
 			item.bg_dark = Child(item.gameObject, "bg_dark");

@@ -102,7 +102,7 @@ public static partial class SceneBuilder
 		sell.goldEarn = Child<TextMeshPro>(sell.sellPriceBlock, "lb_earn");
 		foreach (InventorySellPopUp.Action a in Enum.GetValues(typeof(InventorySellPopUp.Action)))
 		{
-			var b = Tap<InventorySellPopupButton>(sell.gameObject, "sell_" + a.ToString().ToLower(), typeof(MeshRenderer), typeof(tk2dSprite));
+			var b = ChBt<InventorySellPopupButton>(sell.gameObject, "sell_" + a.ToString().ToLower(), typeof(MeshRenderer), typeof(tk2dSprite));
 			b.action = a;
 		}
 
@@ -113,8 +113,8 @@ public static partial class SceneBuilder
 		brk.reward_rarity = Tk(brk.gameObject, "reward_rarity");
 		brk.lb_title = Child<TextMeshPro>(brk.gameObject, "lb_title");
 		brk.lb_desc = Child<TextMeshPro>(brk.gameObject, "lb_desc");
-		Tap<InventoryBreakPopUpButton>(brk.gameObject, "break_ok").action = InventoryBreakPopUp.Action.Ok;
-		Tap<InventoryBreakPopUpButton>(brk.gameObject, "break_cancel").action = InventoryBreakPopUp.Action.Cancel;
+		ChBt<InventoryBreakPopUpButton>(brk.gameObject, "break_ok").action = InventoryBreakPopUp.Action.Ok;
+		ChBt<InventoryBreakPopUpButton>(brk.gameObject, "break_cancel").action = InventoryBreakPopUp.Action.Cancel;
 
 		var use = Popup<InventoryUsePopUp>(chamber, "use_item");
 		use.item_icon = IconRenderer(use.gameObject, "item_icon");
@@ -122,8 +122,8 @@ public static partial class SceneBuilder
 		use.reward_icon = Tk(use.gameObject, "reward_icon");
 		use.lb_title = Child<TextMeshPro>(use.gameObject, "lb_title");
 		use.lb_desc = Child<TextMeshPro>(use.gameObject, "lb_desc");
-		Tap<InventoryUsePopUpButton>(use.gameObject, "use_ok").action = InventoryUsePopUp.Action.Ok;
-		Tap<InventoryUsePopUpButton>(use.gameObject, "use_cancel").action = InventoryUsePopUp.Action.Cancel;
+		ChBt<InventoryUsePopUpButton>(use.gameObject, "use_ok").action = InventoryUsePopUp.Action.Ok;
+		ChBt<InventoryUsePopUpButton>(use.gameObject, "use_cancel").action = InventoryUsePopUp.Action.Cancel;
 
 		// receive_item: over every chamber (the Blacksmith shows it too)
 		var got = Popup<AEItemReceivedPopup>(Root("popup_receive_item"), "receive_item");
@@ -131,7 +131,7 @@ public static partial class SceneBuilder
 		got.rarity = Tk(got.gameObject, "rarity");
 		got.lb_title = Child<TextMeshPro>(got.gameObject, "lb_title");
 		got.lb_desc = Child<TextMeshPro>(got.gameObject, "lb_desc");
-		var dismiss = Tap<AEItemReceivedPopupButton>(got.gameObject, "receive_ok");
+		var dismiss = ChBt<AEItemReceivedPopupButton>(got.gameObject, "receive_ok");
 		dismiss.popup = got;
 		dismiss.action = AEItemReceivedPopupButton.Action.Dismiss;
 	}
@@ -190,30 +190,15 @@ public static partial class SceneBuilder
 		return scroll;
 	}
 
-	/// <summary>A tappable object (tk2dUIItem, a collider) carrying the button T.</summary>
-	static T Tap<T>(GameObject parent, string name, params Type[] more) where T : Component
-	{
-		GameObject go = Child(parent, name, typeof(tk2dUIItem), typeof(BoxCollider2D));
-		foreach (Type t in more) go.AddComponent(t);
-		return go.AddComponent<T>();
-	}
-
 	/// <summary>A popup of the given id whose controller T sits on the same object.</summary>
 	static T Popup<T>(GameObject parent, string id) where T : Component
 	{
-		return PopupObject(parent, id).AddComponent<T>();
-	}
-
-	static GameObject PopupObject(GameObject parent, string id)
-	{
-		GameObject go = Child(parent, id, typeof(AEPopup));
-		go.GetComponent<AEPopup>().id = id;
-		return go;
+		return Popup(parent, id).AddComponent<T>();
 	}
 
 	static InventoryButton InvButton(GameObject parent, string name, InventoryButton.Action action)
 	{
-		var b = Tap<InventoryButton>(parent, name);
+		var b = ChBt<InventoryButton>(parent, name);
 		b.action = action;
 		return b;
 	}

@@ -24,29 +24,29 @@ public static partial class SceneBuilder
 			ui.bts = Child(c, "bts");
 			ui.icon_key = Child<tk2dSprite>(ui.bts, "icon_key");
 			ui.bt_txt_count = Child<TextMeshPro>(ui.bts, "bt_txt_count");
-			LotteryItemUIButton open = Tappable<LotteryItemUIButton>(ui.bts, "bt_open_" + kinds[i]);
-			LotteryItemUIButton buy = Tappable<LotteryItemUIButton>(ui.bts, "bt_buy_" + kinds[i]);
+			LotteryItemUIButton open = ChBt<LotteryItemUIButton>(ui.bts, "bt_open_" + kinds[i]);
+			LotteryItemUIButton buy = ChBt<LotteryItemUIButton>(ui.bts, "bt_buy_" + kinds[i]);
 			open.itemUI = buy.itemUI = ui;
 			buy.action = LotteryItemUIButton.Action.BuyMore;
 			ui.bt_apply = open;
 			ui.bt_buy = buy;
 			ui.lb_lvl_req = Child<TextMeshPro>(c, "lb_lvl_req");
 		}
-		Tappable<LotteryButton>(chamber, "bt_bronze_to_silver").action = LotteryButton.Action.Key_BronzeToSilver;
-		Tappable<LotteryButton>(chamber, "bt_silver_to_gold").action = LotteryButton.Action.Key_SilverToGold;
-		Tappable<LotteryButton>(chamber, "bt_gold_to_diamond").action = LotteryButton.Action.key_GoldToCristal;
+		ChBt<LotteryButton>(chamber, "bt_bronze_to_silver").action = LotteryButton.Action.Key_BronzeToSilver;
+		ChBt<LotteryButton>(chamber, "bt_silver_to_gold").action = LotteryButton.Action.Key_SilverToGold;
+		ChBt<LotteryButton>(chamber, "bt_gold_to_diamond").action = LotteryButton.Action.key_GoldToCristal;
 
-		GameObject noKeys = ChamberPopup(chamber, "lottery_no_keys");
+		GameObject noKeys = Popup(chamber, "lottery_no_keys");
 		lottery.lb_no_keys_title = Child<TextMeshPro>(noKeys, "lb_no_keys_title");
 		lottery.lb_no_keys_desc = Child<TextMeshPro>(noKeys, "lb_no_keys_desc");
-		Tappable<LotteryButton>(noKeys, "bt_no_keys_ok").action = LotteryButton.Action.NoKeysDismiss;
+		ChBt<LotteryButton>(noKeys, "bt_no_keys_ok").action = LotteryButton.Action.NoKeysDismiss;
 
-		GameObject exchange = ChamberPopup(chamber, "lottery_exchange");
+		GameObject exchange = Popup(chamber, "lottery_exchange");
 		lottery.lb_exchange = Child<TextMeshPro>(exchange, "lb_exchange");
-		Tappable<LotteryButton>(exchange, "bt_exchange_yes").action = LotteryButton.Action.ExchangeKey_YES;
-		Tappable<LotteryButton>(exchange, "bt_exchange_no").action = LotteryButton.Action.ExchangeKey_NO;
+		ChBt<LotteryButton>(exchange, "bt_exchange_yes").action = LotteryButton.Action.ExchangeKey_YES;
+		ChBt<LotteryButton>(exchange, "bt_exchange_no").action = LotteryButton.Action.ExchangeKey_NO;
 
-		GameObject loot = ChamberPopup(chamber, "lottery_loot");
+		GameObject loot = Popup(chamber, "lottery_loot");
 		LotteryPopupLoot lp = loot.AddComponent<LotteryPopupLoot>();
 		lp.top_anim = Child(loot, "top_anim").transform;
 		lp.anim_bronze_sample = Child<SkeletonAnimation>(loot, "anim_bronze");
@@ -58,21 +58,13 @@ public static partial class SceneBuilder
 		lp.scroll.ScrollView.VisibleAreaLength = 4;
 		lp.scroll.rowSample = Child(lp.scroll.gameObject, "loot_item");
 		LotteryPopupLootItemUI row = lp.scroll.rowSample.AddComponent<LotteryPopupLootItemUI>();
-		row.icon = Icon(row.gameObject, "icon");
+		row.icon = IconRenderer(row.gameObject, "icon");
 		row.lb_title = Child<TextMeshPro>(row.gameObject, "lb_title");
 		row.lb_item_lvl = Child<TextMeshPro>(row.gameObject, "lb_item_lvl");
 		row.lb_count = Child<TextMeshPro>(row.gameObject, "lb_count");
 		row.lb_desc = Child<TextMeshPro>(row.gameObject, "lb_desc");
 		row.rarity = Child<tk2dSprite>(row.gameObject, "rarity");
-		Tappable<LotteryPopupLootButton>(loot, "bt_loot_ok");
-	}
-
-	/// <summary>A popup of the given id (hidden once it has started).</summary>
-	public static GameObject ChamberPopup(GameObject parent, string id)
-	{
-		GameObject pop = Child(parent, id, typeof(AEPopup));
-		pop.GetComponent<AEPopup>().id = id;
-		return pop;
+		ChBt<LotteryPopupLootButton>(loot, "bt_loot_ok");
 	}
 
 	// The chest opening animation over every chamber (LotteryChestAnimHandler.Instance loads it): a tap opens the chest.

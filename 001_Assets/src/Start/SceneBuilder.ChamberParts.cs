@@ -11,28 +11,15 @@ public static partial class SceneBuilder
 	{
 		GameObject go = Child(parent, name, typeof(BoxCollider2D), typeof(tk2dUIItem));
 		foreach (Type t in more) go.AddComponent(t);
-		T bt = go.AddComponent<T>();
-		return bt;
-	}
-
-	static TextMeshPro ChLabel(GameObject parent, string name) { return Child<TextMeshPro>(parent, name); }
-
-	/// <summary>A sprite renderer with its material (blank art).</summary>
-	static SpriteRenderer ChRenderer(GameObject parent, string name)
-	{
-		var sr = Child<SpriteRenderer>(parent, name);
-		sr.material = new Material();
-		return sr;
+		return go.AddComponent<T>();
 	}
 
 	static UniversalSprite ChUniversal(GameObject parent, string name)
 	{
-		GameObject go = ChRenderer(parent, name).gameObject;
+		GameObject go = IconRenderer(parent, name).gameObject;
 		go.AddComponent<tk2dSprite>();
 		return go.AddComponent<UniversalSprite>();
 	}
-
-	static tk2dSprite ChSprite(GameObject parent, string name) { return Child(parent, name, typeof(MeshRenderer), typeof(tk2dSprite)).GetComponent<tk2dSprite>(); }
 
 	/// <summary>A popup registered by id; a tap on its "void" hides it.</summary>
 	static AEPopup ChPopup(GameObject parent, string id, params Type[] more)
@@ -44,7 +31,7 @@ public static partial class SceneBuilder
 		return pop;
 	}
 
-	/// <summary>The stats calculator with one unit slot per squad position (it fills them from unit infos).</summary>
+	/// <summary>The stats calculator with one unit slot per squad position (calcStats fills them from the party).</summary>
 	static BattleStatsCalculator ChCalc(GameObject parent)
 	{
 		var calc = Child<BattleStatsCalculator>(parent, "bsCalc");

@@ -7,18 +7,18 @@ public static partial class SceneBuilder
 	static partial void BuildChamber_Shop(GameObject chamber)
 	{
 		var shop = chamber.GetComponent<SceneShop>();
-		shop.shop_icon = ChSprite(chamber, "shop_icon");
+		shop.shop_icon = Tk(chamber, "shop_icon");
 
 		GameObject row;
 		shop.scrollViewConsumables = ChScroll(chamber, "scrollViewConsumables", 3, out row);
 		var item = row.AddComponent<ShopItemUI>();
-		item.icon = ChRenderer(row, "icon");
-		item.rarity = ChSprite(row, "rarity");
-		item.price_icon = ChSprite(row, "price_icon");
-		item.lb_title = ChLabel(row, "lb_title");
-		item.lb_desc = ChLabel(row, "lb_desc");
-		item.lb_count = ChLabel(row, "lb_count");
-		item.lb_price = ChLabel(row, "lb_price");
+		item.icon = IconRenderer(row, "icon");
+		item.rarity = Tk(row, "rarity");
+		item.price_icon = Tk(row, "price_icon");
+		item.lb_title = Lb(row, "lb_title");
+		item.lb_desc = Lb(row, "lb_desc");
+		item.lb_count = Lb(row, "lb_count");
+		item.lb_price = Lb(row, "lb_price");
 		ShopItemUIButton bt;
 		(bt = ChBt<ShopItemUIButton>(row, "bt_buy")).itemUI = item;
 		(bt = ChBt<ShopItemUIButton>(row, "bt_next")).itemUI = item;
@@ -30,11 +30,11 @@ public static partial class SceneBuilder
 
 		shop.scrollViewEssences = ChScroll(chamber, "scrollViewEssences", 3, out row);
 		var ess = row.AddComponent<ShopEssenceItemUI>();
-		ess.icon = ChSprite(row, "icon");
-		ess.lb_title = ChLabel(row, "lb_title");
-		ess.lb_desc = ChLabel(row, "lb_desc");
-		ess.lb_count = ChLabel(row, "lb_count");
-		ess.lb_price = ChLabel(row, "lb_price");
+		ess.icon = Tk(row, "icon");
+		ess.lb_title = Lb(row, "lb_title");
+		ess.lb_desc = Lb(row, "lb_desc");
+		ess.lb_count = Lb(row, "lb_count");
+		ess.lb_price = Lb(row, "lb_price");
 		ess.bt_buy = ChBt<ALTEVEL.Button>(row, "bt_buy_pack");
 
 		shop.categoryButtons = Child(chamber, "categoryButtons");
@@ -45,12 +45,12 @@ public static partial class SceneBuilder
 		AEPopup pop = ChPopup(chamber, "buy_item", typeof(ShopBuyItemPopup));
 		var buy = pop.GetComponent<ShopBuyItemPopup>();
 		buy.icon = ChUniversal(pop.gameObject, "icon");
-		buy.rarity = ChSprite(pop.gameObject, "rarity");
-		buy.icon_count = ChSprite(pop.gameObject, "icon_count");
-		buy.lb_pop_title = ChLabel(pop.gameObject, "lb_pop_title");
-		buy.lb_title = ChLabel(pop.gameObject, "lb_title");
-		buy.lb_count = ChLabel(pop.gameObject, "lb_count");
-		buy.lb_price = ChLabel(pop.gameObject, "lb_price");
+		buy.rarity = Tk(pop.gameObject, "rarity");
+		buy.icon_count = Tk(pop.gameObject, "icon_count");
+		buy.lb_pop_title = Lb(pop.gameObject, "lb_pop_title");
+		buy.lb_title = Lb(pop.gameObject, "lb_title");
+		buy.lb_count = Lb(pop.gameObject, "lb_count");
+		buy.lb_price = Lb(pop.gameObject, "lb_price");
 		ChBt<ShopButton>(pop.gameObject, "bt_buy_item").action = ShopButton.Action.BuyItem;
 		ChBt<ShopButton>(pop.gameObject, "bt_cancel_buy").action = ShopButton.Action.CancelBuy;
 
@@ -64,11 +64,11 @@ public static partial class SceneBuilder
 		GameObject row;
 		pop.GetComponent<CurrencyConverterPopup>().scrollView = ChScroll(pop.gameObject, "scrollView", 3, out row);
 		var item = row.AddComponent<CurrencyConverterPopupItem>();
-		item.lb_title = ChLabel(row, "lb_title");
-		item.lb_desc1 = ChLabel(row, "lb_desc1");
-		item.lb_desc2 = ChLabel(row, "lb_desc2");
-		item.lb_price = ChLabel(row, "lb_price");
-		item.icon = ChSprite(row, "icon");
+		item.lb_title = Lb(row, "lb_title");
+		item.lb_desc1 = Lb(row, "lb_desc1");
+		item.lb_desc2 = Lb(row, "lb_desc2");
+		item.lb_price = Lb(row, "lb_price");
+		item.icon = Tk(row, "icon");
 		item.bt_buy = ChBt<CurrencyConverterPopupButton>(row, "bt_convert_pack");
 		ChBt<CurrencyConverterPopupButton>(pop.gameObject, "bt_converter_close").action = CurrencyConverterPopupButton.Action.DismissPopup;
 		ChPopup(null, "thx_purchase");
@@ -78,13 +78,13 @@ public static partial class SceneBuilder
 	{
 		AEPopup pop = ChPopup(null, "purchase_confirm", typeof(PurchaseConfirmPopup));
 		var confirm = pop.GetComponent<PurchaseConfirmPopup>();
-		confirm.lb_cost = ChLabel(pop.gameObject, "lb_cost");
-		confirm.icon_currency = ChSprite(pop.gameObject, "icon_currency");
+		confirm.lb_cost = Lb(pop.gameObject, "lb_cost");
+		confirm.icon_currency = Tk(pop.gameObject, "icon_currency");
 		foreach (PurchaseConfirmPopupButton.Action a in new[] { PurchaseConfirmPopupButton.Action.Confirm, PurchaseConfirmPopupButton.Action.Cancel })
 		{
 			var bt = ChBt<PurchaseConfirmPopupButton>(pop.gameObject, a == PurchaseConfirmPopupButton.Action.Confirm ? "bt_confirm" : "bt_cancel");
 			bt.action = a;
-			bt.glow = ChSprite(bt.gameObject, "glow");
+			bt.glow = Tk(bt.gameObject, "glow");
 		}
 	}
 }

@@ -11,37 +11,37 @@ public static partial class SceneBuilder
 		mercs.mainUI = Child(chamber, "mainUI");
 		mercs.unitInfoUI = Child(chamber, "unitInfoUI");
 		mercs.placeholder = Child(mercs.mainUI, "placeholder");
-		mercs.lb_timer = ChLabel(mercs.mainUI, "lb_timer");
-		mercs.lb_remark = ChLabel(Child(mercs.mainUI, "remark"), "lb_remark");
+		mercs.lb_timer = Lb(mercs.mainUI, "lb_timer");
+		mercs.lb_remark = Lb(Child(mercs.mainUI, "remark"), "lb_remark");
 		for (int i = 0; i < 8; i++)
 		{
 			var tab = ChBt<MercenariesButton>(mercs.mainUI, "tier" + (i + 1), typeof(tk2dSlicedSprite));
 			tab.action = MercenariesButton.Action.ShowTier1 + i;
-			ChRenderer(tab.gameObject, "icon");
+			IconRenderer(tab.gameObject, "icon");
 		}
 
 		GameObject row;
 		mercs.scrollView = ChScroll(mercs.mainUI, "scrollView", 3, out row);
 		var item = row.AddComponent<MercenariesUIItem>();
-		item.icon = ChRenderer(row, "icon");
-		item.tier = ChRenderer(row, "tier");
-		item.unitName = ChLabel(row, "unitName");
-		item.unitDesc = ChLabel(row, "unitDesc");
-		item.unitPrice = ChLabel(row, "unitPrice");
-		item.unitPriceMax = ChLabel(row, "unitPriceMax");
-		item.bt_hire1 = ChLabel(ChBt<MercenariesUIItemButton>(row, "bt_hire").gameObject, "lb_hire");
+		item.icon = IconRenderer(row, "icon");
+		item.tier = IconRenderer(row, "tier");
+		item.unitName = Lb(row, "unitName");
+		item.unitDesc = Lb(row, "unitDesc");
+		item.unitPrice = Lb(row, "unitPrice");
+		item.unitPriceMax = Lb(row, "unitPriceMax");
+		item.bt_hire1 = Lb(ChBt<MercenariesUIItemButton>(row, "bt_hire").gameObject, "lb_hire");
 		var bt = ChBt<MercenariesUIItemButton>(row, "bt_hire_max");
 		bt.action = MercenariesUIItemButton.Action.HireMaxLvl;
-		item.bt_hire2 = ChLabel(bt.gameObject, "lb_hire_max");
+		item.bt_hire2 = Lb(bt.gameObject, "lb_hire_max");
 		ChBt<MercenariesUIItemButton>(row, "bt_merc_info").action = MercenariesUIItemButton.Action.UnitInfo;
 
 		AEPopup pop = ChPopup(chamber, "buy_unit");
-		mercs.lb_pop_merc_price = ChLabel(pop.gameObject, "lb_pop_merc_price");
+		mercs.lb_pop_merc_price = Lb(pop.gameObject, "lb_pop_merc_price");
 		ChBt<MercenariesButton>(pop.gameObject, "bt_hire_yes").action = MercenariesButton.Action.DoHire;
 		ChBt<MercenariesButton>(pop.gameObject, "bt_hire_no").action = MercenariesButton.Action.CancelHire;
 
 		pop = ChPopup(chamber, "received_unit");
-		mercs.receiveUnitIcon = ChRenderer(pop.gameObject, "receiveUnitIcon");
+		mercs.receiveUnitIcon = IconRenderer(pop.gameObject, "receiveUnitIcon");
 	}
 
 	static void Register_ChamberShopUnits()
@@ -51,6 +51,6 @@ public static partial class SceneBuilder
 		go.AddComponent<tk2dUIItem>();
 		var anim = go.AddComponent<ReceiveUnitAnimationControler>();
 		anim.spine_anim = Child<SkeletonAnimation>(go, "spine_anim");
-		anim.lb_name = ChLabel(go, "lb_name");
+		anim.lb_name = Lb(go, "lb_name");
 	}
 }

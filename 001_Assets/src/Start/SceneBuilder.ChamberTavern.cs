@@ -13,8 +13,8 @@ public static partial class SceneBuilder
 		tavern.main = Child(chamber, "main");
 		tavern.main.SetActive(false);
 		tavern.top_unit_info = Child(chamber, "top_unit_info");
-		tavern.lb_filter_view = ChLabel(tavern.main, "lb_filter_view");
-		tavern.lb_placeholder = ChLabel(tavern.main, "lb_placeholder");
+		tavern.lb_filter_view = Lb(tavern.main, "lb_filter_view");
+		tavern.lb_placeholder = Lb(tavern.main, "lb_placeholder");
 		ChBt<TavernButton>(tavern.main, "bt_sort").action = TavernButton.Action.FilterNext;
 		ChBt<TavernButton>(tavern.main, "bt_unit_info").action = TavernButton.Action.UnitInfo;
 
@@ -29,18 +29,18 @@ public static partial class SceneBuilder
 
 		var info = tavern.unitInfoBox = Child<TavernUnitInfo>(tavern.main, "unitInfoBox");
 		GameObject box = info.gameObject;
-		info.lb_name = ChLabel(box, "lb_name");
-		info.lb_level = ChLabel(box, "lb_level");
-		info.lb_hp = ChLabel(box, "lb_hp");
-		info.lb_race = ChLabel(box, "lb_race");
-		info.lb_class = ChLabel(box, "lb_class");
-		info.lb_str = ChLabel(box, "lb_str");
-		info.lb_vit = ChLabel(box, "lb_vit");
-		info.lb_dex = ChLabel(box, "lb_dex");
-		info.lb_int = ChLabel(box, "lb_int");
+		info.lb_name = Lb(box, "lb_name");
+		info.lb_level = Lb(box, "lb_level");
+		info.lb_hp = Lb(box, "lb_hp");
+		info.lb_race = Lb(box, "lb_race");
+		info.lb_class = Lb(box, "lb_class");
+		info.lb_str = Lb(box, "lb_str");
+		info.lb_vit = Lb(box, "lb_vit");
+		info.lb_dex = Lb(box, "lb_dex");
+		info.lb_int = Lb(box, "lb_int");
 		info.dead_icon = Child(box, "dead_icon");
-		info.icon = ChRenderer(box, "icon");
-		info.tier = ChRenderer(box, "tier");
+		info.icon = IconRenderer(box, "icon");
+		info.tier = IconRenderer(box, "tier");
 		info.xpBar = Child<HPBarHandler>(box, "xpBar");
 		info.xpBar.mask = Child<UnityEngine.UI.Image>(info.xpBar.gameObject, "mask");
 	}
@@ -51,11 +51,11 @@ public static partial class SceneBuilder
 		var slot = ChBt<TavernUnitUI>(parent, name, typeof(tk2dSlicedSprite), typeof(TavernUnitUIDnD));
 		slot.transform.localPosition = at;
 		slot.GetComponent<BoxCollider2D>().size = new Vector2(1.5f, 1.5f);
-		slot.icon = ChRenderer(slot.gameObject, "icon");
+		slot.icon = IconRenderer(slot.gameObject, "icon");
 		slot.target = Child(slot.gameObject, "target");
 		slot.dead_icon = Child(slot.gameObject, "dead_icon");
 		var dnd = slot.GetComponent<TavernUnitUIDnD>();
-		dnd.dragItem = ChRenderer(slot.gameObject, "drag").transform;
+		dnd.dragItem = IconRenderer(slot.gameObject, "drag").transform;
 		return slot;
 	}
 }

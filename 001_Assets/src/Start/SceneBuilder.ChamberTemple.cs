@@ -16,14 +16,14 @@ public static partial class SceneBuilder
 		{
 			var item = temple.items[i] = Child<TempleItemUI>(chamber, "item" + i);
 			item.type = (TempleItemUI.Type)i;
-			item.icon = ChSprite(item.gameObject, "icon");
-			item.lb_title = ChLabel(item.gameObject, "lb_title");
-			item.lb_desc = ChLabel(item.gameObject, "lb_desc");
-			item.lb_price = ChLabel(item.gameObject, "lb_price");
-			item.icon_price = ChSprite(item.gameObject, "icon_price");
+			item.icon = Tk(item.gameObject, "icon");
+			item.lb_title = Lb(item.gameObject, "lb_title");
+			item.lb_desc = Lb(item.gameObject, "lb_desc");
+			item.lb_price = Lb(item.gameObject, "lb_price");
+			item.icon_price = Tk(item.gameObject, "icon_price");
 			var bt = ChBt<TempleItemUIButton>(item.gameObject, templeItemNames[i]);
 			bt.itemUI = item;
-			bt.glow = ChSprite(bt.gameObject, "glow");
+			bt.glow = Tk(bt.gameObject, "glow");
 			item.bt_apply = bt;
 		}
 	}

@@ -11,20 +11,20 @@ public static partial class SceneBuilder
 		GameObject row;
 		training.scrollView = ChScroll(chamber, "scrollView", 3, out row);
 		var item = row.AddComponent<TrainingItemUI>();
-		item.icon = ChRenderer(row, "icon");
-		item.tier = ChRenderer(row, "tier");
-		item.unitName = ChLabel(row, "unitName");
-		item.unitRace = ChLabel(row, "unitRace");
-		item.unitClass = ChLabel(row, "unitClass");
-		item.unitLevel = ChLabel(row, "unitLevel");
-		item.unitXPCur = ChLabel(row, "unitXPCur");
-		item.unitXPMax = ChLabel(row, "unitXPMax");
-		item.lb_info_upgrade = ChLabel(row, "lb_info_upgrade");
+		item.icon = IconRenderer(row, "icon");
+		item.tier = IconRenderer(row, "tier");
+		item.unitName = Lb(row, "unitName");
+		item.unitRace = Lb(row, "unitRace");
+		item.unitClass = Lb(row, "unitClass");
+		item.unitLevel = Lb(row, "unitLevel");
+		item.unitXPCur = Lb(row, "unitXPCur");
+		item.unitXPMax = Lb(row, "unitXPMax");
+		item.lb_info_upgrade = Lb(row, "lb_info_upgrade");
 		item.xpBar = Child<AEProgressBar>(row, "xpBar");
 		item.xpBar.fill = Child(item.xpBar.gameObject, "fill").transform;
 		item.ps_trail = Child<ParticleSystem>(row, "ps_trail");
 		item.block_buy = Child(row, "block_buy");
-		item.lb_cost = ChLabel(item.block_buy, "lb_cost");
+		item.lb_cost = Lb(item.block_buy, "lb_cost");
 		var bt = ChBt<TrainingItemUIButton>(item.block_buy, "bt_upgrade");
 		bt.trainItem = item;
 		item.bt_upgrade = bt;
@@ -33,7 +33,7 @@ public static partial class SceneBuilder
 		bt.action = TrainingItemUIButton.Action.UnitInfo;
 
 		AEPopup pop = ChPopup(chamber, "level_up");
-		training.lb_lvlup_cost = ChLabel(pop.gameObject, "lb_lvlup_cost");
+		training.lb_lvlup_cost = Lb(pop.gameObject, "lb_lvlup_cost");
 		ChBt<TrainingButton>(pop.gameObject, "bt_levelup_yes").action = TrainingButton.Action.LevelUpYes;
 		ChBt<TrainingButton>(pop.gameObject, "bt_levelup_no").action = TrainingButton.Action.LevelUpNo;
 	}

@@ -23,7 +23,7 @@ public static partial class SceneBuilder
 
 		string[] names = { "bt_category1", "bt_category2", "bt_category3", "bt_category4", "bt_move", "bt_sell", "bt_break", "bt_add_slots" };
 		for (int i = 0; i < names.Length; i++)
-			Tappable<VaultButton>(chamber, names[i]).action = (VaultButton.Action)i;
+			ChBt<VaultButton>(chamber, names[i]).action = (VaultButton.Action)i;
 	}
 
 	// A scroll view of rows of five cells (rows made from its row sample).
@@ -35,29 +35,14 @@ public static partial class SceneBuilder
 		scroll.rowSample = Child(scroll.gameObject, "row");
 		for (int i = 0; i < 5; i++)
 		{
-			VaultItemUI cell = Tappable<VaultItemUI>(scroll.rowSample, cellName + i);
+			VaultItemUI cell = ChBt<VaultItemUI>(scroll.rowSample, cellName + i);
 			cell.transform.localPosition = new Vector3(i * 1.1f, 0, 0);
 			cell.inVault = inVault;
-			cell.icon = Icon(cell.gameObject, "icon");
+			cell.icon = IconRenderer(cell.gameObject, "icon");
 			cell.rarity = Child<tk2dSprite>(cell.gameObject, "rarity");
 			cell.quantity = Child<TextMeshPro>(cell.gameObject, "quantity");
 			cell.icon_selected = Child(cell.gameObject, "icon_selected");
 		}
 		return scroll;
-	}
-
-	/// <summary>An item icon: a sprite renderer with its material (the split-alpha texture is set on it).</summary>
-	public static SpriteRenderer Icon(GameObject parent, string name)
-	{
-		SpriteRenderer r = Child<SpriteRenderer>(parent, name);
-		r.material = new Material();
-		return r;
-	}
-
-	/// <summary>A tappable object: a button of the given type with its collider (ALTEVEL.Button reads it for Active).</summary>
-	public static T Tappable<T>(GameObject parent, string name) where T : ALTEVEL.Button
-	{
-		T bt = Child(parent, name, typeof(BoxCollider2D), typeof(tk2dUIItem), typeof(T)).GetComponent<T>();
-		return bt;
 	}
 }

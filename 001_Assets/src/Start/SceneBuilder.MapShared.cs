@@ -17,8 +17,7 @@ public static partial class SceneBuilder
 	/// <summary>A tappable button of the given class: tk2dUIItem, collider, sprite.</summary>
 	static T Btn<T>(GameObject parent, string name, Action<T> set = null) where T : ALTEVEL.Button
 	{
-		GameObject go = Child(parent, name, typeof(tk2dUIItem), typeof(BoxCollider2D), typeof(tk2dSprite));
-		T b = go.AddComponent<T>();
+		T b = ChBt<T>(parent, name, typeof(tk2dSprite));
 		if (set != null) set(b);
 		return b;
 	}
@@ -164,13 +163,6 @@ public static partial class SceneBuilder
 		Btn<MapCityPopupButton>(pop, "bt_cancel", b => b.action = MapCityPopupButton.Action.Cancel);
 	}
 
-	static SpriteRenderer Npc(GameObject parent, string name)
-	{
-		var r = Child<SpriteRenderer>(parent, name);
-		r.material = new Material();
-		return r;
-	}
-
 	static UniversalSprite USpr(GameObject parent, string name)
 	{
 		return Child(parent, name, typeof(tk2dSprite), typeof(UniversalSprite)).GetComponent<UniversalSprite>();
@@ -203,8 +195,8 @@ public static partial class SceneBuilder
 		qi.lb_desc = Lb(qi.scrollDesc.gameObject, "lb_desc");
 		qi.lb_dificulty = Lb(q, "lb_level");
 		qi.lb_exp = Lb(Child(q, "exp"), "lb_exp");
-		qi.npc_bg = Npc(q, "npc_bg");
-		qi.npc_icon = Npc(q, "npc_icon");
+		qi.npc_bg = IconRenderer(q, "npc_bg");
+		qi.npc_icon = IconRenderer(q, "npc_icon");
 		qi.scrollViewRewards = Rewards(q, "rewards", true);
 		qi.rii = Child(q, "reward_info");
 		qi.rii_title = Lb(qi.rii, "lb_title");
@@ -224,8 +216,8 @@ public static partial class SceneBuilder
 		di.lb_desc = Lb(di.scrollDesc.gameObject, "lb_desc");
 		di.lb_dificulty = Lb(d, "lb_level");
 		di.lb_exp = Lb(d, "lb_exp");
-		di.npc_bg = Npc(d, "npc_bg");
-		di.npc_icon = Npc(d, "npc_icon");
+		di.npc_bg = IconRenderer(d, "npc_bg");
+		di.npc_icon = IconRenderer(d, "npc_icon");
 		di.scrollViewLastRewards = Rewards(d, "rewards", false);
 		var col = Btn<MapQuestInfoPopUpCollectionButton>(d, "collection", b => { b.icon = USpr(b.gameObject, "icon"); b.rarity = Spr(b.gameObject, "rarity"); });
 		di.scrollViewCollections = Scroll(d, "collections", col.gameObject, 12, 3);
@@ -252,8 +244,8 @@ public static partial class SceneBuilder
 		lq.lb_desc = Lb(last, "lb_desc");
 		lq.lb_difficulty = Lb(last, "lb_level");
 		lq.quest_icon = Spr(last, "quest_icon");
-		lq.npc_icon = Npc(last, "npc_icon");
-		lq.npc_bg = Npc(last, "npc_bg");
+		lq.npc_icon = IconRenderer(last, "npc_icon");
+		lq.npc_bg = IconRenderer(last, "npc_bg");
 		Btn<MapButton>(last, "bt_last_dismiss", b => b.action = MapButton.Action.LastCampainDismiss);
 		mapChamber.lastCampainPop = lq;
 
