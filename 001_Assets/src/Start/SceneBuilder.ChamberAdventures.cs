@@ -172,9 +172,7 @@ public static partial class SceneBuilder
 		unit.lb_hp = Child<TextMeshPro>(go, "lb_hp");
 		unit.hpBar = Child<HPBarHandler>(go, "hp_bar");
 		unit.hpBar.mask = Child<UnityEngine.UI.Image>(unit.hpBar.gameObject, "mask");
-		unit.scrollEffects = Child(go, "effects", typeof(tk2dUIScrollableArea), typeof(AEScrollViewHandler)).GetComponent<AEScrollViewHandler>();
-		unit.scrollEffects.ScrollView = unit.scrollEffects.GetComponent<tk2dUIScrollableArea>();
-		unit.scrollEffects.ScrollView.VisibleAreaLength = 4;
+		unit.scrollEffects = Scroll(go, "effects", null, 4, 1);
 		unit.scrollEffects.rowSample = Child(unit.scrollEffects.gameObject, "effect", typeof(SpriteRenderer));
 		unit.bt_menu = ChBt<AdventureSquadUnitButton>(go, "bt_unit_" + i);
 		unit.bt_menu.sunit = unit;
@@ -186,9 +184,7 @@ public static partial class SceneBuilder
 	static void QuestCompletePopup(GameObject p)
 	{
 		AdventureQuestCompletePopUp qc = p.AddComponent<AdventureQuestCompletePopUp>();
-		qc.scrollView = Child(p, "rewards", typeof(tk2dUIScrollableArea), typeof(AEScrollViewHandler)).GetComponent<AEScrollViewHandler>();
-		qc.scrollView.ScrollView = qc.scrollView.GetComponent<tk2dUIScrollableArea>();
-		qc.scrollView.ScrollView.VisibleAreaLength = 4;
+		qc.scrollView = Scroll(p, "rewards", null, 4, 1);
 		qc.scrollView.rowSample = RewardItem(qc.scrollView.gameObject, "reward", false).gameObject;
 		qc.scrollView.rowSample.AddComponent<CloneName>();
 		qc.fullItem = RewardItem(p, "reward_full", true);
@@ -212,9 +208,7 @@ public static partial class SceneBuilder
 	static void PotionPopup(GameObject p)
 	{
 		SquadUsePotionPopUp sp = p.AddComponent<SquadUsePotionPopUp>();
-		sp.scrollView = Child(p, "potions", typeof(tk2dUIScrollableArea), typeof(AEScrollViewHandler)).GetComponent<AEScrollViewHandler>();
-		sp.scrollView.ScrollView = sp.scrollView.GetComponent<tk2dUIScrollableArea>();
-		sp.scrollView.ScrollView.VisibleAreaLength = 4;
+		sp.scrollView = Scroll(p, "potions", null, 4, 1);
 		SquadUsePotionPopupItemUI row = ChBt<SquadUsePotionPopupItemUI>(sp.scrollView.gameObject, "potion");
 		row.icon = IconRenderer(row.gameObject, "icon");
 		row.lb_title = Child<TextMeshPro>(row.gameObject, "lb_title");

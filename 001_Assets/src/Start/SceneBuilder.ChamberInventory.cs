@@ -182,11 +182,8 @@ public static partial class SceneBuilder
 	/// <summary>A recycling list with its scrollable area; rowSample is set by the caller.</summary>
 	static AEScrollViewHandler Scroll(GameObject parent, string name, bool horizontal, float visible)
 	{
-		GameObject go = Child(parent, name, typeof(tk2dUIScrollableArea));
-		go.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength = visible;
-		var scroll = go.AddComponent<AEScrollViewHandler>();
+		AEScrollViewHandler scroll = Scroll(parent, name, null, visible, 1.5f);
 		scroll.horizontal = horizontal;
-		scroll.itemExtend = 1.5f;
 		return scroll;
 	}
 

@@ -53,9 +53,7 @@ public static partial class SceneBuilder
 		lp.anim_silver_sample = Child<SkeletonAnimation>(loot, "anim_silver");
 		lp.anim_gold_sample = Child<SkeletonAnimation>(loot, "anim_gold");
 		lp.anim_diamond_sample = Child<SkeletonAnimation>(loot, "anim_diamond");
-		lp.scroll = Child(loot, "scroll", typeof(tk2dUIScrollableArea), typeof(AEScrollViewHandler)).GetComponent<AEScrollViewHandler>();
-		lp.scroll.ScrollView = lp.scroll.GetComponent<tk2dUIScrollableArea>();
-		lp.scroll.ScrollView.VisibleAreaLength = 4;
+		lp.scroll = Scroll(loot, "scroll", null, 4, 1);
 		lp.scroll.rowSample = Child(lp.scroll.gameObject, "loot_item");
 		LotteryPopupLootItemUI row = lp.scroll.rowSample.AddComponent<LotteryPopupLootItemUI>();
 		row.icon = IconRenderer(row.gameObject, "icon");

@@ -45,11 +45,8 @@ public static partial class SceneBuilder
 	/// <summary>A scroll view showing `visible` rows of the row sample (made as its child).</summary>
 	static AEScrollViewHandler ChScroll(GameObject parent, string name, float visible, out GameObject row)
 	{
-		GameObject go = Child(parent, name, typeof(tk2dUIScrollableArea));
-		go.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength = visible;
-		var scroll = go.AddComponent<AEScrollViewHandler>();
-		scroll.ScrollView = go.GetComponent<tk2dUIScrollableArea>();
-		scroll.rowSample = row = Child(go, name + "_row");
+		AEScrollViewHandler scroll = Scroll(parent, name, null, visible, 1);
+		scroll.rowSample = row = Child(scroll.gameObject, name + "_row");
 		return scroll;
 	}
 

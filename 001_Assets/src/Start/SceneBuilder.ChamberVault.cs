@@ -29,9 +29,7 @@ public static partial class SceneBuilder
 	// A scroll view of rows of five cells (rows made from its row sample).
 	static AEScrollViewHandler VaultGrid(GameObject parent, string cellName, bool inVault)
 	{
-		AEScrollViewHandler scroll = Child(parent, "scroll", typeof(tk2dUIScrollableArea), typeof(AEScrollViewHandler)).GetComponent<AEScrollViewHandler>();
-		scroll.ScrollView = scroll.GetComponent<tk2dUIScrollableArea>();
-		scroll.ScrollView.VisibleAreaLength = 4;
+		AEScrollViewHandler scroll = Scroll(parent, "scroll", null, 4, 1);
 		scroll.rowSample = Child(scroll.gameObject, "row");
 		for (int i = 0; i < 5; i++)
 		{

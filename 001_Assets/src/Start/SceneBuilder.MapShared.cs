@@ -42,7 +42,7 @@ public static partial class SceneBuilder
 		return go;
 	}
 
-	/// <summary>An AEScrollViewHandler over a scrollable area; rows are clones of rowSample.</summary>
+	/// <summary>An AEScrollViewHandler over a scrollable area; rows are clones of rowSample (null: the caller sets it).</summary>
 	static AEScrollViewHandler Scroll(GameObject parent, string name, GameObject rowSample, float visible, float extend)
 	{
 		GameObject go = Child(parent, name, typeof(tk2dUIScrollableArea));
