@@ -56,7 +56,8 @@ public static partial class SceneBuilder
 		return n;
 	}
 
-	public static void Link(Node a, string output, Node b, string input)
+	/// <summary>Links an output of a to an input of b: a sync link (input "Sync"), or a value b reads from a.</summary>
+	public static void Link(Node a, string output, Node b, string input = "Sync")
 	{
 		a.Link(b, a.getOutputByTitle(output).Id, b.getInputByTitle(input).Id);
 	}
@@ -74,13 +75,8 @@ public static partial class SceneBuilder
 		Graph g = ScriptableObject.CreateInstance<Graph>();
 		g.name = "boot";
 
-		var dialog = AddNode<Dialog>(g);
-		dialog.popUpId = "popUpConnectionError";
-		var retry = AddNode<IfDialogResult>(g);
-		retry.checkResult = DialogResult.Ok;
-		Link(dialog, "OnResult", retry, "Sync");
-		Link(dialog, "result", retry, "result");
-		Link(retry, "OnTrue", AddNode<Restart>(g), "Sync");
+		var dialog = GDialog(g, "popUpConnectionError");
+		Link(GIfOk(g, dialog), "OnTrue", AddNode<Restart>(g), "Sync");
 
 		var init = AddNode<App42Cloud>(g, "Init");
 		init.getInputByTitle("apiKey").Value = App42ApiKey;

@@ -71,42 +71,42 @@ public static partial class SceneBuilder
 	static Graph LobbyGraph()
 	{
 		Graph g = ScriptableObject.CreateInstance<Graph>();
-		var subscribe = GNode<SubscribeLobby>(g);
-		var rooms = GNode<RoomLiestener>(g);
-		var invade = GNode<OnEventInvade>(g);
-		GLink(GNode<Start>(g), "Sync", subscribe);
-		GLink(subscribe, "OnSubscribed", rooms);
-		GLink(subscribe, "OnSubscribed", invade);
+		var subscribe = AddNode<SubscribeLobby>(g);
+		var rooms = AddNode<RoomLiestener>(g);
+		var invade = AddNode<OnEventInvade>(g);
+		Link(AddNode<Start>(g), "Sync", subscribe);
+		Link(subscribe, "OnSubscribed", rooms);
+		Link(subscribe, "OnSubscribed", invade);
 
-		var came = GNode<RequestPlayerInfoByUserId>(g);
-		var joined = GNode<SendUserJoinedLobby>(g);
-		var row = GNode<PvPRoomRow>(g);
-		GLink(rooms, "OnRoomCreaded", came);
-		GLink(rooms, "UserName", came, "userId");
-		GLink(came, "OnFinished", joined);
-		GLink(rooms, "UserName", joined, "userName");
-		foreach (string v in new[] { "playerId", "playerLevel", "playerAvatarUrl" }) GLink(came, v, joined, v);
+		var came = AddNode<RequestPlayerInfoByUserId>(g);
+		var joined = AddNode<SendUserJoinedLobby>(g);
+		var row = AddNode<PvPRoomRow>(g);
+		Link(rooms, "OnRoomCreaded", came);
+		Link(rooms, "UserName", came, "userId");
+		Link(came, "OnFinished", joined);
+		Link(rooms, "UserName", joined, "userName");
+		foreach (string v in new[] { "playerId", "playerLevel", "playerAvatarUrl" }) Link(came, v, joined, v);
 		GChain(joined, row);
-		GLink(rooms, "RoomID", row, "roomId");
-		GLink(rooms, "UserName", row, "owner");
-		GLink(came, "playerId", row, "playerId");
+		Link(rooms, "RoomID", row, "roomId");
+		Link(rooms, "UserName", row, "owner");
+		Link(came, "playerId", row, "playerId");
 
-		var went = GNode<RequestPlayerInfoByUserId>(g);
-		var left = GNode<SendUserLeftLobby>(g);
-		GLink(rooms, "OnRoomDestroyed", went);
-		GLink(rooms, "UserName", went, "userId");
-		GLink(went, "OnFinished", left);
-		GLink(rooms, "UserName", left, "userName");
-		GLink(went, "playerId", left, "playerId");
+		var went = AddNode<RequestPlayerInfoByUserId>(g);
+		var left = AddNode<SendUserLeftLobby>(g);
+		Link(rooms, "OnRoomDestroyed", went);
+		Link(rooms, "UserName", went, "userId");
+		Link(went, "OnFinished", left);
+		Link(rooms, "UserName", left, "userName");
+		Link(went, "playerId", left, "playerId");
 
-		var request = GNode<RequestPvPBattle>(g);
-		var enter = GNode<PvPEnterBattle>(g);
-		GLink(invade, "OnInvade", request);
-		GLink(invade, "invaderId", request, "invaderPlayerId");
-		GLink(invade, "targetId", request, "targetPlayerId");
-		GLink(request, "OnFinished", enter);
-		GLink(request, "battleInfo", enter, "battleInfo");
-		GLink(request, "OnFailed", invade);
+		var request = AddNode<RequestPvPBattle>(g);
+		var enter = AddNode<PvPEnterBattle>(g);
+		Link(invade, "OnInvade", request);
+		Link(invade, "invaderId", request, "invaderPlayerId");
+		Link(invade, "targetId", request, "targetPlayerId");
+		Link(request, "OnFinished", enter);
+		Link(request, "battleInfo", enter, "battleInfo");
+		Link(request, "OnFailed", invade);
 		return g;
 	}
 
@@ -115,63 +115,63 @@ public static partial class SceneBuilder
 	static void PvPBattleGraph(Graph g, GetBattleMode mode)
 	{
 		var music = g.nodes.OfType<PlayPackMusic>().First();
-		var pva = GNode<InitPvABattle>(g);
-		GLink(mode, "OnPVA", pva);
-		GLink(mode, "battleInfo", pva, "battleInfo");
-		GLink(pva, "Sync", music);
-		var pvp = GNode<InitPvPBattle>(g);
-		GLink(mode, "OnPVP", pvp);
-		GLink(mode, "battleInfo", pvp, "battleInfo");
-		var checker = GNode<PvPConnectionChecker>(g);
-		GLink(pvp, "Sync", GNode<PvPMgr>(g));
-		GLink(pvp, "Sync", checker);
-		GLink(pvp, "Sync", music);
+		var pva = AddNode<InitPvABattle>(g);
+		Link(mode, "OnPVA", pva);
+		Link(mode, "battleInfo", pva, "battleInfo");
+		Link(pva, "Sync", music);
+		var pvp = AddNode<InitPvPBattle>(g);
+		Link(mode, "OnPVP", pvp);
+		Link(mode, "battleInfo", pvp, "battleInfo");
+		var checker = AddNode<PvPConnectionChecker>(g);
+		Link(pvp, "Sync", AddNode<PvPMgr>(g));
+		Link(pvp, "Sync", checker);
+		Link(pvp, "Sync", music);
 
 		// the other side's turn: the monsters' AI in PvE and PvA, the opponent's chat operations in PvP
 		var hMode = g.nodes.OfType<SetMode>().First(n => n.relation == Relation.Hostile);
 		var ai = g.nodes.OfType<ChargeDecreaseCooldownForMonsters>().First();
 		hMode.getOutputByTitle("Sync").removeInput(ai.getInputByTitle("Sync"));
-		var side = GNode<GetBattleMode>(g);
+		var side = AddNode<GetBattleMode>(g);
 		GChain(hMode, side);
-		GLink(side, "OnPVE", ai);
-		GLink(side, "OnPVA", ai);
-		var cast = GNode<PvPSelectCaster>(g);
-		var aim = GNode<PvPSelectTarget>(g);
-		var perform = GNode<PerformSkill>(g);
-		var wave = GNode<CheckWaveState>(g);
+		Link(side, "OnPVE", ai);
+		Link(side, "OnPVA", ai);
+		var cast = AddNode<PvPSelectCaster>(g);
+		var aim = AddNode<PvPSelectTarget>(g);
+		var perform = AddNode<PerformSkill>(g);
+		var wave = AddNode<CheckWaveState>(g);
 		// the opponent's cooldowns go down as its turn starts (as the monsters' do); a cast or a skip ends its turn
-		var cooldown = GNode<DecreaseCooldown>(g);
+		var cooldown = AddNode<DecreaseCooldown>(g);
 		cooldown.relation = Relation.Hostile;
-		var ended = GNode<SendTurnEnded>(g);
-		GLink(ended, "Sync", g.nodes.OfType<AdvanceTurn>().First());
-		GLink(side, "OnPVP", cooldown);
+		var ended = AddNode<SendTurnEnded>(g);
+		Link(ended, "Sync", g.nodes.OfType<AdvanceTurn>().First());
+		Link(side, "OnPVP", cooldown);
 		GChain(cooldown, cast);
-		GLink(cast, "OnSelected", aim);
-		GLink(cast, "caster", aim, "Unit");
-		GLink(aim, "OnSelected", perform);
-		GLink(aim, "caster", perform, "caster");
-		GLink(aim, "target", perform, "target");
-		GLink(cast, "skill", perform, "skill");
-		GLink(aim, "OnDeselected", cast);
-		GLink(cast, "OnSkipped", ended);
-		GLink(aim, "OnSkipped", ended);
-		GLink(perform, "OnSkillPerformed", wave);
-		GLink(wave, "OnWaveRunning", ended);
-		GLink(wave, "OnWaveWon", g.nodes.OfType<SendWaveEnded>().First());
-		GLink(wave, "OnWaveLost", g.nodes.OfType<Dialog>().First(n => n.popUpId == "popUpRevive"));
+		Link(cast, "OnSelected", aim);
+		Link(cast, "caster", aim, "Unit");
+		Link(aim, "OnSelected", perform);
+		Link(aim, "caster", perform, "caster");
+		Link(aim, "target", perform, "target");
+		Link(cast, "skill", perform, "skill");
+		Link(aim, "OnDeselected", cast);
+		Link(cast, "OnSkipped", ended);
+		Link(aim, "OnSkipped", ended);
+		Link(perform, "OnSkillPerformed", wave);
+		Link(wave, "OnWaveRunning", ended);
+		Link(wave, "OnWaveWon", g.nodes.OfType<SendWaveEnded>().First());
+		Link(wave, "OnWaveLost", g.nodes.OfType<Dialog>().First(n => n.popUpId == "popUpRevive"));
 
 		// the opponent left: the match ends won; the connection lost and not waited for: the player leaves it
-		var enemyLeft = GNode<PvPLeave>(g);
+		var enemyLeft = AddNode<PvPLeave>(g);
 		enemyLeft.result = BattleInfoBase.PvPResult.EnemyLeftTheMatch;
-		var won = GNode<ExitBattle>(g);
+		var won = AddNode<ExitBattle>(g);
 		won.state = BattleCompletionState.Won;
-		GLink(checker, "OnEnemyLeft", enemyLeft);
+		Link(checker, "OnEnemyLeft", enemyLeft);
 		GChain(enemyLeft, won);
-		var playerLeft = GNode<PvPLeave>(g);
+		var playerLeft = AddNode<PvPLeave>(g);
 		playerLeft.result = BattleInfoBase.PvPResult.PlayerLeftTheMatch;
-		var left = GNode<ExitBattle>(g);
+		var left = AddNode<ExitBattle>(g);
 		left.state = BattleCompletionState.Left;
-		GLink(checker, "OnSessionDestroyed", playerLeft);
+		Link(checker, "OnSessionDestroyed", playerLeft);
 		GChain(playerLeft, left);
 	}
 

@@ -100,35 +100,24 @@ public static partial class SceneBuilder
 		PlayerInfo.sharedInstance.Load();
 	}
 
-	static T GNode<T>(Graph g) where T : Node
-	{
-		return AddNode<T>(g);
-	}
-
-	// links an output of a to an input of b: a sync link, or a value b reads from a
-	static void GLink(Node a, string output, Node b, string input = "Sync")
-	{
-		Link(a, output, b, input);
-	}
-
 	static void GChain(params Node[] nodes)
 	{
-		for (int i = 1; i < nodes.Length; i++) GLink(nodes[i - 1], "Sync", nodes[i]);
+		for (int i = 1; i < nodes.Length; i++) Link(nodes[i - 1], "Sync", nodes[i]);
 	}
 
 	static Dialog GDialog(Graph g, string popUpId)
 	{
-		Dialog d = GNode<Dialog>(g);
+		Dialog d = AddNode<Dialog>(g);
 		d.popUpId = popUpId;
 		return d;
 	}
 
 	static IfDialogResult GIfOk(Graph g, Dialog dialog)
 	{
-		IfDialogResult r = GNode<IfDialogResult>(g);
+		IfDialogResult r = AddNode<IfDialogResult>(g);
 		r.checkResult = DialogResult.Ok;
-		GLink(dialog, "OnResult", r);
-		GLink(dialog, "result", r, "result");
+		Link(dialog, "OnResult", r);
+		Link(dialog, "result", r, "result");
 		return r;
 	}
 
@@ -136,165 +125,165 @@ public static partial class SceneBuilder
 	static Graph BattleGraph()
 	{
 		Graph g = ScriptableObject.CreateInstance<Graph>();
-		var mode = GNode<GetBattleMode>(g);
-		var init = GNode<InitPvEBattle>(g);
-		var turn = GNode<GetTurn>(g);
-		var waveStarted = GNode<SendWaveStarted>(g);
-		var placeWave = GNode<PlaceMonsters>(g);
-		var started = GNode<SendBattleStarted>(g);
+		var mode = AddNode<GetBattleMode>(g);
+		var init = AddNode<InitPvEBattle>(g);
+		var turn = AddNode<GetTurn>(g);
+		var waveStarted = AddNode<SendWaveStarted>(g);
+		var placeWave = AddNode<PlaceMonsters>(g);
+		var started = AddNode<SendBattleStarted>(g);
 		started.relation = Relation.Friendly;
-		GLink(GNode<Start>(g), "Sync", mode);
-		GLink(mode, "OnPVE", init);
-		GLink(mode, "battleInfo", init, "battleInfo");
-		var place = GNode<PlaceMonsters>(g);
-		GChain(init, GNode<InitMonsters>(g), place);
-		var music = GNode<PlayPackMusic>(g);
-		GLink(place, "OnMonstersPlaced", music);
+		Link(AddNode<Start>(g), "Sync", mode);
+		Link(mode, "OnPVE", init);
+		Link(mode, "battleInfo", init, "battleInfo");
+		var place = AddNode<PlaceMonsters>(g);
+		GChain(init, AddNode<InitMonsters>(g), place);
+		var music = AddNode<PlayPackMusic>(g);
+		Link(place, "OnMonstersPlaced", music);
 		// SetMode None until the first turn: that turn's SetMode then raises BattlePanel.OnStateChangedEvent
-		GChain(music, started, GNode<SetMode>(g), GNode<EnablePlayerInput>(g), waveStarted, GNode<ResetChargeForMonsters>(g), turn);
-		GLink(placeWave, "OnMonstersPlaced", waveStarted);
+		GChain(music, started, AddNode<SetMode>(g), AddNode<EnablePlayerInput>(g), waveStarted, AddNode<ResetChargeForMonsters>(g), turn);
+		Link(placeWave, "OnMonstersPlaced", waveStarted);
 
 		// the player's turn: a unit (or an item), its target, the skill (the super skill when charged)
-		var fStarted = GNode<SendTurnStarted>(g);
-		var fReset = GNode<ResetLocalEffects>(g);
+		var fStarted = AddNode<SendTurnStarted>(g);
+		var fReset = AddNode<ResetLocalEffects>(g);
 		fReset.relation = Relation.Friendly;
-		var fPassive = GNode<ApplyPassiveEffects>(g);
+		var fPassive = AddNode<ApplyPassiveEffects>(g);
 		fPassive.applyTo = Relation.Friendly;
-		var fActive = GNode<ApplyActiveEffects>(g);
+		var fActive = AddNode<ApplyActiveEffects>(g);
 		fActive.applyTo = Relation.Friendly;
-		var fConditions = GNode<CheckConditions>(g);
+		var fConditions = AddNode<CheckConditions>(g);
 		fConditions.conditionsToCheck = new[] { ActionConditionTrigger.SLOT_HEALTH, ActionConditionTrigger.FRIENDLY, ActionConditionTrigger.HOSTILE };
-		var fState = GNode<CheckBattleState>(g);
-		GChain(fStarted, GNode<ResetMoved>(g), fReset, fPassive, fActive, fConditions, fState);
-		var fMode = GNode<SetMode>(g);
+		var fState = AddNode<CheckBattleState>(g);
+		GChain(fStarted, AddNode<ResetMoved>(g), fReset, fPassive, fActive, fConditions, fState);
+		var fMode = AddNode<SetMode>(g);
 		fMode.relation = Relation.Friendly;
-		var select = GNode<SelectCasterOrItem>(g);
-		GLink(fState, "OnBattleRunning", fMode);
+		var select = AddNode<SelectCasterOrItem>(g);
+		Link(fState, "OnBattleRunning", fMode);
 		GChain(fMode, select);
-		var charged = GNode<IsCharged>(g);
-		var chargeReset = GNode<ChargeReset>(g);
-		var target = GNode<SelectTarget>(g);
-		var perform = GNode<PerformSkill>(g);
-		var chargeDown = GNode<ChargeDecreaseCooldown>(g);
-		var fWave = GNode<CheckWaveState>(g);
-		var fCooldown = GNode<DecreaseCooldown>(g);
+		var charged = AddNode<IsCharged>(g);
+		var chargeReset = AddNode<ChargeReset>(g);
+		var target = AddNode<SelectTarget>(g);
+		var perform = AddNode<PerformSkill>(g);
+		var chargeDown = AddNode<ChargeDecreaseCooldown>(g);
+		var fWave = AddNode<CheckWaveState>(g);
+		var fCooldown = AddNode<DecreaseCooldown>(g);
 		fCooldown.relation = Relation.Friendly;
-		var advance = GNode<AdvanceTurn>(g);
-		GLink(select, "OnSelectedUnit", charged);
-		GLink(select, "OnSelectedItem", charged);
-		GLink(select, "caster", charged, "unit");
-		GLink(select, "skill", charged, "itemSkill");
-		GLink(charged, "OnCharged", chargeReset);
-		GLink(charged, "unit", chargeReset, "unit");
-		GLink(charged, "Sync", target);
-		GLink(select, "caster", target, "Unit");
-		GLink(target, "OnSelected", perform);
-		GLink(target, "caster", perform, "caster");
-		GLink(target, "target", perform, "target");
-		GLink(charged, "updatedSkill", perform, "skill");
-		GLink(target, "OnDeselected", select);
-		GLink(target, "OnSkipped", fCooldown);
-		GLink(select, "OnSkipped", fCooldown);
-		GLink(perform, "OnSkillPerformed", chargeDown);
-		GLink(select, "caster", chargeDown, "unit");
+		var advance = AddNode<AdvanceTurn>(g);
+		Link(select, "OnSelectedUnit", charged);
+		Link(select, "OnSelectedItem", charged);
+		Link(select, "caster", charged, "unit");
+		Link(select, "skill", charged, "itemSkill");
+		Link(charged, "OnCharged", chargeReset);
+		Link(charged, "unit", chargeReset, "unit");
+		Link(charged, "Sync", target);
+		Link(select, "caster", target, "Unit");
+		Link(target, "OnSelected", perform);
+		Link(target, "caster", perform, "caster");
+		Link(target, "target", perform, "target");
+		Link(charged, "updatedSkill", perform, "skill");
+		Link(target, "OnDeselected", select);
+		Link(target, "OnSkipped", fCooldown);
+		Link(select, "OnSkipped", fCooldown);
+		Link(perform, "OnSkillPerformed", chargeDown);
+		Link(select, "caster", chargeDown, "unit");
 		// a cast ends the player's turn; the turn's end and its passing to the monsters are told before the wave is checked
 		// (the scripted tutorial waits for the turn's end, or for the monsters' turn, after the cast that wins its battle)
-		var hChanged = GNode<SendTurnChanged>(g);
+		var hChanged = AddNode<SendTurnChanged>(g);
 		hChanged.relation = Relation.Hostile;
-		GChain(chargeDown, fCooldown, GNode<SendTurnEnded>(g), hChanged, fWave);
-		GLink(fWave, "OnWaveRunning", advance);
-		GLink(turn, "OnFriendly", fStarted);
+		GChain(chargeDown, fCooldown, AddNode<SendTurnEnded>(g), hChanged, fWave);
+		Link(fWave, "OnWaveRunning", advance);
+		Link(turn, "OnFriendly", fStarted);
 		// a turn passed on is told to the battle's listeners (the tutorials, the debugger)
-		var fChanged = GNode<SendTurnChanged>(g);
+		var fChanged = AddNode<SendTurnChanged>(g);
 		fChanged.relation = Relation.Friendly;
-		GLink(advance, "OnFriendly", fChanged);
+		Link(advance, "OnFriendly", fChanged);
 		GChain(fChanged, fStarted);
 
 		// the monsters' turn: their cooldowns go down, then each monster that can move casts on the target it finds
-		var hStarted = GNode<SendTurnStarted>(g);
-		var hReset = GNode<ResetLocalEffects>(g);
+		var hStarted = AddNode<SendTurnStarted>(g);
+		var hReset = AddNode<ResetLocalEffects>(g);
 		hReset.relation = Relation.Hostile;
-		var hPassive = GNode<ApplyPassiveEffects>(g);
+		var hPassive = AddNode<ApplyPassiveEffects>(g);
 		hPassive.applyTo = Relation.Hostile;
-		var hActive = GNode<ApplyActiveEffects>(g);
+		var hActive = AddNode<ApplyActiveEffects>(g);
 		hActive.applyTo = Relation.Hostile;
-		var hState = GNode<CheckBattleState>(g);
-		GChain(hStarted, GNode<ResetMoved>(g), hReset, hPassive, hActive, hState);
-		var hMode = GNode<SetMode>(g);
+		var hState = AddNode<CheckBattleState>(g);
+		GChain(hStarted, AddNode<ResetMoved>(g), hReset, hPassive, hActive, hState);
+		var hMode = AddNode<SetMode>(g);
 		hMode.relation = Relation.Hostile;
-		var find = GNode<FindCaster>(g);
+		var find = AddNode<FindCaster>(g);
 		find.casterRelation = Relation.Hostile;
-		GLink(hState, "OnBattleRunning", hMode);
-		var hCooldown = GNode<DecreaseCooldown>(g);
+		Link(hState, "OnBattleRunning", hMode);
+		var hCooldown = AddNode<DecreaseCooldown>(g);
 		hCooldown.relation = Relation.Hostile;
-		GChain(hMode, GNode<ChargeDecreaseCooldownForMonsters>(g), hCooldown, find);
-		var findTarget = GNode<FindTarget>(g);
-		var hPerform = GNode<PerformSkill>(g);
-		var hWave = GNode<CheckWaveState>(g);
-		var hEnded = GNode<SendTurnEnded>(g);
-		GLink(find, "OnFound", findTarget);
-		GLink(find, "caster", findTarget, "Unit");
-		GLink(find, "skill", findTarget, "skill");
-		GLink(findTarget, "OnFound", hPerform);
-		GLink(findTarget, "caster", hPerform, "caster");
-		GLink(findTarget, "target", hPerform, "target");
-		GLink(findTarget, "skill", hPerform, "skill");
-		GLink(hPerform, "OnSkillPerformed", hWave);
-		GLink(hWave, "OnWaveRunning", find);
-		GLink(find, "OnNotFound", hEnded);
-		GLink(findTarget, "OnNotFound", hEnded);
+		GChain(hMode, AddNode<ChargeDecreaseCooldownForMonsters>(g), hCooldown, find);
+		var findTarget = AddNode<FindTarget>(g);
+		var hPerform = AddNode<PerformSkill>(g);
+		var hWave = AddNode<CheckWaveState>(g);
+		var hEnded = AddNode<SendTurnEnded>(g);
+		Link(find, "OnFound", findTarget);
+		Link(find, "caster", findTarget, "Unit");
+		Link(find, "skill", findTarget, "skill");
+		Link(findTarget, "OnFound", hPerform);
+		Link(findTarget, "caster", hPerform, "caster");
+		Link(findTarget, "target", hPerform, "target");
+		Link(findTarget, "skill", hPerform, "skill");
+		Link(hPerform, "OnSkillPerformed", hWave);
+		Link(hWave, "OnWaveRunning", find);
+		Link(find, "OnNotFound", hEnded);
+		Link(findTarget, "OnNotFound", hEnded);
 		GChain(hEnded, advance);
-		GLink(turn, "OnHostile", hStarted);
-		GLink(advance, "OnHostile", hStarted);
+		Link(turn, "OnHostile", hStarted);
+		Link(advance, "OnHostile", hStarted);
 
 		// a wave won: the next one from the server, or the battle won
-		var waveEnded = GNode<SendWaveEnded>(g);
-		var advanceWave = GNode<AdvanceWave>(g);
-		var request = GNode<RequestWave>(g);
-		var monsters = GNode<InitMonsters>(g);
-		foreach (Node n in new Node[] { fState, hState }) GLink(n, "OnBattleWon", waveEnded);
-		foreach (Node n in new Node[] { fWave, hWave }) GLink(n, "OnWaveWon", waveEnded);
+		var waveEnded = AddNode<SendWaveEnded>(g);
+		var advanceWave = AddNode<AdvanceWave>(g);
+		var request = AddNode<RequestWave>(g);
+		var monsters = AddNode<InitMonsters>(g);
+		foreach (Node n in new Node[] { fState, hState }) Link(n, "OnBattleWon", waveEnded);
+		foreach (Node n in new Node[] { fWave, hWave }) Link(n, "OnWaveWon", waveEnded);
 		GChain(waveEnded, advanceWave, request);
-		GLink(init, "playerId", request, "playerId");
-		GLink(init, "questId", request, "questId");
-		GLink(init, "encounterId", request, "encounterId");
-		GLink(advanceWave, "waveIndex", request, "waveIndex");
+		Link(init, "playerId", request, "playerId");
+		Link(init, "questId", request, "questId");
+		Link(init, "encounterId", request, "encounterId");
+		Link(advanceWave, "waveIndex", request, "waveIndex");
 		request.getInputByTitle("floorIndex").Value = 0;
-		GLink(request, "OnFinished", monsters);
-		GLink(request, "monsters", monsters, "Monsters");
+		Link(request, "OnFinished", monsters);
+		Link(request, "monsters", monsters, "Monsters");
 		GChain(monsters, placeWave);
-		var battleEnded = GNode<SendBattleEnded>(g);
+		var battleEnded = AddNode<SendBattleEnded>(g);
 		battleEnded.winner = Relation.Friendly;
-		var won = GNode<RequestBattleWon>(g);
-		GLink(advanceWave, "OnCompleted", battleEnded);
+		var won = AddNode<RequestBattleWon>(g);
+		Link(advanceWave, "OnCompleted", battleEnded);
 		GChain(battleEnded, won);
-		GLink(won, "OnFinished", GNode<ShowBattleWon>(g));
+		Link(won, "OnFinished", AddNode<ShowBattleWon>(g));
 
 		// all units down: revive for gems, or the battle lost
 		var revive = GDialog(g, "popUpRevive");
-		foreach (Node n in new Node[] { fState, hState }) GLink(n, "OnBattleLost", revive);
-		foreach (Node n in new Node[] { fWave, hWave }) GLink(n, "OnWaveLost", revive);
+		foreach (Node n in new Node[] { fState, hState }) Link(n, "OnBattleLost", revive);
+		foreach (Node n in new Node[] { fWave, hWave }) Link(n, "OnWaveLost", revive);
 		IfDialogResult revived = GIfOk(g, revive);
-		var battleRevive = GNode<RequestBattleRevive>(g);
-		GLink(revived, "OnTrue", battleRevive);
-		GLink(battleRevive, "OnFinished", turn);
-		var lostEnded = GNode<SendBattleEnded>(g);
+		var battleRevive = AddNode<RequestBattleRevive>(g);
+		Link(revived, "OnTrue", battleRevive);
+		Link(battleRevive, "OnFinished", turn);
+		var lostEnded = AddNode<SendBattleEnded>(g);
 		lostEnded.winner = Relation.Hostile;
-		var lost = GNode<RequestBattleLost>(g);
-		GLink(revived, "OnFalse", lostEnded);
+		var lost = AddNode<RequestBattleLost>(g);
+		Link(revived, "OnFalse", lostEnded);
 		GChain(lostEnded, lost);
-		GLink(lost, "OnFinished", GNode<ShowBattleLost>(g));
+		Link(lost, "OnFinished", AddNode<ShowBattleLost>(g));
 
 		// the menu (BattleScene.OnButtonMenu syncs OnPause): surrender, confirmed, leaves the battle
 		var pause = GDialog(g, "popUpPause");
-		GChain(GNode<OnPause>(g), pause);
+		GChain(AddNode<OnPause>(g), pause);
 		var leave = GDialog(g, "leave");
-		GLink(GIfOk(g, pause), "OnTrue", leave);
-		var left = GNode<RequestBattleLost>(g);
-		GLink(GIfOk(g, leave), "OnTrue", left);
-		var exit = GNode<ExitBattle>(g);
+		Link(GIfOk(g, pause), "OnTrue", leave);
+		var left = AddNode<RequestBattleLost>(g);
+		Link(GIfOk(g, leave), "OnTrue", left);
+		var exit = AddNode<ExitBattle>(g);
 		exit.state = BattleCompletionState.Left;
-		GLink(left, "OnFinished", exit);
+		Link(left, "OnFinished", exit);
 		PvPBattleGraph(g, mode);
 		return g;
 	}
