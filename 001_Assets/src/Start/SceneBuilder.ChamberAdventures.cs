@@ -126,7 +126,7 @@ public static partial class SceneBuilder
 	{
 		QuestEncounterUI enc = ChBt<QuestEncounterUI>(parent, "enc");
 		enc.gameObject.AddComponent<tk2dSprite>();
-		enc.gameObject.AddComponent<EncounterCellName>();
+		enc.gameObject.AddComponent<TapName>();
 		enc.gameObject.SetActive(false);
 		GameObject icon = Child(enc.gameObject, "icon", typeof(MeshRenderer), typeof(tk2dSprite), typeof(tk2dSpriteAnimator));
 		enc.icon = icon.GetComponent<tk2dSpriteAnimator>();
@@ -231,18 +231,6 @@ public static partial class SceneBuilder
 		for (int i = 0; i < icons.icons5x5.Length; i++) icons.icons5x5[i] = new EncounterIcon.Encounter { icon = "enc_cover" + i % 5, flipped = i % 2 == 1 };
 		for (int i = 0; i < icons.icons4x5.Length; i++) icons.icons4x5[i] = new EncounterIcon.Encounter { icon = "enc_cover" + i % 4, flipped = i % 2 == 1 };
 		Resources.Register("encounter_icons", icons);
-	}
-}
-
-/// <summary>Start code: names a grid cell and its cover by the encounter's column and row (enc_X_Y, cover_X_Y), so that a person can tap one.</summary>
-public class EncounterCellName : MonoBehaviour
-{
-	void LateUpdate()
-	{
-		var enc = GetComponent<QuestEncounterUI>().Encounter;
-		if (enc == null) return;
-		name = "enc_" + enc.X + "_" + enc.Y;
-		GetComponent<QuestEncounterUI>().bt_cover.name = "cover_" + enc.X + "_" + enc.Y;
 	}
 }
 

@@ -51,15 +51,9 @@ public static partial class SceneBuilder
 		scene.bt_teleport = Btn<CityButton>(city, "bt_teleport", b => b.action = CityButton.Action.TeleportBack).gameObject;
 
 		var row = Btn<CityButton>(city, "city_row", b => Child<tk2dTextMesh>(b.gameObject, "txt"));
-		row.gameObject.AddComponent<CityRowName>();
+		row.gameObject.AddComponent<TapName>();
 		AEScrollViewHandler list = Scroll(city, "city_list", row.gameObject, 12, 1);
 		list.loadAtStart = true;
 		list.gameObject.AddComponent<CityButtonTable>();
 	}
-}
-
-/// <summary>Start code: names a row of the city's list after its place ("city_Guilds") so that a person can tap it by name.</summary>
-public class CityRowName : MonoBehaviour
-{
-	void LateUpdate() { name = "city_" + GetComponent<CityButton>().action; }
 }

@@ -325,7 +325,8 @@ public static partial class SceneBuilder
 	}
 }
 
-/// <summary>Start code: names a list row after what it shows ("fm_City", "reward_0") so that a person can tap it by name.</summary>
+/// <summary>Start code: names a list row or grid cell after what it shows ("fm_City", "reward_0", "city_Guilds", an encounter's
+/// "enc_X_Y" with its "cover_X_Y") so that a person can tap it by name.</summary>
 public class TapName : MonoBehaviour
 {
 	void LateUpdate()
@@ -334,5 +335,11 @@ public class TapName : MonoBehaviour
 		if (fm != null) name = "fm_" + fm.action;
 		var rw = GetComponent<MapQuestInfoPopUpRewardButton>();
 		if (rw != null) name = "reward_" + rw.index;
+		var city = GetComponent<CityButton>();
+		if (city != null) name = "city_" + city.action;
+		var cell = GetComponent<QuestEncounterUI>();
+		if (cell == null || cell.Encounter == null) return;
+		name = "enc_" + cell.Encounter.X + "_" + cell.Encounter.Y;
+		cell.bt_cover.name = "cover_" + cell.Encounter.X + "_" + cell.Encounter.Y;
 	}
 }
