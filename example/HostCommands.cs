@@ -45,7 +45,7 @@ public static class HostCommands
 		{
 			case "quit": return false;
 			case "wait": Host.Run(arg == null ? 1 : int.Parse(arg)); break;
-			case "sec": Host.Run(Mathf.CeilToInt(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture) / Host.FrameTime)); break;
+			case "sec": Host.Run(Frames(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture))); break;
 			case "tap":
 				try { Tap(Find(arg, output)); }
 				catch (Exception e) { Debug.LogException(e); }	// as Unity's player logs a script's exception and plays on
