@@ -39,10 +39,7 @@ public static partial class SceneBuilder
 		Child(Child(dialog, "bt_retry", typeof(Button), typeof(PanelButton)), "label", typeof(Text), typeof(TextWithStringID)).GetComponent<TextWithStringID>().stringId = "txt_bt_retry";
 
 		if (UILoadPanel.Current == null)
-		{
-			var panel = (GameObject)Object.Instantiate(Resources.Load<GameObject>("_load-panel"));
-			panel.name = "_load-panel";
-		}
+			UILoadPanel.CreateSelf();
 	}
 
 	public static T AddNode<T>(Graph g, string title = null) where T : Node
