@@ -16,22 +16,21 @@ public static partial class SceneBuilder
 		{
 			var item = temple.items[i] = Child<TempleItemUI>(chamber, "item" + i);
 			item.type = (TempleItemUI.Type)i;
-			item.icon = ChSprite(item.gameObject, "icon");
-			item.lb_title = ChLabel(item.gameObject, "lb_title");
-			item.lb_desc = ChLabel(item.gameObject, "lb_desc");
-			item.lb_price = ChLabel(item.gameObject, "lb_price");
-			item.icon_price = ChSprite(item.gameObject, "icon_price");
+			item.icon = Tk(item.gameObject, "icon");
+			item.lb_title = Lb(item.gameObject, "lb_title");
+			item.lb_desc = Lb(item.gameObject, "lb_desc");
+			item.lb_price = Lb(item.gameObject, "lb_price");
+			item.icon_price = Tk(item.gameObject, "icon_price");
 			var bt = ChBt<TempleItemUIButton>(item.gameObject, templeItemNames[i]);
 			bt.itemUI = item;
-			bt.glow = ChSprite(bt.gameObject, "glow");
+			bt.glow = Tk(bt.gameObject, "glow");
 			item.bt_apply = bt;
 		}
 	}
 
 	static void Register_ChamberTemple()
 	{
-		var go = new GameObject("temple_animation");
-		go.SetActive(false);
+		var go = Prefab("temple_animation");
 		var anim = go.AddComponent<TempleAnimation>();
 		anim.anim = Child<SkeletonAnimation>(go, "anim");
 		anim.anim_heal = Child<SkeletonAnimation>(go, "anim_heal");
@@ -41,7 +40,5 @@ public static partial class SceneBuilder
 		anim.anim_dex = Child<SkeletonAnimation>(go, "anim_dex");
 		anim.anim_int = Child<SkeletonAnimation>(go, "anim_int");
 		anim.anim_stats_all = Child<SkeletonAnimation>(go, "anim_stats_all");
-		Resources.Register("temple_animation", go);
-		go.SetActive(true);
 	}
 }

@@ -29,7 +29,6 @@ public static partial class SceneBuilder
 		overlay.baseColor = new Color(0, 0, 0, 0);
 
 		var popups = Root("Canvas-Popups", typeof(Canvas), typeof(PanelManager)).GetComponent<PanelManager>();
-		popups.panels = new System.Collections.Generic.List<PanelPopUpHelper>();
 		popups.fader = Child<FadeScreenAnimation>(popups.gameObject, "Image-Overlay-Popups");
 		popups.fader.image = popups.fader.gameObject.AddComponent<Image>();
 		GameObject dialog = Child(popups.gameObject, "popUpConnectionError", typeof(CanvasGroup), typeof(Animator), typeof(PanelDialog));
@@ -40,10 +39,7 @@ public static partial class SceneBuilder
 		Child(Child(dialog, "bt_retry", typeof(Button), typeof(PanelButton)), "label", typeof(Text), typeof(TextWithStringID)).GetComponent<TextWithStringID>().stringId = "txt_bt_retry";
 
 		if (UILoadPanel.Current == null)
-		{
-			var panel = (GameObject)Object.Instantiate(Resources.Load<GameObject>("_load-panel"));
-			panel.name = "_load-panel";
-		}
+			UILoadPanel.CreateSelf();
 	}
 
 	public static T AddNode<T>(Graph g, string title = null) where T : Node
@@ -57,7 +53,8 @@ public static partial class SceneBuilder
 		return n;
 	}
 
-	public static void Link(Node a, string output, Node b, string input)
+	/// <summary>Links an output of a to an input of b: a sync link (input "Sync"), or a value b reads from a.</summary>
+	public static void Link(Node a, string output, Node b, string input = "Sync")
 	{
 		a.Link(b, a.getOutputByTitle(output).Id, b.getInputByTitle(input).Id);
 	}
@@ -75,13 +72,8 @@ public static partial class SceneBuilder
 		Graph g = ScriptableObject.CreateInstance<Graph>();
 		g.name = "boot";
 
-		var dialog = AddNode<Dialog>(g);
-		dialog.popUpId = "popUpConnectionError";
-		var retry = AddNode<IfDialogResult>(g);
-		retry.checkResult = DialogResult.Ok;
-		Link(dialog, "OnResult", retry, "Sync");
-		Link(dialog, "result", retry, "result");
-		Link(retry, "OnTrue", AddNode<Restart>(g), "Sync");
+		var dialog = GDialog(g, "popUpConnectionError");
+		Link(GIfOk(g, dialog), "OnTrue", AddNode<Restart>(g), "Sync");
 
 		var init = AddNode<App42Cloud>(g, "Init");
 		init.getInputByTitle("apiKey").Value = App42ApiKey;
@@ -233,7 +225,6 @@ public static partial class SceneBuilder
 		lp.itemInfo.animator = lp.itemInfo.gameObject.AddComponent<Animator>();
 		lp.itemInfo.textDescription = Child<Text>(lp.itemInfo.gameObject, "description");
 		lp.itemInfo.imageIcon = Child<Image>(lp.itemInfo.gameObject, "icon");
-		lp.itemInfo.hints = new string[0];
 		lp.progressBar = Child<UILoadPanelProgressBar>(load, "progressBar");
 		lp.progressBar.gameObject.AddComponent<Animator>();
 		lp.progressBar.imageSlider = Child<Image>(lp.progressBar.gameObject, "slider");

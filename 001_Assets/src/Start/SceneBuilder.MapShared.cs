@@ -6,53 +6,18 @@ using TMPro;
 // AEUnitInfo, SceneBackgroundController, SplashOverlay. Every chamber's Enter/Exit reaches them.
 public static partial class SceneBuilder
 {
-	/// <summary>A prefab: an object registered for Resources.Load before its components are added (they wake on Instantiate).</summary>
+	/// <summary>A prefab: an object (named as the path's last part) registered for Resources.Load before its components are added (they wake on Instantiate).</summary>
 	static GameObject Prefab(string path)
 	{
-		var go = new GameObject(path);
+		var go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
 		Resources.Register(path, go);
 		return go;
 	}
 
-	static void Register_MapShared()
-	{
-		// The music player (two sources cross-faded, the mixer's music/sfx volumes), when no other part made it.
-		if (Resources.Load<GameObject>("_BackgroundMusic") == null)
-		{
-			GameObject music = Prefab("_BackgroundMusic");
-			var bm = music.AddComponent<BackgroundMusic>();
-			bm.audioSources = new[] { Child<AudioSource>(music, "music0"), Child<AudioSource>(music, "music1") };
-			bm.animator = music.AddComponent<Animator>();
-			bm.mainMixer = new UnityEngine.Audio.AudioMixer();
-			bm.snapshotDefault = new UnityEngine.Audio.AudioMixerSnapshot { audioMixer = bm.mainMixer };
-			bm.snapshotPaused = new UnityEngine.Audio.AudioMixerSnapshot { audioMixer = bm.mainMixer };
-			bm.snapshotLoading = new UnityEngine.Audio.AudioMixerSnapshot { audioMixer = bm.mainMixer };
-		}
-
-		// Analytics and the request overlay/error panel (UIErrorPanel.CheckSelf), when no other part made them.
-		if (Resources.Load<GameObject>("_google-analitics") == null) Prefab("_google-analitics").AddComponent<GoogleAnaliticsComponent>();
-		if (Resources.Load<GameObject>("_SagaRequestComponent") != null) return;
-		GameObject root = Prefab("_SagaRequestComponent");
-		root.AddComponent<SagaRequestComponent>();
-		var panel = root.AddComponent<UIErrorPanel>();
-		panel.canvasGroup = Child<CanvasGroup>(root, "canvas");
-		panel.overlay = Child<UnityEngine.UI.Image>(root, "overlay");
-		panel.textTooltip = Child<UnityEngine.UI.Text>(root, "tooltip");
-		panel.panelConnecting = Child<CanvasGroup>(root, "connecting");
-		panel.panelNetworkError = Child<UIPanelRequestError>(root, "error");
-		panel.panelNetworkError.textDescription = Child<UnityEngine.UI.Text>(panel.panelNetworkError.gameObject, "description");
-		panel.panelNetworkError.buttonRetry = Child<UnityEngine.UI.Button>(panel.panelNetworkError.gameObject, "retry");
-		panel.panelNetworkError.buttonRestart = Child<UnityEngine.UI.Button>(panel.panelNetworkError.gameObject, "restart");
-		panel.panelNetworkUpdate = Child<UIPanelRequestUpdate>(root, "update");
-		panel.panelNetworkUpdate.textDescription = Child<UnityEngine.UI.Text>(panel.panelNetworkUpdate.gameObject, "description");
-	}
-
-	/// <summary>A tappable button of the given class: tk2dUIItem, collider, sprite; inspector arrays set.</summary>
+	/// <summary>A tappable button of the given class: tk2dUIItem, collider, sprite.</summary>
 	static T Btn<T>(GameObject parent, string name, Action<T> set = null) where T : ALTEVEL.Button
 	{
-		GameObject go = Child(parent, name, typeof(tk2dUIItem), typeof(BoxCollider2D), typeof(tk2dSprite));
-		T b = go.AddComponent<T>();
-		b.fadeChildren = new GameObject[0];
+		T b = ChBt<T>(parent, name, typeof(tk2dSprite));
 		if (set != null) set(b);
 		return b;
 	}
@@ -77,7 +42,7 @@ public static partial class SceneBuilder
 		return go;
 	}
 
-	/// <summary>An AEScrollViewHandler over a scrollable area; rows are clones of rowSample.</summary>
+	/// <summary>An AEScrollViewHandler over a scrollable area; rows are clones of rowSample (null: the caller sets it).</summary>
 	static AEScrollViewHandler Scroll(GameObject parent, string name, GameObject rowSample, float visible, float extend)
 	{
 		GameObject go = Child(parent, name, typeof(tk2dUIScrollableArea));
@@ -166,7 +131,6 @@ public static partial class SceneBuilder
 	static void BuildFastMenu(GameObject scene)
 	{
 		var fast = Child<FastMenu>(scene, "FastMenu");
-		fast.bts_action = new FastMenuButton.Action[0];
 		var row = Btn<FastMenuButton>(fast.gameObject, "fm_button", b => b.glow = Spr(b.gameObject, "glow"));
 		Spr(row.gameObject, "icon");
 		Lb(row.gameObject, "txt");
@@ -197,13 +161,6 @@ public static partial class SceneBuilder
 		Btn<MapCityPopupButton>(pop, "bt_prev", b => b.action = MapCityPopupButton.Action.Previous);
 		Btn<MapCityPopupButton>(pop, "bt_next", b => b.action = MapCityPopupButton.Action.Next);
 		Btn<MapCityPopupButton>(pop, "bt_cancel", b => b.action = MapCityPopupButton.Action.Cancel);
-	}
-
-	static SpriteRenderer Npc(GameObject parent, string name)
-	{
-		var r = Child<SpriteRenderer>(parent, name);
-		r.material = new Material();
-		return r;
 	}
 
 	static UniversalSprite USpr(GameObject parent, string name)
@@ -238,8 +195,8 @@ public static partial class SceneBuilder
 		qi.lb_desc = Lb(qi.scrollDesc.gameObject, "lb_desc");
 		qi.lb_dificulty = Lb(q, "lb_level");
 		qi.lb_exp = Lb(Child(q, "exp"), "lb_exp");
-		qi.npc_bg = Npc(q, "npc_bg");
-		qi.npc_icon = Npc(q, "npc_icon");
+		qi.npc_bg = IconRenderer(q, "npc_bg");
+		qi.npc_icon = IconRenderer(q, "npc_icon");
 		qi.scrollViewRewards = Rewards(q, "rewards", true);
 		qi.rii = Child(q, "reward_info");
 		qi.rii_title = Lb(qi.rii, "lb_title");
@@ -259,8 +216,8 @@ public static partial class SceneBuilder
 		di.lb_desc = Lb(di.scrollDesc.gameObject, "lb_desc");
 		di.lb_dificulty = Lb(d, "lb_level");
 		di.lb_exp = Lb(d, "lb_exp");
-		di.npc_bg = Npc(d, "npc_bg");
-		di.npc_icon = Npc(d, "npc_icon");
+		di.npc_bg = IconRenderer(d, "npc_bg");
+		di.npc_icon = IconRenderer(d, "npc_icon");
 		di.scrollViewLastRewards = Rewards(d, "rewards", false);
 		var col = Btn<MapQuestInfoPopUpCollectionButton>(d, "collection", b => { b.icon = USpr(b.gameObject, "icon"); b.rarity = Spr(b.gameObject, "rarity"); });
 		di.scrollViewCollections = Scroll(d, "collections", col.gameObject, 12, 3);
@@ -287,8 +244,8 @@ public static partial class SceneBuilder
 		lq.lb_desc = Lb(last, "lb_desc");
 		lq.lb_difficulty = Lb(last, "lb_level");
 		lq.quest_icon = Spr(last, "quest_icon");
-		lq.npc_icon = Npc(last, "npc_icon");
-		lq.npc_bg = Npc(last, "npc_bg");
+		lq.npc_icon = IconRenderer(last, "npc_icon");
+		lq.npc_bg = IconRenderer(last, "npc_bg");
 		Btn<MapButton>(last, "bt_last_dismiss", b => b.action = MapButton.Action.LastCampainDismiss);
 		mapChamber.lastCampainPop = lq;
 
@@ -368,7 +325,8 @@ public static partial class SceneBuilder
 	}
 }
 
-/// <summary>Start code: names a list row after what it shows ("fm_City", "reward_0") so that a person can tap it by name.</summary>
+/// <summary>Start code: names a list row or grid cell after what it shows ("fm_City", "reward_0", "city_Guilds", an encounter's
+/// "enc_X_Y" with its "cover_X_Y") so that a person can tap it by name.</summary>
 public class TapName : MonoBehaviour
 {
 	void LateUpdate()
@@ -377,5 +335,11 @@ public class TapName : MonoBehaviour
 		if (fm != null) name = "fm_" + fm.action;
 		var rw = GetComponent<MapQuestInfoPopUpRewardButton>();
 		if (rw != null) name = "reward_" + rw.index;
+		var city = GetComponent<CityButton>();
+		if (city != null) name = "city_" + city.action;
+		var cell = GetComponent<QuestEncounterUI>();
+		if (cell == null || cell.Encounter == null) return;
+		name = "enc_" + cell.Encounter.X + "_" + cell.Encounter.Y;
+		cell.bt_cover.name = "cover_" + cell.Encounter.X + "_" + cell.Encounter.Y;
 	}
 }

@@ -14,11 +14,9 @@ public static partial class SceneBuilder
 		fade.AddComponent<tk2dSlicedSprite>().dimensions = new Vector2(20, 20);
 		fade.AddComponent<TutorialFade>();
 
-		if (Resources.Load<GameObject>("level_up_anim") != null) return;
 		GameObject level = Prefab("level_up_anim");
 		level.AddComponent<BoxCollider2D>();
 		var anim = level.AddComponent<LevelUpAnimHandler>();
-		anim.fadeChildren = new GameObject[0];
 		anim.spine_anim = level.AddComponent<SkeletonAnimation>();
 		anim.lb_level = Lb(level, "lb_level_up");
 	}
@@ -46,7 +44,7 @@ public static partial class SceneBuilder
 {
 	static GameObject TutorialPrefab(string path, params System.Type[] components)
 	{
-		GameObject go = PvePrefab(path);
+		GameObject go = Prefab(path);
 		go.AddComponent<RectTransform>();
 		foreach (System.Type t in components) go.AddComponent(t);
 		return go;
