@@ -10,7 +10,6 @@ namespace UnityEngine
 		static string dataFolder;
 
 		public static string loadedLevelName { get; internal set; } = "";
-		public static int loadedLevel { get; internal set; } = -1;
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool isMobilePlatform { get { return false; } }
@@ -28,7 +27,6 @@ namespace UnityEngine
 		public static void LoadLevel(string name) { Host.RequestLevel(name, null); }
 		public static void LoadLevel(int index) { LoadLevel(Host.Scenes[index]); }
 		public static AsyncOperation LoadLevelAsync(string name) { var op = new AsyncOperation(); Host.RequestLevel(name, op); return op; }
-		public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(Host.Scenes[index]); }
 
 		/// <summary>Nothing leaves the process: the address is only logged.</summary>
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }

@@ -98,7 +98,7 @@ namespace UnityEngine
 			foreach (GameObject g in SceneObjects().Where(g => g.transform.parent == null)) DestroyNow(g);
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear();
 			pendingLevel = null; pendingOp = null; GuiClick = GuiTyped = null; GuiTexts.Clear();
-			Application.loadedLevelName = ""; Application.loadedLevel = -1;
+			Application.loadedLevelName = "";
 			Time.Reset();
 			Random.InitState(0);
 		}
@@ -265,7 +265,6 @@ namespace UnityEngine
 			pendingLevel = null; pendingOp = null;
 			foreach (GameObject g in SceneObjects().Where(g => g.transform.parent == null && !g.keepOnLoad).ToArray()) DestroyNow(g);
 			Application.loadedLevelName = name;
-			Application.loadedLevel = Array.IndexOf(Scenes, name);
 			Time.levelLoadTime = Time.time;
 			if (SceneLoader != null) SceneLoader(name);
 			else Debug.LogError("Host.SceneLoader is not set; level '" + name + "' is empty.");

@@ -84,9 +84,8 @@ namespace UnityEngine
 	{
 		public static int width = 1280, height = 720;
 		public static float dpi = 160;
-		public static bool fullScreen;
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+		public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
 	}
 
 	public class TouchScreenKeyboard

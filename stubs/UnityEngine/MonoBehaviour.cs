@@ -20,8 +20,6 @@ namespace UnityEngine
 			var routine = (IEnumerator)mi.Invoke(this, mi.GetParameters().Length == 0 ? null : new[] { value });
 			return Host.StartCoroutine(this, routine, methodName);
 		}
-		public void StopCoroutine(IEnumerator routine) { Host.coroutines.RemoveAll(c => c.owner == this && c.root == routine && c.Stop()); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) { routine.Stop(); Host.coroutines.Remove(routine); } }
 		public void StopCoroutine(string methodName) { Host.coroutines.RemoveAll(c => c.owner == this && c.method == methodName && c.Stop()); }
 		public void StopAllCoroutines() { Host.coroutines.RemoveAll(c => c.owner == this && c.Stop()); }
 

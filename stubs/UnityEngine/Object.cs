@@ -76,7 +76,6 @@ namespace UnityEngine
 	public partial class TextAsset : Object
 	{
 		readonly string content;
-		public TextAsset() : this("") { }
 		public TextAsset(string text) { content = text; }
 		public string text { get { return content; } }
 		public override string ToString() { return content; }

@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		public Vector3 velocity;
 		public float mass = 1;
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
 			float k = mode == ForceMode.Impulse ? 1 / mass : mode == ForceMode.VelocityChange ? 1 : mode == ForceMode.Acceleration ? Time.fixedDeltaTime : Time.fixedDeltaTime / mass;
