@@ -10,8 +10,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public partial class RangeAttribute : Attribute
 	{
-		public readonly float min, max;
-		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+		public RangeAttribute(float min, float max) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

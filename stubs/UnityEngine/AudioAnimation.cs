@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine audio and animation components: they keep the clip, the state and
-// the parameters the code sets; a clip "plays" for its length. Nothing is heard or moved.
+// Stand-in for UnityEngine audio and animation components: they keep the clip and the state
+// the code reads back; a clip "plays" for its length. Nothing is heard or moved.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -29,15 +29,12 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-		public readonly HashSet<string> triggers = new HashSet<string>();
-		public void SetBool(string name, bool v) { parameters[name] = v; }
-		public void SetInteger(string name, int v) { parameters[name] = v; }
+		public void SetBool(string name, bool v) { }
+		public void SetInteger(string name, int v) { }
 		/// <summary>The controller's clip events: a trigger's clip calls the named method of the object's scripts on the next frame.</summary>
 		public readonly Dictionary<string, string> clipEvents = new Dictionary<string, string>();
 		public void SetTrigger(string name)
 		{
-			triggers.Add(name);
 			string method;
 			if (!clipEvents.TryGetValue(name, out method)) return;
 			System.Action fire = null;

@@ -1,18 +1,12 @@
 // Stand-in for UnityEngine physics components: colliders give their bounds from the transform
-// and answer point tests; a rigidbody keeps the velocity its forces give. No simulation.
+// and answer point tests; a rigidbody takes forces and does nothing with them. No simulation.
 namespace UnityEngine
 {
 	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity;
-		public float mass = 1;
-		public void AddForce(Vector3 force, ForceMode mode)
-		{
-			float k = mode == ForceMode.Impulse ? 1 / mass : mode == ForceMode.VelocityChange ? 1 : mode == ForceMode.Acceleration ? Time.fixedDeltaTime : Time.fixedDeltaTime / mass;
-			velocity = velocity + force * k;
-		}
+		public void AddForce(Vector3 force, ForceMode mode) { }
 	}
 
 	public class Collider : Component

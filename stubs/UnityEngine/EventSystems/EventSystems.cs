@@ -22,10 +22,9 @@ namespace UnityEngine.EventSystems
 	{
 		static EventSystem cur;
 		public static EventSystem current { get { return cur ?? (cur = new GameObject("EventSystem").AddComponent<EventSystem>()); } set { cur = value; } }
-		public GameObject currentSelectedGameObject { get; private set; }
 		/// <summary>Set by the host while a pointer is over a uGUI object.</summary>
 		public GameObject pointerOver;
-		public void SetSelectedGameObject(GameObject go) { currentSelectedGameObject = go; }
+		public void SetSelectedGameObject(GameObject go) { }
 		public bool IsPointerOverGameObject() { return pointerOver != null && pointerOver.activeInHierarchy; }
 	}
 
