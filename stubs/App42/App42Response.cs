@@ -3,10 +3,9 @@ namespace com.shephertz.app42.paas.sdk.csharp
 {
 	public class App42Response
 	{
-		public bool isResponseSuccess = true;
 		public int totalRecords;
 
-		public bool IsResponseSuccess() { return isResponseSuccess; }
+		public bool IsResponseSuccess() { return true; }
 		public int GetTotalRecords() { return totalRecords; }
 	}
 }

@@ -6,8 +6,6 @@ namespace com.shephertz.app42.paas.sdk.csharp.customcode
 {
 	public class CustomCodeService
 	{
-		public CustomCodeService(string apiKey, string secretKey) { }
-
 		public void RunJavaCode(string name, JSONClass jsonBody, App42CallBack callBack)
 		{
 			string body = jsonBody == null ? null : jsonBody.ToString();

@@ -5,7 +5,6 @@ namespace com.shephertz.app42.paas.sdk.csharp.storage
 {
 	public partial class Storage : App42Response
 	{
-		public string dbName;
 		public string collectionName;
 		public IList<JSONDocument> jsonDocList = new List<JSONDocument>();
 

@@ -3,8 +3,6 @@ namespace com.shephertz.app42.paas.sdk.csharp.timer
 {
 	public class TimerService
 	{
-		public TimerService(string apiKey, string secretKey) { }
-
 		public void GetCurrentTime(App42CallBack callBack)
 		{
 			App42.Network.Send(() => new Timer { currentTime = System.DateTime.UtcNow }, callBack);
