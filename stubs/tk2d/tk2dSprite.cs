@@ -1,5 +1,5 @@
 // Stand-in for 2D Toolkit (tk2d) sprites, text and sprite animator: they keep the sprite name,
-// colour, scale and text that the code sets; a clip plays for its length, through its frames' sprites. Nothing is drawn.
+// colour, scale and text that the code sets; a clip plays for a second, through its frames' sprites. Nothing is drawn.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -24,7 +24,6 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 public class tk2dBaseSprite : MonoBehaviour
 {
 	public Action<tk2dBaseSprite> SpriteChanged;
-	public tk2dSpriteCollectionData Collection;
 	tk2dSpriteDefinition def = new tk2dSpriteDefinition { name = "" };
 	public Color color = Color.white;
 	public Vector3 scale = Vector3.one;
@@ -42,7 +41,6 @@ public class tk2dBaseSprite : MonoBehaviour
 
 	public void SetSprite(tk2dSpriteCollectionData collection, int spriteId)
 	{
-		Collection = collection;
 		if (spriteId >= 0 && spriteId < collection.spriteDefinitions.Length) def = collection.spriteDefinitions[spriteId];
 		if (SpriteChanged != null) SpriteChanged(this);
 	}
@@ -64,16 +62,13 @@ public class tk2dTextMesh : MonoBehaviour
 
 public class tk2dSpriteAnimator : MonoBehaviour
 {
-	/// <summary>Clip lengths in seconds by name (1 s when not given).</summary>
-	public Dictionary<string, float> ClipLengths = new Dictionary<string, float>();
-	/// <summary>The sprite names of a clip's frames, shown in turn over its length (none given: the sprite stays).</summary>
+	/// <summary>The sprite names of a clip's frames, shown in turn over its second (none given: the sprite stays).</summary>
 	public Dictionary<string, string[]> ClipFrames = new Dictionary<string, string[]>();
-	public bool flipped;
 	float left, length;
 	string[] frames;
 	public tk2dBaseSprite Sprite { get { return GetComponent<tk2dBaseSprite>(); } }
 	public bool Playing { get { return left > 0; } }
-	public void Play(string clip) { float l; length = left = ClipLengths.TryGetValue(clip, out l) ? l : 1f; ClipFrames.TryGetValue(clip, out frames); ShowFrame(); }
+	public void Play(string clip) { length = left = 1f; ClipFrames.TryGetValue(clip, out frames); ShowFrame(); }
 	void Update() { if (left > 0) { left -= Time.deltaTime; ShowFrame(); } }
 	void ShowFrame() { if (frames != null) Sprite.SetSprite(frames[Mathf.Clamp((int)((1 - left / length) * frames.Length), 0, frames.Length - 1)]); }
 }
