@@ -85,7 +85,7 @@ namespace GameServer
 			f["requestUpdatePlayerProfile"] = i =>
 			{
 				var p = Player(S(i["pid"]));
-				if (S(i["name"]) != null) p["name"] = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(S(i["name"])));
+				if (S(i["name"]) != null) p["name"] = Encoded(S(i["name"]));
 				p["gems"] = I(p["gems"]) + I(i["addGems"]);
 				p["coins"] = I(p["coins"]) + I(i["addGold"]);
 				SavePlayer(S(i["pid"]), p);
@@ -176,8 +176,7 @@ namespace GameServer
 			f["requestCollections"] = i => new JObject { { "collections", new JArray(DocumentStore.Collections(Db)) } };
 			f["requestLogin"] = i =>
 			{
-				string b64 = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(S(i["userName"]) ?? ""));
-				var found = DocumentStore.ByKeyValue(Db, "players", "name", b64).FirstOrDefault();
+				var found = DocumentStore.ByKeyValue(Db, "players", "name", Encoded(S(i["userName"]) ?? "")).FirstOrDefault();
 				if (found == null || S(Player(found.GetDocId())["pass"]) != S(i["userPassword"]))
 					return new JObject { { "err", "txt_login_error_wrong" } };
 				return new JObject { { "uid", JObject.Parse(found.GetJsonDoc())["uid"] }, { "pid", found.GetDocId() }, { "err", "" } };

@@ -63,7 +63,7 @@ namespace GameServer
 			var bal = Data("balance");
 			return new JObject
 			{
-				{ "name", System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(S(p["name"]))) },
+				{ "name", Decoded(p["name"]) },
 				{ "gems", p["gems"] }, { "coins", p["coins"] }, { "exp", p["exp"] }, { "level", p["level"] },
 				{ "level_max", bal["level_max"] }, { "ref1STm", p["stamina"] }, { "sqal", p["sqal"] },
 				{ "hul", Progress(S(i["pid"]))["kc"] }, { "trap_immune", p["trap_immune"] ?? false },
@@ -227,8 +227,8 @@ namespace GameServer
 			{
 				var e = Player(enemyPid);
 				b["enemyId"] = enemyPid; b["enemyLevel"] = e["level"];
-				b["playerName"] = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(S(p["name"])));
-				b["enemyName"] = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(S(e["name"])));
+				b["playerName"] = Decoded(p["name"]);
+				b["enemyName"] = Decoded(e["name"]);
 				b["enemyUnits"] = new JArray(Units(enemyPid)["units"].Where(x => S(x["slot"]) != "None"));
 			}
 			return b;
@@ -559,7 +559,7 @@ namespace GameServer
 			Spend(i);
 			var p = Player(S(i["pid"]));
 			var keys = Array(p["keys"]);
-			if (!string.IsNullOrEmpty(S(i["pname"]))) p["name"] = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(S(i["pname"])));
+			if (!string.IsNullOrEmpty(S(i["pname"]))) p["name"] = Encoded(S(i["pname"]));
 			string[] names = { "keyb", "keys", "keyg", "keyc" };
 			p["keys"] = new JArray(names.Select((k, n) => I(keys.ElementAtOrDefault(n)) + I(i[k])));
 			SavePlayer(S(i["pid"]), p);
@@ -591,7 +591,7 @@ namespace GameServer
 		static JToken Register(JObject i)
 		{
 			string name = S(i["pname"]), pass = S(i["ppass"]);
-			string b64 = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(name ?? ""));
+			string b64 = Encoded(name ?? "");
 			var found = DocumentStore.ByKeyValue(Db, "players", "name", b64).FirstOrDefault();
 			if (found != null)
 			{

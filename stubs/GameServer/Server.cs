@@ -82,6 +82,10 @@ namespace GameServer
 		static int I(JToken t) { int v; return t != null && int.TryParse(t.ToString(), out v) ? v : 0; }
 		static bool B(JToken t) { return S(t) != null && S(t).ToLower() == "true"; }
 
+		// a player's name, as its storage document keeps it (base64)
+		static string Encoded(string name) { return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(name)); }
+		static string Decoded(JToken name) { return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(S(name))); }
+
 		static readonly string[] StoredKeys = { "id", "uid", "name", "gems", "invId", "lvl" };
 
 		/// <summary>The player: its storage document (players) joined with the server's own account row.</summary>
