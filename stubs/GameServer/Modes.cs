@@ -151,9 +151,7 @@ namespace GameServer
 
 		static JToken Teleport(JObject i)
 		{
-			var p = Player(S(i["pid"]));
-			p["gems"] = I(p["gems"]) - I(Quest(S(i["qid"]))["teleportPrice"]);
-			SavePlayer(S(i["pid"]), p);	// the quest keeps its floor for the way back
+			SpendGems(S(i["pid"]), I(Quest(S(i["qid"]))["teleportPrice"]));	// the quest keeps its floor for the way back
 			return new JObject();
 		}
 
@@ -640,10 +638,8 @@ namespace GameServer
 
 		static JToken BattleRevive(JObject i)
 		{
-			var p = Player(S(i["pid"]));
-			p["gems"] = I(p["gems"]) - I(Data("balance")["revive_gems"]);
-			SavePlayer(S(i["pid"]), p);
-			return new JObject { { "gems", p["gems"] } };
+			SpendGems(S(i["pid"]), I(Data("balance")["revive_gems"]));
+			return new JObject { { "gems", Player(S(i["pid"]))["gems"] } };
 		}
 
 		static JToken ClaimKeys(JObject i)
