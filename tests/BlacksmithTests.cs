@@ -16,8 +16,6 @@ public class BlacksmithTests
 
 	static JObject Smith() { return InventoryTests.Ask("requestBlacksmithSchematics"); }
 
-	static int Count(string iid) { var it = InventoryTests.Ask("requestInventoryForUnit")["items"].FirstOrDefault(i => (string)i["iid"] == iid); return it == null ? 0 : (int)it["cnt"]; }
-
 	static bool Shown(string popup) { return AEPopup.GetPopUpByID(popup).Visible; }
 
 	[Fact]
@@ -29,8 +27,8 @@ public class BlacksmithTests
 		Assert.True(Shown("receive_equip_item"));
 		Assert.Contains("2/3", got);
 		Assert.Equal(47, AETopMenuGems.self.Gems);
-		Assert.Equal(1, Count("it_axe"));
-		Assert.Equal(2, Count("it_ore"));
+		Assert.Equal(1, InventoryTests.Count("it_axe"));
+		Assert.Equal(2, InventoryTests.Count("it_ore"));
 		Assert.Equal(47, (int)InventoryTests.Ask("requestStatusBarInfo")["gems"]);
 
 		HostPlay.Do("tap bt_receive_equip_ok", "sec 1", "tap bt_craft", "wait 10");

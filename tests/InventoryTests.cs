@@ -21,7 +21,7 @@ public class InventoryTests
 
 	static string Weapon(string uid) { return (string)Ask("requestUnitInfoList")["units"].First(u => (string)u["uid"] == uid)["eq_items"].First(e => (string)e["slot"] == "Sixth")["iid"]; }
 
-	static int Count(string iid) { var it = Ask("requestInventoryForUnit")["items"].FirstOrDefault(i => (string)i["iid"] == iid); return it == null ? 0 : (int)it["cnt"]; }
+	internal static int Count(string iid) { var it = Ask("requestInventoryForUnit")["items"].FirstOrDefault(i => (string)i["iid"] == iid); return it == null ? 0 : (int)it["cnt"]; }
 
 	static string EquippedWeapon() { return InventoryUnitAssambler.self.CurrentUnit.EquippedItems.First(e => e.Slot == Saga.Common.EquippmentSlot.Sixth).ItemID; }
 
