@@ -8,7 +8,7 @@ using Xunit;
 [Collection("Host")]
 public class TutorialBattleTests
 {
-	static BattleSlotBase Slot(string name) { return GameObject.Find(name).GetComponent<BattleSlotBase>(); }
+	internal static BattleSlotBase Slot(string name) { return GameObject.Find(name).GetComponent<BattleSlotBase>(); }
 
 	static string StartBattle(string command)
 	{

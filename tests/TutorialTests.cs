@@ -60,8 +60,6 @@ public class TutorialTests
 		Assert.True(AEPopup.GetPopUpByID("city_popup").Visible);
 	}
 
-	static BattleSlotBase Slot(string name) { return GameObject.Find(name).GetComponent<BattleSlotBase>(); }
-
 	[Fact]
 	public void NewPlayersFirstStartPlaysTheScriptedTutorialBattleToTheMap()
 	{
@@ -81,7 +79,7 @@ public class TutorialTests
 
 		// the forced unit, then the forced target (the back skeleton takes no touch): the squire's strike kills the front wolf,
 		// and the turn that the cast ended comes back with the next message
-		BattleSlotBase wolf = Slot("Hero-Hostile-Front"), skeleton = Slot("Hero-Hostile-LeftEnd"), priest = Slot("Hero-Allies-TopRight");
+		BattleSlotBase wolf = TutorialBattleTests.Slot("Hero-Hostile-Front"), skeleton = TutorialBattleTests.Slot("Hero-Hostile-LeftEnd"), priest = TutorialBattleTests.Slot("Hero-Allies-TopRight");
 		string next = HostPlay.Do("tap Hero-Allies-Front", "tap Hero-Hostile-LeftEnd", "sec 2", "tap Hero-Hostile-Front", "sec 10", "screen");
 		Assert.Equal(20f, skeleton.ActiveHealth);
 		Assert.False(wolf.Alive);
