@@ -9,21 +9,12 @@ using Xunit;
 [Collection("Host")]
 public class CityScenesTests
 {
-	// A logged-in session: the cloud set up, the player's id saved.
-	static void LogIn()
-	{
-		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");
-		PlayerInfo.sharedInstance.playerId = "p1";
-		PlayerInfo.sharedInstance.Save();
-	}
-
 	static void Start(string scene)
 	{
 		Utils.sceneBackStack.Clear();
 		HostPlay.Start(scene);
-		LogIn();
+		HostPlay.LogIn();
 		BackgroundMusic.CheckLoaded();
-		TutorialManager.Instance.SkipToStep(TutorialStep.State_Finished);
 	}
 
 	// The City as reached from the Map's City button, its status request answered.
