@@ -26,5 +26,8 @@ public static class ChamberPlay
 		Assert.Equal(chamber, Chamber.CurrentChamberID);
 	}
 
+	/// <summary>The chamber is being entered, or is the current one.</summary>
+	public static bool Entering(string chamber) { return Chamber.GoingToChamberID == chamber || Chamber.CurrentChamberID == chamber; }
+
 	public static Newtonsoft.Json.Linq.JObject Player() { return App42.DocumentStore.Get("game_db", "players", "p1"); }
 }

@@ -24,11 +24,6 @@ public class CityScenesTests
 		return HostPlay.Do("wait 60", "tap bt_city", "wait 30", "scene", "screen");
 	}
 
-	static bool Entering(string chamber)
-	{
-		return Chamber.GoingToChamberID == chamber || Chamber.CurrentChamberID == chamber;
-	}
-
 	[Fact]
 	public void CityIsReachedFromTheMapItsRoomsAndPlacesGoWhereTheySayAndLeaveReturnsToTheMap()
 	{
@@ -46,7 +41,7 @@ public class CityScenesTests
 
 		// a room is a chamber of the Map: the Map is loaded and enters it
 		Assert.Equal("Map\n", HostPlay.Do("tap GoTemple", "wait 20", "scene").Replace("\r", ""));
-		Assert.True(Entering("Temple"));
+		Assert.True(ChamberPlay.Entering("Temple"));
 		Assert.Equal(new[] { "Map", "City" }, Utils.sceneBackStack);
 
 		// a place of the list that is a scene of its own, and the list's Map row goes back
@@ -54,7 +49,7 @@ public class CityScenesTests
 		Assert.Equal("LiveEvents\n", HostPlay.Do("wait 10", "tap city_LiveEvents", "wait 10", "scene").Replace("\r", ""));
 		Assert.Equal("City\n", HostPlay.Do("tap bt_back", "wait 10", "scene").Replace("\r", ""));
 		Assert.Equal("Map\n", HostPlay.Do("wait 10", "tap city_Map", "wait 30", "scene").Replace("\r", ""));
-		Assert.True(Entering("Map"));
+		Assert.True(ChamberPlay.Entering("Map"));
 	}
 
 	[Fact]
@@ -63,12 +58,12 @@ public class CityScenesTests
 		StartCity();
 		UserPrefs.SetStringWithKey(UserPrefsKey.key_started_quest_id, "q1");
 		HostPlay.Do("tap GoTraining", "wait 20");
-		Assert.True(Entering("Training"));
+		Assert.True(ChamberPlay.Entering("Training"));
 
 		StartCity();
 		UserPrefs.SetStringWithKey(UserPrefsKey.key_started_quest_id, "q1");
 		Assert.Equal("Map\n", HostPlay.Do("tap fm_Leave", "wait 20", "scene").Replace("\r", ""));
-		Assert.True(Entering("Adventures"));
+		Assert.True(ChamberPlay.Entering("Adventures"));
 		Assert.Empty(Utils.sceneBackStack.Where(s => s == "City"));
 	}
 

@@ -27,11 +27,6 @@ public class MapTests
 		return HostPlay.Do("wait 60", "tap bt_heal_ok", "wait 150", "screen");
 	}
 
-	static bool Entering(string chamber)
-	{
-		return Chamber.GoingToChamberID == chamber || Chamber.CurrentChamberID == chamber;
-	}
-
 	[Fact]
 	public void MapShowsTheServersQuestsAndRegionsWithFogOverTheLockedOnes()
 	{
@@ -61,7 +56,7 @@ public class MapTests
 
 		HostPlay.Do("tap bt_go_quest", "wait 30");
 		Assert.Equal("q1", UserPrefs.GetStringByKey(UserPrefsKey.key_started_quest_id));
-		Assert.True(Entering("Adventures"));
+		Assert.True(ChamberPlay.Entering("Adventures"));
 	}
 
 	[Fact]
@@ -74,7 +69,7 @@ public class MapTests
 		HostPlay.Do("tap bt_dungeon_go", "wait 30");
 		Assert.Equal("q2", UserPrefs.GetStringByKey(UserPrefsKey.key_started_quest_id));
 		Assert.True(UserPrefs.GetBoolWithKey(UserPrefsKey.key_started_quest_is_dungeon));
-		Assert.True(Entering("Adventures"));
+		Assert.True(ChamberPlay.Entering("Adventures"));
 
 		// the server keeps the quest last left; back on the map, its button opens the last-quest popup
 		UserPrefs.RemoveKey(UserPrefsKey.key_started_quest_id);
@@ -98,12 +93,12 @@ public class MapTests
 			Assert.Contains("city_room_lb_" + room, city);
 
 		HostPlay.Do("tap bt_go", "wait 20");
-		Assert.True(Entering("Map"));
+		Assert.True(ChamberPlay.Entering("Map"));
 		HostPlay.Do("tap fm_City", "wait 20");
 		Assert.Contains("txt_city_shop_desc", HostPlay.Do("tap Shop", "wait 5", "screen"));
 		HostPlay.Do("tap bt_go", "wait 20");
 		Assert.False(Host.FindObject("city_popup").activeSelf);
-		Assert.True(Entering("Shop"));
+		Assert.True(ChamberPlay.Entering("Shop"));
 	}
 
 	[Fact]
