@@ -4,11 +4,8 @@ using Xunit;
 [Collection("Host")]
 public class ChamberTests
 {
-	// the player's units as the server answers RequestMode.PlayerUnits
-	static Newtonsoft.Json.Linq.JArray Units()
-	{
-		return (Newtonsoft.Json.Linq.JArray)Newtonsoft.Json.Linq.JObject.Parse(GameServer.Server.Run("requestUnityV1", "{\"input\":{\"mode\":[{\"val\":20}],\"pid\":\"p1\"}}"))["20"]["units"];
-	}
+	// the player's units as the server keeps them
+	static Newtonsoft.Json.Linq.JArray Units() { return (Newtonsoft.Json.Linq.JArray)InventoryTests.Ask("requestUnitInfoList")["units"]; }
 
 	static Newtonsoft.Json.Linq.JToken Unit(string uid) { return Units().First(u => (string)u["uid"] == uid); }
 
