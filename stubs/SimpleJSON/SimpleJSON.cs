@@ -24,7 +24,6 @@ namespace SimpleJSON
 
 		public JSONClass AsObject { get { return this as JSONClass; } }
 		public JArray AsArray { get { return this as JArray; } }
-		public int AsInt { get { int v; int.TryParse(Value, NumberStyles.Any, CultureInfo.InvariantCulture, out v); return v; } }
 
 		public static implicit operator JObject(string s) { return new JSONData(s); }
 		public static implicit operator string(JObject d) { return d == null ? null : d.Value; }
@@ -109,9 +108,6 @@ namespace SimpleJSON
 		private string m_Data;
 
 		public JSONData(string aData) { m_Data = aData; }
-		public JSONData(int aData) { m_Data = aData.ToString(CultureInfo.InvariantCulture); }
-		public JSONData(float aData) { m_Data = aData.ToString(CultureInfo.InvariantCulture); }
-		public JSONData(bool aData) { m_Data = aData.ToString(); }
 
 		public override string Value { get { return m_Data ?? ""; } set { m_Data = value; } }
 
