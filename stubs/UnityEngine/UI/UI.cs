@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.UI (uGUI), its RectTransform/Canvas and UnityEngine.Events:
 // components keep the text, sprite, colour and values the code sets; Button.onClick and
 // Toggle taps invoke their listeners. Nothing is drawn.
-using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -48,25 +47,6 @@ namespace UnityEngine
 			corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0));
 			corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0));
 			corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0));
-		}
-	}
-
-	public sealed partial class GameObject
-	{
-		/// <summary>As in Unity: a RectTransform among the types replaces the object's Transform.</summary>
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components)
-			{
-				if (t == typeof(RectTransform))
-				{
-					var rt = new RectTransform();
-					rt.go = this;
-					this.components[this.components.IndexOf(transform)] = rt;
-					transform = rt;
-				}
-				else if (t != typeof(Transform)) AddComponent(t);
-			}
 		}
 	}
 
