@@ -28,19 +28,11 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		Dictionary<string, object> props = new Dictionary<string, object>();
-		object propsOf;
 		public Color color = Color.white;
 		public Texture mainTexture;
 		public Vector2 mainTextureOffset;
-		/// <summary>A copy made by Instantiate takes its own property table on its first write.</summary>
-		void Set(string name, object v)
-		{
-			if (propsOf != this) { props = new Dictionary<string, object>(props); propsOf = this; }
-			props[name] = v;
-		}
-		public void SetTexture(string name, Texture t) { if (name == "_MainTex") mainTexture = t; else Set(name, t); }
-		public void SetFloat(string name, float f) { Set(name, f); }
+		public void SetTexture(string name, Texture t) { if (name == "_MainTex") mainTexture = t; }
+		public void SetFloat(string name, float f) { }
 	}
 
 	public class Sprite : Object
