@@ -29,12 +29,12 @@ namespace com.shephertz.app42.gaming.multiplayer.client
 		List<Action> pending = new List<Action>();
 		bool hooked;
 
-		public bool LobbySubscribed { get; private set; }
+		bool LobbySubscribed { get; set; }
 		/// <summary>The user this client is connected as, and the room it has joined.</summary>
-		public string UserName { get; private set; }
-		public string JoinedRoomId { get; private set; }
-		/// <summary>Stand-in only: the other player that the last OpponentJoin named.</summary>
-		public string Opponent { get; private set; }
+		string UserName { get; set; }
+		string JoinedRoomId { get; set; }
+		/// <summary>The other player that the last OpponentJoin named.</summary>
+		string Opponent { get; set; }
 
 		public static WarpClient GetInstance() { return instance ?? (instance = new WarpClient()); }
 
