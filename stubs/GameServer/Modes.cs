@@ -308,7 +308,7 @@ namespace GameServer
 			AddExp(p, I(q["earned_exp"]));
 			SavePlayer(S(i["pid"]), p);
 			var reply = new JObject { { "rewards", ItemInfos(Array(q["rewards"])) }, { "unit", new JArray() }, { "earned_exp", q["earned_exp"] } };
-			if (S(i["giveUnit"]) != null && S(i["giveUnit"]).ToLower() == "true" && Data("units")["mercenaries"].Any())
+			if (B(i["giveUnit"]) && Data("units")["mercenaries"].Any())
 			{
 				var unit = (JObject)Data("units")["mercenaries"][0].DeepClone();
 				unit["uid"] = "un" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -594,7 +594,7 @@ namespace GameServer
 			if (found != null)
 			{
 				var have = Player(found.GetDocId());
-				bool reset = S(i["preset"]) != null && S(i["preset"]).ToLower() == "true";
+				bool reset = B(i["preset"]);
 				if (S(have["pass"]) != pass && !reset)
 					return new JObject { { "userName", name }, { "err", "txt_register_error_name_taken" } };
 				return new JObject { { "userName", name }, { "uid", have["uid"] }, { "pid", found.GetDocId() }, { "err", "" } };
