@@ -120,8 +120,14 @@ namespace GameServer
 			string pid = S(i["pid"]), qid = S(i["qid"]);
 			var enc = (JObject)QuestProgress(pid, qid)["encounters"];
 			foreach (var e in Array(i["qInfo"])) enc[S(e["id"])] = I(e["s"]);
-			AddItems(Player(pid), Array(i["lootItems"]).Select(it => new JObject { { "iid", S(it["iid"]) ?? S(it["id"]) }, { "cnt", it["cnt"] ?? it["ccount"] ?? 1 } }), 1);
+			AddItems(Player(pid), Gained(i["lootItems"]), 1);
 			return new JObject();
+		}
+
+		// the items the client says the player gained (a quest's loot, a battle's), counted by cnt or else ccount
+		static IEnumerable<JToken> Gained(JToken items)
+		{
+			return Array(items).Select(it => new JObject { { "iid", S(it["iid"]) ?? S(it["id"]) }, { "cnt", it["cnt"] ?? it["ccount"] ?? 1 } });
 		}
 
 		static JToken LeaveQuest(JObject i)
@@ -268,7 +274,7 @@ namespace GameServer
 			AddExp(p, I(nb["experience"]));
 			p["gems"] = I(p["gems"]) + I(nb["gems"]);
 			SavePlayer(pid, p);
-			AddItems(p, Array(nb["itemsGained"]).Select(it => new JObject { { "iid", S(it["iid"]) ?? S(it["id"]) }, { "cnt", it["cnt"] ?? it["ccount"] ?? 1 } }), 1);
+			AddItems(p, Gained(nb["itemsGained"]), 1);
 			bool quest = !string.IsNullOrEmpty(S(nb["qid"]));	// none in a PvA/PvP battle
 			if (S(nb["res"]) == "Won" && quest) Progress(pid)["kc"] = I(Progress(pid)["kc"]) + 1;
 			if (S(nb["subqId"]) != null && quest) WonEncounter(pid, Quest(S(nb["qid"])), S(nb["subqId"]));
