@@ -13,8 +13,8 @@ public class AdventureTests
 	{
 		PlayerInfo.sharedInstance.Reset();	// no settings (auto fight...) left by an earlier test
 		HostPlay.Start("Map");
-		if (server != null) server();
 		HostPlay.LogIn();
+		if (server != null) server();
 		for (int i = 0; i < 300 && Chamber.CurrentChamberID != "Map"; i++) Host.Frame();
 		HostPlay.Do("sec 1");
 		if (quest != null)
@@ -62,9 +62,7 @@ public class AdventureTests
 	// The server told what the client sends on leaving a quest: these cells' statuses (as a won battle leaves them).
 	static void ServerKnows(string quest, params (string cell, QuestStatus status)[] cells)
 	{
-		var info = new Newtonsoft.Json.Linq.JArray(cells.Select(c => new Newtonsoft.Json.Linq.JObject { { "id", c.cell }, { "s", (int)c.status } }));
-		GameServer.Server.Run("requestUnityV1", new Newtonsoft.Json.Linq.JObject { { "input", new Newtonsoft.Json.Linq.JObject {
-			{ "mode", new Newtonsoft.Json.Linq.JArray(new Newtonsoft.Json.Linq.JObject { { "val", "5" } }) }, { "pid", "p1" }, { "qid", quest }, { "qInfo", info } } } }.ToString());
+		HostPlay.QuestProgress(quest, new Newtonsoft.Json.Linq.JArray(cells.Select(c => new Newtonsoft.Json.Linq.JObject { { "id", c.cell }, { "s", (int)c.status } })));
 	}
 
 	[Fact]
