@@ -1,5 +1,4 @@
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -74,8 +73,7 @@ public class VaultLotteryTests
 		Assert.Equal(gold + 10, AETopMenuGold.self.Gold);
 		Assert.Equal(3, VaultPlayerItemsAssambler.self.FindItemByID("it_ore").itemCount);
 		HostPlay.Do("tap bt_back", "sec 2");
-		JObject bag = JObject.Parse(GameServer.Server.Run("requestUnityV1", "{\"input\":{\"mode\":[{\"val\":\"3\"}],\"pid\":\"p1\"}}"));
-		Assert.Equal(3, (int)bag.SelectToken("$.3.items[?(@.iid == 'it_ore')].cnt"));
+		Assert.Equal(3, InventoryTests.Count("it_ore"));
 	}
 
 	[Fact]
