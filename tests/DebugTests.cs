@@ -56,7 +56,7 @@ public class DebugTests
 		Assert.NotNull(BattleController.Instance.battle);
 		HostPlay.Do("console win", "wait 60");
 		Assert.Equal("Map", Application.loadedLevelName);
-		var un1 = Newtonsoft.Json.Linq.JObject.Parse(GameServer.Server.Run("requestUnitInfoList", "{\"pid\":\"p1\"}"))["units"].First(u => (string)u["uid"] == "un1");
+		var un1 = InventoryTests.Ask("requestUnitInfoList")["units"].First(u => (string)u["uid"] == "un1");
 		Assert.True((int)un1["exp"] > 40, "the won battle's experience reached the server");
 	}
 

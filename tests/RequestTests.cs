@@ -104,7 +104,7 @@ public class RequestTests
 		DbUtils.ChangePlayer.ChangeWithName("rival");
 		Host.Run(6);
 
-		Assert.Equal(55, (int)App42.DocumentStore.Get("game_db", "players", "p1")["gems"]);
+		Assert.Equal(55, (int)ChamberPlay.Player()["gems"]);
 		var bag = (JArray)App42.DocumentStore.Get("game_db", "pitems", "b1")["items"];
 		Assert.Contains(bag, it => (string)it["iid"] == "it_ore" && (int)it["cnt"] >= 3);
 		Assert.Equal("p2", PlayerInfo.sharedInstance.playerId.ToString());
