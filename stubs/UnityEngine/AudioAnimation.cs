@@ -49,7 +49,6 @@ namespace UnityEngine.Audio
 	public class AudioMixer : Object
 	{
 		readonly Dictionary<string, float> values = new Dictionary<string, float>();
-		public AudioMixerSnapshot current;
 		public bool SetFloat(string name, float value) { values[name] = value; return true; }
 		public bool GetFloat(string name, out float value) { return values.TryGetValue(name, out value); }
 	}
@@ -57,6 +56,6 @@ namespace UnityEngine.Audio
 	public class AudioMixerSnapshot : Object
 	{
 		public AudioMixer audioMixer;
-		public void TransitionTo(float timeToReach) { if (audioMixer != null) audioMixer.current = this; }
+		public void TransitionTo(float timeToReach) { }
 	}
 }
