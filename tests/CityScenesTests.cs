@@ -9,21 +9,12 @@ using Xunit;
 [Collection("Host")]
 public class CityScenesTests
 {
-	// A logged-in session: the cloud set up, the player's id saved.
-	static void LogIn()
-	{
-		Saga.Cloud.initialize("game_db", "stand-in-key", "stand-in-secret");
-		PlayerInfo.sharedInstance.playerId = "p1";
-		PlayerInfo.sharedInstance.Save();
-	}
-
 	static void Start(string scene)
 	{
 		Utils.sceneBackStack.Clear();
 		HostPlay.Start(scene);
-		LogIn();
+		HostPlay.LogIn();
 		BackgroundMusic.CheckLoaded();
-		TutorialManager.Instance.SkipToStep(TutorialStep.State_Finished);
 	}
 
 	// The City as reached from the Map's City button, its status request answered.
@@ -31,11 +22,6 @@ public class CityScenesTests
 	{
 		Start("Map");
 		return HostPlay.Do("wait 60", "tap bt_city", "wait 30", "scene", "screen");
-	}
-
-	static bool Entering(string chamber)
-	{
-		return Chamber.GoingToChamberID == chamber || Chamber.CurrentChamberID == chamber;
 	}
 
 	[Fact]
@@ -55,7 +41,7 @@ public class CityScenesTests
 
 		// a room is a chamber of the Map: the Map is loaded and enters it
 		Assert.Equal("Map\n", HostPlay.Do("tap GoTemple", "wait 20", "scene").Replace("\r", ""));
-		Assert.True(Entering("Temple"));
+		Assert.True(ChamberPlay.Entering("Temple"));
 		Assert.Equal(new[] { "Map", "City" }, Utils.sceneBackStack);
 
 		// a place of the list that is a scene of its own, and the list's Map row goes back
@@ -63,7 +49,7 @@ public class CityScenesTests
 		Assert.Equal("LiveEvents\n", HostPlay.Do("wait 10", "tap city_LiveEvents", "wait 10", "scene").Replace("\r", ""));
 		Assert.Equal("City\n", HostPlay.Do("tap bt_back", "wait 10", "scene").Replace("\r", ""));
 		Assert.Equal("Map\n", HostPlay.Do("wait 10", "tap city_Map", "wait 30", "scene").Replace("\r", ""));
-		Assert.True(Entering("Map"));
+		Assert.True(ChamberPlay.Entering("Map"));
 	}
 
 	[Fact]
@@ -72,12 +58,12 @@ public class CityScenesTests
 		StartCity();
 		UserPrefs.SetStringWithKey(UserPrefsKey.key_started_quest_id, "q1");
 		HostPlay.Do("tap GoTraining", "wait 20");
-		Assert.True(Entering("Training"));
+		Assert.True(ChamberPlay.Entering("Training"));
 
 		StartCity();
 		UserPrefs.SetStringWithKey(UserPrefsKey.key_started_quest_id, "q1");
 		Assert.Equal("Map\n", HostPlay.Do("tap fm_Leave", "wait 20", "scene").Replace("\r", ""));
-		Assert.True(Entering("Adventures"));
+		Assert.True(ChamberPlay.Entering("Adventures"));
 		Assert.Empty(Utils.sceneBackStack.Where(s => s == "City"));
 	}
 

@@ -63,7 +63,7 @@ namespace GameServer
 			var bal = Data("balance");
 			return new JObject
 			{
-				{ "name", System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(S(p["name"]))) },
+				{ "name", Decoded(p["name"]) },
 				{ "gems", p["gems"] }, { "coins", p["coins"] }, { "exp", p["exp"] }, { "level", p["level"] },
 				{ "level_max", bal["level_max"] }, { "ref1STm", p["stamina"] }, { "sqal", p["sqal"] },
 				{ "hul", Progress(S(i["pid"]))["kc"] }, { "trap_immune", p["trap_immune"] ?? false },
@@ -120,8 +120,14 @@ namespace GameServer
 			string pid = S(i["pid"]), qid = S(i["qid"]);
 			var enc = (JObject)QuestProgress(pid, qid)["encounters"];
 			foreach (var e in Array(i["qInfo"])) enc[S(e["id"])] = I(e["s"]);
-			AddItems(Player(pid), Array(i["lootItems"]).Select(it => new JObject { { "iid", S(it["iid"]) ?? S(it["id"]) }, { "cnt", it["cnt"] ?? it["ccount"] ?? 1 } }), 1);
+			AddItems(Player(pid), Gained(i["lootItems"]), 1);
 			return new JObject();
+		}
+
+		// the items the client says the player gained (a quest's loot, a battle's), counted by cnt or else ccount
+		static IEnumerable<JToken> Gained(JToken items)
+		{
+			return Array(items).Select(it => new JObject { { "iid", S(it["iid"]) ?? S(it["id"]) }, { "cnt", it["cnt"] ?? it["ccount"] ?? 1 } });
 		}
 
 		static JToken LeaveQuest(JObject i)
@@ -151,9 +157,7 @@ namespace GameServer
 
 		static JToken Teleport(JObject i)
 		{
-			var p = Player(S(i["pid"]));
-			p["gems"] = I(p["gems"]) - I(Quest(S(i["qid"]))["teleportPrice"]);
-			SavePlayer(S(i["pid"]), p);	// the quest keeps its floor for the way back
+			SpendGems(S(i["pid"]), I(Quest(S(i["qid"]))["teleportPrice"]));	// the quest keeps its floor for the way back
 			return new JObject();
 		}
 
@@ -227,8 +231,8 @@ namespace GameServer
 			{
 				var e = Player(enemyPid);
 				b["enemyId"] = enemyPid; b["enemyLevel"] = e["level"];
-				b["playerName"] = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(S(p["name"])));
-				b["enemyName"] = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(S(e["name"])));
+				b["playerName"] = Decoded(p["name"]);
+				b["enemyName"] = Decoded(e["name"]);
 				b["enemyUnits"] = new JArray(Units(enemyPid)["units"].Where(x => S(x["slot"]) != "None"));
 			}
 			return b;
@@ -270,7 +274,7 @@ namespace GameServer
 			AddExp(p, I(nb["experience"]));
 			p["gems"] = I(p["gems"]) + I(nb["gems"]);
 			SavePlayer(pid, p);
-			AddItems(p, Array(nb["itemsGained"]).Select(it => new JObject { { "iid", S(it["iid"]) ?? S(it["id"]) }, { "cnt", it["cnt"] ?? it["ccount"] ?? 1 } }), 1);
+			AddItems(p, Gained(nb["itemsGained"]), 1);
 			bool quest = !string.IsNullOrEmpty(S(nb["qid"]));	// none in a PvA/PvP battle
 			if (S(nb["res"]) == "Won" && quest) Progress(pid)["kc"] = I(Progress(pid)["kc"]) + 1;
 			if (S(nb["subqId"]) != null && quest) WonEncounter(pid, Quest(S(nb["qid"])), S(nb["subqId"]));
@@ -310,7 +314,7 @@ namespace GameServer
 			AddExp(p, I(q["earned_exp"]));
 			SavePlayer(S(i["pid"]), p);
 			var reply = new JObject { { "rewards", ItemInfos(Array(q["rewards"])) }, { "unit", new JArray() }, { "earned_exp", q["earned_exp"] } };
-			if (S(i["giveUnit"]) != null && S(i["giveUnit"]).ToLower() == "true" && Data("units")["mercenaries"].Any())
+			if (B(i["giveUnit"]) && Data("units")["mercenaries"].Any())
 			{
 				var unit = (JObject)Data("units")["mercenaries"][0].DeepClone();
 				unit["uid"] = "un" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -559,7 +563,7 @@ namespace GameServer
 			Spend(i);
 			var p = Player(S(i["pid"]));
 			var keys = Array(p["keys"]);
-			if (!string.IsNullOrEmpty(S(i["pname"]))) p["name"] = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(S(i["pname"])));
+			if (!string.IsNullOrEmpty(S(i["pname"]))) p["name"] = Encoded(S(i["pname"]));
 			string[] names = { "keyb", "keys", "keyg", "keyc" };
 			p["keys"] = new JArray(names.Select((k, n) => I(keys.ElementAtOrDefault(n)) + I(i[k])));
 			SavePlayer(S(i["pid"]), p);
@@ -591,12 +595,12 @@ namespace GameServer
 		static JToken Register(JObject i)
 		{
 			string name = S(i["pname"]), pass = S(i["ppass"]);
-			string b64 = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(name ?? ""));
+			string b64 = Encoded(name ?? "");
 			var found = DocumentStore.ByKeyValue(Db, "players", "name", b64).FirstOrDefault();
 			if (found != null)
 			{
 				var have = Player(found.GetDocId());
-				bool reset = S(i["preset"]) != null && S(i["preset"]).ToLower() == "true";
+				bool reset = B(i["preset"]);
 				if (S(have["pass"]) != pass && !reset)
 					return new JObject { { "userName", name }, { "err", "txt_register_error_name_taken" } };
 				return new JObject { { "userName", name }, { "uid", have["uid"] }, { "pid", found.GetDocId() }, { "err", "" } };
@@ -640,10 +644,8 @@ namespace GameServer
 
 		static JToken BattleRevive(JObject i)
 		{
-			var p = Player(S(i["pid"]));
-			p["gems"] = I(p["gems"]) - I(Data("balance")["revive_gems"]);
-			SavePlayer(S(i["pid"]), p);
-			return new JObject { { "gems", p["gems"] } };
+			SpendGems(S(i["pid"]), I(Data("balance")["revive_gems"]));
+			return new JObject { { "gems", Player(S(i["pid"]))["gems"] } };
 		}
 
 		static JToken ClaimKeys(JObject i)
