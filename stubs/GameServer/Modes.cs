@@ -575,7 +575,7 @@ namespace GameServer
 			var nb = (JObject)i["notifyBattle"] ?? new JObject();
 			string pid = S(nb["pid"]) ?? S(i["pid"]);
 			AddItems(Player(pid), Array(nb["itemsUsed"]), -1);
-			foreach (var t in Array(nb["units"]))	// their health (stats: CurrentHP, below the full health) after a trap or a potion
+			foreach (var t in Array(nb["units"]))	// their health (stats: HP, below the full health) after a trap or a potion
 			{
 				var u = Unit(pid, S(t["uid"]));
 				if (u != null && t["stats"] != null) u["stats"] = t["stats"];
@@ -634,7 +634,7 @@ namespace GameServer
 			bool damaged = false;
 			foreach (JObject u in Units(S(i["pid"]))["units"])
 			{
-				var lost = Array(u["stats"]).FirstOrDefault(st => S(st["s"]) == "CurrentHP");	// the health lost, kept in the unit's stats
+				var lost = Array(u["stats"]).FirstOrDefault(st => S(st["s"]) == "HP");	// the health lost, kept in the unit's stats
 				damaged |= I(u["cAHp"]) < I(u["hp"]) || (u["alive"] != null && !(bool)u["alive"]) || (lost != null && (float)lost["v"] < 0);
 				u["cAHp"] = u["hp"]; u["alive"] = true;
 				lost?.Remove();
