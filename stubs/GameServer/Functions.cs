@@ -115,7 +115,7 @@ namespace GameServer
 				foreach (var d in Array(i["unitsData"]))
 				{
 					var u = Unit(pid, S(d["uid"]));
-					if (u != null && d["hp"] != null) u["cAHp"] = d["hp"];
+					if (u != null && d["stats"] != null) u["stats"] = d["stats"];	// the health the potion left (stats: HP)
 				}
 				return new JObject();
 			};
