@@ -45,12 +45,12 @@ public class ChamberTests
 	{
 		Assert.Contains("txt_unit_knight", ChamberPlay.Enter("Training"));
 		HostPlay.Do("tap bt_upgrade", "wait 10");
-		Assert.Equal("11", SceneTraining.self.lb_lvlup_cost.text); // the knight (tier One, level 2) to level 3
+		Assert.Equal("8", SceneTraining.self.lb_lvlup_cost.text); // the archer (tier One, level 1) to level 2: the knight is at the player's level 2
 		HostPlay.Do("tap bt_levelup_yes", "sec 3");
-		Assert.Equal(39, AETopMenuGems.self.Gems);
+		Assert.Equal(42, AETopMenuGems.self.Gems);
 		HostPlay.Do("tap bt_back", "sec 2");
-		Assert.Equal(39, (int)ChamberPlay.Player()["gems"]);
-		Assert.Equal(3, (int)Unit("un1")["lvl"]);
+		Assert.Equal(42, (int)ChamberPlay.Player()["gems"]);
+		Assert.Equal(2, (int)Unit("un2")["lvl"]);
 	}
 
 	[Fact]
@@ -58,7 +58,7 @@ public class ChamberTests
 	{
 		ChamberPlay.Enter("Training");
 		HostPlay.Do("tap bt_upgrade", "wait 10", "tap bt_levelup_no", "wait 10", "tap bt_upgrade", "wait 10", "tap bt_levelup_yes", "sec 3");
-		Assert.Equal(3, SceneTraining.currentSelectedSlot.unit.Level);
+		Assert.Equal(2, SceneTraining.currentSelectedSlot.unit.Level);
 	}
 
 	[Fact]

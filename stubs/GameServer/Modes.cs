@@ -30,7 +30,7 @@ namespace GameServer
 			{ 27, ToggleEquip },
 			{ 28, BreakItems },
 			{ 29, i => new JObject { { "items", new JArray(Data("shop")["items"].Select(id => ItemInfo(S(id), 1))) } } },
-			{ 30, ShopSave }, { 31, i => Data("balance")["training"] }, { 32, TrainingSave }, { 33, Mercenaries },
+			{ 30, ShopSave }, { 31, Training }, { 32, TrainingSave }, { 33, Mercenaries },
 			{ 34, MercenariesSave }, { 35, i => new JObject() }, { 36, RefillStamina }, { 37, UpdateProfile }, { 38, UseItems },
 			{ 39, i => new JObject { { "packs", Data("shop")["gemPacks"] } } },
 			{ 40, ValidatePurchase },
@@ -503,6 +503,14 @@ namespace GameServer
 			p["gems"] = I(p["gems"]) - bought.Sum(b => I(ItemInfo(S(b["iid"]) ?? S(b["id"]), 1)["gems"]) * (b["cnt"] != null ? I(b["cnt"]) : 1));
 			SavePlayer(S(i["pid"]), p);
 			return new JObject();
+		}
+
+		// the costs, and the level a unit may be trained to: the player's own (training_state_unitequalplayerlevel)
+		static JToken Training(JObject i)
+		{
+			var t = (JObject)Data("balance")["training"].DeepClone();
+			t[""] = Player(S(i["pid"]))["level"];
+			return t;
 		}
 
 		static JToken TrainingSave(JObject i)
