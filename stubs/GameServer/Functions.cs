@@ -108,17 +108,7 @@ namespace GameServer
 				return new JObject { { "itemGained", item }, { "inventory", ItemInfos(Array(Bag(Player(S(i["pid"])))["items"])) } };
 			};
 			f["requestInventoryToogleEquip"] = i => Empty(ToggleEquip, new JObject { { "pid", i["pid"] }, { "equipedItems", i["items"]?["eitems"] }, { "unequipedItems", i["items"]?["uitems"] } });
-			f["requestInventoryUseItem"] = i =>
-			{
-				string pid = S(i["pid"]);
-				AddItems(Player(pid), Array(i["items"]), -1);
-				foreach (var d in Array(i["unitsData"]))
-				{
-					var u = Unit(pid, S(d["uid"]));
-					if (u != null && d["stats"] != null) u["stats"] = d["stats"];	// the health the potion left (stats: HP)
-				}
-				return new JObject();
-			};
+			f["requestInventoryUseItem"] = i => UseItems(new JObject { { "notifyBattle", Renamed(i, "items", "itemsUsed", "unitsData", "units") } });	// the potions drunk, and the health they left (stats: HP)
 			f["requestConsumeItem"] = i =>
 			{
 				AddItems(Player(S(i["pid"])), new[] { new JObject { { "id", i["itemId"] }, { "cnt", 1 } } }, -1);
