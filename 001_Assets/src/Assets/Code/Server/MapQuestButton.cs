@@ -115,7 +115,7 @@ public class MapQuestButton : ALTEVEL.Button
 
         items.Remove(this);
 
-        _cam = null;
+        if (_cam == cam) _cam = items.Count > 0 ? items[0].cam : null;
     }
 
     protected override void OnEnable() {
