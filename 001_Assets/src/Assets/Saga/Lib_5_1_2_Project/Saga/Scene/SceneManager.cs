@@ -121,7 +121,7 @@ public class SceneManager {
     public void pushScene(string sceneID, object data = null)
     {
         string scene = Application.loadedLevelName;
-        object tmpdata = data;
+        object tmpdata = userData;
         ScenePair pair = new ScenePair(scene, tmpdata);
 
         sceneStack.Push(pair);
