@@ -67,6 +67,9 @@ public class UIPanelReviveParty : PanelDialog
             }
 
         } else {
+            buttonRevive.interactable = false;
+            buttonClose.interactable = false;
+
             BattleHandler.Instance.callCoinsSpent(need);
 
             ALTEVEL.UnifiedRequest.Instance.AppendInputField(ALTEVEL.InputParam.PlayerID, PlayerInfo.sharedInstance.playerId.ToString());
