@@ -12,7 +12,7 @@ public class UISpawner : MonoBehaviour {
 	private void Start()
 	{
 		if (reuse && maxChildCount > 0) {
-            for (int i=0; i<maxChildCount; i++) {
+            for (int i=_items.Count; i<maxChildCount; i++) {
                 var item = Instantiate(prefab);
                 item.transform.SetParent(transform);
                 item.SetActive(false);
