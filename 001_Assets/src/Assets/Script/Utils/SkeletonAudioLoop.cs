@@ -44,6 +44,13 @@ public class SkeletonAudioLoop : MonoBehaviour {
         audioSource.Stop();
     }
 
+    void OnEnable()
+    {
+        if (skeletonAnimation) {
+            checkState();
+        }
+    }
+
     void OnDisable()
     {
         if (skeletonAnimation && skeletonAnimation.state != null) {
