@@ -8,7 +8,7 @@ public class RInputEnabled
 
     public static void push(bool value, string tag)
     {
-        values.Add(getInput());
+        values.Add(value);
         ids.Add(tag);
         setInput(value);
     }
