@@ -43,7 +43,8 @@ public class SpriteManager : MonoBehaviour
 
     void OnDestroy()
     {
-        loadedManagers = null;
+        if (loadedManagers != null)
+            loadedManagers.RemoveAll(m => m == this);
     }
 
     public void addSprite(Sprite sprite, Sprite alpha = null)
@@ -270,12 +271,14 @@ public class SpriteManager : MonoBehaviour
         if (go.GetComponent<SpriteManager>())
         {
             var inst = UnityEngine.Object.Instantiate(go);
+            inst.name = go.name;
             manager = inst.GetComponent<SpriteManager>();
             if (manager != null)
             {
                 if (loadedManagers == null) 
                     loadedManagers = new List<SpriteManager>();
-                loadedManagers.Add(manager);
+                if (!loadedManagers.Contains(manager))
+                    loadedManagers.Add(manager);
             }
         }
     }
