@@ -54,7 +54,7 @@ public class BackgroundMusic : MonoBehaviour {
         
     private void play(int index, AudioClip clip)
     {
-        if(index != oldIndex) {
+        if(index != oldIndex || (index == -2 && clip != nextClip)) {
             oldIndex = index;
 
             if(index == -2) {
