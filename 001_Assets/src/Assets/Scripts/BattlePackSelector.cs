@@ -145,6 +145,10 @@ public class BattlePackSelector : MonoBehaviour
         if (currentUIPack)
         {
             _packToFadeOut = currentUIPack;
+            if (_packToFadeOut != pack)
+            {
+                Destroy(_packToFadeOut.gameObject);
+            }
             callFinished();
         }
 
