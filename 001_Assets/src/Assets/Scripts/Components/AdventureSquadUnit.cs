@@ -11,7 +11,7 @@ public class AdventureSquadUnit : MonoBehaviour, IUnitUsePotion
 	public static AdventureSquadUnit FindByUnitID(string id)
 	{
 		return items.Find ((AdventureSquadUnit obj) => {
-			return obj.unit.Entity.UnitID.Equals( id );
+			return obj.unit != null && obj.unit.Entity.UnitID.Equals( id );
 		});
 	}
 	
