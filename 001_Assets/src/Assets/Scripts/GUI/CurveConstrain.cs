@@ -57,8 +57,11 @@ public class CurveConstrain : MonoBehaviour
         if (constrainRotation)
         {
             Vector3 forward = _new_p - _old_p;
-            Quaternion rotation = Quaternion.LookRotation(forward);
-            transform.rotation = rotation;
+            if (forward != Vector3.zero)
+            {
+                Quaternion rotation = Quaternion.LookRotation(forward);
+                transform.rotation = rotation;
+            }
         }
         _old_p = _new_p;
 
