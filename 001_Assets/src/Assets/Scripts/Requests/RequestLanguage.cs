@@ -76,6 +76,8 @@ using Saga.Database.Entities;
 		}
 		
 		public void OnException (System.Exception ex) {
+			Debug.LogError("Language request failed: " + ex);
+			request.OnStringIDsReceived(stringIds);
 		}
 		
 		public void OnSuccess(object response) {
