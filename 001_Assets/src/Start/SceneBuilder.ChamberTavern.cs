@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // The Tavern chamber (SceneTavern, the squad screen): the squad slots (as many as the data set's
-// squad: RefreshSquad fills every slot from the squad), the roster list (four drag-and-drop units per row), the unit info box and the sort button.
+// squad: RefreshSquad fills them from the squad, and empties those it has no unit for), the roster list (four drag-and-drop units per row), the unit info box and the sort button.
 public static partial class SceneBuilder
 {
 	static partial void BuildChamber_Tavern(GameObject chamber)

@@ -207,7 +207,7 @@ public class SceneTavern : Chamber
             {
             nonsquad_filtered.Sort(delegate (UnitInfo x, UnitInfo y)
                                    {
-                if(x.Tier == y.Tier)
+                if(x.Level != y.Level)
                 {
                     if(x.Level < y.Level)
                     {
@@ -269,7 +269,7 @@ public class SceneTavern : Chamber
             {
             for (int i = 0; i < squadUI.Length; i++)
             {
-                squadUI[i].SetUnit(squad[i], i + 1);
+                squadUI[i].SetUnit((i < squad.Count) ? squad[i] : null, i + 1);
             }
             }
 
