@@ -149,8 +149,9 @@ public class TutorialBehaviour : MonoBehaviour
 						Glow (mbt.glow_panel.gameObject);
 						
 						// Ejecutar esto cuando clicka
-						OnClick = delegate {
-							mbt.del_OnClick -= OnClick;
+						System.Action handler = null;
+						handler = delegate {
+							mbt.del_OnClick -= handler;
 							
 							// Ocultar tooltip
 							HelpTooltip.Hide ();
@@ -158,6 +159,7 @@ public class TutorialBehaviour : MonoBehaviour
 							// Siguiente paso
 							PerformTutorialStep (TutorialManager.Instance.MoveNextStep ());
 						};
+						OnClick = handler;
 						mbt.del_OnClick += OnClick;
 
 						bts.Add (mbt);
