@@ -371,13 +371,14 @@ public class UIPanelMatchmakingPlayers : PanelDialog
         if (AppWarpConnection.Instance.IsJoined)
         {
             var toDestroyRoomId = AppWarpConnection.Instance.joinedRoomId;
+            bool hadBothPlayers = HasBothPlayers();
             AppWarpConnection.Instance.UnsubscribeRoom(AppWarpConnection.Instance.joinedRoomId, null);
             AppWarpConnection.Instance.LeaveRoom(AppWarpConnection.Instance.joinedRoomId, null);
 
             currentPlayer = new PlayerData();
             otherPlayer = new PlayerData();
 
-            if (!HasBothPlayers())
+            if (!hadBothPlayers)
             {
                 AppWarpConnection.Instance.DestroyRoom(toDestroyRoomId, null);
             }
