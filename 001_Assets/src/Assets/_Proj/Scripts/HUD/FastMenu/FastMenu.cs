@@ -140,7 +140,7 @@ public class FastMenu : MonoBehaviour
                 case FastMenuButton.Action.Map:
                 if (del_OnLeave != null)
                 {
-                    del_OnLeave(action,()=> { ALTEVEL.Utils.LoadLastLevel();});
+                    del_OnLeave(action,()=> { ALTEVEL.Utils.LoadLevelAsync ("Map", putAsBackScene);});
                 }
                 else
                 {
