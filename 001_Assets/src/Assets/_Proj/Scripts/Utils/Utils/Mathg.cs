@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace ALTEVEL
@@ -7,13 +8,13 @@ namespace ALTEVEL
     {
         public static string Vector3ToString(Vector3 v)
         {
-            return string.Join(",", new string[] {v.x.ToString(), v.y.ToString(), v.z.ToString() });
+            return string.Join(",", new string[] {v.x.ToString(CultureInfo.InvariantCulture), v.y.ToString(CultureInfo.InvariantCulture), v.z.ToString(CultureInfo.InvariantCulture) });
         }
 
         public static Vector3 Vector3FromString(string sv)
         {
             var p = sv.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
-            return new Vector3(float.Parse(p[0]), float.Parse(p[1]), float.Parse(p[2]));
+            return new Vector3(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture), float.Parse(p[2], CultureInfo.InvariantCulture));
            
         }
 
