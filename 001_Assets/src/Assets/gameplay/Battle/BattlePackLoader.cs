@@ -50,7 +50,11 @@ public class BattlePackLoader : MonoBehaviour
         {
             yield return www;
             
-            if (www.error != null) callError(www.error);
+            if (www.error != null)
+            {
+                callError(www.error);
+                yield break;
+            }
 
             AssetBundle bundle = www.assetBundle;
 
