@@ -157,7 +157,7 @@ namespace flowgraph.nodes.saga.battle
 			{
 				if ( act != mainAction)
 				{
-					mainAction.importActionDerivedData(_savedSkill);
+					act.importActionDerivedData(_savedSkill);
 					var slots = _savedActions[act];
 					
 					var applyActionInfo = new ApplyActionInfo();
