@@ -82,6 +82,7 @@ namespace flowgraph.nodes.saga.battle
 						if ( matchMakingConnectionLost != null)
 						{
 							PanelManager.showAllDialogs("popUpPvPLost");
+							matchMakingConnectionLost.OnPanelResult-=OnPanelResult;
 							matchMakingConnectionLost.OnPanelResult+=OnPanelResult;
 						}
 					}
