@@ -40,7 +40,7 @@ public class BattleSlotSelector : MonoBehaviour
 
             image.color = Color.Lerp(colorA, colorB, p);
 
-            if (p == 1.0f)
+            if (timeElapsed >= timeTotal)
             {
                 if (repeatCount <= -1 || repeatCount > 0)
                 {
