@@ -19,6 +19,7 @@ public class RunningText : MonoBehaviour
         set { this.Stop(); txt.text = value; this.Play(); }
     }
     TMPro.TextMeshPro txt;
+    string fullText;
     
     void Awake()
     {
@@ -28,7 +29,11 @@ public class RunningText : MonoBehaviour
     void OnEnable()
     {
         if (playAutomaticaly || IsPlaying)
+        {
+            if (IsPlaying) txt.text = fullText;
+            IsPlaying = false;
             StartCoroutine("coRun");
+        }
     }
 
     void OnDisable()
@@ -55,6 +60,7 @@ public class RunningText : MonoBehaviour
 
         if (!IsPlaying && sb.Length != 0 && textLength < sb.Length)
         {
+            fullText = txt.text;
             IsPlaying = true;
             while (true)
             {
