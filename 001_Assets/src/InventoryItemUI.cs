@@ -45,6 +45,7 @@ public class InventoryItemUI : Button
 	bool hasItem;
 	Saga.Common.EquippmentType equipType;
 	bool autoclicked;
+	float newItemBaseZ;
 
 	public Equipability Equipable { get; private set; }
 
@@ -95,6 +96,7 @@ public class InventoryItemUI : Button
 		selectedIndex = -1;
 
 		glow.gameObject.SetActive(false);
+		newItemBaseZ = icon_new_item.transform.localPosition.z;
 		icon_new_item.GetComponent<SelectedItemEffect>().activateOnEnable = true;
 	}
 
@@ -157,7 +159,7 @@ public class InventoryItemUI : Button
 		allowDoubleClick = SceneInventory.self.itemsCategory == InventoryButton.Action.ShowItemsCategory1;
 
 		Vector3 pos = icon_new_item.transform.localPosition;
-		pos.z -= 0.015f * index;
+		pos.z = newItemBaseZ - 0.015f * index;
 		icon_new_item.transform.localPosition = pos;
 
 		equipType = 0;
