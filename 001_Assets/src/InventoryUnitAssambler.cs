@@ -71,7 +71,7 @@ public class InventoryUnitAssambler : MonoBehaviour
 	}
 
 	void MagnetizedAtRow(int row) {
-		if( party.units != null && ALTEVEL.Mathg.Between(self.CurrentIndex, 0, party.units.Count - 1) ) {
+		if( party != null && party.units != null && ALTEVEL.Mathg.Between(self.CurrentIndex, 0, party.units.Count - 1) ) {
 
 			InventoryUnitUI unitUI = InventoryUnitUI.FindByIndex(selected);
 			if(unitUI != null) { 
