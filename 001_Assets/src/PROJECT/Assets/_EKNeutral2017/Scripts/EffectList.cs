@@ -219,7 +219,7 @@ public class EffectList : List<Effect>
 	{
 		foreach(Effect e in this)
 		{
-				if(e.action.Effect == effect || e.action.HasCondition)
+				if(e.action.Effect == effect)
 			{
     			return true;
 			}
