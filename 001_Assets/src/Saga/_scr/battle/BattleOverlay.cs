@@ -75,6 +75,7 @@ public class BattleOverlay : MonoBehaviour {
 
     public void startFadeFromTo(float nowValue, float newValue, float dt, string fadeTag) {
         alphaFrom = nowValue;
+        alpha = nowValue;
         startFadeTo(newValue, dt, fadeTag);
     }
 
@@ -85,6 +86,7 @@ public class BattleOverlay : MonoBehaviour {
 
         currentFadeTag = fadeTag;
         
+        alphaFrom = alpha;
         alphaTo = newValue;
         timeTotal = dt;
         timeElapsed = 0f;
