@@ -20,6 +20,8 @@ public class FadeScreenAnimation : MonoBehaviour {
 
     private string fadeTag;
 
+    private OverlayFadeCallback pendingFinished;
+
     public delegate void OverlayFadeCallback(string aTag);
 
     public event OverlayFadeCallback OnStarted;
@@ -80,6 +82,8 @@ public class FadeScreenAnimation : MonoBehaviour {
 
     public void stopFade() {
         callFinished();
+        OnFinished -= pendingFinished;
+        pendingFinished = null;
 
         timeElapsed = 0f;
         isFading = false;
@@ -92,6 +96,7 @@ public class FadeScreenAnimation : MonoBehaviour {
 
     public void startFadeFromTo(float nowValue, float newValue, float dt, OverlayFadeCallback started, OverlayFadeCallback finished, string aTag) {
         alphaFrom = nowValue;
+        image.color = new Color(image.color.r, image.color.g, image.color.b, nowValue);
         startFadeTo(newValue, dt, started, finished, aTag);
     }
 
@@ -109,6 +114,7 @@ public class FadeScreenAnimation : MonoBehaviour {
         }
         if (finished != null) {
             OnFinished += finished;
+            pendingFinished = finished;
         }
 
         alphaFrom = image.color.a;
@@ -119,6 +125,7 @@ public class FadeScreenAnimation : MonoBehaviour {
         isFading = true;
 
         callStarted();
+        OnStarted -= started;
     }
 
     void callStarted() {
