@@ -40,7 +40,13 @@ namespace flowgraph.nodes.common
                     
                     foreach (Node n in graph.nodes)
                     {
-                        n.end();
+                        if (n is Execute)
+                        {
+                            n.forceEnd();
+                            n.isRunning = false;
+                        }
+                        else
+                            n.end();
                     }
                     graph.isRunning = false;
                     graph.parentNode.isRunning = false;
@@ -51,7 +57,13 @@ namespace flowgraph.nodes.common
                 Debug.LogWarning("The end's graph has no parent node. Ignoring.");
                 foreach (Node n in graph.nodes)
                 {
-                    n.end();
+                    if (n is Execute)
+                    {
+                        n.forceEnd();
+                        n.isRunning = false;
+                    }
+                    else
+                        n.end();
                 }
                 graph.isRunning = false;
             }
