@@ -28,9 +28,9 @@ public class AEDropDownList : MonoBehaviour {
 	List<TextMeshPro> textMeshes = new List<TextMeshPro>();
 	
 	public int SelectedIndex {
-		get{ return Mathf.Clamp(selectedIndex, 0, items.Length); }
+		get{ return Mathf.Clamp(selectedIndex, 0, items.Length - 1); }
 		set{
-			int new_index = Mathf.Clamp(value, 0, items.Length);
+			int new_index = Mathf.Clamp(value, 0, items.Length - 1);
 			if (del_OnSelectedIndexChanged != null && selectedIndex != new_index ) {
 				del_OnSelectedIndexChanged(new_index);
 			}
@@ -88,7 +88,7 @@ public class AEDropDownList : MonoBehaviour {
 	
 	void OnMouseUp(){
 		if (!tk2dUIManager.Instance.InputEnabled) { return; }
-		if(!upAsButton){ textMeshes[indexDown].color = indexDown == selectedIndex ? color_selected : color_normal; }
+		if(!upAsButton && !folded){ textMeshes[indexDown].color = indexDown == selectedIndex ? color_selected : color_normal; }
 		upAsButton = false;
 		downInside = false;
 	}
