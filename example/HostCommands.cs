@@ -195,7 +195,7 @@ public static class HostCommands
 		if (ae == null) return;
 		Tap(go);
 		Input.SetKey(KeyCode.Backspace, true, null);
-		for (int n = 0; n < 1000 && ae.text.Length > 0; n++) Host.Frame();
+		for (int n = 0; n < 1000 && ae.text.Length > 0 && ae.text != ae.place_holder; n++) Host.Frame();
 		Input.SetKey(KeyCode.Backspace, false, null);
 		Input.SetKey(KeyCode.None, true, text);
 		Input.SetKey(KeyCode.None, false, null);

@@ -21,9 +21,8 @@ public class AEInputField : MonoBehaviour {
 		}
 		set{
 			value = value.Trim();
-			var freeLength = maxLength - value.Length;
-			if (freeLength > 0 && value.Length > freeLength) {
-				value = value.Substring(0, freeLength);
+			if (value.Length > maxLength) {
+				value = value.Substring(0, maxLength);
 			}
 			label.text = value;
 			if(del_OnTextChange != null){ del_OnTextChange(value); }
@@ -53,7 +52,7 @@ public class AEInputField : MonoBehaviour {
 		fields.Add(this);
 		label = GetComponent<TextMeshPro>();
 		label.text = place_holder;
-		str = new StringBuilder(place_holder);
+		str = new StringBuilder();
 		GetComponent<tk2dUIItem>().OnClick += OnClick;
 		Focused = false;
 	}
