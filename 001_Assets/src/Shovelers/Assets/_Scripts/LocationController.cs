@@ -27,7 +27,7 @@ public class LocationController : MonoBehaviour {
 	}
 	public void OnTriggerredTouch(string id) {
 		foreach( EnvironmentEffect effect in effects ) {
-			if( !effect.active && effect.trigger == EnvironmentTrigger.Touch ) {
+			if( !effect.active && effect.trigger == EnvironmentTrigger.Touch && effect.id == id ) {
 					OnEffectTriggerred( effect, null, null, null, SkillPerformFlag.None, 0);
 			}
 		}
@@ -189,6 +189,7 @@ public class LocationController : MonoBehaviour {
 				if( effect.elapsed <= 0 ) {
 					effect.elapsed = effect.duration;
 					effect.active = false;
+					if( effect.action == EnvironmentAction.Attribute ) OnEnvironmentChanged( effect.attribute, false );
 						OnEffectChanged( effect );
 				}
 			}
@@ -207,6 +208,7 @@ public class LocationController : MonoBehaviour {
 				if( e.active ) {
 					e.active = false;
 					e.elapsed = e.duration;
+					if( e.action == EnvironmentAction.Attribute ) OnEnvironmentChanged( e.attribute, false );
 					OnEffectChanged( e );
 				}
 			}
