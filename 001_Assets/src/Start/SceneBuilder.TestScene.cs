@@ -108,6 +108,8 @@ public static partial class SceneBuilder
 					Fill(c, cam, depth + 1);
 					v = c;
 				}
+				else if (ft == typeof(string)) v = "";
+				else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), new int[ft.GetArrayRank()]);
 				else if (ft.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null) v = Activator.CreateInstance(ft);
 				if (v != null) f.SetValue(owner, v);
 			}
