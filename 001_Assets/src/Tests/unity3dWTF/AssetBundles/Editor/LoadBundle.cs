@@ -25,7 +25,8 @@ public class LoadBundle : MonoBehaviour {
 
 	void OnGUI()
 	{
-		loadAsset = GUI.Button(new Rect(5,5,Screen.width * 0.125f, Screen.height * 0.05f), "load bundle!");
+		if(GUI.Button(new Rect(5,5,Screen.width * 0.125f, Screen.height * 0.05f), "load bundle!"))
+			loadAsset = true;
 	}
 
 	IEnumerator load()
