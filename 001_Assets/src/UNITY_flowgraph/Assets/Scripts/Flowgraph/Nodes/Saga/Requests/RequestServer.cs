@@ -29,6 +29,10 @@ namespace flowgraph.nodes.saga.requests
             {
                 Saga.Cloud.storageService.FindDocumentByKeyValue("game_db", "server", "id", "serverInfoId", this);
             }
+            else
+            {
+                finished = true;
+            }
         }
 
         public override void update(float dt)
