@@ -42,9 +42,9 @@ namespace flowgraph.nodes.saga.requests
                             {
                                 if (asset.MajorVersion >= serverInfoNewData.majorVersion)
                                 {
-                                    if (asset.MinorVersion >= serverInfoNewData.minorVersion)
+                                    if (asset.MajorVersion > serverInfoNewData.majorVersion || asset.MinorVersion >= serverInfoNewData.minorVersion)
                                     {
-                                        if (asset.Build >= serverInfoNewData.revision)
+                                        if (asset.MajorVersion > serverInfoNewData.majorVersion || asset.MinorVersion > serverInfoNewData.minorVersion || asset.Build >= serverInfoNewData.revision)
                                         {
                                             Debug.LogFormat("Current version: {0}.{1}.{2}", asset.MajorVersion, asset.MinorVersion, asset.Build);
                                             Debug.LogFormat("Avaible version: {0}.{1}.{2}", serverInfoNewData.majorVersion, serverInfoNewData.minorVersion, serverInfoNewData.revision);
