@@ -25,6 +25,10 @@ public class FadeOutAnimation : MonoBehaviour
                 {
                     originalAlphas.Add((renderer as MeshRenderer).material.color.a);
                 }
+                else
+                {
+                    originalAlphas.Add(1f);
+                }
             }
         }
         else
