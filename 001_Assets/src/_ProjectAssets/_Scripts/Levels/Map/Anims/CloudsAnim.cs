@@ -23,7 +23,7 @@ public class CloudsAnim : MonoBehaviour
 	{
 		trans = transform;
 		clouds = new Transform[cloudsCount];
-		System.Array.Copy(cloudSamples, clouds, cloudSamples.Length);
+		System.Array.Copy(cloudSamples, clouds, Mathf.Min(cloudSamples.Length, cloudsCount));
 
 		for (int i = cloudSamples.Length; i < cloudsCount; i++)
 		{
