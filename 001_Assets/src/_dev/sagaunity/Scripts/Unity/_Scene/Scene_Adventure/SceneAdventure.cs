@@ -736,6 +736,8 @@ public class SceneAdventures : Chamber
                 }
                 else
                 {
+                    AEPopup.GetPopUpByID( "receive_item" ).OnDidHide -= onReceiveItemHide;
+                    AEPopup.GetPopUpByID( "receive_equip_item" ).OnDidHide -= onReceiveItemHide;
                     RefreshNewEquipment();
                     CheckKeyAndClaim();
                 }
@@ -1004,6 +1006,7 @@ public class SceneAdventures : Chamber
                     print( "Show alarm_end from ini_encounters! timer ended : " + UserPrefs.GetBoolWithKey( UserPrefsKey.key_dungeon_timer_ended ) );
                     AEPopup.GetPopUpByID( "alarm_end" ).Show();
                     GoogleAnaliticsComponent.Instance.LogEvent( "dungeon_timer", "elapsed", QuestID );
+                    UserPrefs.SetBoolWithKey( UserPrefsKey.key_dungeon_timer_ended, true );
                 }
             }
         }
