@@ -100,7 +100,7 @@ public class QuestEncounterCoverButton : ALTEVEL.Button
 
 					if(clicked) 
 					{
-						ps_crack.Play();
+						if(ps_crack != null) ps_crack.Play();
 						ALTEVEL.Tween.Create(trans, ALTEVEL.TweenParam.tk2dSpriteColor, animTime).RangeEnd(UnityEngine.Color.clear).LerpMode(ALTEVEL.TweenMode.Smooth).Delayed(0.2f).SetOnFinish(OnOpenEncounterFinish).Start();
 						ALTEVEL.Utils.ShakeTransform(trans, UnityEngine.Random.insideUnitCircle.normalized * 0.3f, 0.1f, 3);
 					}
