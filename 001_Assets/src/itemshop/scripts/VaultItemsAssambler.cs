@@ -27,9 +27,9 @@ public class VaultItemsAssambler : MonoBehaviour {
 	public bool HasFreeSlotsForItem(InventoryItemInfo item) {
 
 		if (item.itemType == Saga.Common.RewardItemType.Chest) {
-			return (items.Count + 1) < this.SlotsCount;
+			return (items.Count + 1) <= this.SlotsCount;
 		} else {
-			if ((items.Count + 1) < this.SlotsCount) {
+			if ((items.Count + 1) <= this.SlotsCount) {
 				return true;
 			} else {
 				return itemsAll.Find( obj => obj.Id.Equals(item.Id)) != null;
