@@ -36,15 +36,15 @@ public class VaultPlayerItemsAssambler : MonoBehaviour {
 			if(ii.itemType == Saga.Common.RewardItemType.Chest) {
 				itemsCount += ii.itemCount;
 			}
-			else {
+			else if(ii.itemCount > 0) {
 				itemsCount += 1;
 			}
 		}
 		
 		if (item.itemType == Saga.Common.RewardItemType.Chest) {
-			return (itemsCount + 1) < this.inventorySlotsCount;
+			return (itemsCount + 1) <= this.inventorySlotsCount;
 		} else {
-			if ((itemsCount + 1) < this.inventorySlotsCount) {
+			if ((itemsCount + 1) <= this.inventorySlotsCount) {
 				return true;
 			} else {
 				return itemsAll.Find( obj => obj.Id.Equals(item.Id)) != null;
