@@ -109,7 +109,9 @@ public class EquippmentInfoList : DbTable<EquippmentInfo>
         }
         else
         {
-            getItem(slot).Id = info.Id;
+            EquippmentInfo existing = getItem(slot);
+            if (existing != null)
+                existing.Id = info.Id;
         }
     }
 
