@@ -706,9 +706,9 @@ namespace Saga.Database
             if (start >= Count)
                 return items;
             if (count < 0)
-                count = Count - start - 1;
+                count = Count - start;
 
-            int end = start + count;
+            int end = start + count - 1;
             if (end >= Count)
                 end = Count - 1;
 
