@@ -9,13 +9,13 @@ namespace Saga.Utils
         {
             if (pairs != null)
             {
-                var items = new Dictionary<int, T>();
+                var items = new List<KeyValuePair<int, T>>();
 
                 for (int i = 0; i < pairs.Length / 2; i++)
                 {
                     int j = i * 2;
                     int k = i * 2 + 1;
-                    items[(int)pairs[j]] = (T)pairs[k];
+                    items.Add(new KeyValuePair<int, T>((int)pairs[j], (T)pairs[k]));
                 }
 
                 return itemWithProbability(items);
@@ -24,7 +24,7 @@ namespace Saga.Utils
             return default(T);
         }
 
-        public static T itemWithProbability<T>(Dictionary<int, T> items) where T : class
+        public static T itemWithProbability<T>(IEnumerable<KeyValuePair<int, T>> items) where T : class
         {
             int mx = 0;
             foreach (KeyValuePair<int, T> item in items)
