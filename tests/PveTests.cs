@@ -132,6 +132,15 @@ public class PveTests
 	}
 
 	[Fact]
+	public void ReviveTappedTwiceBeforeTheAnswerSpendsTheGemsOnce()
+	{
+		Start();
+		SkipUntilAllDown();
+		HostPlay.Do("tap bt_revive", "tap bt_revive", "wait 60");
+		Assert.Equal(47, BattleController.Instance.battle.GemsHad);
+	}
+
+	[Fact]
 	public void ThePauseMenuTogglesTheOptionsAndSurrenderLeavesTheBattle()
 	{
 		Start();
