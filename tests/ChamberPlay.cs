@@ -1,10 +1,10 @@
 using Xunit;
 using UnityEngine;
 
-// The stand-in's player "p1" at the Map, past the tutorial; a chamber entered as its Map/city button does.
+// The stand-in's player "p1" (or the one named) at the Map, past the tutorial; a chamber entered as its Map/city button does.
 public static class ChamberPlay
 {
-	public static string Enter(string chamber)
+	public static string Enter(string chamber, string player = "p1")
 	{
 		R.InputEnabled = true; // static input locks as a fresh process has them
 		HostPlay.Start("Map");
@@ -12,6 +12,7 @@ public static class ChamberPlay
 		// what the boot scene leaves behind (kept on load): the load panel, the cloud, the player
 		if (UILoadPanel.Current == null || !UILoadPanel.Current) new GameObject("UILoadPanel").AddComponent<UILoadPanel>();
 		HostPlay.LogIn();
+		PlayerInfo.sharedInstance.playerId = player;
 		Until("Map");
 		HostPlay.Do("sec 1", "tap bt_heal_ok", "sec 1"); // the Map's own start runs (its heal popup, dismissed) before the player leaves it
 		Chamber.EnterChamber(chamber);

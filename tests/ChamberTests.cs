@@ -41,6 +41,13 @@ public class ChamberTests
 	}
 
 	[Fact]
+	public void TavernOfAPlayerWithOneSquadUnitOpensAndShowsIt()
+	{
+		ChamberPlay.Enter("Tavern", "p2"); // the stand-in's player p2: the orc alone in its squad
+		Assert.Contains("txt_unit_orc", HostPlay.Do("tap squad1", "wait 5", "screen"));
+	}
+
+	[Fact]
 	public void TrainingLevelsAUnitUpForGemsAndSavesLevelAndGemsOnLeave()
 	{
 		Assert.Contains("txt_unit_knight", ChamberPlay.Enter("Training"));
