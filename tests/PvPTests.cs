@@ -52,6 +52,15 @@ public class PvPTests
 	}
 
 	[Fact]
+	public void LeavingTheRoomOfAWaitingOpponentKeepsItsRoomForTheNextChallenge()
+	{
+		Lobby();
+		HostPlay.Do("tap bt_challenge", "wait 10", "tap bt_versus_back", "wait 10", "console", "tap pvp", "wait 10");
+		HostPlay.Do("tap bt_challenge", "wait 10", "tap ready2", "wait 5", "opponent ready", "wait 5");
+		Assert.Equal("5", Host.FindObject("vs").GetComponent<UnityEngine.UI.Text>().text);
+	}
+
+	[Fact]
 	public void BothReadyInARoomStartThePvPBattleWhereTheOpponentsChatMovesAreReplayed()
 	{
 		RoomToBattle();
