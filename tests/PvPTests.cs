@@ -96,6 +96,21 @@ public class PvPTests
 	}
 
 	[Fact]
+	public void WaitingForTheOpponentThenEndingWhenItLeavesAgainLeavesTheBattleOnce()
+	{
+		RoomToBattle();
+		HostPlay.Do("opponent leave", "wait 10", "tap bt_pvp_wait", "wait 10", "opponent join u2", "wait 10", "opponent leave", "wait 10");
+		Assert.True(Shown("popUpPvPLost"));
+		var log = new System.IO.StringWriter();
+		System.IO.TextWriter console = System.Console.Out;
+		System.Console.SetOut(log);
+		try { HostPlay.Do("tap bt_pvp_end", "wait 100"); }
+		finally { System.Console.SetOut(console); }
+		Assert.Equal("Map", HostPlay.Do("scene").Trim());
+		Assert.DoesNotContain("Exception", log.ToString());	// the result reached the checker once (a second exit would find no battle)
+	}
+
+	[Fact]
 	public void TheOpponentsLeaveOperationEndsTheBattleWonAtOnce()
 	{
 		RoomToBattle();
