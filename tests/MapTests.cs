@@ -134,6 +134,15 @@ public class MapTests
 	}
 
 	[Fact]
+	public void ANineLetterNameTypedKeyByKeyIsSavedWhole()
+	{
+		StartMap();
+		HostPlay.Do("tap bt_profile", "wait 20", "tap bt_change_name", "wait 20", "tap input_name", "key w", "key a", "key s", "key d", "key w");
+		HostPlay.Do("tap bt_save_name", "wait 30");
+		Assert.Equal("herowasdw", PlayerPrefs.GetString("userName"));
+	}
+
+	[Fact]
 	public void RestoreAtFullStaminaIsOffAndTakesNoGems()
 	{
 		StartMap();
