@@ -97,6 +97,16 @@ public class RequestTests
 	}
 
 	[Fact]
+	public void TheBootPassesTheVersionCheckWithAHigherMajorVersionAndALowerMinorOne()
+	{
+		HostPlay.Start();
+		GameServer.Server.MinVersion = "0.5.0"; // the client is 1.0.0
+		HostPlay.Do("sec 15");
+		Assert.False(UIErrorPanel.Current.panelNetworkUpdate.gameObject.activeSelf);
+		Assert.Equal("scene_pve", Application.loadedLevelName);
+	}
+
+	[Fact]
 	public void DeveloperToolsGiveGemsAndItemsAndChangePlayerInTheStore()
 	{
 		DbUtils.giveGemsTo("p1", 5);
