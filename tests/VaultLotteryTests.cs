@@ -47,6 +47,19 @@ public class VaultLotteryTests
 	}
 
 	[Fact]
+	public void AnItemMovesBackIntoTheBagsLastFreeSlot()
+	{
+		Enter("Vault");
+		HostPlay.Do("tap inv_item_0", "tap bt_move", "wait 5", "tap bt_back", "sec 2");
+		var bag = App42.DocumentStore.Get("game_db", "pitems", "b1");
+		bag["size"] = 4;	// potions, ores and the life: one slot left
+		App42.DocumentStore.Put("game_db", "pitems", "b1", bag);
+		HostPlay.Do("tap fm_City", "wait 20", "tap Vault", "wait 5", "tap bt_go", "sec 2", "tap vault_item_0", "tap bt_move", "wait 5");
+		Assert.False(Cell(true, 0).icon.enabled);
+		Assert.Equal(1, VaultPlayerItemsAssambler.self.FindItemByID("it_sword").itemCount);
+	}
+
+	[Fact]
 	public void BreakingTheVaultsSwordTakesItOutOfTheVault()
 	{
 		Enter("Vault");
