@@ -21,9 +21,9 @@ namespace flowgraph.nodes.saga.cloud
         public override void start()
         {
             base.start();
-            string targetPlayerId = getInputString("invaderPlayerId", String.Empty);
-            string invaderPlayerId = getInputString("targetPlayerId", String.Empty);
-            request = RequestPvABattleInfo.New(targetPlayerId, invaderPlayerId, OnRequestFinished);
+            string invaderPlayerId = getInputString("invaderPlayerId", String.Empty);
+            string targetPlayerId = getInputString("targetPlayerId", String.Empty);
+            request = RequestPvABattleInfo.New(invaderPlayerId, targetPlayerId, OnRequestFinished);
         }
 
         private void OnRequestFinished(SagaRequest request)
