@@ -4,7 +4,7 @@ using Saga.Common;
 using UnityEngine;
 using Xunit;
 
-// The Adventures chamber (issue 16): a quest started on the Map with the stand-in server's player p1.
+// The Adventures chamber: a quest started on the Map with the stand-in server's player p1.
 [Collection("Host")]
 public class AdventureTests
 {

@@ -3,7 +3,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-// The Blacksmith chamber (issue 12): entered from the Map's city popup as p1 (axe schematic learned, sword not;
+// The Blacksmith chamber: entered from the Map's city popup as p1 (axe schematic learned, sword not;
 // 2 slots, blacksmith level 1; 5 ore, 50 gems, 1200 coins).
 [Collection("Host")]
 public class BlacksmithTests

@@ -5,7 +5,7 @@ using ALTEVEL;
 using UnityEngine;
 using Xunit;
 
-// The City and the scenes it leads to (issue 19), as a logged-in session of the stand-in server's player p1.
+// The City and the scenes it leads to, as a logged-in session of the stand-in server's player p1.
 [Collection("Host")]
 public class CityScenesTests
 {

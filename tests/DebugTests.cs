@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The developers' tools (issue 20): the debug console, the battle replays, the analytics.
+// The developers' tools: the debug console, the battle replays, the analytics.
 [Collection("Host")]
 public class DebugTests
 {

@@ -3,7 +3,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-// The Inventory chamber (issue 11): entered from the Map's fast menu as the stand-in server's player p1
+// The Inventory chamber: entered from the Map's fast menu as the stand-in server's player p1
 // (sword, 3 potions, 5 ore; knight un1 in front, archer un2 behind), then left by the top menu's back button.
 [Collection("Host")]
 public class InventoryTests

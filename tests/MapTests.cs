@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The Map hub (issue 9): started at scene Map as a logged-in session of the stand-in server's player p1.
+// The Map hub: started at scene Map as a logged-in session of the stand-in server's player p1.
 [Collection("Host")]
 public class MapTests
 {

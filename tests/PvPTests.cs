@@ -3,7 +3,7 @@ using Saga.Common;
 using UnityEngine;
 using Xunit;
 
-// PvP and PvA (issue 18): the debug console's lobby over the Map of player p1 (user u1); the AppWarp stand-in plays
+// PvP and PvA: the debug console's lobby over the Map of player p1 (user u1); the AppWarp stand-in plays
 // the other player, u2 (player p2), as the host's `opponent` commands tell it.
 [Collection("Host")]
 public class PvPTests

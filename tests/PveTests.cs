@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// A PvE battle (issue 10): scene_pve started alone enters quest q1 through BattleScene's console `battle` command.
+// A PvE battle: scene_pve started alone enters quest q1 through BattleScene's console `battle` command.
 [Collection("Host")]
 public class PveTests
 {

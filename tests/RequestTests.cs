@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The request jobs (issue 4) through SagaRequest and UnifiedRequest as the program calls them:
+// The request jobs through SagaRequest and UnifiedRequest as the program calls them:
 // answers come from the server stand-in on a later frame and reach the callers through the
 // current IScene, which runs the queued callbacks once a frame.
 [Collection("Host")]

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The test and debug behaviours (issue 21) started by name as the example starts them, played with the host's input.
+// The test and debug behaviours started by name as the example starts them, played with the host's input.
 [Collection("Host")]
 public class TestSceneTests
 {

@@ -4,7 +4,7 @@ using Saga.Common;
 using UnityEngine;
 using Xunit;
 
-// The tutorial's Adventures chapters (issue 17): a new player's tutorial quest on the Map, its grid played step by step
+// The tutorial's Adventures chapters: a new player's tutorial quest on the Map, its grid played step by step
 // to the second tutorial battle; after it, the squad's potion and the boss that starts the third one.
 [Collection("Host")]
 public class TutorialAdventureTests

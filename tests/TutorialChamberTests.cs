@@ -4,7 +4,7 @@ using Saga.Common;
 using UnityEngine;
 using Xunit;
 
-// The tutorial's last chapter (issue 17), after tutorial battle 3: the name, the starting items, the heal, then the
+// The tutorial's last chapter, after tutorial battle 3: the name, the starting items, the heal, then the
 // Blacksmith, the Temple and the Inventory through the Map's city popup and fast menu, a quest completed, the end.
 // A restart inside a chamber resumes at the chamber's first step there (Chamber.EnterMap picks the chamber by step).
 [Collection("Host")]

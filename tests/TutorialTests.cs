@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The first-play tutorial (issue 17): a new player boots into the first tutorial battle; the state after the first battle
+// The first-play tutorial: a new player boots into the first tutorial battle; the state after the first battle
 // (its last step moves to State_03_001) is kept in the player's prefs and read on the next start.
 [Collection("Host")]
 public class TutorialTests

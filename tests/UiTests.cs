@@ -3,7 +3,7 @@ using ALTEVEL;
 using UnityEngine;
 using Xunit;
 
-// The UI building blocks (issue 6) on GameObjects run frame by frame by the Unity stand-in.
+// The UI building blocks on GameObjects run frame by frame by the Unity stand-in.
 [Collection("Host")]
 public class UiTests
 {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The Vault and the Lottery chambers (issue 15), entered from the Map's city popup by the stand-in server's player p1
+// The Vault and the Lottery chambers, entered from the Map's city popup by the stand-in server's player p1
 // (a sword, 3 potions and 5 ores in the bag, an empty vault of 10 slots, 50 gems, one bronze key).
 [Collection("Host")]
 public class VaultLotteryTests

@@ -2,7 +2,7 @@ using System;
 using TMPro;
 using UnityEngine;
 
-// Small makers for the chambers' parts (issues 13, 14): buttons, labels, popups and scroll views as
+// Small makers for the chambers' parts: buttons, labels, popups and scroll views as
 // the chambers' scripts dereference them.
 public static partial class SceneBuilder
 {
