@@ -27,7 +27,7 @@ public class RequestInventoryItems : SagaRequest
     
     public override void send()
     {
-        Saga.Cloud.storageService.FindAllDocuments("game_db", "items", this as App42CallBack);
+        Saga.Cloud.storageService.FindAllDocuments("game_db", "items", this);
     }
     
     override public void receive()
