@@ -13,11 +13,6 @@ namespace com.shephertz.app42.paas.sdk.csharp.storage
 			Network.Send(() => Answer(collectionName, DocumentStore.All(dbName, collectionName, max, offset), false), callBack);
 		}
 
-		public void FindAllDocuments(string dbName, string collectionName, App42CallBack callBack)
-		{
-			FindAllDocuments(dbName, collectionName, 0, 0, callBack);
-		}
-
 		public void FindAllDocumentsCount(string dbName, string collectionName, App42CallBack callBack)
 		{
 			Network.Send(() => new Storage { collectionName = collectionName, totalRecords = DocumentStore.Count(dbName, collectionName) }, callBack);

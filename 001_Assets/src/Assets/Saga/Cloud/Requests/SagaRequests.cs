@@ -27,7 +27,7 @@ public class RequestInventoryItems : SagaRequest
     
     public override void send()
     {
-        Saga.Cloud.storageService.FindAllDocuments("game_db", "items", this);
+        Saga.Cloud.storageService.FindAllDocuments("game_db", "items", 0, 0, this);
     }
     
     override public void receive()
