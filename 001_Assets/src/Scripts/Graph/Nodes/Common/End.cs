@@ -40,13 +40,8 @@ namespace flowgraph.nodes.common
                     
                     foreach (Node n in graph.nodes)
                     {
-                        if (n is Execute)
-                        {
-                            n.forceEnd();
-                            n.isRunning = false;
-                        }
-                        else
-                            n.end();
+                        n.forceEnd();
+                        n.isRunning = false;
                     }
                     graph.isRunning = false;
                     graph.parentNode.isRunning = false;
@@ -57,13 +52,8 @@ namespace flowgraph.nodes.common
                 Debug.LogWarning("The end's graph has no parent node. Ignoring.");
                 foreach (Node n in graph.nodes)
                 {
-                    if (n is Execute)
-                    {
-                        n.forceEnd();
-                        n.isRunning = false;
-                    }
-                    else
-                        n.end();
+                    n.forceEnd();
+                    n.isRunning = false;
                 }
                 graph.isRunning = false;
             }
