@@ -107,6 +107,18 @@ public class RequestTests
 	}
 
 	[Fact]
+	public void TheNextStartReadsTheBalanceFromTheFileTheBootSavedItIn()
+	{
+		Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "saga-tests-" + System.Guid.NewGuid());
+		HostPlay.Start();
+		HostPlay.Do("sec 15");
+		GameServer.Server.FailingModes.Add(45); // the balance
+		HostPlay.Restart();
+		HostPlay.Do("sec 15");
+		Assert.Equal("Map", Application.loadedLevelName);
+	}
+
+	[Fact]
 	public void DeveloperToolsGiveGemsAndItemsAndChangePlayerInTheStore()
 	{
 		DbUtils.giveGemsTo("p1", 5);

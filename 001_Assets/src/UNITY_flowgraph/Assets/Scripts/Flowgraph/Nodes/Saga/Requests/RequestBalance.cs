@@ -47,6 +47,9 @@ namespace flowgraph.nodes.saga.cloud
                         end();
 
                         string response = data.Balance;
+                        UnityFile.SaveFile("stats_sheet.csv", response, true);
+                        PlayerInfo.sharedInstance.clientInfo.updateTableToServer("stats_sheet");
+                        PlayerInfo.sharedInstance.Save();
                         SyncVia("OnSuccess");
                     }
                 });
