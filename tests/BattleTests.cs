@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Saga.Common;
 using Saga.Database.Entities;
 using UnityEngine;
@@ -184,5 +185,19 @@ public class BattleTests
         Assert.Equal(15f, slot.statsActual.ActualSTR);
         Assert.Equal(0f, slot.statsActual.ActualDEX);
         Assert.Equal(100f, slot.ActiveHealth);
+    }
+
+    [Fact]
+    public void ATempleBuffOfTwoActionsReplacesItsOldEffectWithBothActions()
+    {
+        var blessing = new SkillInfo { Name = "txt_skill_blessing" };
+        blessing.Actions.Add(Act(SkillEffects.Increase, SkillStats.STR, 5, Relation.Friendly));
+        blessing.Actions.Add(Act(SkillEffects.Increase, SkillStats.DEX, 3, Relation.Friendly));
+        var actions = new PersistentActionList();
+        actions.Add(new PersistentAction { Stats = SkillStats.HP, PersistentTitleId = "txt_skill_blessing" });
+
+        BattleStatsCalculator.applyPlayerEffects(actions, blessing);
+
+        Assert.Equal(new[] { SkillStats.STR, SkillStats.DEX }, actions.Select(a => a.Stats).ToArray());
     }
 }

@@ -293,11 +293,11 @@ public class BattleStatsCalculator : MonoBehaviour {
     public static void applyPlayerEffects(PersistentActionList Actions, SkillInfo aSkill) {
         GameConsole.Log("-->Applying player global effects...");
 
+        GameConsole.Log("Removing old WEAK STAT effects...");
+        Actions.RemoveAll(x => x.PersistentTitleId == aSkill.Name);
+
         // add or update, if present
         foreach (var action in aSkill.Actions) {
-
-            GameConsole.Log("Removing old WEAK STAT effects...");
-            Actions.RemoveAll(x => x.PersistentTitleId == aSkill.Name);
 
             // apply
             PersistentAction persistentAction = new PersistentAction();
