@@ -35,6 +35,17 @@ public class PveTests
 	}
 
 	[Fact]
+	public void TheRequestOfTheSecondAndLastWaveTellsTheGraphItIsTheLast()
+	{
+		Start();
+		var request = Object.FindObjectOfType<BattleScene>().graph.nodes.OfType<flowgraph.nodes.saga.cloud.RequestWave>().Single();
+		HostPlay.Do("tap bt_auto");
+		for (int i = 0; i < 30 && request.getValue("monsters") == null; i++)
+			HostPlay.Do("wait 50");
+		Assert.Equal(true, request.getValue("isLast"));
+	}
+
+	[Fact]
 	public void ThePlayerTapsUnitsAndTargetsDrinksAPotionAndFiresTheChargedSuperSkill()
 	{
 		Start();

@@ -41,7 +41,10 @@ namespace flowgraph.nodes.saga.cloud
                     SyncVia("OnFailed");
                     return;
                 }
-                setValue("monsters", (request as RequestWaveInfo).Result.Monsters);
+                WaveInfo wave = (request as RequestWaveInfo).Result;
+                setValue("monsters", wave.Monsters);
+                setValue("isBoss", wave.Monsters.Exists(m => m.isBoss));
+                setValue("isLast", getInputInt("waveIndex", 0) >= BattleController.Instance.battle.weavesCount - 1);
                 SyncVia("OnFinished");
             }
         }
