@@ -290,4 +290,17 @@ public class UiTests
 		Assert.Equal(7f, scroll.ContentPosition, 3);
 		Assert.Equal(3, go.GetComponentsInChildren<Transform>().Length - 1);
 	}
+
+	[Fact]
+	public void APoolWithoutAParentSpawnsItsDestroyedCoinAgainInsteadOfANewOne()
+	{
+		var coin = new GameObject("coin");
+		SpawnPool pool = new GameObject("pool").AddComponent<SpawnPool>();
+		pool.prefabManager = new GameObject("prefabs").AddComponent<PrefabManager>();
+		pool.prefabManager.prefabs.Add(coin);
+		GameObject first = pool.spawn("coin");
+		pool.destroy(first);
+		Assert.Same(first, pool.spawn("coin"));
+		Assert.Single(pool.pool);
+	}
 }

@@ -59,8 +59,8 @@ public class SpawnPool : MonoBehaviour {
     GameObject spawn(GameObject prefab) {
         if (prefab) {
             GameObject obj = (GameObject)Instantiate(prefab);
+            obj.name = prefab.name;
             if (parentTransform) {
-                obj.name = prefab.name;
                 obj.transform.SetParent((Transform)parentTransform);
             }
             pool.Add(obj);
