@@ -1,10 +1,10 @@
 using Xunit;
 using UnityEngine;
 
-// The stand-in's player "p1" (or the one named) at the Map, past the tutorial; a chamber entered as its Map/city button does.
+// The stand-in's player "p1" (or the one named) at the Map, past the tutorial (the server's state set as the test says); a chamber entered as its Map/city button does.
 public static class ChamberPlay
 {
-	public static string Enter(string chamber, string player = "p1")
+	public static string Enter(string chamber, string player = "p1", System.Action server = null)
 	{
 		R.InputEnabled = true; // static input locks as a fresh process has them
 		HostPlay.Start("Map");
@@ -13,6 +13,7 @@ public static class ChamberPlay
 		if (UILoadPanel.Current == null || !UILoadPanel.Current) new GameObject("UILoadPanel").AddComponent<UILoadPanel>();
 		HostPlay.LogIn();
 		PlayerInfo.sharedInstance.playerId = player;
+		if (server != null) server();
 		Until("Map");
 		HostPlay.Do("sec 1", "tap bt_heal_ok", "sec 1"); // the Map's own start runs (its heal popup, dismissed) before the player leaves it
 		Chamber.EnterChamber(chamber);

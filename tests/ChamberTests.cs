@@ -48,6 +48,17 @@ public class ChamberTests
 	}
 
 	[Fact]
+	public void ARosterUnitDroppedOntoAnEmptySquadSlotLeavesTheRosterAndIsSavedInAFreeSlot()
+	{
+		ChamberPlay.Enter("Tavern", "p1", () => GameServer.Server.Run("requestUnityV1", "{\"input\":{\"mode\":[{\"val\":21}],\"pid\":\"p1\",\"uslots\":[{\"uid\":\"un1\",\"slot\":\"Front\"}]}}"));	// the knight alone in the squad
+		UnitInfo dropped = UnityEngine.GameObject.Find("roster1").GetComponent<TavernUnitUI>().unit;
+		HostPlay.Do("drag roster1 squad2", "wait 5");
+		Assert.DoesNotContain(TavernUnitUI.items, u => !u.squadMember && u.unit == dropped);
+		HostPlay.Do("tap bt_back", "sec 2");
+		Assert.Equal("FrontLeft", (string)Unit(dropped.UnitID)["slot"]);
+	}
+
+	[Fact]
 	public void TrainingLevelsAUnitUpForGemsAndSavesLevelAndGemsOnLeave()
 	{
 		Assert.Contains("txt_unit_knight", ChamberPlay.Enter("Training"));

@@ -303,6 +303,9 @@ public class SceneTavern : Chamber
         }
         else if (iSquad < 0)
         {
+            rosterUnit.Slot = Slots.Front;
+            while (squad.Exists(u => u.Slot == rosterUnit.Slot)) rosterUnit.Slot = (Slots)((int)rosterUnit.Slot << 1);
+            nonsquad.Remove(rosterUnit);
             squad.Add(rosterUnit);
         }
         else
