@@ -59,6 +59,16 @@ public class ChamberTests
 	}
 
 	[Fact]
+	public void TheUnitInfoOfARosterUnitWithoutItemsShowsNoneOfTheSquadUnitsShownBefore()
+	{
+		ChamberPlay.Enter("Tavern", "p1", () => GameServer.Server.Run("requestUnityV1", "{\"input\":{\"mode\":[{\"val\":27}],\"pid\":\"p1\",\"equipedItems\":[{\"uslot\":\"Front\",\"eslot\":\"Sixth\",\"itemID\":\"it_sword\"}]}}"));	// the knight holds the sword
+		HostPlay.Do("tap squad1", "wait 5", "tap bt_unit_info", "sec 2", "tap bt_back", "sec 2", "tap roster1", "wait 5", "tap bt_unit_info", "sec 2");
+		AEUnitInfoListUnitUI page = UnityEngine.Object.FindObjectsOfType<AEUnitInfoListUnitUI>().Single(p => p.gameObject.activeInHierarchy);
+		Assert.Empty(page.UnitInfo.EquippedItems);
+		Assert.DoesNotContain(page.GetComponentsInChildren<AEUnitInfoListSlotUI>(), s => s.icon.enabled);
+	}
+
+	[Fact]
 	public void TrainingLevelsAUnitUpForGemsAndSavesLevelAndGemsOnLeave()
 	{
 		Assert.Contains("txt_unit_knight", ChamberPlay.Enter("Training"));

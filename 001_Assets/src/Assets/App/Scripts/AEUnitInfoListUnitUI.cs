@@ -109,6 +109,8 @@ public class AEUnitInfoListUnitUI : MonoBehaviour
 		icon.sprite = SpriteManager.findManagerByNameOrAdd("characters").findSpriteByName(this.unitInfo.Skin);
 
 
+        AEUnitInfoListSlotUI[] slots = { slotLeft0, slotLeft1, slotLeft2, slotRight0, slotRight1, slotRight2 };
+        for (int i = 0; i < slots.Length; i++) slots[i].SetItem(null, listIndex * 6 + i);
         foreach (EquippmentInfo ii in this.unitInfo.EquippedItems)
             switch (ii.Slot)
             {
