@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using flowgraph.nodes.common;
 using flowgraph.nodes.IO;
+using flowgraph.nodes.saga.battle.panel;
 using UnityEngine;
 using Xunit;
 
@@ -114,5 +115,24 @@ public class FlowgraphTests
         g.startGraph("Sync");
 
         Assert.Equal(new[] { "read:hello@0" }, log);
+    }
+
+    [Fact]
+    public void ToggleAutoFightFlipsTheBattlePanelsAutoFightToggleAndSyncsOn()
+    {
+        var battle = new GameObject("battle");
+        BattlePanel panel = battle.AddComponent<BattlePanel>();
+        panel.buttonAutoFight = battle.AddComponent<UnityEngine.UI.Toggle>();
+        battle.AddComponent<BattleController>().battlePanel = panel;
+        Graph g = ScriptableObject.CreateInstance<Graph>();
+        Start start = SceneBuilder.AddNode<Start>(g);
+        ToggleAutoFight toggle = SceneBuilder.AddNode<ToggleAutoFight>(g);
+        SceneBuilder.Link(start, "Sync", toggle, "Sync");
+        SceneBuilder.Link(toggle, "Sync", Probe(g, "after"), "Sync");
+
+        g.startGraph("Sync");
+
+        Assert.True(panel.buttonAutoFight.isOn);
+        Assert.Equal(new[] { "after@0" }, log);
     }
 }

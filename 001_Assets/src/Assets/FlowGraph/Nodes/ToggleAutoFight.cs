@@ -11,6 +11,7 @@ namespace flowgraph.nodes.saga.battle.panel
         public void Sync()
         {
 			BattleController.Instance.battlePanel.toggleAutofightValue();
+			SyncVia("Sync");
         }
     }
 
