@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using flowgraph.nodes.common;
 using flowgraph.nodes.IO;
+using flowgraph.nodes.saga.ai;
 using flowgraph.nodes.saga.battle.panel;
 using UnityEngine;
 using Xunit;
@@ -134,5 +135,21 @@ public class FlowgraphTests
 
         Assert.True(panel.buttonAutoFight.isOn);
         Assert.Equal(new[] { "after@0" }, log);
+    }
+
+    [Fact]
+    public void EachRefineNodeGivenNoCharactersSyncsOnThroughOnNotFound()
+    {
+        Graph g = ScriptableObject.CreateInstance<Graph>();
+        Start start = SceneBuilder.AddNode<Start>(g);
+        foreach (Node refine in new Node[] { SceneBuilder.AddNode<RefineByRelation>(g), SceneBuilder.AddNode<RefineDamageDealers>(g), SceneBuilder.AddNode<RefineHealers>(g), SceneBuilder.AddNode<RefineLowHealth>(g), SceneBuilder.AddNode<RefineSuperCharged>(g) })
+        {
+            SceneBuilder.Link(start, "Sync", refine, "Sync");
+            SceneBuilder.Link(refine, "OnNotFound", Probe(g, refine.title), "Sync");
+        }
+
+        g.startGraph("Sync");
+
+        Assert.Equal(new[] { "RefineByRelation@0", "RefineDamageDealers@0", "RefineHealers@0", "RefineLowHealth@0", "RefineSuperCharged@0" }, log);
     }
 }

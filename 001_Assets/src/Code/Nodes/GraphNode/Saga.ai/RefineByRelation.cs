@@ -16,7 +16,7 @@ namespace flowgraph.nodes.saga.ai
 		
     	public void Sync()
     	{
-			SyncVia("Sync");
+			SyncVia("OnNotFound");
 		}
 	}
 }

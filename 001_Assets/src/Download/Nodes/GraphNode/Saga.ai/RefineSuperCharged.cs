@@ -8,7 +8,7 @@ namespace flowgraph.nodes.saga.ai
 	{
     	public void Sync()
     	{
-			SyncVia("Sync");
+			SyncVia("OnNotFound");
 		}
 	}
 }
