@@ -4,6 +4,7 @@ using flowgraph.nodes.common;
 using flowgraph.nodes.IO;
 using flowgraph.nodes.saga.ai;
 using flowgraph.nodes.saga.battle.panel;
+using flowgraph.nodes.saga.ui;
 using UnityEngine;
 using Xunit;
 
@@ -151,5 +152,37 @@ public class FlowgraphTests
         g.startGraph("Sync");
 
         Assert.Equal(new[] { "RefineByRelation@0", "RefineDamageDealers@0", "RefineHealers@0", "RefineLowHealth@0", "RefineSuperCharged@0" }, log);
+    }
+
+    [Fact]
+    public void APanelNodeSyncsOnClosedOnceWhenItsPopupIsClosed()
+    {
+        SceneBuilder.Install(); // the background music the popup manager plays
+        var popups = new GameObject("popups");
+        popups.SetActive(false);
+        GameObject note = SceneBuilder.Child(popups, "note", typeof(Animator), typeof(PanelPopUpHelper));
+        note.GetComponent<Animator>().clipEvents["OnClosing"] = "hide2";
+        note.GetComponent<PanelPopUpHelper>().popUpId = "note";
+        note.SetActive(false);
+        PanelManager manager = popups.AddComponent<PanelManager>();
+        manager.isMain = false;
+        manager.fader = SceneBuilder.Child<FadeScreenAnimation>(popups, "fader");
+        manager.fader.image = manager.fader.gameObject.AddComponent<UnityEngine.UI.Image>();
+        popups.SetActive(true);
+        Graph g = ScriptableObject.CreateInstance<Graph>();
+        Start start = SceneBuilder.AddNode<Start>(g);
+        Panel panel = SceneBuilder.AddNode<Panel>(g);
+        panel.popUpId = "note";
+        SceneBuilder.Link(start, "Sync", panel, "Sync");
+        SceneBuilder.Link(panel, "OnOpenned", Probe(g, "opened"), "Sync");
+        SceneBuilder.Link(panel, "OnClosed", Probe(g, "closed"), "Sync");
+        Run(g);
+
+        Host.Run(4);
+        Assert.Equal(new[] { "opened@2" }, log);
+
+        PanelManager.closeAllDialogs("note");
+        Host.Run(3);
+        Assert.Equal(new[] { "opened@2", "closed@4" }, log);
     }
 }

@@ -20,12 +20,16 @@ namespace flowgraph.nodes.saga.ui
 		
 		void OnClosed()
 		{	
+			panel.OnPanelHidden -= OnClosed;
+			SyncVia("OnClosed");
 		}
 		
 		
     	public void Sync()
     	{
-			PanelManager.showAllDialogs(popUpId);
+			panel = PanelManager.showAllDialogs(popUpId);
+			if (panel)
+				panel.OnPanelHidden += OnClosed;
 			start();
     	}
     	
