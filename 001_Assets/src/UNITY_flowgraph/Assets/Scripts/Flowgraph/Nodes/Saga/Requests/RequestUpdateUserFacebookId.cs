@@ -53,6 +53,7 @@ namespace flowgraph.nodes.saga.cloud
             if (isRunning)
             {
                 end();
+                SyncVia(request.status != SagaRequest.Status.Received ? "OnFailed" : "OnSuccess");
             }
         }
     }
